@@ -99,12 +99,14 @@ namespace Lorrerex.eSolution.ePayroll.Bank
             {
                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg, false, null);
                 DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: " + DbConn.ErrMsg;
+                DbConn.CloseConnection();
 
             }
             else if(dtCredential.Rows.Count == 0)
             {
                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "SFTP Credential not found in the table.", false, null);
                 DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: SFTP Credential not found in the table.";
+                DbConn.CloseConnection();
             }
             else
             {
@@ -133,6 +135,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                                     string DebugFilePath = ConfigurationManager.AppSettings["DebugFilePath"].ToString().Trim();
                                     System.IO.File.WriteAllText(DebugFilePath, DebugPath);
                                 }
+                                DbConn.CloseConnection();
                                 return;
                             }
                         }
@@ -148,21 +151,25 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                 {
                     MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "SFTP Address not set.", false, null);
                     DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: SFTP Address not set.";
+                    DbConn.CloseConnection();
                 }
                 else if (string.IsNullOrEmpty(globalParams.FTP_UserName))
                 {
                     MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "SFTP UserID not set.", false, null);
                     DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: SFTP UserID not set.";
+                    DbConn.CloseConnection();
                 }
                 else if(string.IsNullOrEmpty(globalParams.FTP_Password))
                 {
                     MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "SFTP Password not set.", false, null);
                     DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: SFTP Password not set.";
+                    DbConn.CloseConnection();
                 }
                 else if (string.IsNullOrEmpty(globalParams.FTP_Location))
                 {
                     MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "SFTP folder location not set.", false, null);
                     DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: SFTP folder location not set.";
+                    DbConn.CloseConnection();
                 }
                 else
                 {
@@ -176,6 +183,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "No file found under local OUT folder. \r\nPlease click Encrypt File button to generate the file.", false, null);
                             DebugPath += "\r\n" + DateTime.Now.ToString() + " Default.aspx.cs: No file found under local OUT folder. \r\nPlease click Encrypt File button to generate the file.";
+                            DbConn.CloseConnection();
                             return;
                         }
                     }
@@ -248,6 +256,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     if(string.IsNullOrEmpty(encryptionSetting))
                     {
                         MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Encryption Method not setup. Please contact Support.", false, null);
+                        DbConn.CloseConnection();
                         return;
 
                     }
@@ -269,6 +278,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                     if (string.IsNullOrEmpty(TextToEncrypt))
                     {
                         MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Encryption is not supported for selected company code.", false, null);
+                        DbConn.CloseConnection();
                         return;
 
                     }
@@ -303,6 +313,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         if (string.IsNullOrEmpty(ConfigurationManager.AppSettings["EncryptFilePath"]))
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Path location not set. Please set the path.", false, null);
+                            DbConn.CloseConnection();
                             return;
                         }
 
@@ -335,6 +346,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         if (!encFileFullPath.StartsWith(encFolderFullPath, StringComparison.OrdinalIgnoreCase))
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Invalid file name.", false, null);
+                            DbConn.CloseConnection();
                             return;
                         }
 
@@ -349,6 +361,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         if (oldFile.Length == 0)
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "File Can't Download to. Location :" + ENCFolderPath, false, null);
+                            DbConn.CloseConnection();
                             return;
                         }
 
@@ -369,17 +382,20 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                             if (ex.NativeErrorCode == 2)
                             {
                                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "File not found exception.", false, null);
+                                DbConn.CloseConnection();
                                 return;
                             }
                             else if (ex.NativeErrorCode == 5) // Check if the error code is 5 (Access denied)
                             {
                                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Access Denied Exception.", false, null);
+                                DbConn.CloseConnection();
                                 return;
                             }
                         }
                         if (error != "")
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, error, false, null);
+                            DbConn.CloseConnection();
                             return;
                         }
                         di = new DirectoryInfo(SFTPFolderPath);
@@ -389,6 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Bank
                         if (encryptedFiles.Length == 0)
                         {
                             MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, "Encryption Fail.", false, null);
+                            DbConn.CloseConnection();
                             return;
                         }
 
