@@ -37,6 +37,17 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
         }
         #endregion
         #endregion
+        private static void CloseClient(ICommunicationObject client)
+        {
+            try
+            {
+                client.Close();
+            }
+            catch (Exception)
+            {
+                client.Abort();
+            }
+        }
         public override CrystalDecisions.CrystalReports.Engine.ReportDocument GenerateReport(BankExport.Controllers.StaticParams staticParams, GlobalParams gParams)
         {
             // Throws if the session has no EPayrollToken; the company code is replaced below by
@@ -54,6 +65,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             cReport.Load(HttpContext.Current.Server.MapPath("./Reports/Views/CRAllList.rpt"));
 
             DataSet ds = _bankBALClient.LoadAllExportListing(accessToken);
+            CloseClient(_bankBALClient);
+            CloseClient(_companyBAL);
             
             // set group condition field
             cReport.DataDefinition.Groups[0].ConditionField = (CrystalDecisions.CrystalReports.Engine.FieldDefinition)cReport.Database.Tables["dtBankCashCheqTT"].Fields[staticParams.ComboBox1];
