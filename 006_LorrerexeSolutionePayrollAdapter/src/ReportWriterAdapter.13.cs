@@ -647,22 +647,24 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         && (dr["GB2"].ToString().Trim() != "")
                         && (dr["GB3"].ToString().Trim() != "")
                         && (dr["GB4"].ToString().Trim() != ""))
-                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim()
-                                                         + "' and GB2='" + dr["GB2"].ToString().Trim()
-                                                          + "' and GB3='" + dr["GB3"].ToString().Trim()
-                                                           + "' and  GB4='" + dr["GB4"].ToString().Trim() + "'");
+                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''")
+                                                         + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''")
+                                                          + "' and GB3='" + dr["GB3"].ToString().Trim().Replace("'", "''")
+                                                           + "' and  GB4='" + dr["GB4"].ToString().Trim().Replace("'", "''") + "'");
                     else if ((dr["GB1"].ToString().Trim() != "")
                         && (dr["GB2"].ToString().Trim() != "")
                         && (dr["GB3"].ToString().Trim() != ""))
-                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim()
-                                                        + "' and GB2='" + dr["GB2"].ToString().Trim()
-                                                        + "' and GB3='" + dr["GB3"].ToString().Trim() + "'");
+                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''")
+                                                        + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''")
+                                                        + "' and GB3='" + dr["GB3"].ToString().Trim().Replace("'", "''") + "' and GB4=''");
                     else if ((dr["GB1"].ToString().Trim() != "")
                         && (dr["GB2"].ToString().Trim() != ""))
-                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim()
-                                                         + "' and GB2='" + dr["GB2"].ToString().Trim() + "'");
+                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''")
+                                                         + "' and GB2='" + dr["GB2"].ToString().Trim().Replace("'", "''") + "' and GB3=''");
                     else if (dr["GB1"].ToString().Trim() != "")
-                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim() + "'");
+                        rowSearchExist = dtSubCount.Select("GB1='" + dr["GB1"].ToString().Trim().Replace("'", "''") + "' and GB2=''");
+                    else
+                        rowSearchExist = dtSubCount.Select("GB1=''");
 
 
                     if (rowSearchExist.Length == 0)
