@@ -708,7 +708,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 						foreach (string sItem in arrCycle) {
 							// Items are not trimmed after the split, so "W, B" adds " B" with its
 							// leading space.
-							if (!(sCycle.Contains(sItem))) sCycle = sCycle + "','" + sItem;
+							if (sItem != "" && Array.IndexOf(sCycle.Split(new string[] { "','" }, StringSplitOptions.None), sItem) < 0) sCycle = sCycle + "','" + sItem;
 						}
 					}
 				}
