@@ -87,7 +87,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
              item.ExportTo = "EXCEL";
              item.SortBy = ddlSortBy.SelectedValue;
 
-             // Only this handler sets SortBy. The PDF handler leaves it unset.
              item.Department = EMSGlobal.SetFromToQuery(ddlDepFrom,ddlDepTo);
              // DEP maps to DEPARTMENT_CODE and SEC to SECTION_CODE. Any other group value falls
              // back to DIVISION_CODE.
@@ -118,7 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
          protected void btnExportPDF_Click(object sender, EventArgs e)
          {
-             // Same criteria as the report button, but ExportTo is "PDF" and there is no sort.
+             // Same criteria as the report button, but ExportTo is "PDF".
              TimeCardItem item = new TimeCardItem();
              item.FromEmployee = ddlFromEmployee.SelectedValue.Trim();
              item.ToEmployee = ddlToEmployee.SelectedValue.Trim();
@@ -129,6 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
              item.FilterBy = ddlFilter.SelectedValue.Trim();
              item.ReportType = ddlReport.SelectedValue.Trim();
              item.ExportTo = "PDF";
+             item.SortBy = ddlSortBy.SelectedValue;
              item.Department = EMSGlobal.SetFromToQuery(ddlDepFrom,ddlDepTo);
 
              if (ddlGroup.SelectedValue.Trim().ToUpper() == "DEP")
