@@ -276,7 +276,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             dr["GB2"] = GB2;
                             dr["GB1DEC"] = GB1DEC;
                             dr["GB2DEC"] = GB2DEC;
-                            dr["ID"] = (status == "RESTDAY" && EPayrollSession.Country == "SINGAPORE") ? Convert.ToInt32(row["Sort"].ToString().Trim()) : itemPayroll2.Sort;
+                            dr["ID"] = (status == "RESTDAY" && EPayrollSession.Country == "SINGAPORE" && row["Sort"].ToString().Trim() != "") ? Convert.ToInt32(row["Sort"].ToString().Trim()) : itemPayroll2.Sort;
                             dr["PAYCODE_SORT"] = Paycode_Sort;
                             dr["TRANSTYPE"] = status;
                             dr["AMT_EE"] = amtEE;
@@ -829,6 +829,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     break;
 
                                 }
+                                if (drSearch1.Length == 0)
+                                {
+                                    dr = NewTable.NewRow();
+                                    dr["EMPCODE"] = emp_code;
+                                    dr["DEDUCTION"] = "Employee JKN";
+                                    dr["AMOUNT2"] = amtEE;
+                                    dr["GB1"] = gb1;
+                                    dr["GB2"] = gb2;
+                                    dr["GB1DEC"] = gb1dec;
+                                    dr["GB2DEC"] = gb2dec;
+                                    NewTable.Rows.Add(dr);
+                                }
                             }
 
                             if (paycode == "JMP")
@@ -841,6 +853,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     dr_dt3["AMOUNT2"] = amtEE;
                                     break;
                                 }
+                                if (drSearch2.Length == 0)
+                                {
+                                    dr = NewTable.NewRow();
+                                    dr["EMPCODE"] = emp_code;
+                                    dr["DEDUCTION"] = "Employee JP";
+                                    dr["AMOUNT2"] = amtEE;
+                                    dr["GB1"] = gb1;
+                                    dr["GB2"] = gb2;
+                                    dr["GB1DEC"] = gb1dec;
+                                    dr["GB2DEC"] = gb2dec;
+                                    NewTable.Rows.Add(dr);
+                                }
                             }
 
                         }
@@ -851,6 +875,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         if (amtEE != Decimal.Zero)
                         {
+                            int found = 0;
                             DataRow[] dr_dt3s = NewTable.Select("EMPCODE='" + emp_code + "' and GB1='" + row["GB1"].ToString() + "' and GB2='" + row["GB2"].ToString() + "'");
 
                             foreach (DataRow dr_dt3 in dr_dt3s)
@@ -859,8 +884,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     dr_dt3["DEDUCTION"] = "Employee EPF";
                                     dr_dt3["AMOUNT2"] = amtEE;
+                                    found = 1;
                                     break;
                                 }
+                            }
+                            if (found == 0)
+                            {
+                                dr = NewTable.NewRow();
+                                dr["EMPCODE"] = emp_code;
+                                dr["DEDUCTION"] = "Employee EPF";
+                                dr["AMOUNT2"] = amtEE;
+                                dr["GB1"] = gb1;
+                                dr["GB2"] = gb2;
+                                dr["GB1DEC"] = gb1dec;
+                                dr["GB2DEC"] = gb2dec;
+                                NewTable.Rows.Add(dr);
                             }
                         }
                     }
@@ -870,6 +908,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         if (amtEE != Decimal.Zero)
                         {
+                            int found = 0;
                             DataRow[] dr_dt3s = NewTable.Select("EMPCODE='" + emp_code + "' and GB1='" + row["GB1"].ToString() + "' and GB2='" + row["GB2"].ToString() + "'");
 
                             foreach (DataRow dr_dt3 in dr_dt3s)
@@ -878,8 +917,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     dr_dt3["DEDUCTION"] = "Employee SOCSO";
                                     dr_dt3["AMOUNT2"] = amtEE;
+                                    found = 1;
                                     break;
                                 }
+                            }
+                            if (found == 0)
+                            {
+                                dr = NewTable.NewRow();
+                                dr["EMPCODE"] = emp_code;
+                                dr["DEDUCTION"] = "Employee SOCSO";
+                                dr["AMOUNT2"] = amtEE;
+                                dr["GB1"] = gb1;
+                                dr["GB2"] = gb2;
+                                dr["GB1DEC"] = gb1dec;
+                                dr["GB2DEC"] = gb2dec;
+                                NewTable.Rows.Add(dr);
                             }
                         }
                     }
