@@ -29,6 +29,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         public bool OpenTrxTableByGB2(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName, string sTotalTableName, string sADTableName, string sCampanyTotalTable, string sADTotalTable)
         {
             string sql = "";
+            if (!IsPlainName(itemPayroll.GB1) || !IsPlainName(itemPayroll.GB2)) return false;
             sHideWage = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
             WQuery = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).WQUERY;
 
