@@ -201,6 +201,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             if (itemPayroll.GB1.Trim() == "COSTCENTER")
                 itemPayroll.GB1 = "COST_CENTRE";
+            if (!IsPlainName(itemPayroll.GB1)) return false;
             String sQuery = Query1(itemPayroll);
 
             if (((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "" && ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SCompanyCode != "ALL")
