@@ -12,8 +12,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 		/// <summary>
 		/// Builds the period's employee rows into sTableName, narrowed by employee range, company
 		/// and the session's access clauses, then adds hire, termination, bank and grouping text to
-		/// each row. Returns true even when the main query fails; a failure is reported only
-		/// through ErrMsg.
+		/// each row. Returns false when the main query fails, with the reason in ErrMsg.
 		/// </summary>
 		public bool OpenEmployeeTableByFilter(ref DbConnect DbConn ,bool bWithTrans,PayrollProfileItem itemPayroll,string sTableName)
 		{
@@ -83,7 +82,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             bool bOpen = DbConn.OpenTable(SQL ,bWithTrans,sTableName);
 			if (bOpen == false)
+			{
 				ErrMsg = DbConn.ErrMsg;
+				return false;
+			}
 
             string sTable1 = "";
             string sTable2 = "";
