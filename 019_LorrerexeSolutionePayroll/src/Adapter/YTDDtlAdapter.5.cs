@@ -329,7 +329,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         // INSERT EARNING
                         drwTemp = dtbTemp.NewRow();
-                        drwTemp["EMPCODE"] = itemPayroll.EmpNo;
+                        drwTemp["EMPCODE"] = drwTemp2["EMP_CODE"].ToString().Trim();
                         drwTemp["EARNING"] = "CPF Ordinary Wages";
                         drwTemp["AMOUNT1"] = decimal.Parse(drwTemp2["CPFOWWAGE"].ToString().Trim());
                         drwTemp["GB1"] = drwTemp2["GB1"].ToString().Trim();
@@ -342,7 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         // INSERT EARNING
                         drwTemp = dtbTemp.NewRow();
-                        drwTemp["EMPCODE"] = itemPayroll.EmpNo;
+                        drwTemp["EMPCODE"] = drwTemp2["EMP_CODE"].ToString().Trim();
                         drwTemp["EARNING"] = "CPF Additional Wages";
                         drwTemp["AMOUNT1"] = decimal.Parse(drwTemp2["CPFAWWAGE"].ToString().Trim());
                         drwTemp["GB1"] = drwTemp2["GB1"].ToString().Trim();
@@ -355,7 +355,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         // INSERT EARNING
                         drwTemp = dtbTemp.NewRow();
-                        drwTemp["EMPCODE"] = itemPayroll.EmpNo;
+                        drwTemp["EMPCODE"] = drwTemp2["EMP_CODE"].ToString().Trim();
                         drwTemp["EARNING"] = "Additional Earned Wages";
                         drwTemp["AMOUNT1"] = decimal.Parse(drwTemp2["ACTUAL_AW_PAID"].ToString().Trim());
                         drwTemp["GB1"] = drwTemp2["GB1"].ToString().Trim();
@@ -460,6 +460,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             if (decEE != 0)
                             {
                                 DataRow[] drrTemp2 = dtbTotal.Select("EMPCODE='" + strEmpCode + "' and GB1='" + drwTemp2["GB1"].ToString() + "' and GB2='" + drwTemp2["GB2"].ToString() + "'");
+                                int int_Match = 0;
 
                                 foreach (DataRow dr2 in drrTemp2)
                                 {
@@ -467,8 +468,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     {
                                         dr2["DEDUCTION"] = "Employee CPF";
                                         dr2["AMOUNT2"] = decEE;
+                                        int_Match = 1;
                                         break;
                                     }
+                                }
+                                if (int_Match == 0)
+                                {
+                                    drwTemp = dtbTotal.NewRow();
+                                    drwTemp["EMPCODE"] = strEmpCode;
+                                    drwTemp["DEDUCTION"] = "Employee CPF";
+                                    drwTemp["AMOUNT2"] = decEE;
+                                    drwTemp["GB1"] = strGB1;
+                                    drwTemp["GB2"] = strGB2;
+                                    dtbTotal.Rows.Add(drwTemp);
                                 }
                             }
                         }
@@ -1106,6 +1118,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 else if (strTransType == "WAGES" && strPaycode == "NETT_WAGE")
                 {
                     drwTemp["NettWages"] = (drwTemp["NettWages"].ToString().Trim() == "") ? 0 : decimal.Parse(drwTemp["NettWages"].ToString().Trim()) + decEE;
+                    if (decEE < 0)
+                        drwTemp["NegativeWage"] = (drwTemp["NegativeWage"].ToString().Trim() == "") ? 0 : decimal.Parse(drwTemp["NegativeWage"].ToString().Trim()) + decEE;
                 }
                 // CPF WAGES
                 else if (strTransType == "WAGES" && strPaycode == "CPF_WAGE")
