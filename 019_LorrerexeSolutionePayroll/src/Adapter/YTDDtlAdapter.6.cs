@@ -23,14 +23,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         {
             string sSQL = "select PAY_TYPE from EMPLOYEE where EMP_NO='" + EscapeSql(sEmpNo) + "'";
             bool bResult = DbConn.OpenTable(sSQL, bWithTrans, "EMPPAYTYPE");
-            if (!bResult) ErrMsg = DbConn.ErrMsg;
+            if (!bResult)
+            {
+                ErrMsg = DbConn.ErrMsg;
+                return string.Empty;
+            }
 
-            // Reads the first row, so an employee number with no EMPLOYEE row makes this throw.
+            // An employee number with no EMPLOYEE row gives an empty pay type.
+            if (DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows.Count == 0)
+                return string.Empty;
             DataRow row = DbConn.dbDataSet.Tables["EMPPAYTYPE"].Rows[0];
 
             string sPayType = row["PAY_TYPE"].ToString();
-            // Only the first character of PAY_TYPE is returned. An empty value makes Substring
-            // throw.
+            // Only the first character of PAY_TYPE is returned; an empty value gives "".
+            if (sPayType.Length == 0)
+                return string.Empty;
             return sPayType.Substring(0, 1);
         }
 
