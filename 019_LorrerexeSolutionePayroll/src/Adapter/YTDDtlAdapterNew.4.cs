@@ -678,6 +678,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     dr["AMOUNT2"] = dAmt_EETemp;
                                     break;
                                 }
+                                if (JKNrow.Length == 0)
+                                {
+                                    drNew = oQTable.NewRow();
+                                    drNew["EMPCODE"] = sEmpCode;
+                                    drNew["DEDUCTION"] = "Employee JKN";
+                                    drNew["AMOUNT2"] = dAmt_EETemp;
+                                    drNew["GB1"] = drNew1["GB1"].ToString().Trim();
+                                    oQTable.Rows.Add(drNew);
+                                }
                             }
 
                             if (sPaycodeTemp == "JMP")
@@ -689,6 +698,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                     dr["AMOUNT2"] = dAmt_EETemp;
                                     break;
                                 }
+                                if (myRows.Length == 0)
+                                {
+                                    drNew = oQTable.NewRow();
+                                    drNew["EMPCODE"] = sEmpCode;
+                                    drNew["DEDUCTION"] = "Employee JP";
+                                    drNew["AMOUNT2"] = dAmt_EETemp;
+                                    drNew["GB1"] = drNew1["GB1"].ToString().Trim();
+                                    oQTable.Rows.Add(drNew);
+                                }
                             }
                         }
                     }
@@ -698,19 +716,31 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dAmt_EETemp != 0)
                         {
                             DataRow[] drNew1arr = oQTable.Select("EMPCODE='" + sEmpCode + "'");
+                            int found = 0;
                             foreach (DataRow dr in drNew1arr)
                             {
                                 if (dr["DEDUCTION"].ToString().Trim() == "")
                                 {
                                     dr["DEDUCTION"] = "Employee EPF";
                                     dr["AMOUNT2"] = dAmt_EETemp;
+                                    found = 1;
                                     break;
                                 }
                                 else if (dr["DEDUCTION"].ToString().Trim() == "Employee EPF")
                                 {
                                     dr["AMOUNT2"] = decimal.Parse(dr["AMOUNT2"].ToString().Trim()) + dAmt_EETemp;
+                                    found = 1;
                                     break;
                                 }
+                            }
+                            if (found == 0)
+                            {
+                                drNew = oQTable.NewRow();
+                                drNew["EMPCODE"] = sEmpCode;
+                                drNew["DEDUCTION"] = "Employee EPF";
+                                drNew["AMOUNT2"] = dAmt_EETemp;
+                                drNew["GB1"] = drNew1["GB1"].ToString().Trim();
+                                oQTable.Rows.Add(drNew);
                             }
                         }
                     }
@@ -720,19 +750,31 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         if (dAmt_EETemp != 0)
                         {
                             DataRow[] drNew1arr = oQTable.Select("EMPCODE='" + sEmpCode + "'");
+                            int found = 0;
                             foreach (DataRow dr in drNew1arr)
                             {
                                 if (dr["DEDUCTION"].ToString().Trim() == "")
                                 {
                                     dr["DEDUCTION"] = "Employee SOCSO";
                                     dr["AMOUNT2"] = dAmt_EETemp;
+                                    found = 1;
                                     break;
                                 }
                                 else if (dr["DEDUCTION"].ToString().Trim() == "Employee SOCSO")
                                 {
                                     dr["AMOUNT2"] = decimal.Parse(dr["AMOUNT2"].ToString().Trim()) + dAmt_EETemp;
+                                    found = 1;
                                     break;
                                 }
+                            }
+                            if (found == 0)
+                            {
+                                drNew = oQTable.NewRow();
+                                drNew["EMPCODE"] = sEmpCode;
+                                drNew["DEDUCTION"] = "Employee SOCSO";
+                                drNew["AMOUNT2"] = dAmt_EETemp;
+                                drNew["GB1"] = drNew1["GB1"].ToString().Trim();
+                                oQTable.Rows.Add(drNew);
                             }
                         }
                     }
