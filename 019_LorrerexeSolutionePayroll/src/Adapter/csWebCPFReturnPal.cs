@@ -738,10 +738,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         FundAct = FundAct.Substring(1, FundAct.Length - 1);
                     }
-                }
-                else if (FundAct.Substring(FundAct.Length - 1, 1) == "-" && (FundAct.Substring(0, 1) == "A" || FundAct.Substring(0, 1) == "B"))
-                {
-                    FundAct = FundAct.Substring(0, FundAct.Length - 1) + "Z";
+                    else if (FundAct.Substring(FundAct.Length - 1, 1) == "-" && (FundAct.Substring(0, 1) == "A" || FundAct.Substring(0, 1) == "B"))
+                    {
+                        FundAct = FundAct.Substring(0, FundAct.Length - 1) + "Z";
+                    }
                 }
             }
             else
