@@ -139,6 +139,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
         }
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new Query();
+            query.UQuery = eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             BindDropdownlistAcc();
             PeriodDataBind();
         }
