@@ -885,7 +885,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
                                 pdf.PageSize = new FlexCel.Core.TPaperDimensions(size);
 
-                                pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
+                                pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9", System.Globalization.CultureInfo.InvariantCulture));
 
                                 pdf.ExportSheet();
 
@@ -945,12 +945,17 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             mycookie.Expires = DateTime.Now.AddYears(1);
             Response.AppendCookie(mycookie);
 
-            if (ddlFormat.SelectedValue.ToString().Trim() != "L2")
-                ExportReport(ReportFormat.PDF);
-            else
-                MsgBoxPayroll(this.Page, MessageIcon.Warning, "Report Format Landscape2 only available in Excel.", false);
-
-            CloseDB();
+            try
+            {
+                if (ddlFormat.SelectedValue.ToString().Trim() != "L2")
+                    ExportReport(ReportFormat.PDF);
+                else
+                    MsgBoxPayroll(this.Page, MessageIcon.Warning, "Report Format Landscape2 only available in Excel.", false);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnGenerateExcel_Click(object sender, EventArgs e)
@@ -973,8 +978,14 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             mycookie.Expires = DateTime.Now.AddYears(1);
             Response.AppendCookie(mycookie);
-            ExportReport(ReportFormat.Excel);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void GetTotalHasing()
