@@ -248,8 +248,14 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             mycookie.Expires = DateTime.Now.AddYears(1);
             Response.AppendCookie(mycookie);
             
-            ExportReport(ReportFormat.PDF);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.PDF);
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
 
         protected void btnGenerateExcel_Click(object sender, EventArgs e)
@@ -276,8 +282,14 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             mycookie.Expires = DateTime.Now.AddYears(1);
             Response.AppendCookie(mycookie);
             
-            ExportReport(ReportFormat.Excel);
-            CloseDB();
+            try
+            {
+                ExportReport(ReportFormat.Excel);
+            }
+            finally
+            {
+                CloseDB();
+            }
 
         }
 
@@ -317,6 +329,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnCloseSelection_Click(object sender, EventArgs e)
         {
+            query = new Query();
+            query.UQuery = ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             PageLoadFunction();
         }
 
@@ -767,7 +782,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                                     pdf.Workbook = Excel;
                                     pdf.BeginExport(mem);
                                     pdf.PageSize = new FlexCelCore.TPaperDimensions(iPS);
-                                    pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
+                                    pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9", System.Globalization.CultureInfo.InvariantCulture));
                                     pdf.ExportSheet();
                                     pdf.EndExport();                                    
 
