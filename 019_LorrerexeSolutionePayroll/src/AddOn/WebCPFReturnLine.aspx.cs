@@ -52,7 +52,6 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             Session["period_selection"] = null;
 
             EPayrollToken objEPToken = Session["EPayrollToken"] as EPayrollToken;
-            WebNumChestFactor.Value = 1;
             btnOpenSelection.Visible = false;
             // The selection button and dialog are shown only when the configured company matches
             // this exact literal. With company code ALL the dialog gets an empty trigger id, which
@@ -76,6 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
             if (!IsPostBack)
             {
+                WebNumChestFactor.Value = 1;
                 query = new Query();
                 query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
                 query.XQuery = EPayrollSession.XQuery;
@@ -285,6 +285,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             BindDropdownlistAcc();
             PeriodDataBind();
         }
