@@ -105,12 +105,11 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
                     }
                 }
             }
+            query = new Lorrerex.eSolution.ePayroll.BO.Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             if (!IsPostBack)
             {
-                query = new Lorrerex.eSolution.ePayroll.BO.Query();
-                query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
-                query.XQuery = EPayrollSession.XQuery;
-
 
                 BindDropdownlistAcc();
                 PeriodDataBind();
