@@ -102,8 +102,8 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
             }
 
 
-            // The query object is filled only on first load. On postbacks it stays null, so
-            // BindDropdownlistAcc runs with a null query when reached from btnOpenSelection_Click.
+            // The query object is filled here on first load; btnOpenSelection_Click fills it again
+            // before it rebinds.
             if (!IsPostBack)
             {
                 query = new Lorrerex.eSolution.ePayroll.BO.Query();
@@ -288,6 +288,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new Lorrerex.eSolution.ePayroll.BO.Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             PageLoad();
         }
 
