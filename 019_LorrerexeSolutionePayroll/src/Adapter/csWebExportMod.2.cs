@@ -76,7 +76,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 strTbl = dr["TempTable"].ToString().TrimEnd();
                 strFilename = SqlText(dr["IMPFILENAME"].ToString().TrimEnd());
                 DataTable dtCheckLoop = new DataTable();
-                dtCheckLoop = csReportFlex.FillDataSetForReport(dbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + SqlText(tempid) + "' ", "TBLCHECK");
+                dtCheckLoop = csReportFlex.FillDataSetForReport(dbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + SqlText(tempid) + "' Order by COLUMNSEQ ", "TBLCHECK");
                 CFC = dtCheckLoop.Rows.Count;
                 DataTable dtLooFileData = new DataTable();
                 dtLooFileData = csReportFlex.FillDataSetForReport(dbToken, "Select top 1 * from " + strTbl + " ", "TBLCHECKCOLFILE");
@@ -363,7 +363,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     strTbl = dr["TempTable"].ToString().TrimEnd();
                     strFilename = SqlText(dr["IMPFILENAME"].ToString().TrimEnd());
                     DataTable dtCheckLoop = new DataTable();
-                    dtCheckLoop = csReportFlex.FillDataSetForReport(dbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + SqlText(tempid) + "' ", "TBLCHECK");
+                    dtCheckLoop = csReportFlex.FillDataSetForReport(dbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + SqlText(tempid) + "' Order by COLUMNSEQ ", "TBLCHECK");
                     CFC = dtCheckLoop.Rows.Count;
                     DataTable dtLooFileData = new DataTable();
                     dtLooFileData = csReportFlex.FillDataSetForReport(dbToken, "Select top 1 * from " + strTbl + " ", "TBLCHECKCOLFILE2");
