@@ -125,7 +125,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                 ///Validate If Excel Column Count Match With XlSeqColumn
                 System.Data.DataTable vTableCheckCol = new System.Data.DataTable();
-                vTableCheckCol = csReportFlex.FillDataSetForReport(vDbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + strTempIdSql + "' ", "TBLCHECK");
+                vTableCheckCol = csReportFlex.FillDataSetForReport(vDbToken, "Select cast(COLUMNSEQ as varchar(10)) as ColSeq, *  from IMPORTTRXDT Where TEMPID='" + strTempIdSql + "' Order by COLUMNSEQ ", "TBLCHECK");
 
                 int intColCountTpl = vTableCheckCol.Rows.Count;
 
