@@ -326,6 +326,9 @@ namespace Lorrerex.eSolution.ePayroll.AddOn
 
         protected void btnOpenSelection_Click(object sender, EventArgs e)
         {
+            query = new Lorrerex.eSolution.ePayroll.BO.Query();
+            query.UQuery = Lorrerex.eSolution.ePayroll.Adapters.EMSGlobal.UserQuery();
+            query.XQuery = EPayrollSession.XQuery;
             BindDropdownlistAcc();
             PeriodDataBind();
         }
