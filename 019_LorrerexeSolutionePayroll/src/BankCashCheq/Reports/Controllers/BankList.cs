@@ -74,6 +74,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             DataSet objdtBank = _globalParams.PrnType == "TT" ?
                 EPayrollSession.Country == "MALAYSIA" ? _bankBALClient.LoadAllTtWithBeneficiaryInfo(accessToken) : _bankBALClient.LoadAllTt(accessToken) :
                 EPayrollSession.Country == "MALAYSIA" ? _bankBALClient.LoadAllBankExportWithBeneficiaryInfo(accessToken) : _bankBALClient.LoadAllBankExport(accessToken);
+            _bankBALClient.Close();
+            _companyBAL.Close();
 
             // Formula text is emitted as a single-quoted Crystal string literal. Doubling each
             // embedded quote keeps a value such as O'Neil from ending the literal early.
