@@ -52,6 +52,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             rpt.Load(System.Web.HttpContext.Current.Server.MapPath("./Reports/Views/CRCashList.rpt"));
 
             DataSet ds = EPayrollSession.Country == "MALAYSIA" ? _bankBALClient.LoadAllCashWithBeneficiaryInfo(accessToken) : _bankBALClient.LoadAllCash(accessToken);
+            _bankBALClient.Close();
+            _companyBAL.Close();
             // SortBy is spliced into a DataView sort expression. It must be an existing column
             // name, or setting Sort throws.
             ds.Tables[0].DefaultView.Sort = globalParams.SortBy + " asc";
