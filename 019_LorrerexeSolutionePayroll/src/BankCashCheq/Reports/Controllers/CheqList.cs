@@ -48,6 +48,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             rpt.Load(System.Web.HttpContext.Current.Server.MapPath("./Reports/Views/CRCheqList.rpt"));
 
             DataSet ds = EPayrollSession.Country == "MALAYSIA" ? _bankBALClient.LoadAllChequeWithBeneficiaryInfo(accessToken) : _bankBALClient.LoadAllCheque(accessToken);
+            _bankBALClient.Close();
+            _companyBAL.Close();
 
             // These signature suppressions are repeated unchanged below. Setting EnableSuppress to
             // true twice has the same effect as setting it once.
