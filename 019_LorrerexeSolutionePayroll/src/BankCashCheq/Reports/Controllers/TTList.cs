@@ -44,6 +44,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             ReportDocument rpt = new ReportDocument();
             rpt.Load(System.Web.HttpContext.Current.Server.MapPath("./Reports/Views/CRTTList.rpt"));
             DataSet ds = EPayrollSession.Country == "MALAYSIA" ? _bankBALClient.LoadAllTtWithBeneficiaryInfo(accessToken) : _bankBALClient.LoadAllTt(accessToken);
+            _bankBALClient.Close();
+            _companyBAL.Close();
 
             if (globalParams.HideSignature == "true")
             {
