@@ -812,6 +812,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
             {
                 Code = companyCode
             }, accessToken);
+            companyBal.Close();
 
             switch (_prnType)
             {
@@ -820,6 +821,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                     dataSet = (EPayrollSession.Country == "MALAYSIA")
                         ? bankBal.LoadAllCashWithBeneficiaryInfo(accessToken)
                         : bankBal.LoadAllCash(accessToken);
+                    bankBal.Close();
 
                     if (ClaimGiro == "1")
                     {
@@ -873,6 +875,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                     dataSet = (EPayrollSession.Country == "MALAYSIA")
                         ? bankBal.LoadAllTtWithBeneficiaryInfo(accessToken)
                         : bankBal.LoadAllTt(accessToken);
+                    bankBal.Close();
                     if (ClaimGiro == "1")
                     {
                         if (dataSet == null || dataSet.Tables[0] == null || dataSet.Tables[0].Rows.Count == 0)
@@ -924,6 +927,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                     dataSet = (EPayrollSession.Country == "MALAYSIA")
                         ? bankBal.LoadAllBankExportWithBeneficiaryInfo(accessToken)
                         : bankBal.LoadAllBankExport(accessToken);
+                    bankBal.Close();
                     if (ClaimGiro == "1")
                     {
                         if (dataSet == null || dataSet.Tables[0] == null || dataSet.Tables[0].Rows.Count == 0)
@@ -978,6 +982,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                         dataSet = (EPayrollSession.Country == "MALAYSIA")
                             ? bankBal.LoadAllChequeWithBeneficiaryInfo(accessToken)
                             : bankBal.LoadAllCheque(accessToken);
+                        bankBal.Close();
                         if (ClaimGiro == "1")
                         {
                             if (dataSet == null || dataSet.Tables[0] == null || dataSet.Tables[0].Rows.Count == 0)
@@ -1086,6 +1091,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq
                         dataSet = bankBal.LoadAllHoldListing(accessToken);
                     else
                         dataSet = bankBal.LoadAllExportListing(accessToken);
+                    bankBal.Close();
 
                     if (ClaimGiro == "1")
                     {
