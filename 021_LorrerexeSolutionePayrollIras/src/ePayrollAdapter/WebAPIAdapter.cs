@@ -381,8 +381,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.ePayrollAdapter
                 //start time
                 request.TriggerOn = DateTime.Now;
 
-                //write post http content
-                if (request.Method == "POST")
+                //write post http content, and a put or patch one when content is set
+                if (request.Method == "POST" || ((request.Method == "PUT" || request.Method == "PATCH") && request.Content != null))
                 {
                     string content = ToJson(request.Content);
                     // ContentLength is counted as UTF-8 bytes, which matches the StreamWriter's
