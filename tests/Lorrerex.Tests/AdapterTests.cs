@@ -1145,5 +1145,348 @@ namespace Lorrerex.Tests
             Assert.Equal(100m, staff[1].NettAmt);
             Assert.Equal(38.46m, staff[2].NettAmt);
         }
+
+        // ReportWriterAdapter (006, ReportWriterAdapter.13.cs SubCount): without the mend the GB1+GB2-only row is counted
+        // into the D1/S1/U1/T1 entry (one row, count 2) and the row with an apostrophe in GB1 is dropped from the counts.
+        [Fact]
+        public void ReportGroupCountsKeepShallowGroupsAndApostrophesApart()
+        {
+            var dt = new DataTable("EMPTRAX");
+            foreach (string c in new[] { "GB1", "GB2", "GB3", "GB4" }) dt.Columns.Add(c);
+            dt.Rows.Add("D1", "S1", "U1", "T1");
+            dt.Rows.Add("D1", "S1", "", "");
+            dt.Rows.Add("O'NEIL", "S1", "", "");
+            var db = new DbConnect();
+            typeof(ReportWriterAdapter).GetMethod("SubCount", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new ReportWriterAdapter(), new object[] { db, dt });
+            DataTable counts = db.dbDataSet.Tables["dtSubCount"];
+            Assert.Equal(3, counts.Rows.Count);
+            Assert.All(counts.Rows.Cast<DataRow>(), r => Assert.Equal(1, (int)r["Count"]));
+        }
+
+        // ReportWriterAdapter (006, ReportWriterAdapter.2.cs GetCycleIn): without the mend the report column's cycle M is
+        // left out of the in-list because its text appears inside the default cycle M2.
+        [Fact]
+        public void ReportCycleListKeepsACycleThatIsPartOfAnother()
+        {
+            var columns = new DataTable();
+            columns.Columns.Add("Cycle");
+            columns.Rows.Add("M");
+            string cycles = (string)typeof(ReportWriterAdapter).GetMethod("GetCycleIn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new ReportWriterAdapter(), new object[] { columns, "M2" });
+            Assert.Equal("M2','M", cycles);
+        }
+
+        // The YTD report grouped by one field, Singapore (YTDDtlAdapterNew.OpenTrxTableByGB1). Without the mend
+        // a rest-day pay whose type has no PPARA_RD row (Sort null) throws FormatException and the report fails.
+        [Fact]
+        public void YtdByGroupListsARestDayPayWhoseTypeHasNoRestDaySetting()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'YTDRD1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'YTDRD1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'YTDRD1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('YTDRD1', 'Rest Day One')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, NEW_SALARY) VALUES ('YTDRD1', '209901', 'RDD9', 2000)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('209901', 'M', 'YTDRD1', 'BASIC', 'WAGES', 2000, 0), " +
+                "('209901', 'M', 'YTDRD1', 'RDNOSET9', 'RESTDAY', 150, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.Country = "SINGAPORE";
+            EPayrollSessionWith(token);
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "209901", Period2 = "209901", CurrentPeriod = "209901", Cycle = "M", GB1 = "DEPARTMENT", GB2 = "",
+                    EmpNoFrom = "YTDRD1", EmpNoTo = "YTDRD1", EmployeeIn = "'YTDRD1'", isNonPayrollItem = "1" };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.YTDDtlAdapterNew();
+                Assert.True(adapter.OpenTrxTableByGB1(ref conn, false, item, "TRXTABLE", "SUMTABLE", "ADTABLE", "COMTOTAL", "ADTOTAL"), adapter.ErrMsg);
+                DataRow row = Assert.Single(conn.dbDataSet.Tables["TRXTABLE"].Select("AMOUNT1 = 150"));
+                Assert.Equal(150m, Convert.ToDecimal(row["AMOUNT1"]));
+            }
+            finally { HttpContext.Current = null; conn.CloseConnection(); TestDatabase.Run(cleanup); }
+        }
+
+        // The CPF PAL files (019 csWebCPFReturnPal, csWebCPFReturnPalVol, GetCPFACT): an empty fund account with the exclude
+        // flag gives an empty account. Without the mends it threw ArgumentOutOfRangeException.
+        [Fact]
+        public void CpfPalFundAccountMayBeEmpty()
+        {
+            Func<Type, object, string, bool, string> cpfAct = (type, adp, act, excludeS) => (string)type
+                .GetMethod("GetCPFACT", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(adp, new object[] { act, excludeS });
+            var pal = typeof(Lorrerex.eSolution.ePayroll.Adapter.csWebCPFReturnPal);
+            var palVol = typeof(Lorrerex.eSolution.ePayroll.Adapter.csWebCPFReturnPalVol);
+            Assert.Equal("", cpfAct(pal, Activator.CreateInstance(pal), "", true));
+            Assert.Equal("", cpfAct(palVol, Activator.CreateInstance(palVol), "", true));
+        }
+
+        // The time card report (019 TimeCardWeb.cs, csWebRptTimeCard.LoadTimeCard_Thet). Without the mend the summary query
+        // has no department filter, so the employee of the department left out is listed too.
+        [Fact]
+        public void TimeCardSummaryListsOnlyTheChosenDepartments()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM TIMECARD WHERE EMP_NO IN ('TCDEP1', 'TCDEP2')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('TCDEP1', 'TCDEP2')",
+            };
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                TestDatabase.Run(cleanup);
+                TestDatabase.Run(
+                    "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, DEPARTMENT_CODE, HIRED_DATE) VALUES ('TCDEP1', 'Card One', 'DEMO', 'TCDA', '2020-01-01'), ('TCDEP2', 'Card Two', 'DEMO', 'TCDB', '2020-01-01')",
+                    "INSERT INTO TIMECARD (RUNSEQ, EMP_NO, TRANS_DATE, TOT_HR, T10_HR, Period) VALUES (1, 'TCDEP1', '2091-01-05', 8, 8, '209101'), (2, 'TCDEP2', '2091-01-05', 8, 8, '209101')");
+                var item = new Lorrerex.eSolution.ePayroll.Adapter.TimeCardItem
+                {
+                    FromEmployee = "TCDEP1", ToEmployee = "TCDEP2", FromDate = new DateTime(2091, 1, 1), ToDate = new DateTime(2091, 1, 31),
+                    Department = "'TCDA'", GroupBy = "DEP", Code = "DEPARTMENT_CODE", ReportType = "SUMMARY", SortBy = "EMPLOYEENO",
+                };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.csWebRptTimeCard();
+                Assert.True(adapter.LoadTimeCard_Thet(ref db, item), adapter.ErrMsg);
+                DataTable rows = db.dbDataSet.Tables["TBLRPTTIMECARD"];
+                Assert.Equal(new[] { "TCDEP1" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<DataRow>(rows.Rows), r => r["EMPLOYEENO"].ToString().Trim())));
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        // The new year's income tax table (019 UtilityPayRoll.InitializeIncomeTax, the Indonesian new-year step). Without
+        // the mend it deletes every company's INCOMETB rows of the year but copies back only the Indonesian ones, so a
+        // Singapore company's row of that year is lost.
+        [Fact]
+        public void IndonesianIncomeTaxNewYearKeepsOtherCountriesRows()
+        {
+            string[] cleanup =
+            {
+                "DELETE FROM INCOMETB WHERE COMPANY_CODE = 'ITSGCO'", "DELETE FROM COMPANIES_COUNTRIES WHERE CompanyCode = 'ITSGCO'",
+            };
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                TestDatabase.Run(cleanup);
+                TestDatabase.Run(
+                    "INSERT INTO COMPANIES_COUNTRIES (CompanyCode, Country) VALUES ('ITSGCO', 'SINGAPORE')",
+                    "INSERT INTO INCOMETB (COMPANY_CODE, [YEAR], FORWHAT, FM_AMOUNT, TO_AMOUNT, _PERCENT) VALUES ('ITSGCO', '2091', 'TAX', 0, 1000, 5)");
+                int rows = 0;
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.UtilityPayRoll();
+                Assert.True(adapter.InitializeIncomeTax(ref db, 2091, ref rows), adapter.ErrMsg);
+                Assert.Equal(1, Read("SELECT ID FROM INCOMETB WHERE COMPANY_CODE = 'ITSGCO' AND [YEAR] = '2091'").Rows.Count);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        // The 019 report adapters (csReportFlex.GetDataConnToken) connect as the site's web.config says (SQL, its server and
+        // login): those settings stand in for it while run runs, with a login of period 202601 and company DEMO.
+        private static T ReportFlexSession<T>(Func<DbConnect, T> run)
+        {
+            PayrollSessionWith(NewPayrollToken());
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            object clientConfig = Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true);
+            configSystem.SetValue(null, clientConfig);
+            var conn = new DbConnect();
+            try
+            {
+                var config = (System.Configuration.Configuration)clientConfig.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(clientConfig);
+                var settings = ((System.Configuration.AppSettingsSection)config.GetSection("appSettings")).Settings;
+                settings.Add("ConnectionType", "SQL"); settings.Add("SqlServer", Token.Server); settings.Add("SqlUser", Token.User); settings.Add("SqlPassword", Token.Id); settings.Add("DefaultCompany", "DEMO");
+                settings.Add("PromptDebugInfo", "F"); settings.Add("DebugFilePath", "");
+                var login = (Lorrerex.WebUtil.LoginToken)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+                login.Period = "202601";
+                HttpContext.Current.Session["LoginToken"] = login;
+                HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "DEMO", Country = "SINGAPORE", SUserId = "ADMIN", SIsWageHIde = "N", WQUERY = "", XQuery = "" };
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                return run(conn);
+            }
+            finally { configSystem.SetValue(null, webConfig); HttpContext.Current = null; conn.CloseConnection(); }
+        }
+
+        // The labour survey (019 csWebRptLabourSurvey.LoadData, the labour market survey of Report/WebRptLabourSurvey and of
+        // format 2's Part 4 counts): an employee of the test's own runs the survey for January 2026 as at 31/01/2026,
+        // the user's filter (uQuery) keeping him alone, his occupation mapped to column 3, his tenure to COL_VAL1.
+        private static DataTable LabourSurveyCounts(Dictionary<string, object> p, DateTime sick1, DateTime sick2)
+        {
+            return ReportFlexSession(conn => new Lorrerex.eSolution.ePayroll.Adapter.csWebRptLabourSurvey().LoadData(ref conn, new DateTime(2026, 1, 1), new DateTime(2026, 1, 31),
+                new DateTime(2026, 1, 31), sick1, sick2, " AND EMPLOYEE.EMP_NO = '" + p["EMP"] + "'", "").Tables["LMSTable"]);
+        }
+
+        private static void LabourSurveyEmployee(Dictionary<string, object> p, string hired)
+        {
+            TestDatabase.Run(p, "INSERT INTO CODE (CODE, [DESC], CATEGORY, ISACTIVE, APY_MSG) VALUES (@OCU, 'SURVEY OCCUPATION', 'OCU', 1, 'COL_VAL3'), (@TEN, 'SURVEY TENURE', 'TEN', 1, 'COL_VAL1')",
+                "INSERT INTO EMPLOYMT (EMP_NO, TENURE_SERV) VALUES (@EMP, @TEN)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, FUND_LEVY, OCCUPATION_CODE) VALUES (@EMP, 'SURVEY TAN', '" + hired + "', 'DEMO', 'CLASS1', @OCU)");
+        }
+
+        private static readonly string[] LabourSurveyCleanup = { "DELETE FROM LEAV_TRX WHERE EMPCODE = @EMP", "DELETE FROM EMPLOYMT WHERE EMP_NO = @EMP", "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP", "DELETE FROM CODE WHERE CODE IN (@OCU, @TEN) AND CATEGORY IN ('OCU', 'TEN')" };
+
+        // csWebRptLabourSurvey (Part 4.1): hired on 15/01/2026, in the report period and before the as-at date, still
+        // employed, he is in service on 31/01/2026 in column 3 as in columns 1 and 2. Without the mend Part4_1_Col3 is 0
+        // (column 3 asked for a hire on or before the period's first day).
+        [Fact]
+        public void LabourSurveyCountsAnEmployeeHiredInThePeriodInPartFourColumnThree()
+        {
+            string id = new Random().Next(10000, 99999).ToString();
+            var p = new Dictionary<string, object> { { "EMP", "LSA" + id }, { "OCU", "LSO" + id }, { "TEN", "LST" + id } };
+            TestDatabase.Run(p, LabourSurveyCleanup);
+            try
+            {
+                LabourSurveyEmployee(p, "2026-01-15");
+                DataTable counts = LabourSurveyCounts(p, new DateTime(2026, 1, 1), new DateTime(2026, 1, 31));
+                Assert.Equal(1, Convert.ToInt32(counts.Rows[0]["Part4_1_Col3"]));
+            }
+            finally { TestDatabase.Run(p, LabourSurveyCleanup); }
+        }
+
+        // csWebRptLabourSurvey (Part 4.4): his sick leave of 10/12/2025 falls in the sick-leave range chosen (December
+        // 2025), not in the report period (January 2026): he counts for column 3's sick leave. Without the mend
+        // Part4_4a1_Col3 and Part4_4b1_Col3 are 0 (column 3 took the report period's dates).
+        [Fact]
+        public void LabourSurveyCountsColumnThreeSickLeaveInTheSickLeaveRange()
+        {
+            string id = new Random().Next(10000, 99999).ToString();
+            var p = new Dictionary<string, object> { { "EMP", "LSB" + id }, { "OCU", "LSO" + id }, { "TEN", "LST" + id } };
+            TestDatabase.Run(p, LabourSurveyCleanup);
+            try
+            {
+                LabourSurveyEmployee(p, "2020-01-01");
+                TestDatabase.Run(p, "INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], [DAY]) VALUES (@EMP, 'SICK', '2025-12-10', 2)");
+                DataTable counts = LabourSurveyCounts(p, new DateTime(2025, 12, 1), new DateTime(2025, 12, 31));
+                Assert.Equal("1|2", Convert.ToInt32(counts.Rows[0]["Part4_4a1_Col3"]) + "|" + Convert.ToInt32(counts.Rows[0]["Part4_4b1_Col3"]));
+            }
+            finally { TestDatabase.Run(p, LabourSurveyCleanup); }
+        }
+
+        // The code list (019 csWebRptCodeFlex, Report/WebRptCodeFlex): the user ticks a group of the code list but none of
+        // its categories: there is nothing to list and the template runs without data. Without the mend LoadData throws
+        // (Substring of the empty category list) and the page shows no report.
+        [Fact]
+        public void CodeListWithAGroupTickedAndNoCategoryGivesNoData()
+        {
+            var tree = new System.Web.UI.WebControls.TreeView();
+            var group = new System.Web.UI.WebControls.TreeNode("G1", "G1") { Checked = true };
+            group.ChildNodes.Add(new System.Web.UI.WebControls.TreeNode("GENDER", "GENDER"));
+            tree.Nodes.Add(group);
+            Assert.Null(ReportFlexSession(conn => new Lorrerex.eSolution.ePayroll.Adapter.csWebRptCodeFlex().LoadData(ref conn, tree, false)));
+        }
+
+        // The YTD report (YTDDtlAdapterNew.OpenTrxTableByFilter, YTD payroll report without grouping). Without the mend
+        // of YTDDtlAdapterNew.2.cs the employee's only earning row (basic) already holds his loan when his EPF share comes,
+        // and the Employee EPF amount is silently dropped.
+        [Fact]
+        public void YtdPayrollReportKeepsTheEmployeeEpfWhenNoEarningRowIsFree()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'YE1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'YE1'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = 'YELOAN'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('YE1', 'Epf One')",
+                "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC], IS_FUND) VALUES ('YELOAN', '2024', 'Loan', 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'YE1', 'DEMO', 'YED', 'BASIC', 'WAGES', 3000, 0), " +
+                "('202403', 'E', 'YE1', 'DEMO', 'YED', 'YELOAN', 'ALLOW', -100, 0), ('202403', 'E', 'YE1', 'DEMO', 'YED', 'EPF_EMP', 'WAGES', 330, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "ALL";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Period2 = "202403", Cycle = "E", GB1 = "", GB2 = "", EmpNoFrom = "YE1", EmpNoTo = "YE1", EmployeeIn = "SELECT 'YE1'",
+                    DepFromTo = "", CstFromTo = "", isNonPayrollItem = "1" };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.YTDDtlAdapterNew();
+                Assert.True(adapter.OpenTrxTableByFilter(ref conn, false, item, "TRXTABLE", "SUMTABLE", "ADTABLE", "COMTOTAL", "ADTOTAL"), adapter.ErrMsg + conn.ErrMsg);
+                DataTable trx = conn.dbDataSet.Tables["TRXTABLE"];
+                conn.CloseConnection();
+                Assert.Equal(330m, (decimal)Assert.Single(trx.Select("EMPCODE = 'YE1' AND DEDUCTION = 'Employee EPF'"))["AMOUNT2"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // The YTD report (YTDDtlAdapterNew.OpenBankTrxTablebyGB1, YTD payroll report grouped by category). Without the
+        // mend of YTDDtlAdapterNew.7.cs an employee paid in cash in two months of the range is counted twice in his group.
+        [Fact]
+        public void YtdPaymentSummaryByGroupCountsAnEmployeeOnceOverSeveralMonths()
+        {
+            string[] cleanup = { "DELETE FROM BANKTRX WHERE EMP_NO IN ('YB1', 'YB2')", "DELETE FROM EMPSERV WHERE EMP_NO IN ('YB1', 'YB2')", "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('YB1', 'YB2')" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('YB1', 'Ytd Pay One'), ('YB2', 'Ytd Pay Two')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, CATEGORY) VALUES ('YB1', '202403', 'YBA'), ('YB1', '202404', 'YBA'), ('YB2', '202403', 'YBA'), ('YB2', '202404', 'YBA')",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('YB1', '202403', 'E', 'CASH', '', 500), " +
+                "('YB2', '202403', 'E', 'CASH', '', 300), ('YB1', '202404', 'E', 'CASH', '', 500), ('YB2', '202404', 'E', 'CASH', '', 300)");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "ALL";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Period2 = "202404", Cycle = "E", GB1 = "CATEGORY", GB2 = "", EmpNoFrom = "YB1", EmpNoTo = "YB2", EmployeeIn = "SELECT 'YB1' UNION SELECT 'YB2'", DepFromTo = "" };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.YTDDtlAdapterNew();
+                Assert.True(adapter.OpenBankTrxTablebyGB1(ref conn, false, item, "PAYTABLE"), adapter.ErrMsg + conn.ErrMsg);
+                DataTable pay = conn.dbDataSet.Tables["PAYTABLE"];
+                conn.CloseConnection();
+                DataRow cash = Assert.Single(pay.Select("GB1 LIKE 'YBA%' AND NAME = 'CASH'"));
+                Assert.Equal(1600m, (decimal)cash["AMOUNT"]);
+                Assert.Equal(2, (int)cash["COUNT"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // The YTD report (YTDDtlAdapterNew.OpenTrxTableByGB2, Indonesian YTD payroll report grouped by department and
+        // category). Without the mend of YTDDtlAdapterNew.6.cs the Employer JKN row keeps the raw department code and forms
+        // a group of its own, apart from the employee's other rows.
+        [Fact]
+        public void IndonesianYtdReportByTwoGroupsLabelsEmployerJknLikeTheOtherRows()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'YG1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'YG1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'YG1'",
+                "DELETE FROM [CODE] WHERE [CODE] IN ('YGD', 'YGC')", "IF OBJECT_ID('XTRX') IS NOT NULL DROP TABLE XTRX" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('YG1', 'Group One')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, CATEGORY, COMPANY) VALUES ('YG1', '202403', 'YGD', 'YGC', 'DEMO')",
+                "INSERT INTO [CODE] ([CODE], [DESC], CATEGORY) VALUES ('YGD', 'Dept G', 'DEP'), ('YGC', 'Cat G', 'CAT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'YG1', 'DEMO', 'YGD', 'BASIC', 'WAGES', 3000, 0), " +
+                "('202403', 'E', 'YG1', 'DEMO', 'YGD', 'JKN', 'WAGES', 30, 40)");
+            PayrollToken token = NewPayrollToken();
+            token.SCompanyCode = "ALL";
+            token.Country = "INDONESIA";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamTRX = "", SCompanyCode = "ALL" };
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Period2 = "202403", Cycle = "E", GB1 = "DEPARTMENT", GB2 = "CATEGORY",
+                    EmpNoFrom = "YG1", EmpNoTo = "YG1", EmployeeIn = "SELECT 'YG1'", DepFromTo = "", CstFromTo = "", Country = "INDONESIA", isNonPayrollItem = "1" };
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.YTDDtlAdapterNew();
+                Assert.True(adapter.OpenTrxTableByGB2(ref conn, false, item, "TRXTABLE", "SUMTABLE", "ADTABLE", "COMTOTAL", "ADTOTAL"), adapter.ErrMsg + conn.ErrMsg);
+                DataTable trx = conn.dbDataSet.Tables["TRXTABLE"];
+                conn.CloseConnection();
+                DataRow basic = Assert.Single(trx.Select("EMPCODE = 'YG1' AND EARNING = 'Basic Salary'"));
+                DataRow jkn = Assert.Single(trx.Select("EMPCODE = 'YG1' AND EARNING = 'Employer JKN'"));
+                Assert.Equal("YGD(Dept G)", basic["GB1"]);
+                Assert.Equal(basic["GB1"], jkn["GB1"]);
+                Assert.Equal(basic["GB2"], jkn["GB2"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
 }
 }

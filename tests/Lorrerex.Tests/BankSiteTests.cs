@@ -715,5 +715,33 @@ namespace Lorrerex.Tests
                 Run(cleanup);
             }
         }
+
+        // The bank file template (019 Bank/OutdskTemplate.aspx.cs gvOutdskDtl_RowUpdating): a detail row of the DBS template saved
+        // with a column start that is no number ("1O") is refused with the parse message, and the row stays in edit mode
+        // with what was typed. Without the mend no message shows (main) or the row leaves edit mode and the edit is lost
+        // (the first mend); nothing is written either way, so no rows need putting back.
+        [Fact]
+        public void TemplateDetailRowWithANonNumericColumnStaysInEditWithTheMessage()
+        {
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string page = site.Get("Bank/OutdskTemplate.aspx");
+                Assert.Contains("value=\"DBS\"", page);
+                string edit = site.PostBack("Bank/OutdskTemplate.aspx", page, new Dictionary<string, string>
+                {
+                    { "lbBankList", "DBS" }, { "__EVENTTARGET", "gvOutdskDtl" }, { "__EVENTARGUMENT", "Edit$0" },
+                });
+                Match update = Regex.Match(edit, "__doPostBack\\(&#39;(gvOutdskDtl\\$ctl\\d+\\$ctl\\d+)&#39;,&#39;&#39;\\)\">Update<");
+                Match colFrom = Regex.Match(edit, "name=\"(gvOutdskDtl\\$ctl\\d+\\$txtColFrom)\"");
+                Assert.True(update.Success && colFrom.Success, edit.Length > 3000 ? edit.Substring(0, 3000) : edit);
+                string saved = site.PostBack("Bank/OutdskTemplate.aspx", edit, new Dictionary<string, string>
+                {
+                    { "lbBankList", "DBS" }, { "__EVENTTARGET", update.Groups[1].Value }, { "__EVENTARGUMENT", "" }, { colFrom.Groups[1].Value, "1O" },
+                });
+                Assert.Contains("msgbox-text", saved);
+                Assert.Matches("name=\"" + Regex.Escape(colFrom.Groups[1].Value) + "\" type=\"text\" value=\"1O\"|value=\"1O\"[^>]*name=\"" + Regex.Escape(colFrom.Groups[1].Value) + "\"", saved);
+            }
+        }
     }
 }

@@ -474,5 +474,45 @@ namespace Lorrerex.Tests
                 db.CloseConnection();
             }
         }
+
+        // The ePayroll web API adapter (019's WebAPIAdapter, beside 021's): a valid JSON reply that is an array. Without the mend
+        // RenderResponse calls ContainsKey on the JArray and a RuntimeBinderException escapes SendRequest.
+        [Fact]
+        public void EPayrollWebApiReadsAnArrayReply()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            const string url = "http://127.0.0.1:18743/epayroll/items/";
+            string[] cleanup = { "DELETE FROM WEB_API_STATUS WHERE CLIENT = 'EPAYTEST'", "DELETE FROM WEB_API_SETUP WHERE CLIENT = 'EPAYTEST'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO WEB_API_SETUP (TYPE, CLIENT, API_NAME, URL, API_METHODS, AUTH_METHOD, APITOKEN) " +
+                "VALUES ('ePAYROLL', 'EPAYTEST', 'Items', '" + url + "', 'POST', 'APIKEY', 'KEY-2')");
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            var service = System.Threading.Tasks.Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                byte[] reply = System.Text.Encoding.UTF8.GetBytes("[{\"id\":\"A1\"}]");
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(reply, 0, reply.Length);
+                context.Response.Close();
+            });
+            try
+            {
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapter.WebAPIAdapter("EPAYTEST", db, new Lorrerex.eSolution.ePayroll.BO.AccessToken("DEMO", "ADMIN"), "202601", "E");
+                var response = adapter.SendRequest<System.Collections.Generic.Dictionary<string, object>, System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>>>(
+                    "Items", Lorrerex.eSolution.ePayroll.BO.WebApiRequestMethod.POST, new System.Collections.Generic.Dictionary<string, object> { { "q", "x" } });
+                Assert.True(service.Wait(10000));
+                Assert.False(response.Errored, response.Message);
+                Assert.Equal("A1", response.Object[0]["id"].ToString());
+            }
+            finally
+            {
+                listener.Stop();
+                TestDatabase.Run(cleanup);
+                db.CloseConnection();
+            }
+        }
 }
 }

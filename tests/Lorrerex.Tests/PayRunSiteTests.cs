@@ -925,6 +925,27 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// Time card report (AddOn/TimeCardReport): the daily report exported as PDF is sorted by the chosen sort and
+        /// date. Without the mend the PDF export set no sort and the daily sort failed ("Cannot find column").
+        /// </summary>
+        [Fact]
+        public void TimeCardDailyExportPdfSendsAPdf()
+        {
+            const string page = "AddOn/TimeCardReport.aspx";
+            using (var site = new WebSite())
+            {
+                site.SignIn();
+                string html = site.Get(page);
+                byte[] pdf = site.PostBackForFile(page, html, new Dictionary<string, string>
+                {
+                    { "txtStartDate", "01/01/2026" }, { "txtEndDate", "31/01/2026" }, { "ddlGroup", "DEP" },
+                    { "ddlReport", "DAILY" }, { "ddlFilter", "ALL" }, { "ddlSortBy", "EMPLOYEENO" }, { "btnExportPDF", "btnExportPDF" },
+                });
+                Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, Math.Min(pdf.Length, 200)));
+            }
+        }
+
+        /// <summary>
         /// GL Code Setup (GL/GLCodeSetup): a code added through the page is listed with its row's select box, and
         /// Delete with that box ticked removes it from GLCODE.
         /// </summary>
