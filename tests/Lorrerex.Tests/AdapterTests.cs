@@ -793,7 +793,7 @@ namespace Lorrerex.Tests
             login.Period = "202403";
             login.Year = "2024";
             HttpContext.Current.Session["LoginToken"] = login;
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamTRX = "" };
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "ALL", SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamTRX = "" };
         }
 
         // The Indonesia variance report by department (PayHisVarianceAdapter): CPF wages of two employees in both periods
@@ -1035,10 +1035,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('JF1', '202403', 'E', 'CASH', '', 500), " +
                 "('JF2', '202403', 'E', 'GIFT', '', 30), ('JF3', '202403', 'E', 'CASH', '', -50)");
             PayrollToken token = NewPayrollToken();
-            token.SCompanyCode = "ALL";
-            PayrollSessionWith(token);
-            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            EPayrollSessionWith(token);
             try
             {
                 var conn = new DbConnect();
@@ -1074,11 +1071,8 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'JK1', 'DEMO', 'JKD', 'BASIC', 'WAGES', 3000, 0), " +
                 "('202403', 'E', 'JK1', 'DEMO', 'JKD', 'JKLOAN', 'ALLOW', -100, 0), ('202403', 'E', 'JK1', 'DEMO', 'JKD', 'JKN', 'WAGES', -30, 0)");
             PayrollToken token = NewPayrollToken();
-            token.SCompanyCode = "ALL";
             token.Country = "INDONESIA";
-            PayrollSessionWith(token);
-            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            EPayrollSessionWith(token);
             HttpContext.Current.Session["ExcludeZeroStaff"] = "0";
             HttpContext.Current.Session["Param3"] = new Dictionary<string, object>
             {
@@ -1241,7 +1235,7 @@ namespace Lorrerex.Tests
                 var adapter = new Lorrerex.eSolution.ePayroll.Adapter.csWebRptTimeCard();
                 Assert.True(adapter.LoadTimeCard_Thet(ref db, item), adapter.ErrMsg);
                 DataTable rows = db.dbDataSet.Tables["TBLRPTTIMECARD"];
-                Assert.Equal(new[] { "TCDEP1" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<DataRow>(rows.Rows), r => r["EMPLOYEENO"].ToString().Trim())));
+                Assert.Equal(new[] { "TCDEP1" }, rows.Rows.Cast<DataRow>().Select(r => r["EMPLOYEENO"].ToString().Trim()).ToArray());
             }
             finally
             {
@@ -1387,10 +1381,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'YE1', 'DEMO', 'YED', 'BASIC', 'WAGES', 3000, 0), " +
                 "('202403', 'E', 'YE1', 'DEMO', 'YED', 'YELOAN', 'ALLOW', -100, 0), ('202403', 'E', 'YE1', 'DEMO', 'YED', 'EPF_EMP', 'WAGES', 330, 0)");
             PayrollToken token = NewPayrollToken();
-            token.SCompanyCode = "ALL";
-            PayrollSessionWith(token);
-            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            EPayrollSessionWith(token);
             try
             {
                 var conn = new DbConnect();
@@ -1422,10 +1413,7 @@ namespace Lorrerex.Tests
                 "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('YB1', '202403', 'E', 'CASH', '', 500), " +
                 "('YB2', '202403', 'E', 'CASH', '', 300), ('YB1', '202404', 'E', 'CASH', '', 500), ('YB2', '202404', 'E', 'CASH', '', 300)");
             PayrollToken token = NewPayrollToken();
-            token.SCompanyCode = "ALL";
-            PayrollSessionWith(token);
-            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", SCompanyCode = "ALL" };
+            EPayrollSessionWith(token);
             try
             {
                 var conn = new DbConnect();
@@ -1461,11 +1449,8 @@ namespace Lorrerex.Tests
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, DEPARTMENT, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202403', 'E', 'YG1', 'DEMO', 'YGD', 'BASIC', 'WAGES', 3000, 0), " +
                 "('202403', 'E', 'YG1', 'DEMO', 'YGD', 'JKN', 'WAGES', 30, 40)");
             PayrollToken token = NewPayrollToken();
-            token.SCompanyCode = "ALL";
             token.Country = "INDONESIA";
-            PayrollSessionWith(token);
-            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
-            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamTRX = "", SCompanyCode = "ALL" };
+            EPayrollSessionWith(token);
             try
             {
                 var conn = new DbConnect();
