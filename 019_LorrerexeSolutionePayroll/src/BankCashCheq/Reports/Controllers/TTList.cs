@@ -66,8 +66,8 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
             // The table is renamed so it can be passed by name at SetDataSource below. The two
             // names must stay in step, or the lookup returns null.
             ds.Tables[0].TableName = "dtTTList";
-            // This sort affects only DefaultView. The report is bound to the table itself, so this
-            // ordering does not apply to the rows the report receives.
+            // This sort affects only DefaultView. The report is bound to a copy of the sorted view,
+            // so this ordering applies to the rows the report receives.
             ds.Tables[0].DefaultView.Sort = globalParams.SortBy + " asc";
 
             rpt.DataDefinition.FormulaFields["COMPANY"].Text = "'" + sCompany_Code.Replace("'", "''") + "'";
@@ -124,9 +124,9 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.Controllers
 
             rpt.DataDefinition.FormulaFields["CYCLE"].Text = "'" + cycle + "'";
 
-            // Binding the DataTable rather than its DefaultView means the report gets the rows in
-            // table order, not in SortBy order.
-            rpt.SetDataSource(ds.Tables["dtTTList"]);
+            // Binding a table built from the DefaultView means the report gets the rows in
+            // SortBy order, not in table order.
+            rpt.SetDataSource(ds.Tables["dtTTList"].DefaultView.ToTable());
 
             rpt.SetParameterValue("Country", EPayrollSession.Country);
             return rpt;
