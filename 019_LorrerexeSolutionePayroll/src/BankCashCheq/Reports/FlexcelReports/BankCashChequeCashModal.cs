@@ -131,13 +131,12 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
                 if (ds.Tables[0].Rows.Count == 0)
                 {
                     // Clears rows 3 to 14 in columns 9 and 10. FlexCel SetCellValue takes (row,
-                    // col), so these arguments are passed as (col, row) and the cells actually
-                    // cleared are rows 9 and 10, columns 3 to 14.
+                    // col), so these arguments are passed as (row, col).
                     for (int row = 3; row < 15; row++)
                     {
                         for (int col = 9; col < 11; col++)
                         {
-                            Result.SetCellValue(col, row, "");
+                            Result.SetCellValue(row, col, "");
                         }
                     }
                 } 
@@ -167,7 +166,7 @@ namespace Lorrerex.eSolution.ePayroll.BankCashCheq.Reports.FlexcelReports
                     {
                         for (int col = 9; col < 11; col++)
                         {
-                            Result.SetCellValue(col, row, "");
+                            Result.SetCellValue(row, col, "");
                         }
                     }
                 }
