@@ -32,7 +32,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 			EMSGlobal oglobal = new EMSGlobal();
 			DataRow dr = null;
 			DbConnect dbconnect = new DbConnect();
-			dbconnect.OpenConnection((HttpContext.Current.Session["DbToken"] as DbToken));
 
 			DataTable tbRcvPro = new DataTable();
 			string query = string.Empty;
@@ -178,6 +177,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 					TELP = _staticParams.TextBox8
 				};
 
+				dbconnect.CloseConnection();
 				return rpt_bankexport.GenerateReport();
 			}
 			else
@@ -211,7 +211,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                     case "HKB":
                         tempText = string.Empty;
                         dbconnect.ExecuteScalar("SELECT CompanyName FROM COMPANIES WHERE CompanyCode='" + _engineParams.company.Replace("'", "''") + "'", false, ref tempText);
-                        dbconnect.CloseConnection();
 						rpt_bankexport = new Flexcel.BankExportUOB()
 						{
 							COMPANY = tempText.Trim().Replace("'", "''"),
@@ -383,10 +382,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                         tempText = string.Empty;
                         // This branch looks up the name on a fresh connection, which replaces the
                         // shared one for the calls that follow.
+                        dbconnect.CloseConnection();
                         dbconnect = new DbConnect();
                         dbconnect.OpenConnection((HttpContext.Current.Session["DbToken"] as DbToken));
                         dbconnect.ExecuteScalar("SELECT CompanyName FROM COMPANIES WHERE CompanyCode='" + _engineParams.company.Replace("'", "''") + "'", false, ref tempText);
-                        dbconnect.CloseConnection();
                         rpt_bankexport = new Flexcel.BankExportBOA()
 						{
 							COMPANY = tempText.Replace("'", "''").Trim(),
@@ -498,6 +497,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 				}
 
 				// Every branch of the switch assigns a layout before this call.
+				dbconnect.CloseConnection();
 				return rpt_bankexport.GenerateReport();
 			}
 		}
