@@ -231,18 +231,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 
         /// <summary>
         /// Returns false and sets ErrMsg on dbconn when a required BIC code or bank account is
-        /// missing; dbconn is replaced with a new open connection.
+        /// missing; the data is read through a separate connection that is closed before the checks.
         /// </summary>
         private bool checkBICCodeIsEmpty(ref Lorrerex.DbUtil.DbConnect dbconn)
         {
             bool isValid = true;
-            dbconn = new Lorrerex.DbUtil.DbConnect();
-            dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+            Lorrerex.DbUtil.DbConnect bicConn = new Lorrerex.DbUtil.DbConnect();
+            bicConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
             _engineParams.sSQL = "select DISTINCT RTRIM(CODE)CODE from OUTDSK_D where formula_code in ('CBIC','BIC') ORDER BY CODE";
             DataTable dtBICBank = new DataTable();
-            dbconn.OpenTable(_engineParams.sSQL, dtBICBank);
+            bicConn.OpenTable(_engineParams.sSQL, dtBICBank);
             DataTable dtEmployee = new DataTable();
-            dbconn.OpenTable(_engineParams.sMainQuery, dtEmployee);
+            bicConn.OpenTable(_engineParams.sMainQuery, dtEmployee);
+            bicConn.CloseConnection();
             List<string> listEmpCode = new List<string>();
 
             // Missing EmpBIC only counts when the chosen bank code is in the CBIC/BIC formula
