@@ -92,7 +92,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
    crRpt.DataDefinition.FormulaFields["AMOUNT"].Text= "'"+ (Convert.ToDouble(GlobalMethods.checkNullToZero(new BankExportEngine(staticParams, engineParams).getSpecialValue("CRD", dbConnect)))/100).ToString("#,##0.00") +"'";
 
    //CONTACT
-   crRpt.DataDefinition.FormulaFields["CONTACT"].Text= "'"+ staticParams.TextBox7 +"'";
+   crRpt.DataDefinition.FormulaFields["CONTACT"].Text= "'"+ (staticParams.TextBox7 ?? string.Empty).Replace("'", "''") +"'";
 
    //TELP
    crRpt.DataDefinition.FormulaFields["TELP"].Text= "'"+ staticParams.TextBox8 +"'";
