@@ -25,6 +25,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
   /// </summary>
   private int noOfRec=0;
   private double totalAmount=0;
+  private static string QuoteText(string s)
+  {
+   return s == null ? s : s.Replace("'", "''");
+  }
   private DataTable MakeDataTableMIZ()
   {
    DataRow dataRow=null;
@@ -83,14 +87,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Reports.Controllers.Class
    dataSet.Tables.Add(MakeDataTableMIZ());
    dataSet.Tables[0].TableName= "dtMIZ";
 
-   // Unlike the other reports, the company name is not escaped here, so a quote in it would break
-   // the formula.
-   crRpt.DataDefinition.FormulaFields["COMPANY"].Text= "'"+ engineParams.company +"'";
-   crRpt.DataDefinition.FormulaFields["COMPANYBANKACCOUNTNO"].Text= "'"+ engineParams.companyBankAccountNo +"'";
+   // Single quotes in text values are doubled so the formula string literals stay valid.
+   crRpt.DataDefinition.FormulaFields["COMPANY"].Text= "'"+ QuoteText(engineParams.company) +"'";
+   crRpt.DataDefinition.FormulaFields["COMPANYBANKACCOUNTNO"].Text= "'"+ QuoteText(engineParams.companyBankAccountNo) +"'";
 
    crRpt.DataDefinition.FormulaFields["DATEEDIT1"].Text= "'"+ staticParams.DateEdit1.ToShortDateString() +"'";
-   crRpt.DataDefinition.FormulaFields["TEXTBOX3"].Text= "'"+ staticParams.TextBox3 +"'";
-   crRpt.DataDefinition.FormulaFields["TEXTBOX4"].Text= "'"+ staticParams.TextBox4 +"'";
+   crRpt.DataDefinition.FormulaFields["TEXTBOX3"].Text= "'"+ QuoteText(staticParams.TextBox3) +"'";
+   crRpt.DataDefinition.FormulaFields["TEXTBOX4"].Text= "'"+ QuoteText(staticParams.TextBox4) +"'";
    crRpt.DataDefinition.FormulaFields["NOOFREC"].Text= "'"+ noOfRec.ToString() +"'";
    crRpt.DataDefinition.FormulaFields["TOTALAMOUNT"].Text= "'"+ totalAmount.ToString("#,##0.00") +"'";
    // This bank's hash total comes from the HMIZ special value and is printed in default number
