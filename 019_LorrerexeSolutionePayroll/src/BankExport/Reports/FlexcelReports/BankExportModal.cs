@@ -103,9 +103,9 @@ namespace Lorrerex.eSolution.ePayroll.BankExport.Reports.FlexcelReports
                     switch (SortBy)
                     {
                         case Sorting.EmployeeNo:
-                            // "EmployeeNo" orders by bank account number, not EMPCODE. OrderBy is
+                            // "EmployeeNo" orders by EMPCODE. OrderBy is
                             // stable, so rows with equal keys keep their table order.
-                            list = list.OrderBy(l => l.BANK_AC_NO).ToList();
+                            list = list.OrderBy(l => l.EMPCODE).ToList();
                             break;
                         case Sorting.EmployeeName:
                             list = list.OrderBy(l => l.EMP_NAME).ToList();
