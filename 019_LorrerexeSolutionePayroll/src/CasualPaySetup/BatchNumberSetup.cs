@@ -609,17 +609,23 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                         if (obj.CODE == "DEFAULT")
                         {
                             JqueryMsgBox(Page, false, "DEFAULT PROFILE code can not DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
 
                         }
                         else if (obj.CODE == "NONE")
                         {
                             JqueryMsgBox(Page, false, obj.CODE + " code cannot DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
                         }
                         else if ((obj.CODE == "NMGT" || obj.CODE == "MGT") && obj.Category.Code == "CLS")
                         {
                             JqueryMsgBox(Page, false, obj.CODE + " code cannot DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
                         }
 
