@@ -60,14 +60,14 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                 if (casual != null)
                 {
 
-                    // The stored code is trimmed only for the lookup and is assigned untrimmed; a
+                    // The stored code is trimmed for both the lookup and the assignment; a
                     // code that is not in this year's list falls back to the blank first item, so
                     // saving afterwards clears it.
-                    ddlMeal.SelectedValue = ddlMeal.Items.FindByValue(casual.Allow1.Trim()) != null ? casual.Allow1 : "";
-                    ddlShift.SelectedValue = ddlShift.Items.FindByValue(casual.Allow2.Trim()) != null ? casual.Allow2 : "";
-                    ddlTpi.SelectedValue = ddlTpi.Items.FindByValue(casual.Allow3.Trim()) != null ? casual.Allow3 : "";
-                    ddlMisc.SelectedValue = ddlMisc.Items.FindByValue(casual.Allow4.Trim()) != null ? casual.Allow4 : "";
-                    ddlOther.SelectedValue = ddlOther.Items.FindByValue(casual.Allow5.Trim()) != null ? casual.Allow5 : "";
+                    ddlMeal.SelectedValue = ddlMeal.Items.FindByValue(casual.Allow1.Trim()) != null ? casual.Allow1.Trim() : "";
+                    ddlShift.SelectedValue = ddlShift.Items.FindByValue(casual.Allow2.Trim()) != null ? casual.Allow2.Trim() : "";
+                    ddlTpi.SelectedValue = ddlTpi.Items.FindByValue(casual.Allow3.Trim()) != null ? casual.Allow3.Trim() : "";
+                    ddlMisc.SelectedValue = ddlMisc.Items.FindByValue(casual.Allow4.Trim()) != null ? casual.Allow4.Trim() : "";
+                    ddlOther.SelectedValue = ddlOther.Items.FindByValue(casual.Allow5.Trim()) != null ? casual.Allow5.Trim() : "";
                     chkBornByEmployer.Checked = casual.Borned_By_Emp == 'T' ? true : false;
                     chkLumEEEr.Checked = casual.LumEeAndEr == "T" ? true : false;
                     hfID.Value = casual.ID.ToString();
