@@ -1018,9 +1018,9 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                 else
                     obj.BATCHNO = ddlBatchNo.SelectedValue;
 
-                obj.PERIOD_OBJ.Year = LoginSession.Year;
-                obj.PERIOD = LoginSession.Period;
-                obj.CYCLE = LoginSession.Cycle;
+                obj.PERIOD_OBJ.Year = ddlPeriod.SelectedValue.Substring(0, 4);
+                obj.PERIOD = ddlPeriod.SelectedValue;
+                obj.CYCLE = ddlCycle.SelectedValue;
 
                 list = service.LoadAllDataByBatchNo(obj, accesstoken);
                 DataTable dt = Lorrerex.eSolution.Class.Extensions.ToTable(list);
