@@ -904,6 +904,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
         {
             ddlRenameCycle.Items.Clear();
             ddlRenameCycle.Items.Insert(0, new ListItem(ddlCycle.SelectedValue, ddlCycle.SelectedValue));
+            ViewState["rowcount"] = null;
             BindGrid();
         }
 
@@ -917,14 +918,15 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
             string fromDt = txtFromPdate.Text.Trim();
             string toDt = txtToPdate.Text.Trim();
             string sQuery = string.Empty;
+            DateTime fromDate, toDate;
 
             if (!string.IsNullOrEmpty(empNo)) sQuery += " AND CASUAL.EMPCODE LIKE '%" + empNo + "%'";
             if (!string.IsNullOrEmpty(empName)) sQuery += " AND EMPLOYEE.EMP_NAME LIKE '%" + empName + "%'";
             if (!string.IsNullOrEmpty(dept)) sQuery += " AND CASUAL.DEPARTMENT_CODE = '" + dept + "'";
             if (!string.IsNullOrEmpty(sect)) sQuery += " AND CASUAL.SECTION_CODE = '" + sect + "'";
             if (!string.IsNullOrEmpty(voucher)) sQuery += " AND CASUAL.VOUCHER LIKE '%" + voucher + "%'";
-            if (!string.IsNullOrEmpty(fromDt)) sQuery += " AND CASUAL.PDATE >= '" + Convert.ToDateTime(fromDt).ToString("yyyy-MM-dd") + "'";
-            if (!string.IsNullOrEmpty(toDt)) sQuery += " AND CASUAL.PDATE <='" + Convert.ToDateTime(toDt).ToString("yyyy-MM-dd") + "'";
+            if (!string.IsNullOrEmpty(fromDt) && DateTime.TryParse(fromDt, out fromDate)) sQuery += " AND CASUAL.PDATE >= '" + fromDate.ToString("yyyy-MM-dd") + "'";
+            if (!string.IsNullOrEmpty(toDt) && DateTime.TryParse(toDt, out toDate)) sQuery += " AND CASUAL.PDATE <='" + toDate.ToString("yyyy-MM-dd") + "'";
 
             return sQuery;
         }
