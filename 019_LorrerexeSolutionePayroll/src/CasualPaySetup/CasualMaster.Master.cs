@@ -34,11 +34,12 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
             {
                 menu_casualentry.HRef = "NewCasualDataEntry.aspx";
             }
-            // Setting 2 picks the data entry page by whether a daily hour limit is configured, but
-            // that limit is only loaded inside UserAccess, so on postbacks it stays empty and the
-            // page without OT is chosen.
+            // Setting 2 picks the data entry page by whether a daily hour limit is configured.
+            // UserAccess does not run on postbacks, so the limit is loaded here in that case.
             if (System.Configuration.ConfigurationManager.AppSettings["new_casual"] != null && System.Configuration.ConfigurationManager.AppSettings["new_casual"].ToString() == "2")
             {
+                if (IsPostBack)
+                    CasualHourLimit = new Core.BaseAdapter().LoadSetupParam("casual_hours_per_day", "ePayroll");
                 if(CasualHourLimit!=string.Empty)
                     menu_casualentry.HRef = "CasualDataEntryWithPagingWithOT.aspx";
                 else
