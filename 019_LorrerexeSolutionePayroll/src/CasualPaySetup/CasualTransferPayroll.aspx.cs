@@ -63,6 +63,7 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
 
             PERIOD = lblPeriod.Text;
             CYCLE = lblCycle.Text;
+            XQUERY = EPayrollSession.XQuery ?? string.Empty;
 
             JqueryConfirmDialog(85);
 
