@@ -196,6 +196,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
         private void ExportReport(ReportFormat reportFormat)
         {
             FlexCel.Core.ExcelFile pxls = CreateReport();
+            RunObj.CloseDB();
 
             if (pxls != null)
             {
