@@ -114,7 +114,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 // A profile kept in Session wins over the first item in the list, so coming back
                 // to the page reopens the profile last used. The first item is the highest code,
                 // because the list is sorted descending.
-                if (Session["profileCode"] != null)
+                if (Session["profileCode"] != null && ddlProfileCode.Items.FindByValue(Session["profileCode"].ToString().Trim()) != null)
                     profileCode = Session["profileCode"].ToString().Trim();
                 else
                     profileCode = ddlProfileCode.SelectedValue.Trim();
@@ -990,13 +990,13 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 /*-- To Update the Misc parameter fields --*/
                 f1 = HourDaysDictionary();
 
-                f2 = OTRateByDictionary();
+                f2 = f1 && OTRateByDictionary();
 
-                f3 = ShiftSetupByDictionary();
+                f3 = f2 && ShiftSetupByDictionary();
 
-                f4 = RestDayByDictionary();
+                f4 = f3 && RestDayByDictionary();
 
-                f5 = UpdatePayPara1();
+                f5 = f4 && UpdatePayPara1();
 
                 // All five sections must report success before the commit. Any false result, or
                 // any exception, ends in a rollback, so none of the edits are partly saved.
