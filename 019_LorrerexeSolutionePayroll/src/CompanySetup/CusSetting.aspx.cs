@@ -61,6 +61,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
         private DataTable dtMVCDetail;
 
         private bool bIsChangeMVCValue;
+        private bool bSaveFailed;
         private string epayrollUserID;
         #endregion
 
@@ -314,6 +315,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
 
             if (!adtGlobComp.UpdatePaypara1(ref DbConn, true, dicToSave, dicToWhere))
             {
+                bSaveFailed = true;
                 Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 DbConn.TransRollback();
                 CloseDB();
@@ -328,6 +330,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             // as a missing row, not as a stored empty value.
             if (!adtGloTormenex.DeletePayparaTORMENEX(ref DbConn, true, wherePaypara))
             {
+                bSaveFailed = true;
                 Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 DbConn.TransRollback();
                 CloseDB();
@@ -368,13 +371,15 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 AddValue.Add("PROFILECODE", ddlProfileCode.SelectedValue);
                 AddValue.Add("CODETYPE", "T");                
 
-                // Only checked tenures are inserted. An insert failure returns without a rollback
-                // here, and control goes back to btnSave_Click.
+                // Only checked tenures are inserted. An insert failure rolls back here, and
+                // control goes back to btnSave_Click.
                 if (chkIsMVC.Checked)
                 {
                     if (!adtGloTormenex.InsertPayparaTORMENEX(ref DbConn, true, AddValue))
                     {
+                        bSaveFailed = true;
                         Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
                         CloseDB();
                         return;
                     }
@@ -405,7 +410,9 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 {
                     if (!adtGloTormenex.InsertPayparaTORMENEX(ref DbConn, true, dicToSaveCMVC))
                     {
+                        bSaveFailed = true;
                         Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                        DbConn.TransRollback();
                         CloseDB();
                         return;
                     }
@@ -529,6 +536,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             dicToWhere.Add("PROFILECODE", ddlProfileCode.SelectedValue);
             if (!adtGlobComp.UpdatePaypara1(ref DbConn, true, dicToSave, dicToWhere))
             {
+                bSaveFailed = true;
                 Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 DbConn.TransRollback();
                 CloseDB();
@@ -563,6 +571,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             dicToWhere.Add("PROFILECODE", ddlProfileCode.SelectedValue);
             if (!adtGlobComp.UpdatePaypara1(ref DbConn, true, dicToSave, dicToWhere))
             {
+                bSaveFailed = true;
                 Lorrerex.WebUtil.MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 DbConn.TransRollback();
                 CloseDB();
@@ -594,6 +603,11 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             if (rdoSelection.SelectedValue == "2")
             {
                 SaveDefaultSetting();
+            }
+
+            if (bSaveFailed)
+            {
+                return;
             }
 
             DbConn.TransCommit();
@@ -1096,7 +1110,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                         ddlDefaultCompanyCode.SelectedValue = "";
                     }
                 }
-                else
+                else if (ddlDefaultCompanyCode.Items.FindByValue("") != null)
                 {
                     ddlDefaultCompanyCode.SelectedValue = "";
                 }
@@ -1349,6 +1363,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                                         Convert.ToDouble(employeenvcper);
                                     }
 
+                                    dAiPerc = 0;
                                     string aipercent = dr1["AIPERCENT"].ToString();
                                     if (!string.IsNullOrEmpty(aipercent))
                                     {
@@ -1363,6 +1378,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                                         dAiPerc = (dInc / oldsallary) * 100;
                                     }
 
+                                    annulacc = 0;
                                     string annualinc = dr1["ANNUALINC"].ToString();
                                     if (!string.IsNullOrEmpty(annualinc))
                                     {
