@@ -1137,7 +1137,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                     Boolean TORMENEX_PAYPARA_Result = adtGlobTormenex.DeletePayparaTORMENEX(ref DbConn, true, dicCondition);
 
 
-                    if (!(PayParaResult || PPARA_DRResult || PPARA_OTResult || PPARA_SFResult || Prorate_AllowResult))
+                    if (!(PayParaResult && PPARA_DRResult && PPARA_OTResult && PPARA_SFResult && Prorate_AllowResult && TORMENEX_PAYPARA_Result))
                     {
                         MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                         DbConn.TransRollback();
@@ -1236,8 +1236,8 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                     }
                 }
 
-                UpdateMVC(dt);
                 DbConn.TransBegin();
+                UpdateMVC(dt);
             }
             catch (Exception ex)
             {
