@@ -39,7 +39,16 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             prof.Code = "DEFAULT";
             prof.Period = Lorrerex.WebUtil.LoginSession.Period;
 
-            ds = bal.LoadByRowRange(prof, accessToken);
+            try
+            {
+                ds = bal.LoadByRowRange(prof, accessToken);
+                bal.Close();
+            }
+            catch
+            {
+                bal.Abort();
+                throw;
+            }
             if (ds == null)
             {
                 dtEmpSalary = null;
