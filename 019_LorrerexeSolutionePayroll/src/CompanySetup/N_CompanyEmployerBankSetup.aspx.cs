@@ -232,7 +232,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 epBank.ACCOUNT_NO = txtAccountNo.Text;
                 epBank.COMPANYCODE = ddlCompanyCode.SelectedValue;
                 epBank.BANK_NAME = txtBankName.Text;
-                epBank.COUNTRY = EPayrollSession.Country;
+                epBank.COUNTRY = ddlCountry.SelectedValue;
                 epBank.Period.Value = Lorrerex.WebUtil.LoginSession.Period;
                 epBank.Cycle.Code = Lorrerex.WebUtil.LoginSession.Cycle;
                 lepBank.Add(epBank);
