@@ -217,7 +217,6 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                     ddlDefaultCompanyCode.Items.Remove(string.Empty);
                     ddlDefaultCompanyCode.Items.Remove(ddlDefaultCompanyCode.Items.FindByValue("ALL"));
                     ddlDefaultCompanyCode.Items.Remove(ddlDefaultCompanyCode.Items.FindByValue("NONE"));
-                    ddlDefaultCompanyCode.DataBind();
                 }
             }
         }
