@@ -38,8 +38,6 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 // method only selects stored codes that FindByValue can find in the lists.
                 DropDownDataBinding();
                 ProfileCodeDataBind();
-                GridViewBind();
-                GetPaypara1ByProfileCode();
                 // On first load, the profile last used in this session is restored when one is
                 // stored. Otherwise the first bound profile is used.
                 if (Session["profileCode"] != null)
@@ -50,8 +48,14 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 {
                     profileCode = ddlProfileCode.SelectedValue.Trim();
                 }
+                if (ddlProfileCode.Items.FindByValue(profileCode) == null)
+                {
+                    profileCode = ddlProfileCode.SelectedValue.Trim();
+                }
                 Session["nspprofilecode"] = profileCode;
                 ddlProfileCode.SelectedValue = profileCode;
+                GridViewBind();
+                GetPaypara1ByProfileCode();
             }
             
             // From here on the dropdown is the source of the profile code, and the session is kept
@@ -83,8 +87,13 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
         /// </summary>
         protected void btnCancel_Click(object sender, EventArgs e)
         {
+            string selectedProfile = ddlProfileCode.SelectedValue;
             DropDownDataBinding();
             ProfileCodeDataBind();
+            if (ddlProfileCode.Items.FindByValue(selectedProfile) != null)
+            {
+                ddlProfileCode.SelectedValue = selectedProfile;
+            }
             GridViewBind();
             GetPaypara1ByProfileCode();
         }
