@@ -391,7 +391,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 {
                     List<Allowance> data = new List<Lorrerex.eSolution.ePayroll.BO.Allowance>();
                     data.Add(Allwobj);
-                    clnt.Update(Allwobj, data.ToArray(), token);
+                    rslt = clnt.Update(Allwobj, data.ToArray(), token);
                 }
 
                 if (rslt == 1)
@@ -804,7 +804,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 gvProrateAllowance.DataSource = dv;
                 gvProrateAllowance.DataBind();
             }
-            if (!objdt.Columns.Contains("DEDUCT_CODE")) txtDeductionAmountCode.Text = "-1";
+            if (objdt != null && !objdt.Columns.Contains("DEDUCT_CODE")) txtDeductionAmountCode.Text = "-1";
 
             //Bind Paypara based on Profile Code
             getPaypar();
