@@ -136,6 +136,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 otceilingList = pBAL.LoadAllOTCeiling(otceiling, token);
 
                 hfID.Value = ID.ToString();
+                if (ddlCode.Items.FindByValue(otceilingList[0].CODE) == null) ddlCode.Items.Add(new ListItem(otceilingList[0].CODE, otceilingList[0].CODE));
                 ddlCode.SelectedValue = otceilingList[0].CODE;
                 hfCODE.Value = otceilingList[0].CODE;
                 ddlOTCeiling.SelectedValue = otceilingList[0].OT_CEILING_BASIC;
