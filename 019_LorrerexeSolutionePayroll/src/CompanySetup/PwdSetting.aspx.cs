@@ -226,9 +226,9 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 }
 
                 // Only reached when the box holds text, since blank fields return above.
-                // Non-numeric text or a value beyond the Int16 range throws here instead of
-                // showing the prompt.
-                if (Convert.ToInt16(txtMinPwChar.Text) < 6 || Convert.ToInt16(txtMinPwChar.Text) > 16)
+                // Non-numeric text or a value beyond the Int16 range also shows the prompt.
+                short minPwChar;
+                if (!Int16.TryParse(txtMinPwChar.Text, out minPwChar) || minPwChar < 6 || minPwChar > 16)
                 {
                     MsgBox.MsgPrompt(Page, "Minimum Password Characters (Min 6 to Max 16 Characters)");
                     return;
