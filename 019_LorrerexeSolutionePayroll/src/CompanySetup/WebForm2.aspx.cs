@@ -767,6 +767,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 catch (Exception ex)
                 {
                     this.MsgBoxPayroll(Page, MessageIcon.Error, ex.Message, false, null);
+                    return;
                 }
                 if (btnNew.CommandArgument == "AddNew")
                 {
