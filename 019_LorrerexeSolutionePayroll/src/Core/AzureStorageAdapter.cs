@@ -16,8 +16,8 @@ namespace Lorrerex.eSolution.ePayroll.Core
 {
     /// <summary>
     /// Talks to Azure Blob Storage through raw REST calls for one company's container. Failures set
-    /// ErrorMessage instead of throwing, so callers must check it after each call; it is never
-    /// cleared, so an old message stays after a later success.
+    /// ErrorMessage instead of throwing, so callers must check it after each call; it is
+    /// cleared when each request is set up.
     /// </summary>
     public class AzureStorageAdapter
     {
@@ -48,9 +48,8 @@ namespace Lorrerex.eSolution.ePayroll.Core
         private const string HTTP_DELETE = "DELETE";
 
         /// <summary>
-        /// Taken once in the constructor and reused as x-ms-date for every request; a long-lived
-        /// instance sends an ever older date, which the service rejects once it falls outside the
-        /// allowed clock skew.
+        /// Taken once in the constructor; x-ms-date is stamped with the current time when each
+        /// request is set up.
         /// </summary>
         private DateTime now;
 
@@ -180,10 +179,10 @@ namespace Lorrerex.eSolution.ePayroll.Core
             }
             catch (WebException ex)
             {
-                // ex.Response is null for network or timeout failures, so this cast and the
-                // StatusCode read below throw in that case; the same holds in every catch in this
-                // class.
+                // ex.Response is null for network or timeout failures; the exception message is
+                // then kept as ErrorMessage, as in every catch in this class.
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
+                if (exceptionResponse == null) { _errorMsg = ex.Message; return false; }
                 // An existing container counts as success only when the status text matches
                 // exactly; any other 409 returns false without setting ErrorMessage.
                 if (exceptionResponse.StatusCode == HttpStatusCode.Conflict)
@@ -232,6 +231,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             catch (WebException ex)
             {
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
+                if (exceptionResponse == null) { _errorMsg = ex.Message; return blobNames; }
                 if (exceptionResponse.StatusCode == HttpStatusCode.NotFound)
                 {
                     _errorMsg = "The container in Azure with database name '" + Container + "' does not exists";
@@ -262,7 +262,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
              *            |                 L- Folder Name
              *            L- Folder Module
              */
-            List<string> files = blobNames.FindAll(blobName => blobName.Split('/')[1].ToUpper() == module.ToUpper());
+            List<string> files = blobNames.FindAll(blobName => blobName.Split('/')[0].ToUpper() == module.ToUpper());
 
             return files;
         }
@@ -295,6 +295,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             catch (WebException ex)
             {
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
+                if (exceptionResponse == null) { _errorMsg = ex.Message; return blob; }
                 if (exceptionResponse.StatusCode == HttpStatusCode.NotFound)
                 {
                     _errorMsg = "The file '" + blobName + "' does not found inside the container with name '" + Container + "'";
@@ -334,6 +335,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             catch (WebException ex)
             {
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
+                if (exceptionResponse == null) { _errorMsg = ex.Message; return; }
                 if (exceptionResponse.StatusCode == HttpStatusCode.NotFound)
                 {
                     _errorMsg = "The file does not found inside the container with name '" + Container + "'";
@@ -373,7 +375,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             {
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
 
-                _errorMsg = exceptionResponse.StatusDescription;
+                _errorMsg = exceptionResponse != null ? exceptionResponse.StatusDescription : ex.Message;
             }
         }
 
@@ -396,6 +398,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             catch (WebException ex)
             {
                 HttpWebResponse exceptionResponse = (HttpWebResponse)ex.Response;
+                if (exceptionResponse == null) { _errorMsg = ex.Message; return; }
                 if (exceptionResponse.StatusCode == HttpStatusCode.NotFound)
                 {
                     _errorMsg = "The file does not exists or has been deleted";
@@ -451,6 +454,8 @@ namespace Lorrerex.eSolution.ePayroll.Core
             if (_authorizeMethod == -1)
                 throw new Exception("There is no credentials found for Azure Storage Blob Service. Please set the credential first.");
 
+            _errorMsg = string.Empty;
+
             Uri URL;
             try
             {
@@ -465,7 +470,7 @@ namespace Lorrerex.eSolution.ePayroll.Core
             request.Method = HttpMethod;
 
             // All of operations using Azure Blob REST API requires x-ms-date and x-ms-version
-            request.Headers.Add("x-ms-date", now.ToString("R"));
+            request.Headers.Add("x-ms-date", DateTime.UtcNow.ToString("R"));
             request.Headers.Add("x-ms-version", apiversion);
 
             // "x-ms-blob-type", "BlockBlob" header, is used in Blob Operation (PUT)
