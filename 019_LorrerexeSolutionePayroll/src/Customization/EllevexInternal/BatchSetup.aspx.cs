@@ -342,6 +342,8 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                     obj.Category.Code = ddlCategory.SelectedValue;
                     obj.IsActive = 1;
                     eSetup0.PayrollCustomTORMENEX = EPayrollSession.Payroll_Custom_TORMENEX;
+                    client.Insert(obj, eSetup0, accesstoken);
+                    JqueryMsgBox(this.Page, true, EPayrollBasePage.MsgBoxMessageType.Save,"Code Setup");
                 }
                 catch (Exception ex)
                 {
@@ -422,17 +424,23 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                         if (obj.CODE == "DEFAULT")
                         {
                             JqueryMsgBox(this.Page, false, "DEFAULT PROFILE code can not DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
                         }
                         if (obj.CODE == "NONE")
                         {
                             JqueryMsgBox(this.Page, false, obj.CODE + " code cannot DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
                         }
 
                         if ((obj.CODE == "NMGT" || obj.CODE == "MGT") && obj.Category.Code == "CLS")
                         {
                             JqueryMsgBox(this.Page, false, obj.CODE + " code cannot DELETE.", "CODE SETUP");
+                            LoadAndDataBind();
+                            UserAccess();
                             return;
                         }
 
