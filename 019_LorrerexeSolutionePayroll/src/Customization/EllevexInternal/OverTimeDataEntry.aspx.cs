@@ -334,6 +334,8 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                         }
                     }
 
+                    total = x1FreqField + x15FreqField + x2FreqField + x25FreqField + x3FreqField + x4FreqField + HourFreqField;
+
                     if (total > 0)
                     {
                         var data = new OTDATA();
@@ -885,6 +887,10 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
             {
                 throw ex;
             }
+            finally
+            {
+                CloseDB();
+            }
 
             return dsData;
         }
@@ -914,7 +920,10 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
 
                 var checkEmpNo = _paymentAdapter.IsExistEmployeeNumber(db, empno);
                 if (checkEmpNo.Count == 0)
+                {
+                    db.CloseConnection();
                     return "-2";
+                }
 
                 List<EmployeeOTData> _OTAdapter = _paymentAdapter.GetCombinedEmployeeOTDataByPeriodAndEmpNo(db, _Period, empno);
 
