@@ -557,7 +557,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                 if (tableref.LoadNonActiveEmployees(sDATE, ""))
                 {
                     DataTable tblEx = tableref.GetDataSet.Tables[0];
-                    dError = tblEx.Rows.Count;
+                    dError += tblEx.Rows.Count;
 
                     MESSAGELOG ms = new MESSAGELOG(Run_Obj.DB.CONNECTIONS, Run_Obj.DB.TRANSACTIONS);
                     for (int i = 0; i < tblEx.Rows.Count; i++)
@@ -886,9 +886,10 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                 field = null;
 
                 //execute clear
+                PayrollRunAdapter runObj = null;
                 try
                 {
-                    PayrollRunAdapter runObj = new PayrollRunAdapter();
+                    runObj = new PayrollRunAdapter();
                     runObj.OpenDB();
                     // Every period/cycle clear runs in one transaction and is committed only after
                     // the clear call returns.
@@ -912,7 +913,8 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                 }
                 catch
                 {
-                    RunObj.DB.dbTrans.Rollback();
+                    if (runObj != null && runObj.DB.dbTrans != null) runObj.DB.dbTrans.Rollback();
+                    if (runObj != null) runObj.CloseDB();
                 }
 
                 PAY_MAIN.CONNECTIONS.Close();
@@ -1173,9 +1175,11 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                                 objAdap.DB.dbTrans.Commit();
                                 objAdap.CloseDB();
                             }
-                            catch
+                            catch (Exception exClear)
                             {
-                                objAdap.DB.dbTrans.Rollback();
+                                txtStatus.Text = exClear.Message;
+                                MsgBox.ErrPrompt(Page, exClear.Message);
+                                try { objAdap.DB.dbTrans.Rollback(); } catch { }
                             }
 
                             txtMessage.Text = string.Empty;
