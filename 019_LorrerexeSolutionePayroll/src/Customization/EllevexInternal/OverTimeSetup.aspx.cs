@@ -257,6 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.EllevexInternal
                 }
                 catch (Exception ex)
                 {
+                    CloseDB();
                     MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, ex.Message);
                 }
             }
