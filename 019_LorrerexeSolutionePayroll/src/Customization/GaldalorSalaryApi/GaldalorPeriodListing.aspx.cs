@@ -98,16 +98,19 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
             SetupAdapter adapter = new SetupAdapter();
             PaycodeAdapter PaycodeAdapter = new PaycodeAdapter();
 
-            // The audit entry below is written whether or not the lock succeeded; only the success
-            // message depends on it.
+            // The audit entry below is written only when the lock succeeded.
             if (adapter.GaldalorUpdatePeriod(ref DbConn, false, LoginSession.Period, EPayrollSession.sUserId, "L"))
             {
                 LoadPeriods(ddlYear.SelectedValue);
                 MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "Payroll period locked successfully for " + LoginSession.Period, false, null);
-            }
 
-            if (!PaycodeAdapter.GaldalorAudit(ref DbConn, EPayrollSession.sUserId, "LOCK PERIOD - EXPORT PAYROLL DETAILS", LoginSession.Period, "", "", ""))
-                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, PaycodeAdapter.ErrMsg, false, null);
+                if (!PaycodeAdapter.GaldalorAudit(ref DbConn, EPayrollSession.sUserId, "LOCK PERIOD - EXPORT PAYROLL DETAILS", LoginSession.Period, "", "", ""))
+                    MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, PaycodeAdapter.ErrMsg, false, null);
+            }
+            else
+            {
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, adapter.ErrMsg, false, null);
+            }
             
             ButtonEnable();
             CloseDB();
@@ -189,7 +192,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
 
         /// <summary>
         /// Builds the salary detail export for the session period and cycle; each step runs only if
-        /// the previous adapter call succeeded, and failures are not reported here.
+        /// the previous adapter call succeeded, and a failed query or load throws with the adapter's message.
         /// </summary>
         protected void GaldalorExportSalaryDetailsGenerate()
         {
@@ -217,6 +220,14 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
                 {
                     paycodeAdapter.BuildExportSalaryDetail(ref DbConn, myDt, dt, dt1, dt2, dt3, dt4, LoginSession.Period);
                 }
+                else
+                {
+                    throw new Exception(paycodeAdapter.ErrMsg);
+                }
+            }
+            else
+            {
+                throw new Exception(paycodeAdapter.ErrMsg);
             }
         }
 
@@ -238,10 +249,14 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
                 SetupAdapter adapter = new SetupAdapter();
                 PaycodeAdapter paycodeAdapter = new PaycodeAdapter();
 
-                // A failed status update only rolls back; the export, audit and email still run
-                // afterwards.
+                // A failed status update rolls back and stops before the export, audit and email.
                 if (!adapter.GaldalorUpdatePeriod(ref DbConn, false, LoginSession.Period, EPayrollSession.sUserId, "P"))
+                {
                     DbConn.TransRollback();
+                    CloseDB();
+                    MsgBoxPayroll(this.Page, MessageIcon.Error, adapter.ErrMsg, false, null);
+                    return;
+                }
 
                 GaldalorExportSalaryDetailsGenerate();
 
@@ -281,10 +296,6 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
             string MailSubject2 = Adapter.LoadCfgParamDesc("mail_subject2", "ePayroll").ToString().Trim();
             string MailTo = Adapter.LoadCfgParamDesc("mail_to", "ePayroll").ToString().Trim();
             string MailCc = Adapter.LoadCfgParamDesc("mail_cc", "ePayroll").ToString().Trim();
-
-            MailSubject1 = "Hello from ePayroll - Payroll for [MONTH]";
-
-            MailTo = "payroll.tester@mail.example";
 
             string SMTPServer = LoginSession.SMTPServer;
             string SMTPPort = EPayrollSession.SMTPPort;
@@ -377,10 +388,6 @@ namespace Lorrerex.eSolution.ePayroll.Customization.GaldalorSalaryApi
             string MailSubject2 = Adapter.LoadCfgParamDesc("galdalor_mail_subject2", "ePayroll").ToString().Trim();
             string MailTo = Adapter.LoadCfgParamDesc("mail_to", "ePayroll").ToString().Trim();
             string MailCc = Adapter.LoadCfgParamDesc("mail_cc", "ePayroll").ToString().Trim();
-
-            MailSubject1 = "Hello from ePayroll - Payroll for [MONTH]";
-
-            MailTo = "payroll.tester@mail.example";
 
             string SMTPServer = LoginSession.SMTPServer;
             string SMTPPort = EPayrollSession.SMTPPort;
