@@ -199,12 +199,14 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             if (!isStartValid || !isEndValid)
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Date format invalid!");
+                CloseDB();
                 return false;
             }
 
             if (startDate > endDate)
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Date range invalid!");
+                CloseDB();
                 return false;
             }
 
@@ -215,6 +217,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
                 string.IsNullOrWhiteSpace(txtAmt.Text))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Please fill in Quantity, Rate and Amount fields.");
+                CloseDB();
                 return false;
             }
 
@@ -223,6 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             if (!int.TryParse(txtQty.Text, out qty))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Quantity must be a valid integer.");
+                CloseDB();
                 return false;
             }
 
@@ -230,6 +234,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             if (!double.TryParse(txtRate.Text, out rate))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Rate must be a valid decimal number.");
+                CloseDB();
                 return false;
             }
 
@@ -237,6 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             if (!double.TryParse(txtAmt.Text, out amt))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, "Amount must be a valid decimal number.");
+                CloseDB();
                 return false;
             }
 
@@ -259,10 +265,17 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
             
             int result = 0;
 
-            if (vm.Id > 0)
-                result = _selvonexService.UpdatePhtrxPre(vm);
-            else
-                result = _selvonexService.InsertPhtrxPre(vm);
+            try
+            {
+                if (vm.Id > 0)
+                    result = _selvonexService.UpdatePhtrxPre(vm);
+                else
+                    result = _selvonexService.InsertPhtrxPre(vm);
+            }
+            finally
+            {
+                CloseDB();
+            }
 
             if (result > 0)
                 return true;
