@@ -120,7 +120,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
 
             CloseDB();
 
-            if (Session["ModifyEmpNo"] != null)
+            if (Session["ModifyEmpNo"] != null && ddlEmpNo.Items.FindByValue(Session["ModifyEmpNo"].ToString()) != null)
             {
                 string empNo = Session["ModifyEmpNo"].ToString();
                 ddlEmpNo.SelectedValue = empNo;
