@@ -264,6 +264,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
 
             sFYQuery = " AND EMPLOYEE.HIRED_DATE <= '" + dtFYEnd.ToString("yyyy-MM-dd") + "' AND (EMPLOYEE.LAST_PAYMENT_DATE >= '" + strDtFYStart + "' OR EMPLOYEE.LAST_PAYMENT_DATE IS NULL OR EMPLOYEE.LAST_PAYMENT_DATE = '01/01/1900') ";
 
+            payrollRunAdapter.CloseDB();
             payrollRunAdapter = new PayrollRunAdapter();
             payrollRunAdapter.OpenDB();
 
@@ -335,9 +336,9 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
 
                 // -------------------------------------------------
 
+                string msg = "";
                 try
                 {
-                    string msg = "";
 
                     payrollRunAdapter = new PayrollRunAdapter();
                     payrollRunAdapter.OpenDB();
@@ -505,7 +506,9 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
                 }
                 catch
                 {
-                    payrollRunAdapter.DB.dbTrans.Rollback();
+                    try { payrollRunAdapter.DB.dbTrans.Rollback(); } catch { }
+                    payrollmain.CONNECTIONS.Close();
+                    throw;
                 }
 
                 // -------------------------------------------------
@@ -514,7 +517,7 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SelvonexPayroll
                 payrollmain.CONNECTIONS.Close();
                 payrollmain = null;
 
-                MsgBoxPayroll(this.Page, MessageIcon.Success, "Cleared successfully!", false);
+                MsgBoxPayroll(this.Page, MessageIcon.Success, msg, false);
 
             }
             catch (Exception ex)
