@@ -983,9 +983,12 @@ namespace Lorrerex.eSolution.ePayroll.Customization.SolraLor
                                 Run_Obj.DB.dbTrans.Commit();
                                 Run_Obj.CloseDB();
                             }
-                            catch
+                            catch (Exception exClear)
                             {
-                                Run_Obj.DB.dbTrans.Rollback();
+                                txtStatus.Text = "Clear failed: " + exClear.Message;
+                                try { Run_Obj.DB.dbTrans.Rollback(); } catch { }
+                                Run_Obj.CloseDB();
+                                Lorrerex.WebUtil.MsgBox.ErrPrompt(Page, exClear.Message);
                             }
                             txtMessage.Text = string.Empty;
                             obj.CONNECTIONS.Close();
