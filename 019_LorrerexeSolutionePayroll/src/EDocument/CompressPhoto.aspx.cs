@@ -353,6 +353,24 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                             continue;
 
                         int percentage1 = 0;
+
+                        // The blob name must be rebuilt exactly as it was at upload time, from the
+                        // file name, the upload timestamp and the extension.
+                        string blobFileName = fileName + "_" + Convert.ToDateTime(dr["UPLOAD_DATE"]).ToString("yyyyMMddHHmmss") + ext;
+                        string sFileName = azureStorageAdapter.SetBlobFileName(blobFileName, new string[] { "E_DOCUMENT", EMPNO });
+                        bool isAzureFile = false;
+
+                        if (isSaveToAzure == "1")
+                        {
+                            // In Azure mode the database column holds the ASCII marker "azure" in
+                            // place of the content, and the real bytes are fetched from the blob.
+                            if (Encoding.ASCII.GetString(imageData) == "azure")
+                            {
+                                imageData = azureStorageAdapter.GetBlob(sFileName);
+                                isAzureFile = true;
+                            }
+                        }
+
                         // A quality of 0 means no compression applies, and the file is skipped.
                         long quality = iu.CalculateMinQualityFromByteArray(imageData, Convert.ToInt32(txtMinSize.Text), ext);
 
@@ -368,21 +386,6 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                         percentage1 = Convert.ToInt32(((i + 1) * pbProcessStatus.Maximum) / dtEmployee.Rows.Count);
                         e.UpdateProgress(percentage1, "@" + (i + 1).ToString() + " : Employee No [" + EMPNO + "] : Image Compress.\r\n");
                         sbHistory.Append("Employee No [" + EMPNO + "] : Image Compress.\r\n");
-
-                        // The blob name must be rebuilt exactly as it was at upload time, from the
-                        // file name, the upload timestamp and the extension.
-                        string blobFileName = fileName + "_" + Convert.ToDateTime(dr["UPLOAD_DATE"]).ToString("yyyyMMddHHmmss") + ext;
-                        string sFileName = azureStorageAdapter.SetBlobFileName(blobFileName, new string[] { "E_DOCUMENT", EMPNO });
-
-                        if (isSaveToAzure == "1")
-                        {
-                            // In Azure mode the database column holds the ASCII marker "azure" in
-                            // place of the content, and the real bytes are fetched from the blob.
-                            if (Encoding.ASCII.GetString(imageData) == "azure")
-                            {
-                                imageData = azureStorageAdapter.GetBlob(sFileName);
-                            }
-                        }
 
                         using (var stream = new MemoryStream(imageData))
                         {
@@ -419,7 +422,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                                         emp.filesize = newByte.Length;
                                         if (isSaveToAzure == "1")
                                         {
-                                            if (Encoding.ASCII.GetString(imageData) == "azure")
+                                            if (isAzureFile)
                                             {
                                                 string[] retVal = new string[] { "COMPANY^" + EPayrollSession.sCompanyCode, "EMP NO^" + EMPNO, "MODULE^E_DOCUMENT" };
                                                 azureStorageAdapter.SetBlobTags(retVal);
