@@ -1120,7 +1120,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                         dmaxuploadsize = Math.Truncate(dmaxuploadsize);
                         dmaxuploadsize = Convert.ToDouble(EPayrollSession.max_upload_size);
                     }
-                    if (dmaxuploadsize > 1)
+                    if (dmaxuploadsize > 1 && !String.IsNullOrEmpty(EPayrollSession.max_upload_size))
                         dmaxuploadsize = dmaxuploadsize * 1048576;
                     else
                         dmaxuploadsize = defaultUplodedSize;
