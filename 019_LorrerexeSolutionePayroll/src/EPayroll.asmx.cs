@@ -171,7 +171,7 @@ public partial class EPayroll : System.Web.Services.WebService
         dr["RowSeq"] = lstAW.Tables[2].Rows[0].ItemArray[1];
         dt.Rows.Add(dr);
         lstAW.Tables.Add(dt);
-        return WebBlock.DataTable2ArrayList(lstAW.Tables[1]);
+        return WebBlock.DataTable2ArrayList(dt);
     }
 
     [WebMethod(EnableSession = true)]
