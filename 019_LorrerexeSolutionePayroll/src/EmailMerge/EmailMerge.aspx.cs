@@ -604,7 +604,9 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
                                 stream.Read(bytes, 0, (int)stream.Length);
                             }
                             string base64String = Convert.ToBase64String(bytes);
-                            using (System.IO.FileStream fs = System.IO.File.Create(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf")))
+                            string pdfPath = Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + Guid.NewGuid().ToString("N") + "/" + filename + ".pdf");
+                            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(pdfPath));
+                            using (System.IO.FileStream fs = System.IO.File.Create(pdfPath))
                             {
                                 byte[] data = System.Convert.FromBase64String(base64String);
                                 fs.Write(data, 0, bytes.Length);
@@ -623,7 +625,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
 
                             oPDF.UnlockKey("PDF_LIBRARY_UNLOCK_KEY");
 
-                            oPDF.LoadFromFile(this.Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf"), "");
+                            int iLoad = oPDF.LoadFromFile(pdfPath, "");
 
                             // Setup the PDF to not allow any changes including save
                             // encrypt and decrypt capabilities.
@@ -631,11 +633,16 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
 
                             // Build a strong encrypt pdf which uses open and user password
                             string openFilePassword = adpEmployee.GetOpenFilePassword(ref DbConn, false, item["EMPLOYEE_EMP_NO"].ToString().Trim());
-                            oPDF.Encrypt("PDF_OWNER_PASSWORD", openFilePassword, 2, oPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1));
+                            int iEncrypt = oPDF.Encrypt("PDF_OWNER_PASSWORD", openFilePassword, 2, oPDF.EncodePermissions(1, 0, 0, 0, 0, 0, 0, 1));
 
-                            oPDF.SaveToFile(this.Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf"));
+                            int iSave = oPDF.SaveToFile(pdfPath);
 
                             int iError = oPDF.LastErrorCode();
+                            if (iLoad != 1 || iEncrypt != 1 || iSave != 1)
+                            {
+                                System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(pdfPath), true);
+                                continue;
+                            }
 
                             String emailaddress = adpMailMerge.GetEmailAddress(ref DbConn, false, item["EMPLOYEE_EMP_NO"].ToString().Trim());
 
@@ -668,7 +675,7 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
                                     Lorrerex.WebUtil.Email email = new Lorrerex.WebUtil.Email(sSMTPServer, sPortNo, EPayrollSession.SMTPSSL == "1" ? true : false,
                                         sMailSenderSMTP, emailaddress, "", sMailSubject,
                                         sMailBody, EPayrollSession.SMTPAuth, EPayrollSession.SMTPAuthID, EPayrollSession.SMTPAuthName,
-                                        EPayrollSession.SMTPAuthPwd, this.Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf"));
+                                        EPayrollSession.SMTPAuthPwd, pdfPath);
 
                                     bool isSend = email.Send();
 
@@ -681,12 +688,10 @@ namespace Lorrerex.eSolution.ePayroll.EmailMerge
                             }
                             catch (Exception ex)
                             {
-                                if (filename != "StandardTemplate")
-                                    System.IO.File.Delete(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf"));
+                                System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(pdfPath), true);
                                 continue;
                             }
-                            if (filename != "StandardTemplate")
-                                System.IO.File.Delete(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + filename + ".pdf"));
+                            System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(pdfPath), true);
                         }
                     }
                 }
