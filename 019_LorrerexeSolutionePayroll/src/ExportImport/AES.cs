@@ -101,12 +101,14 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                         {
                             fileContentDecrypt = swr.ReadToEnd();
                         }
-                        sarr.Read();
+                        byte[] cipherBytes = Convert.FromBase64String(fileContentDecrypt);
+                        msr.Write(cipherBytes, 0, cipherBytes.Length);
+                        msr.Position = 0;
+                        decrypted = sarr.ReadToEnd();
                     }
-                    decrypted = Convert.ToBase64String(msr.ToArray());
                 }
             }
-            File.WriteAllText(inputFullName + ".aes", decrypted);
+            File.WriteAllText(outputFileName, decrypted);
         }
     }
 }
