@@ -205,9 +205,9 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
 
                 string sHeader = string.Empty;
 
-                for (int iCounter = 0; iCounter < gvEmployee.Rows.Count; iCounter++)
+                for (int iCounter = 0; iCounter < gvPayroll.Rows.Count; iCounter++)
                 {
-                    TextBox txtPHDate = (TextBox)(gvEmployee.Rows[iCounter].FindControl("txtDate"));
+                    TextBox txtPHDate = (TextBox)(gvPayroll.Rows[iCounter].FindControl("txtDate"));
                     if (txtPHDate.Enabled)
                         txtPHDate.Text = DateTime.Today.ToString("dd/MM/yyyy");
                 }
@@ -924,9 +924,10 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 string sCounter = string.Empty;
 
                 #region MasterLoop
-                for (int iCounter = 0; iCounter < dset.Tables.Count; iCounter++)
+                DataSet dsetSource = dset;
+                for (int iCounter = 0; iCounter < dsetSource.Tables.Count; iCounter++)
                 {
-                    DataTable dProceedTable = dset.Tables[iCounter];
+                    DataTable dProceedTable = dsetSource.Tables[iCounter];
                     DataSet dsetProceed = new DataSet();
 
                     // The service fills output by reference, and entry i is taken as the table
@@ -1041,7 +1042,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                 iCounter2 = Convert.ToInt32(iTotalPct);
                                 iCounter2++;
 
-                                DataTable dWorking = dProceedTable.AsEnumerable().Where(myRow => myRow.Field<string>("EMP_NO") == dtDistinct.Rows[iCounter1]["EMP_NO"].ToString().Trim()).CopyToDataTable();
+                                DataTable dWorking = dProceedTable.AsEnumerable().Where(myRow => myRow.Field<string>("EMP_NO") == dtDistinct.Rows[iCounter1]["EMP_NO"].ToString()).CopyToDataTable();
 
 
                                 if (dWorking != null && dWorking.Rows.Count > 0)
@@ -1078,7 +1079,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                         // when the share-option cap applies, is flagged "T" to
                                         // generate child tables and carries CustomDate. The flag
                                         // is reset only per employee at the top of the loop.
-                                        if ((dWorking.Rows.Count - 1) == iCounter3 || (sTable == "APPD8B" && !bloopA8B && iInnerCount == 30 && dWorking.Rows.Count > 30))
+                                        if ((dWorking.Rows.Count - 1) == iCounter3 || (sTable == "APPD8B" && !bloopA8B && iInnerCount == 29 && dWorking.Rows.Count > 30))
                                         {
                                             header.IsGenerateChildTable = "T";
                                             header.CustomDate = dt;
