@@ -175,7 +175,10 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                     pglobal = new PGlobal();
                     pglobal.PGName = ((TextBox)gvGlobal.FooterRow.FindControl("txtPGName")).Text;
                     pglobal.PGValue = ((TextBox)gvGlobal.FooterRow.FindControl("txtPGValue")).Text;
-                    pglobalBAL.Insert(ref pglobal, accessToken);
+                    if (!string.IsNullOrEmpty(pglobal.PGName) || !string.IsNullOrEmpty(pglobal.PGValue))
+                    {
+                        pglobalBAL.Insert(ref pglobal, accessToken);
+                    }
                 }
                 Lorrerex.WebUtil.MsgBox.SaveSuccess(this.Page);
 
