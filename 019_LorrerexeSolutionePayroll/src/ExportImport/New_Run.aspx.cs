@@ -133,8 +133,8 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
             // it writes an audit entry for the limit.
             if (Session["subscription-full"] != null && Session["subscription-full"].ToString() == "1")
             {
-                string exportTo = Session["LogEmpNo"].ToString();
-                string exportBy = Session["LogEmpName"].ToString();
+                string exportTo = Convert.ToString(Session["LogEmpNo"]);
+                string exportBy = Convert.ToString(Session["LogEmpName"]);
                 string lgMsg = "Dear Customer, you already hit the maximum headcount that you have subscribed." +
                                "\\n Kindly contact Contoso Ltd to upgrade headcount.";
                 MsgBoxPayroll(Page, MessageIcon.Warning, lgMsg);
@@ -243,6 +243,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
             Session["subscription-full"] = null;
             Session["LogEmpNo"] = null;
             Session["LogEmpName"] = null;
+            Session["download-the-log-file"] = null;
 
             if (!IsPostBack)
             {
@@ -1153,7 +1154,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                             // last row, or at the 30-row share-option boundary
                                             // when paging is on. CustomDate goes along with that
                                             // call.
-                                            if (dtEmp.Rows.Count - 1 == b || (tableName == "APPD8B" && !isA8BNoPaging && importedCount == 30 && dtEmp.Rows.Count > 30))
+                                            if (dtEmp.Rows.Count - 1 == b || (tableName == "APPD8B" && !isA8BNoPaging && importedCount == 29 && dtEmp.Rows.Count > 30))
                                             {
                                                 ph.IsGenerateChildTable = "T";
                                                 ph.CustomDate = customDate;
@@ -1175,11 +1176,11 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                                     importedCount++;
                                                 }
                                             }
-                                            catch (Exception)
+                                            catch (Exception exp)
                                             {
                                                 // Any exception ends the whole run. Rows already
                                                 // sent stay imported.
-                                                Session["ErrorImportLog"] = errObjV.ERROR_MSG1;
+                                                Session["ErrorImportLog"] = errObjV.ERROR_MSG1 + "\r\n" + exp.Message;
                                                 return;
                                             }
 
