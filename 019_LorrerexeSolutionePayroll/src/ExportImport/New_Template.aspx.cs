@@ -73,6 +73,13 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
         }
         protected void ddlTemplateAndConditionName_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (this.ddlTemplateAndConditionName.SelectedValue == string.Empty)
+            {
+                this.txtNewTCName.Text = string.Empty;
+                this.txtNewTCValue.Text = string.Empty;
+                this.hfTCID.Value = string.Empty;
+                return;
+            }
             TCondition TConditionObj = GetConditionByThID(Convert.ToInt32(this.ddlTemplateAndConditionName.SelectedValue));
             this.txtNewTCName.Text = TConditionObj.TCName;
             this.txtNewTCValue.Text = TConditionObj.Value;
@@ -377,7 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                         int TCID = SaveTCondition(Convert.ToInt32(strTHID));
                     //Step 2 : Save PDetail
                         int intPDID = strPDID == string.Empty ? 0 : Convert.ToInt32(strPDID);
-                        int intTCID = strTCID == string.Empty ? 0 : Convert.ToInt32(strTCID);
+                        int intTCID = TCID;
                         string strSheetName = (gvr.FindControl("txtPDExternalTableName") as TextBox).Text.Trim();
                         bool isRun = (gvr.FindControl("chkPDRun") as CheckBox).Checked;
                         bool isAuto = (gvr.FindControl("chkPDAutomated") as CheckBox).Checked;
