@@ -345,7 +345,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                 return;
                             }
                             int pos = 1;
-                            string patch = "../Upload/MassTranfer/" + ((FileUpload)gvPHeader.Rows[i].Cells[1].FindControl("txtPHFileName")).FileName;
+                            string patch = "../Upload/MassTranfer/" + fileName;
                             string path = Server.MapPath(patch);
                             string file_name = Path.GetFileNameWithoutExtension(path) + "_" + EPayrollSession.sUserId;
                             string extention = Path.GetExtension(path);
