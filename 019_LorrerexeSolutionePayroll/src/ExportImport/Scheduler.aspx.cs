@@ -169,6 +169,8 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 btnDeletePH.Visible = true;
                 btnUpdatePH.Visible = true;
                 btnCancelPH.Visible = true;
+
+                UserAccess();
             }
 
             // With no header selected, the detail grid is emptied and its footer area hidden.
@@ -226,6 +228,8 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 btnDeletePD.Visible = true;
                 btnUpdatePD.Visible = true;
                 btnCancelPD.Visible = true;
+
+                UserAccess();
             }
         }
 
@@ -637,7 +641,9 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
         /// </summary>
         protected void btnAddPH_Click(object sender, EventArgs e)
         {
-            if (gvPHeader.FooterRow.Visible)
+            bool footerWasVisible = gvPHeader.FooterRow.Visible;
+
+            if (footerWasVisible)
             {
                 DataTable tb = (DataTable)Session["tempexporttb"];
                 DataRow dr = tb.NewRow();
@@ -662,14 +668,16 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
 
             btnUpdatePH.Visible = true;
             btnCancelPH.Visible = true;
-            gvPHeader.FooterRow.Visible = true;
+            gvPHeader.FooterRow.Visible = !footerWasVisible;
         }
 
         protected void btnAddPD_Click(object sender, EventArgs e)
         {
             // Same two-step add as for headers; the new detail row takes the selected header's
             // key, and its column order must match the service table.
-            if (gvPdetail.FooterRow.Visible)
+            bool footerWasVisible = gvPdetail.FooterRow.Visible;
+
+            if (footerWasVisible)
             {
                 DataTable tb = (DataTable)Session["tempexporttb2"];
                 DataRow dr = tb.NewRow();
@@ -693,7 +701,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
 
             btnUpdatePD.Visible = true;
             btnCancelPD.Visible = true;
-            gvPdetail.FooterRow.Visible = true;
+            gvPdetail.FooterRow.Visible = !footerWasVisible;
         }
     }
 }
