@@ -1287,7 +1287,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 }
                 // A visible footer means the user typed a new header there without pressing Add
                 // again, so it is inserted as well.
-                if (gvTHeader.FooterRow.Visible)
+                if (gvTHeader.FooterRow.Visible && ((TextBox)gvTHeader.FooterRow.FindControl("txtTHName")).Text.Trim() != string.Empty)
                 {
                     THeader theader = new THeader();
                     theader.THName = ((TextBox)gvTHeader.FooterRow.FindControl("txtTHName")).Text;
@@ -1358,22 +1358,6 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 int intlength = 0;
 
                 string headerName = ((TextBox)gvTHeader.SelectedRow.FindControl("txtTHName")).Text;
-                // Key 0 means the header was added in this session but never saved. It is inserted
-                // first so its new THID can be given to the detail rows.
-                if (Convert.ToInt32(gvTHeader.SelectedDataKey.Value) == 0)
-                {
-                    theaderBAL = new THeaderBALClient();
-
-                    THeader theader = new THeader();
-                    theader.THName = headerName;
-                    theaderBAL.Insert(ref theader, accessToken);
-
-                    THID = theader.THID;
-                }
-                else
-                {
-                    THID = Convert.ToInt32(gvTHeader.SelectedDataKey.Value);
-                }
 
                 // Templates whose name contains "ALW_EMPTY" may be saved without a table name on
                 // their rows.
@@ -1436,6 +1420,23 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                 }
                 else
                 {
+                    // Key 0 means the header was added in this session but never saved. It is inserted
+                    // first so its new THID can be given to the detail rows.
+                    if (Convert.ToInt32(gvTHeader.SelectedDataKey.Value) == 0)
+                    {
+                        theaderBAL = new THeaderBALClient();
+
+                        THeader theader = new THeader();
+                        theader.THName = headerName;
+                        theaderBAL.Insert(ref theader, accessToken);
+
+                        THID = theader.THID;
+                    }
+                    else
+                    {
+                        THID = Convert.ToInt32(gvTHeader.SelectedDataKey.Value);
+                    }
+
                     tdetailBAL = new TDetailBALClient();
                     for (int i = 0; i < gvTDetail.Rows.Count; i++)
                     {
