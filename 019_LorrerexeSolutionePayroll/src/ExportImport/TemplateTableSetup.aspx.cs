@@ -287,9 +287,9 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
             while (gg.MoveNext())
             {
                 CheckBox chk = (CheckBox)((GridViewRow)gg.Current).FindControl("chkSelect");
-                // One entry is added to the chkSelect script array per row, each holding the
-                // check-all box's client ID.
-                csm.RegisterArrayDeclaration("chkSelect", "'" + chkCheckAll.ClientID + "'");
+                // One entry is added to the chkSelect script array per row, each holding that
+                // row checkbox's client ID.
+                csm.RegisterArrayDeclaration("chkSelect", "'" + chk.ClientID + "'");
             }
         }
 
@@ -318,13 +318,13 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
         protected void gvTHeader_PreRender(object sender, EventArgs e)
         {
             ClientScriptManager csm = Page.ClientScript;
-            // This walks gvSelectedTable rows, so the number of chkColumnSelect entries follows
-            // that grid, not gvTHeader.
-            System.Collections.IEnumerator gg = gvSelectedTable.Rows.GetEnumerator();
+            // This walks gvTHeader rows, so the number of chkColumnSelect entries follows
+            // that grid.
+            System.Collections.IEnumerator gg = gvTHeader.Rows.GetEnumerator();
             while (gg.MoveNext())
             {
                 CheckBox chk = (CheckBox)((GridViewRow)gg.Current).FindControl("chkColumnSelect");
-                csm.RegisterArrayDeclaration("chkColumnSelect", "'" + chkCheckAll.ClientID + "'");
+                csm.RegisterArrayDeclaration("chkColumnSelect", "'" + chk.ClientID + "'");
             }
         }
         #endregion
