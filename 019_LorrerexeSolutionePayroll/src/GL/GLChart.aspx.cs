@@ -31,6 +31,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         CompanynameAdapter adpCompanyname = new CompanynameAdapter();
         public enum ReportFormat { Excel = 1, PDF = 2 };
         protected string sUserId = String.Empty;
+        private static readonly object TemplateLock = new object();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -53,9 +54,12 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 // This rewrites the template file on disk to fit the columns of "Result". It must
                 // run before CreateReport, which opens that same file and expands the tags written
                 // here.
-                WriteToExcel(ref DbConn);
-
-                ExcelFile xls = CreateReport(ref DbConn);
+                ExcelFile xls;
+                lock (TemplateLock)
+                {
+                    WriteToExcel(ref DbConn);
+                    xls = CreateReport(ref DbConn);
+                }
 
                 if (xls != null)
                 {
@@ -171,7 +175,12 @@ namespace Lorrerex.eSolution.ePayroll.GL
             bool status = glAdapter.GLChart_GetAll(ref DbConn, fYear);
             CloseDB();
 
-            ExcelFile xls = CreateReport(ref DbConn);
+            ExcelFile xls;
+            lock (TemplateLock)
+            {
+                WriteToExcel(ref DbConn);
+                xls = CreateReport(ref DbConn);
+            }
 
             if (xls != null)
             {
