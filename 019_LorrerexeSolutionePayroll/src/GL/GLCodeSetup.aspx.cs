@@ -268,8 +268,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     return;
                 }
 
-                auditRecord("INSERT", "", gl.GLCODE, "GLCODE", "GLCODE","");
-                auditRecord("INSERT", "", gl.GLTYPE, "GLCODE", "TYPE", "");
+                auditRecord("INSERT", "", txtGLCODE.Text.Trim(), "GLCODE", "GLCODE","");
+                auditRecord("INSERT", "", ddlGLTYPE.SelectedValue, "GLCODE", "TYPE", "");
 
                 MsgBox.SaveSuccess(this.Page);
             }
@@ -691,11 +691,11 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 ddlGLCategory.DataSource = dataSrc;
                 ddlGLCategory.DataValueField = "ItemCode";
                 ddlGLCategory.DataTextField = "ItemLabel";
+                ddlGLCategory.DataBind();
                 if (lblGLCategoryEntry.Text != "")
                 { 
-                   ddlGLCategory.SelectedValue = lblGLCategoryEntry.Text; 
+                   SelectByText(ddlGLCategory, lblGLCategoryEntry.Text); 
                 }
-                ddlGLCategory.DataBind();
             }
         }
 
