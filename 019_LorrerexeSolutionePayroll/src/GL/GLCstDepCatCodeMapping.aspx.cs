@@ -103,6 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             try
             {
                 bool success = false;
+                bool allDeleted = true;
                 // Checkboxes that share the name "chkIDelete" post all their checked values, and
                 // ASP.NET joins them with commas, for example "12,-3,15".
                 if (this.Request.Params["chkIDelete"] != null)
@@ -127,10 +128,17 @@ namespace Lorrerex.eSolution.ePayroll.GL
                         {
                             success = true;
                         }
+                        if (!success)
+                        {
+                            allDeleted = false;
+                        }
                     }
 
-                    // success holds the result for the last ID in the list only.
-                    if (success)
+                    // The cached table is cleared so the next search reloads it from the service.
+                    TempTable = null;
+
+                    // allDeleted is true only when every ID in the list was deleted.
+                    if (allDeleted)
                     {
                         DataTable dtCstDepCatMapping = CreateEmptyGLCstDepCatMappingTable();
                         // The grid is rebuilt from its current inputs minus the checked IDs. This
@@ -621,9 +629,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
                     break;
                 case "last":
-                    // When no rows were found, pcount is 0, so this sets the page to 0. GetPage
-                    // then produces a start position of -psize + 1.
-                    startcount_depcode = pcount_depcode;
+                    // When no rows were found, pcount is 0, so the page stays at 1.
+                    startcount_depcode = Math.Max(pcount_depcode, 1);
                     break;
             }
 
@@ -919,7 +926,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
                     break;
                 case "last":
-                    startcount_catcode = pcount_catcode;
+                    startcount_catcode = Math.Max(pcount_catcode, 1);
                     break;
             }
 
