@@ -465,7 +465,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
                             break;
 
                         case ReportFormat.Text:
-                            string pathtxt = (string)obj;
+                            string pathtxt = Path.GetTempFileName();
+                            using (FileStream txt = File.Create(pathtxt)) ((ExcelFile)obj).Save(txt, TFileFormats.Text, glOutputFormat == GLOutputFormat.Csv ? ',' : '\t');
                             FileStream readtxt = new FileStream(pathtxt, FileMode.Open);
                             readtxt.CopyTo(msOutputFile);
                             msOutputFile.Position = 0;
