@@ -257,7 +257,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     // Load looks up by the mapping fields, not by ID, so a first row whose ID
                     // differs from the one being edited means another mapping already holds this
                     // code; that is reported as a duplicate and the update is skipped.
-                    if (dataSetGlCustomMapping.Tables[0].AsEnumerable().First()["ID"].ToString().Trim() != txtID.Text.Trim())
+                    if (dataSetGlCustomMapping.Tables[0].Rows.Count > 0 && dataSetGlCustomMapping.Tables[0].AsEnumerable().First()["ID"].ToString().Trim() != txtID.Text.Trim())
                     {
                         handleReturnProcess("UPDATE", "Invalid Record/Duplicated code");
                         return;
@@ -321,6 +321,11 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 {
                     ddlCode.SelectedValue = dataSetGlCustomMapping.Tables[0].Rows[0]["CODE"].ToString().Trim();
                     txtMAPCODE.Text = dataSetGlCustomMapping.Tables[0].Rows[0]["MAPCODE"].ToString().Trim();
+                    if (GLID == "CALDAREN")
+                    {
+                        ddlMAPCODE.SelectedValue = dataSetGlCustomMapping.Tables[0].Rows[0]["MAPCODE"].ToString().Trim();
+                        txtMAPCODE2.Text = dataSetGlCustomMapping.Tables[0].Rows[0]["MAPCODE2"].ToString().Trim();
+                    }
                     txtID.Text = dataSetGlCustomMapping.Tables[0].Rows[0]["ID"].ToString().Trim();
                     btnAddGLCustomMapping.Text = "Update";
                     // The company code is locked while editing, because the duplicate check on
