@@ -104,10 +104,10 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 columns.Add("CHANGED_DATE", glAdapter.GetTodayDateTimeFormat());
 
                 // FIN_PERIOD is locked while editing, so it still names the edited row. The year
-                // and month in the condition are the new values from the form.
+                // and month in the condition are the stored values loaded when editing began.
                 Dictionary<string, object> condition = new Dictionary<string, object>();
-                condition.Add("CALENDAR_YEAR", txtGLCalendarYear.Text.Trim());
-                condition.Add("CALENDAR_MONTH", ddlGLCalendarMonth.SelectedValue.Trim());
+                condition.Add("CALENDAR_YEAR", Convert.ToString(ViewState["EditCalendarYear"]));
+                condition.Add("CALENDAR_MONTH", Convert.ToString(ViewState["EditCalendarMonth"]));
                 condition.Add("FIN_PERIOD", txtFinanicalPeriod.Text.Trim());
 
                 bool bResult = false;
@@ -215,6 +215,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
                         DataRow dr = DbConn.dbDataSet.Tables["GLFinPeriod"].Rows[0];
                         txtFinanicalPeriod.Text = dr["FIN_PERIOD"].ToString().Trim();
                         txtGLCalendarYear.Text = dr["CALENDAR_YEAR"].ToString().Trim();                        
+                        ViewState["EditCalendarYear"] = dr["CALENDAR_YEAR"].ToString().Trim();
+                        ViewState["EditCalendarMonth"] = dr["CALENDAR_MONTH"].ToString().Trim();
                         // The stored month must match a value in the drop-down, or setting
                         // SelectedValue throws.
                         ddlGLCalendarMonth.SelectedValue = dr["CALENDAR_MONTH"].ToString().Trim();
