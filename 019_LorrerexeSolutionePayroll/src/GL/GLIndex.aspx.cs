@@ -1385,27 +1385,20 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                                 oZipStream.PutNextEntry(oZipEntryExcel);
                                                 oZipStream.Write(oStream.ToArray(), 0, oStream.ToArray().Length);
                                                 break;
-                                            // Inside the zip loop the text case sends a single
-                                            // plain download and ends the request. For text output
-                                            // the archive is therefore never finished, and the
-                                            // second location is never built.
+                                            // Inside the zip loop the text case copies the temp
+                                            // file the builder wrote into its own zip entry, then
+                                            // closes and deletes that temp file.
                                             case ReportFormat.Text:
                                                 string strFileTMP = (string)oRet;
                                                 FileStream oFsTMP = new FileStream(strFileTMP, FileMode.Open);
                                                 oFsTMP.CopyTo(oStream);
 
                                                 oStream.Position = 0;
-                                                Response.Clear();
-                                                Response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
-                                                Response.AddHeader("Content-Length", oStream.Length.ToString());
-                                                Response.ContentEncoding = Encoding.UTF8;
-                                                Response.ContentType = "application/ms-excel";
-                                                Response.BinaryWrite(oStream.ToArray());
-                                                Response.AppendCookie(new HttpCookie("fileDownloadToken", TokenValue.Value));
-                                                Response.Flush();
+                                                ICSharpCode.SharpZipLib.Zip.ZipEntry oZipEntryText = new ICSharpCode.SharpZipLib.Zip.ZipEntry(fileName);
+                                                oZipStream.PutNextEntry(oZipEntryText);
+                                                oZipStream.Write(oStream.ToArray(), 0, oStream.ToArray().Length);
                                                 oFsTMP.Close();
                                                 File.Delete(strFileTMP);
-                                                Response.End();
                                                 break;
                                             default:
                                                 xls = (ExcelFile)oRet;
