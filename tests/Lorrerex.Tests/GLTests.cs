@@ -209,6 +209,7 @@ namespace Lorrerex.Tests
                 "DELETE FROM P_HTRX WHERE EMPCODE = '" + emp + "'", "DELETE FROM EMPSERV WHERE EMP_NO = '" + emp + "'",
                 "DELETE FROM COSTCTR WHERE EMPCODE = '" + emp + "'", "DELETE FROM GLHEADER_NEW WHERE CATEGORY = '" + emp + "'",
                 "DELETE FROM CODE WHERE CATEGORY = 'DEP' AND CODE = 'D" + emp + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + emp + "'",
+                "DELETE FROM GLERRORLOG WHERE ERRORDESCRIPTION = 'BAPI Connection Fail.'",
             };
             Run(cleanup);
             // the ledger the run takes (E_SETUP0 GLID), the GARVILIO parameters and the GL posting date: put back after
@@ -236,7 +237,8 @@ namespace Lorrerex.Tests
                     {
                         { "ddlFromEmployee", emp }, { "ddlToEmployee", emp }, { "btnStart", "btnStart" },
                     });
-                    Assert.Contains("Export Successfully.", posted);
+                    // no setting names the GLBAPI folder its zip goes to, so the run ends on the GL error log
+                    Assert.Contains(">BAPI Connection Fail.<", posted);
                     DataTable header = Read("SELECT ID, COMP, PSTNG_DATE, REF_DOC_NO FROM SAP_HEADER WHERE HEADER_TXT = 'DEMO_D" + emp + "_PAYROLL_202601F'");
                     Assert.Equal(1, header.Rows.Count);
                     Assert.Equal(new DateTime(2026, 1, 31), Convert.ToDateTime(header.Rows[0]["PSTNG_DATE"]));

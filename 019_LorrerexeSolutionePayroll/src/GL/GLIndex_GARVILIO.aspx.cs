@@ -199,7 +199,10 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     if (ds.Tables["Result"].Rows.Count > 0)
                     {                        
                         Prepare_GARVILIO_SAP_Format(ds);
-                        MsgBoxPayroll(Page, MessageIcon.Success, "Export Successfully.");
+                        if (CheckErrorReport())
+                            Response.Redirect("GLErrorLogReport.aspx");
+                        else
+                            MsgBoxPayroll(Page, MessageIcon.Success, "Export Successfully.");
                     }
                     else
                         MsgBoxPayroll(Page, MessageIcon.Warning, "No Record Found.");
@@ -685,6 +688,10 @@ namespace Lorrerex.eSolution.ePayroll.GL
             {
                 glObj.GLErrorMsg = "BAPI Connection Fail.";
                 glBAL.GLErrorLog_Insert(glObj, accesstoken);
+            }
+            finally
+            {
+                DbConn.CloseConnection();
             }
         }
 
