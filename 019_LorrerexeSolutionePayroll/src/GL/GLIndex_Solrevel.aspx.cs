@@ -464,10 +464,18 @@ namespace Lorrerex.eSolution.ePayroll.GL
             }
 
             DbConn.OpenConnection();
-            DbConn.OpenTable("SELECT PARAMETER FROM GLPARA WHERE [KEY] IN ('Server','UserID','Password','Source')", dtDtls);
-            if (dtDtls.Rows.Count > 0)
+            DbConn.OpenTable("SELECT [KEY], PARAMETER FROM GLPARA WHERE [KEY] IN ('Server','UserID','Password','Source')", dtDtls);
+            string[] sKeys = { "Server", "UserID", "Password", "Source" };
+            string[] sVals = new string[sKeys.Length];
+            foreach (DataRow drDtl in dtDtls.Rows)
             {
-                DbConnect.SetDbVar(dtDtls.Rows[0][0].ToString().Trim(), dtDtls.Rows[1][0].ToString().Trim(), dtDtls.Rows[2][0].ToString().Trim(), dtDtls.Rows[3][0].ToString().Trim(), 1, "", "");
+                string sKey = drDtl["KEY"].ToString().Trim();
+                int idx = Array.FindIndex(sKeys, k => k.Equals(sKey, StringComparison.OrdinalIgnoreCase));
+                if (idx >= 0 && sVals[idx] == null) sVals[idx] = drDtl["PARAMETER"].ToString().Trim();
+            }
+            if (Array.IndexOf(sVals, null) < 0)
+            {
+                DbConnect.SetDbVar(sVals[0], sVals[1], sVals[2], sVals[3], 1, "", "");
                 glObj.GLReportFormat = "Extract";
 
                 ExportReport(ReportFormat.Excel);
