@@ -19,7 +19,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
         private Lorrerex.eSolution.ePayroll.AuditService.AuditBALClient AuditBAL = new AuditService.AuditBALClient();
         private Lorrerex.eSolution.ePayroll.Adapter.EmployeeAdapter adtEmp = new Adapter.EmployeeAdapter();
         private string GLCODE = string.Empty;
-        private static string GLID = string.Empty;
+        private string GLID = string.Empty;
         string sId = "";
         int startcount = 1;
         int rowcount = 0;
@@ -44,6 +44,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 glAdapter = new Lorrerex.eSolution.ePayroll.Adapter.GLAdapter();
                 glAdapter.GetCODE(ref DbConn, ref GLCODE);
                 GLID = GLCODE;
+                ViewState["GLID"] = GLID;
 
                 RenderCustomizedItems();
 
@@ -56,6 +57,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                 CloseDB();
             }
 
+            if (IsPostBack) GLID = Convert.ToString(ViewState["GLID"]);
             if (GLID.Trim() == "CYVITRA") this.btnGenerate.Visible = false;
 
             this.btnSaveAndAddAnother.Visible = true;
@@ -670,6 +672,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     return;
                 }
                 dt = DbConn.dbDataSet.Tables["Result"];
+                dt.Columns.Add("REPORT_GROUP", typeof(string));
+                dt.Columns.Add("REPORT_ORDER", typeof(string));
                 CloseDB();
             }
             else if (GLID == "WELREVIK" | GLID == "YORK")
@@ -683,10 +687,16 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     return;
                 }
                 dt = DbConn.dbDataSet.Tables["Result"];
+                dt.Columns.Add("Report_Sorting", typeof(string));
                 CloseDB();
             }
             else
+            {
                 dt = glclient.GetGLLINE(accesstoken).Tables[0];
+                dt.Columns.Add("Report_Sorting", typeof(string));
+                dt.Columns.Add("REPORT_GROUP", typeof(string));
+                dt.Columns.Add("REPORT_ORDER", typeof(string));
+            }
             DataView dv = dt.DefaultView;
             dv.Sort = string.Format("{0} {1}", e.SortExpression, "ASC");
             gvGLLine.DataSource = dv;
