@@ -139,6 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     string str = Request.Params["chkIDelete"].ToString();
                     string[] selectedIds = str.Split(',');
                     int id = -1;
+                    Boolean bool_allDeleted = true;
                     for (int i = 0; i < selectedIds.Length; i++)
                     {
                         id = int.Parse(selectedIds[i]);
@@ -151,8 +152,9 @@ namespace Lorrerex.eSolution.ePayroll.GL
                         }
                         else
                             bool_output = true;
+                        bool_allDeleted = bool_allDeleted && bool_output;
                     }
-                    if (bool_output)
+                    if (bool_allDeleted)
                     {
                         DataTable dtGLOutputMapping = CreateEmptyGLOutputMappingTable();
                         // The grid is rebuilt from the posted values without the deleted IDs, not
@@ -637,8 +639,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
                     case "last":
                         // Jumping to the last page uses the page count from ViewState. If no rows
-                        // were found it is 0, which makes pstart_allowcode negative.
-                        startcount_allowcode = pcount_allowcode;
+                        // were found it is 0, so the page stays at 1.
+                        startcount_allowcode = Math.Max(pcount_allowcode, 1);
                         break;
                 }
                 OpenDB();
@@ -1151,7 +1153,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                         break;
 
                     case "last":
-                        startcount_code = pcount_code;
+                        startcount_code = Math.Max(pcount_code, 1);
                         break;
                 }
                 OpenDB();
