@@ -183,7 +183,8 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            sUserId = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
+            if (System.Web.HttpContext.Current.Session["EPayrollToken"] != null)
+                sUserId = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SUserId.ToUpper().ToString();
             SAP_FORMAT = Session["SAP_Format"] != null ? Session["SAP_Format"].ToString() : string.Empty;
             if (!IsPostBack)
             {
