@@ -200,6 +200,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             {
                 this.BindEmptyLineItem();
                 this.BindEmptyGrid();
+                CloseDB();
             }
             else
             {
@@ -224,6 +225,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             {
                 // Bind empty grid
                 this.BindEmptyGrid();
+                CloseDB();
             }
             else
             {
