@@ -598,7 +598,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                 // The generated interface file is removed once it has been loaded
                                 // into memory. Templates, and the KAER template used in place of a
                                 // generated file, are kept.
-                                if (!isStandardReport && GetGLID() != "KAER")
+                                if (!isStandardReport && GetGLID() != "KAER" && !reportFileURL.StartsWith("Template/"))
                                     File.Delete(MapPath(reportFileURL));
 
                                 // The filled workbook is kept in session so that it can be
