@@ -110,6 +110,14 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
                             }
 
+                            if (isStandardReport)
+                                tempFile = templateName;
+                            else if (tempFile == "")
+                            {
+                                MsgBoxPayroll(this.Page, MessageIcon.Error, "Invalid file path for template!", false, null);
+                                return null;
+                            }
+
                             string URLPath = HttpContext.Current.Server.MapPath(tempFile);
                             // open excel file and process
                             xlsFile.Open(HttpContext.Current.Server.MapPath(tempFile));
@@ -274,9 +282,9 @@ namespace Lorrerex.eSolution.ePayroll.GL
                             DataTable originSheetDt = EntireData.Tables["Result"].Clone();
 
 
-                            // Single quotes are doubled to escape them in the DataTable.Select
-                            // filter. A null outlet is compared as an empty string.
-                            DataRow[] select_result = EntireData.Tables["Result"].Select("ORIGINAL_OUTLET = '" + (col ?? string.Empty).Replace("'", "''") + "'");
+                            // Rows are matched on the exact outlet value, so a null outlet
+                            // selects the rows whose outlet is null.
+                            DataRow[] select_result = EntireData.Tables["Result"].AsEnumerable().Where(row => row.Field<string>("ORIGINAL_OUTLET") == col).ToArray();
                             // CopyToDataTable throws on an empty row array.
                             originSheetDt = select_result.CopyToDataTable();
                             originSheetDt.TableName = "Result";
