@@ -493,9 +493,9 @@ namespace Lorrerex.eSolution.ePayroll.GL
 
                                     foreach (DataRow drValue in drs)
                                     {
-                                        // insertData restarts for each row, so a cell receives the
-                                        // value of the last matching row for that cost centre, not
-                                        // a running sum.
+                                        // insertData restarts for each row, and its value is added
+                                        // to the cell, so a cell holds the sum of the matching
+                                        // rows for that cost centre.
                                         insertData = 0;
 
                                         string replaceText = drValue["COST_CENTRE_DESC"].ToString().Trim().Replace(" ", "_").Replace("/", "_").Replace("(", "_").Replace(")", "_").Replace("'", "");
@@ -505,7 +505,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                         // from zero. For example, 1250.455 - 200 gives 1050.46.
                                         insertData += Math.Round(decimal.Parse(drValue["ShowDebit"].ToString().Trim()) - decimal.Parse(drValue["ShowCredit"].ToString().Trim()), 2, MidpointRounding.AwayFromZero);
 
-                                        NewRow[replaceText] = insertData;
+                                        NewRow[replaceText] = Convert.ToDecimal(NewRow[replaceText]) + insertData;
 
                                     }
                                 }
