@@ -213,7 +213,8 @@ namespace  Lorrerex.eSolution.ePayroll.IconMenu
                 // Only the month is compared, not the year, so dates from any year that fall in
                 // the current month are kept.
                 var query = from r in AutoPromt_Dt.AsEnumerable()
-                            where r.Field<DateTime>(ColumnName).Month == DateTime.Now.Month
+                            where r.Table.Columns.Contains(ColumnName) && r[ColumnName] is DateTime
+                            && ((DateTime)r[ColumnName]).Month == DateTime.Now.Month
                             select r;
 
                 // CopyToDataTable throws on an empty sequence, so an empty result is replaced by a
@@ -238,8 +239,9 @@ namespace  Lorrerex.eSolution.ePayroll.IconMenu
                 // Month and day are compared without the year, so an anniversary-style match is
                 // made, e.g. a date of 14 March 2019 matches when today is 14 March.
                 var query = from r in AutoPromt_Dt.AsEnumerable()
-                            where r.Field<DateTime>(ColumnName).Month == DateTime.Now.Month
-                            && r.Field<DateTime>(ColumnName).Day == DateTime.Now.Day
+                            where r.Table.Columns.Contains(ColumnName) && r[ColumnName] is DateTime
+                            && ((DateTime)r[ColumnName]).Month == DateTime.Now.Month
+                            && ((DateTime)r[ColumnName]).Day == DateTime.Now.Day
                             select r;
 
                 if (query != null && query.Count() > 0)
