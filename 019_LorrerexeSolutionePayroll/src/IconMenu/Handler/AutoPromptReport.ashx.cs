@@ -117,7 +117,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
                     {
                         TableRemove.Add(Table.TableName);
                     }
-                    if (Table.TableName.StartsWith("Table_"))
+                    else if (Table.TableName.StartsWith("Table_"))
                         TableRemove.Add(Table.TableName);
                 }
 
@@ -248,6 +248,10 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
                 {
                     DataTable Table = dsReport.Tables[i];
                     var a = masterFI.Select("FIELDNAME='" + dsReport.Tables[i].TableName + "'");
+                    if (dsReport.Tables[i].TableName.ToUpper().Trim() == "EXPIRYDATE13" && (a == null || a.Length == 0))
+                    {
+                        a = masterFI.Select("FIELDNAME='EXPIRYDATE' AND REPCODE='13'");
+                    }
                     if (a == null || a.Length == 0) continue;
                     string columnName = a[0]["COLUMNNAME"].ToString().Trim();
                     if (columnName.ToString().ToUpper() == "ORI_HIRED_DATE") columnName = columnName + a[0]["REPCODE"].ToString().Trim();
