@@ -246,20 +246,19 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
                 }
                 else if (ReportBy == "M")
                 {
-                    // The column is turned into DateTime first so Field<DateTime> can read it;
-                    // values that fail to convert become DBNull, and Field<DateTime> throws on
-                    // them.
+                    // The column is turned into DateTime first; values that fail to convert become
+                    // DBNull, and those rows are left out.
                     bool success = ChangeColumnDataType(dtAutoPrompt, ColumnName, typeof(DateTime));
                     
                     // Only month and day are compared, so any year matches, e.g. hire dates from
                     // every year in the current month.
-                    var fields = dtAutoPrompt.AsEnumerable().Where(r => r.Field<DateTime>(ColumnName).Month == DateTime.Now.Month);
+                    var fields = dtAutoPrompt.AsEnumerable().Where(r => r.Table.Columns.Contains(ColumnName) && r[ColumnName] is DateTime && ((DateTime)r[ColumnName]).Month == DateTime.Now.Month);
                     if (fields != null && fields.Count() > 0)
                     {
                         dtAutoPrompt = fields.CopyToDataTable();
                     }
                     else
-                        dtAutoPrompt = new DataTable();
+                        return empList;
 
                     if (dtAutoPrompt.Columns[5].ColumnName != "HIRED_DATE")
                         dtAutoPrompt.Columns[5].ColumnName = "DATE_OTHER";
@@ -269,13 +268,13 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu.Handler
                 else if (ReportBy == "D")
                 {
                     bool success = ChangeColumnDataType(dtAutoPrompt, ColumnName, typeof(DateTime));
-                    var fields = dtAutoPrompt.AsEnumerable().Where(r => r.Field<DateTime>(ColumnName).Month == DateTime.Now.Month && r.Field<DateTime>(ColumnName).Day == DateTime.Now.Day);
+                    var fields = dtAutoPrompt.AsEnumerable().Where(r => r.Table.Columns.Contains(ColumnName) && r[ColumnName] is DateTime && ((DateTime)r[ColumnName]).Month == DateTime.Now.Month && ((DateTime)r[ColumnName]).Day == DateTime.Now.Day);
                     if (fields != null && fields.Count() > 0)
                     {
                         dtAutoPrompt = fields.CopyToDataTable();
                     }
                     else
-                        dtAutoPrompt = new DataTable();
+                        return empList;
 
                     if (dtAutoPrompt.Columns[5].ColumnName != "HIRED_DATE")
                         dtAutoPrompt.Columns[5].ColumnName = "DATE_OTHER";
