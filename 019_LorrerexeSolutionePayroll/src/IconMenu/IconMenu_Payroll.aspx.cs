@@ -83,12 +83,11 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                     }
                 }
 
-                // The group and menuAll are hidden only when all four processing nodes have rows
-                // saying "F". One missing or non-"F" node keeps them shown.
+                // The group is hidden only when all four processing nodes have rows
+                // saying "F". One missing or non-"F" node keeps it shown.
                 if (Payroll_Process == "F" && Bonus_Process == "F" && Special_Process == "F" && Festival_Advance == "F")
                 {
                     menuProcess.Visible = false;
-                    menuAll.Visible = false;
                 }
 
                 //Payroll & Bonus & Special Records
@@ -123,11 +122,14 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                 }
 
                 // This check runs after the processing block and can also hide menuAll. So menuAll
-                // is hidden if either the processing group or the records group is fully denied.
+                // is hidden only if both the processing group and the records group are fully denied.
                 if (Payroll_Rec == "F" && Bonus_Rec == "F" && Special_Rec == "F")
                 {
                     menuRecord.Visible = false;
-                    menuAll.Visible = false;
+                    if (Payroll_Process == "F" && Bonus_Process == "F" && Special_Process == "F" && Festival_Advance == "F")
+                    {
+                        menuAll.Visible = false;
+                    }
                 }
             }
         }
