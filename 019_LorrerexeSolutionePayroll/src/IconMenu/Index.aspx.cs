@@ -158,9 +158,8 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
 
             EmpNos = EmpNos.Trim();
 
-            if (EmpNos == string.Empty)
-                return;
-
+            if (EmpNos != string.Empty)
+            {
             if (EmpNos.Substring(EmpNos.Length - 1, 1) == ",")
                 EmpNos = EmpNos.Substring(0, EmpNos.Length - 1);
 
@@ -180,6 +179,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                               into empNo
                                 where empNo != DBNull.Value
                                 select empNo).Distinct().Count<object>();
+            }
             }
 
 
@@ -1115,7 +1115,14 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             DbToken dbToken = (DbToken)HttpContext.Current.Session["DbToken"];
             DbConnect dbConn = new DbConnect();
             dbConn.OpenConnection(dbToken);
-            dbConn.FillTable(sSQL, false, ref dt);
+            try
+            {
+                dbConn.FillTable(sSQL, false, ref dt);
+            }
+            finally
+            {
+                dbConn.CloseConnection();
+            }
             foreach (DataRow dr in dt.Rows)
             {
                 iTotalEmps.Add(new object[] { dr["DEPARTMENT"], dr["COUNTS"] });
@@ -1146,7 +1153,14 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             DbToken dbToken = (DbToken)HttpContext.Current.Session["DbToken"];
             DbConnect dbConn = new DbConnect();
             dbConn.OpenConnection(dbToken);
-            dbConn.FillTable(sSQL, false, ref dt);
+            try
+            {
+                dbConn.FillTable(sSQL, false, ref dt);
+            }
+            finally
+            {
+                dbConn.CloseConnection();
+            }
             foreach (DataRow dr in dt.Rows)
             {
                 iTotalEmps.Add(new object[] { dr["COMPANYCODE"], dr["COUNTS"] });
@@ -1393,7 +1407,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                             if (dr["PAYCODE"].ToString().Trim().ToUpper() == "CPF_WAGE") CpfSubTmp += Convert.ToDecimal(dr["AMT_EE"]);
                             if (dr["PAYCODE"].ToString().Trim().ToUpper() == "CPFEMP")
                             {
-                                EETmp = Convert.ToDecimal(dr["AMT_EE"]);
+                                EETmp += Convert.ToDecimal(dr["AMT_EE"]);
                                 TotalDeductionTmp += Math.Abs(Convert.ToDecimal(dr["AMT_EE"]));
                             }
                             if (dr["PAYCODE"].ToString().Trim().ToUpper() == "CPFEMP") ERTmp += Convert.ToDecimal(dr["AMT_ER"]);
