@@ -844,7 +844,14 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             DbToken m_DbToken = (DbToken)HttpContext.Current.Session["DbToken"];
             DbConnect m_DbConnect = new DbConnect();
             m_DbConnect.OpenConnection(m_DbToken);
-            m_DbConnect.FillTable(sSQL, false, ref dtResult);
+            try
+            {
+                m_DbConnect.FillTable(sSQL, false, ref dtResult);
+            }
+            finally
+            {
+                m_DbConnect.CloseConnection();
+            }
 
             foreach (DataRow row in dtResult.Rows)
             {
@@ -883,7 +890,14 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
             DbToken m_DbToken = (DbToken)HttpContext.Current.Session["DbToken"];
             DbConnect m_DbConnect = new DbConnect();
             m_DbConnect.OpenConnection(m_DbToken);
-            m_DbConnect.FillTable(sSQL, false, ref dtResult);
+            try
+            {
+                m_DbConnect.FillTable(sSQL, false, ref dtResult);
+            }
+            finally
+            {
+                m_DbConnect.CloseConnection();
+            }
 
             foreach (DataRow row in dtResult.Rows)
             {
@@ -1013,7 +1027,7 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                     if (selectedrows != null && selectedrows.Length > 0)
                     {
                         string columnname = selectedrows[0]["COLUMNNAME"].ToString().Trim();
-                        // The column is converted to DateTime so Field<DateTime> can read it. The
+                        // The column is converted to DateTime so the filter below can read it. The
                         // change stays on the table in the DataSet, so the day pass sees it
                         // already converted.
                         ChangeColumnDataType(dtTemp, columnname, typeof(DateTime));
@@ -1024,7 +1038,8 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                             // Only the month is compared, not the year, so any past date in the
                             // current month counts.
                             var query = from r in dtTemp.AsEnumerable()
-                                        where r.Field<DateTime>(columnname).Month == DateTime.Now.Month
+                                        where r.Table.Columns.Contains(columnname) && r[columnname] is DateTime
+                                        && ((DateTime)r[columnname]).Month == DateTime.Now.Month
                                         select r;
 
                             if (query != null && query.Count() > 0)
@@ -1069,8 +1084,9 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                             // The same rule as the month list, but both month and day must match
                             // today.
                             var query = from r in dtTemp.AsEnumerable()
-                                        where r.Field<DateTime>(columnname).Month == DateTime.Now.Month &&
-                                        r.Field<DateTime>(columnname).Day == DateTime.Now.Day
+                                        where r.Table.Columns.Contains(columnname) && r[columnname] is DateTime &&
+                                        ((DateTime)r[columnname]).Month == DateTime.Now.Month &&
+                                        ((DateTime)r[columnname]).Day == DateTime.Now.Day
                                         select r;
 
                             if (query != null && query.Count() > 0)
