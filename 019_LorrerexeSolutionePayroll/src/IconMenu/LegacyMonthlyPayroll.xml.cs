@@ -30,8 +30,8 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
 
         protected void Page_Load(object sender, EventArgs e)
         {           
-            // The single | evaluates both checks, and either file missing rebuilds both, so a
-            // surviving XML file is overwritten with an empty one.
+            // The single | evaluates both checks; either file missing rebuilds the schema, and
+            // the XML data file is only written when it does not already exist.
             if (!System.IO.File.Exists(Server.MapPath("../IconMenu/XMLEpayRollSchema.xsd")) |
                 !System.IO.File.Exists(Server.MapPath("../IconMenu/ePayrollXML.xml")))
             {
@@ -67,7 +67,8 @@ namespace Lorrerex.eSolution.ePayroll.IconMenu
                     // The schema is written before the data so that the reads below always find a
                     // matching pair.
                     dsXML.WriteXmlSchema(Server.MapPath("../IconMenu/XMLEpayRollSchema.xsd"));
-                    dsXML.WriteXml(Server.MapPath("../IconMenu/ePayrollXML.xml"));
+                    if (!System.IO.File.Exists(Server.MapPath("../IconMenu/ePayrollXML.xml")))
+                        dsXML.WriteXml(Server.MapPath("../IconMenu/ePayrollXML.xml"));
                 }
 
                 catch (Exception)
