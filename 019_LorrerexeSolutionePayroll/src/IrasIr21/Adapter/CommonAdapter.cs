@@ -756,6 +756,7 @@ ORDER BY EMPLOYEE.EMP_NO";
                         for (int i = 0; i < dtMultiCompany.Rows.Count; i++)
                         {
                             //check the employee already exist in dt before takein.
+                            if (dt.Columns.Count == 0) dt = dtMultiCompany.Clone();
                             if(dt != null && dt.Rows.Count > 0)
                             {
                                 var emplist = dt.Select("EMP_NO='"
@@ -848,6 +849,7 @@ ORDER BY EMPLOYEE.EMP_NO";
                                     dt.AcceptChanges();
                                 }
                             }
+                            if (dt.Columns.Count == 0) dt = dtMultiCompany.Clone();
                             DataRow dr = dt.NewRow();
                             dr["EMP_NO"] = dtMultiCompany.Rows[i]["EMP_NO"];
                             dr["EMP_NAME"] = dtMultiCompany.Rows[i]["EMP_NAME"];
@@ -1161,7 +1163,7 @@ ORDER BY EMPLOYEE.EMP_NO";
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
  AND (SELECT DISTINCT RTRIM(RESTDAY_TAX) FROM PAYPARA1 WHERE PROFILECODE ='DEFAULT') 
  IN ('2','3','4','5','61','62','63','71','72','73','74','75','12','99') 
- AND P.EMPCODE IN ('SHIFT') ";
+ AND P.EMPCODE IN ('" + item.sEmployeeList + @"') ";
                         bResult = DbConn.OpenTable(sSQL, bWithTrans, "tempRdAllow");
                         if (!bResult)
                         {
