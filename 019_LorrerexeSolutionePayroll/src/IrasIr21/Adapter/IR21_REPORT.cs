@@ -387,8 +387,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     + ceiling + "(ISNULL((SELECT SUM(FUND_PAID_EMPLOYER)FUND_PAID_EMPLOYER FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O'),0))FUND_PAID_EMPLOYER,\r\n"
                     + "(SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O')ID_NOS,\r\n"
                     + "(SELECT GRATUITY_REMARK FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O')GRATUITY_REMARK,\r\n"
-                    + " 'S45' = CASE WHEN (ISNULL((SELECT S45 FROM IRDX8A WHERE [YEAR]='2013' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O'),''))='' THEN 'N' ELSE \r\n"
-                    + " (SELECT S45 FROM IRDX8A WHERE [YEAR]='2013' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O') END,\r\n"
+                    + " 'S45' = CASE WHEN (ISNULL((SELECT S45 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O'),''))='' THEN 'N' ELSE \r\n"
+                    + " (SELECT S45 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O') END,\r\n"
                     + "(SELECT CONVERT(VARCHAR,OVERSEA_TO,103) FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O')OVERSEA_TO,\r\n"
                     + "(SELECT CONVERT(VARCHAR,OVERSEA_TO,103) FROM IRDX8A WHERE [YEAR]='" + item.iLastYear.ToString() + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O')OVERSEA_TO_L,\r\n"
                     + ceiling + "(ISNULL((SELECT SUM(VALUE_OF_FURNITURE)VALUE_OF_FURNITURE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O'),0))OTHER_CPFER,\r\n"
@@ -489,7 +489,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             catch (Exception ex)
             {
                 sErrMsg = ex.ToString();
-                return bResult;
+                return false;
             }
 
 
@@ -702,22 +702,22 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     " CASE WHEN CONVERT(INT, @PERIOD) <= 201605\r\n" +
                     " THEN\r\n" +
                     " CASE\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 16 THEN(SUM(ABS(AMT_EE)) - 10.75)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 12.5 THEN(SUM(ABS(AMT_EE)) - 8)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 5 THEN(SUM(ABS(AMT_EE)) - 3.6)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 3.5 THEN(SUM(ABS(AMT_EE)) - 2.25)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - SUM(ABS(AMT_EE) / 2))\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 16 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 10.75)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 12.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 8)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 3.6)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 3.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 2.25)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ") / 2))\r\n" +
                     " ELSE SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + "))\r\n" +
                     " END\r\n" +
                     " ELSE\r\n" +
                     " CASE\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 26 THEN(SUM(ABS(AMT_EE)) - 17.50)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 24 THEN(SUM(ABS(AMT_EE)) - 16)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 22 THEN(SUM(ABS(AMT_EE)) - 14.50)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 19.5 THEN(SUM(ABS(AMT_EE)) - 13.50)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 15 THEN(SUM(ABS(AMT_EE)) - 11)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 6.5 THEN(SUM(ABS(AMT_EE)) - 5)\r\n" +
-                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 4.5 THEN(SUM(ABS(AMT_EE)) - 3)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 26 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 17.50)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 24 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 16)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 22 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 14.50)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 19.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 13.50)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 15 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 11)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 6.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 5)\r\n" +
+                    " WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) >= 4.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 3)\r\n" +
                     " WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + ")) - 1.75)\r\n" +
                     " ELSE SUM(ABS(" + Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + "))\r\n" +
                     " END\r\n" +
@@ -967,7 +967,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
             sSQL = "\r\n SELECT TOP 1 E.EMP_NO,A.REMARK1,A.REMARK2,A.GRPID \r\n"
                                 + " FROM EMPLOYEE E, APPD3X A\r\n"
-                + " WHERE E.EMP_NO IN ('" + item.sEmployeeList + "') AND [TYPE]='REM'\r\n"
+                + " WHERE E.EMP_NO = A.EMP_NO AND E.EMP_NO IN ('" + item.sEmployeeList + "') AND [TYPE]='REM'\r\n"
                 + "AND A.[YEAR]='" + item.sYear + "'";
 
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_REMARK");
@@ -1300,7 +1300,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             {
                 for (int z = 0; z < dtP.Rows.Count; z++)
                 {
-                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtP.Rows[z]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "'";
+                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtP.Rows[z]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = 'O'";
                     bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref CountRecord);
 
                     if (!bResult)
@@ -1326,7 +1326,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 {
                     for (int a = 0; a < dtDisTemp.Rows.Count; a++)
                     {
-                        sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtDisTemp.Rows[a]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "'";
+                        sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtDisTemp.Rows[a]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = 'O'";
                         bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref CountRecord);
 
                         if (!bResult)
