@@ -85,16 +85,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             // Columns to set go in dicParam, and the row filter goes in dicParamWhere.
             Dictionary<string, object> dicParam = new Dictionary<string, object>();
             Dictionary<string, object> dicParamWhere = new Dictionary<string, object>();
-            dicParam.Add("COMM_PERIOD1", item.COMPANY_TYPE);
-            dicParam.Add("COMM_PERIOD2", item.COMM_PAYMENT);
-            dicParam.Add("COMM_PAYMENT", item.COMM_PERIOD1);
-            dicParam.Add("PAID_1997_1998", item.COMM_PERIOD2);
-            dicParam.Add("BONUS_PAID_1999", item.PAID_1997_1998);
-            dicParam.Add("BONUS_MTH", item.BONUS_PAID_1999);
+            dicParam.Add("COMM_PERIOD1", item.COMM_PERIOD1);
+            dicParam.Add("COMM_PERIOD2", item.COMM_PERIOD2);
+            dicParam.Add("COMM_PAYMENT", item.COMPANY_TYPE);
+            dicParam.Add("PAID_1997_1998", item.PAID_1997_1998);
+            dicParam.Add("BONUS_PAID_1999", item.BONUS_PAID_1999);
+            dicParam.Add("BONUS_MTH", item.BONUS_MTH);
             dicParam.Add("1997_BONUS_PAYMENT", item.s1998_BONUS_PAYMENT);
-            dicParam.Add("1997_BONUS_DECLARED", item.INCOME_TAX);
-            dicParam.Add("1998_BONUS_PAYMENT", item.BONUS_FROM);
-            dicParam.Add("1998_BONUS_DECLARED", item.BONUS_TO);
+            dicParam.Add("1997_BONUS_DECLARED", item.d1997_BONUS_DECLARED);
+            dicParam.Add("1998_BONUS_PAYMENT", "");
+            dicParam.Add("1998_BONUS_DECLARED", item.d1998_BONUS_DECLARED);
             dicParam.Add("INCOME_TAX", item.INCOME_TAX);
             dicParam.Add("COMPANY_TYPE", item.COMPANY_TYPE);
             dicParam.Add("CURYEAR_BONUS_PAYMENT", item.CURYEAR_BONUS_PAYMENT);
