@@ -124,27 +124,25 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                             // GroupBy keeps source order within a group, so this is the employee's
                             // earliest row in table order.
                             var row = g.First();
-                            // The columns from GROSSWAGE to LIPD are parsed without an empty
-                            // check, so a DBNull or empty value there throws FormatException. From
-                            // OTHER_FUND on, an empty value counts as 0. ToString and
+                            // Every summed column treats a DBNull or empty value as 0. ToString and
                             // decimal.Parse both use the current culture, so a value round-trips
                             // as long as the culture does not change in between.
-                            row.SetField("GROSSWAGE", g.Sum(r => decimal.Parse(r["GROSSWAGE"].ToString())));
-                            row.SetField("BONUS", g.Sum(r => decimal.Parse(r["BONUS"].ToString())));
-                            row.SetField("NSP", g.Sum(r => decimal.Parse(r["NSP"].ToString())));
-                            row.SetField("DIRECTORFEE", g.Sum(r => decimal.Parse(r["DIRECTORFEE"].ToString())));
-                            row.SetField("COMMISSIONAMT", g.Sum(r => decimal.Parse(r["COMMISSIONAMT"].ToString())));
-                            row.SetField("PENSIONAMT", g.Sum(r => decimal.Parse(r["PENSIONAMT"].ToString())));
-                            row.SetField("TRANSAMT", g.Sum(r => decimal.Parse(r["TRANSAMT"].ToString())));
-                            row.SetField("ENTERAMT", g.Sum(r => decimal.Parse(r["ENTERAMT"].ToString())));
-                            row.SetField("OTHERAMT", g.Sum(r => decimal.Parse(r["OTHERAMT"].ToString())));
-                            row.SetField("GRATUITY_AMT", g.Sum(r => decimal.Parse(r["GRATUITY_AMT"].ToString())));
-                            row.SetField("NOTICEPAY_AMT", g.Sum(r => decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
-                            row.SetField("COMPENSATION_AMT", g.Sum(r => decimal.Parse(r["COMPENSATION_AMT"].ToString())));
-                            row.SetField("EX_GRATIA_AMT", g.Sum(r => decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
-                            row.SetField("OTHERS_AMT", g.Sum(r => decimal.Parse(r["OTHERS_AMT"].ToString())));
-                            row.SetField("BENEFIT_IN_KIND", g.Sum(r => decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
-                            row.SetField("LIPD", g.Sum(r => decimal.Parse(r["LIPD"].ToString())));
+                            row.SetField("GROSSWAGE", g.Sum(r => string.IsNullOrEmpty(r["GROSSWAGE"].ToString()) ? 0 : decimal.Parse(r["GROSSWAGE"].ToString())));
+                            row.SetField("BONUS", g.Sum(r => string.IsNullOrEmpty(r["BONUS"].ToString()) ? 0 : decimal.Parse(r["BONUS"].ToString())));
+                            row.SetField("NSP", g.Sum(r => string.IsNullOrEmpty(r["NSP"].ToString()) ? 0 : decimal.Parse(r["NSP"].ToString())));
+                            row.SetField("DIRECTORFEE", g.Sum(r => string.IsNullOrEmpty(r["DIRECTORFEE"].ToString()) ? 0 : decimal.Parse(r["DIRECTORFEE"].ToString())));
+                            row.SetField("COMMISSIONAMT", g.Sum(r => string.IsNullOrEmpty(r["COMMISSIONAMT"].ToString()) ? 0 : decimal.Parse(r["COMMISSIONAMT"].ToString())));
+                            row.SetField("PENSIONAMT", g.Sum(r => string.IsNullOrEmpty(r["PENSIONAMT"].ToString()) ? 0 : decimal.Parse(r["PENSIONAMT"].ToString())));
+                            row.SetField("TRANSAMT", g.Sum(r => string.IsNullOrEmpty(r["TRANSAMT"].ToString()) ? 0 : decimal.Parse(r["TRANSAMT"].ToString())));
+                            row.SetField("ENTERAMT", g.Sum(r => string.IsNullOrEmpty(r["ENTERAMT"].ToString()) ? 0 : decimal.Parse(r["ENTERAMT"].ToString())));
+                            row.SetField("OTHERAMT", g.Sum(r => string.IsNullOrEmpty(r["OTHERAMT"].ToString()) ? 0 : decimal.Parse(r["OTHERAMT"].ToString())));
+                            row.SetField("GRATUITY_AMT", g.Sum(r => string.IsNullOrEmpty(r["GRATUITY_AMT"].ToString()) ? 0 : decimal.Parse(r["GRATUITY_AMT"].ToString())));
+                            row.SetField("NOTICEPAY_AMT", g.Sum(r => string.IsNullOrEmpty(r["NOTICEPAY_AMT"].ToString()) ? 0 : decimal.Parse(r["NOTICEPAY_AMT"].ToString())));
+                            row.SetField("COMPENSATION_AMT", g.Sum(r => string.IsNullOrEmpty(r["COMPENSATION_AMT"].ToString()) ? 0 : decimal.Parse(r["COMPENSATION_AMT"].ToString())));
+                            row.SetField("EX_GRATIA_AMT", g.Sum(r => string.IsNullOrEmpty(r["EX_GRATIA_AMT"].ToString()) ? 0 : decimal.Parse(r["EX_GRATIA_AMT"].ToString())));
+                            row.SetField("OTHERS_AMT", g.Sum(r => string.IsNullOrEmpty(r["OTHERS_AMT"].ToString()) ? 0 : decimal.Parse(r["OTHERS_AMT"].ToString())));
+                            row.SetField("BENEFIT_IN_KIND", g.Sum(r => string.IsNullOrEmpty(r["BENEFIT_IN_KIND"].ToString()) ? 0 : decimal.Parse(r["BENEFIT_IN_KIND"].ToString())));
+                            row.SetField("LIPD", g.Sum(r => string.IsNullOrEmpty(r["LIPD"].ToString()) ? 0 : decimal.Parse(r["LIPD"].ToString())));
                             // DBNull.ToString gives an empty string, so IsNullOrEmpty and the
                             // comparison with string.Empty below treat a missing value the same
                             // way. A value made only of spaces is not empty and still throws on
@@ -347,8 +345,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                         DataTable dt_DuplicatesCopy = DupEmpNos.CopyToDataTable().AsEnumerable().GroupBy(r => new { emp_no = r.Field<string>("EMP_NO").Trim() }).Select(g =>
                         {
                             var row = g.First();
-                            // Every summed column here treats an empty value as 0, unlike the
-                            // first columns of dt_IR8E_INCOME.
+                            // Every summed column here treats an empty value as 0.
                             row.SetField("GROSSWAGE", g.Sum(r => r["GROSSWAGE"].ToString() == string.Empty ? 0 : decimal.Parse(r["GROSSWAGE"].ToString())));
                             row.SetField("BONUS", g.Sum(r => r["BONUS"].ToString() == string.Empty ? 0 : decimal.Parse(r["BONUS"].ToString())));
                             row.SetField("ENTERAMT", g.Sum(r => r["ENTERAMT"].ToString() == string.Empty ? 0 : decimal.Parse(r["ENTERAMT"].ToString())));
