@@ -48,8 +48,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 dtCompany.PrimaryKey = new DataColumn[] { dtCompany.Columns["CompanyName"] };
                 DbConn.dbDataSet.Tables.Add(dtCompany);
             }
-            item.bAutoComputeResidentValue = dtCompany.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
-            item.ISOverWriteHomeLeavePassageFromPayroll = dtCompany.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T" ? true : false;
+            item.bAutoComputeResidentValue = dtCompany.Rows.Count > 0 && dtCompany.Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
+            item.ISOverWriteHomeLeavePassageFromPayroll = dtCompany.Rows.Count > 0 && dtCompany.Rows[0]["IS_OVERWRITE_HLP"].ToString() == "T" ? true : false;
 
             DataTable dtPayNonMontary = new DataTable();
             if (item.sBatchIndicator != "A")
@@ -191,12 +191,13 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     if (dr["BFIELD"].ToString().Trim().ToUpper() == "CAR_BENEFIT")
                         drw[0]["CAR_BENEFIT1"] = Convert.ToDecimal(drw[0]["CAR_BENEFIT1"]) + Convert.ToDecimal(dr["BENEFIT_IN_KIND"]);
                     if (dr["BFIELD"].ToString().Trim().ToUpper() == "OTHER_BENEFIT")
-                        drw[0]["NON_MONETORY_AWARD"] = Convert.ToDecimal(drw[0]["NON_MONETORY_AWARD"]) + Convert.ToDecimal(dr["BENEFIT_IN_KIND"]);
+                        drw[0]["OTHER_BENEFIT1"] = Convert.ToDecimal(drw[0]["OTHER_BENEFIT1"]) + Convert.ToDecimal(dr["BENEFIT_IN_KIND"]);
 
                     //Cost of home should be add to Appendix only when ISOverWriteHomeLeavePassageFromPayroll is true in IR8A parameter.
                     if (item.ISOverWriteHomeLeavePassageFromPayroll)
                     {
-                        drw[0]["COST_OF_HOME"] = Convert.ToDecimal(dr["BENEFIT_IN_KIND"]);
+                        if (dr["BFIELD"].ToString().Trim().ToUpper() == "COST_OF_HOME")
+                            drw[0]["COST_OF_HOME"] = Convert.ToDecimal(dr["BENEFIT_IN_KIND"]);
                     }
                     else
                     {
