@@ -303,7 +303,7 @@ CONVERT(DATETIME, '" + item.sYear + @"1231',203) TODATE,";
             DataTable dtAddress = DbConn.dbDataSet.Tables["dt_AddressIRAS"];
             DataTable dtMain = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"];
 
-            if (IsForeign)
+            if (IsForeign && dtMainAddress.Rows.Count > 0)
             {
                 if (dtMain != null && dtMain.Rows.Count > 0)
                 {
