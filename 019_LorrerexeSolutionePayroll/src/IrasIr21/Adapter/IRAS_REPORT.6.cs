@@ -327,7 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     + " ISNULL(FREE_HOLIDAY,0) +\r\n"
                     + " ISNULL(EDUCATIOANL_EXPENSE,0) +\r\n"
                     + " ISNULL(NON_MONETORY_AWARD,0) +\r\n"
-                    + " ISNULL(CLUD_FEE+ ASSET_GAIN,0) +\r\n"
+                    + " ISNULL(CLUD_FEE,0) + ISNULL(ASSET_GAIN,0) +\r\n"
                     + " ISNULL(VEHICLE_COST,0) +\r\n"
                     + " ISNULL(CAR_BENEFIT1,0) +\r\n"
                     + " ISNULL(OTHER_BENEFIT1,0) OTHER\r\n"
@@ -494,7 +494,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             catch (Exception ERR)
             {
                 sErrMsg = ERR.ToString();
-                return bResult;
+                return false;
             }
 
             return bResult;
