@@ -133,14 +133,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             catch (Exception ex)
             {
                 sErrMsg = ex.ToString();
-                return bResult;
+                return false;
             }
 
 
-            string Empfinal = TotalEmpWX8S;
+            string Empfinal = EmpWith8S;
 
-            if (TotalEmpWX8S != string.Empty && Without8S != string.Empty)
-                Empfinal = TotalEmpWX8S + "','" + Without8S;
+            if (EmpWith8S != string.Empty && Without8S != string.Empty)
+                Empfinal = EmpWith8S + "','" + Without8S;
             else if (Without8S != string.Empty)
                 Empfinal = Without8S;
 
@@ -440,7 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
         protected string GetPeriodStringSP(string syear)
         {
-            return sPeriodAll = syear + "01,'" + syear + "02','" + syear + "03','" + syear + "04','"
+            return sPeriodAll = syear + "01','" + syear + "02','" + syear + "03','" + syear + "04','"
                 + syear + "05','" + syear + "06','" + syear + "07','" + syear + "08','" + syear + "09','"
                 + syear + "10','" + syear + "11','" + syear + "12";
 
