@@ -24,7 +24,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
         #endregion
 
         #region property
-        public string ErrMsg { get; set; }
+        public string ErrMsg { get { return sErrMsg; } set { sErrMsg = value; } }
         #endregion
 
         #region Methods
