@@ -37,6 +37,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
         }
 
         /// <summary>
+        /// Converts a cell value to double, treating DBNull or null as 0.
+        /// </summary>
+        private static double ToDoubleOrZero(object oValue)
+        {
+            return (oValue == null || oValue == DBNull.Value) ? 0 : Convert.ToDouble(oValue);
+        }
+
+        /// <summary>
         /// Loads employee and service details into dt_EmpInfo, adds income and deduction columns,
         /// and fills them from the income and deduction tables. It then overlays overseas addresses
         /// and can drop employees whose income totals zero. On a failed query it returns false and
@@ -151,6 +159,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     dt_Income = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
                     dt_Deduct = DbConn.dbDataSet.Tables["dt_Deduct"];
                 }
+                else
+                {
+                    item.sBatchIndicator = "A";
+                    return bResult;
+                }
                 // The merge writes into dt_IR8E_INCOME itself, the same DataTable dt_Income refers
                 // to, so the copy step below sees the combined figures.
                 var empInc = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
@@ -209,6 +222,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     dt_Income = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
                     dt_Deduct = DbConn.dbDataSet.Tables["dt_Deduct"];
                 }
+                else
+                {
+                    return bResult;
+                }
             }
             // Each employee takes the first income row with the same EMP_NO. Employees without one
             // keep DBNull in every added amount column.
@@ -233,9 +250,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     drEmp["PENSIONAMT"] = drIncomeAmt[0]["PENSIONAMT"];
                     drEmp["COMMISSIONAMT"] = drIncomeAmt[0]["COMMISSIONAMT"];
                     // The sum uses the values just copied, before the zero defaults below run, so
-                    // all four must already be numbers. COMPENSATION_AMT is not part of it.
+                    // blank values count as 0 here. COMPENSATION_AMT is not part of it.
                     // Example: 1000 + 500 + 0 + 200 = 1700.
-                    drEmp["GRATUITYAMT"] = Convert.ToDouble(drEmp["GRATUITY_AMT"]) + Convert.ToDouble(drEmp["NOTICEPAY_AMT"]) + Convert.ToDouble(drEmp["EX_GRATIA_AMT"]) + Convert.ToDouble(drEmp["OTHERS_AMT"]);
+                    drEmp["GRATUITYAMT"] = ToDoubleOrZero(drEmp["GRATUITY_AMT"]) + ToDoubleOrZero(drEmp["NOTICEPAY_AMT"]) + ToDoubleOrZero(drEmp["EX_GRATIA_AMT"]) + ToDoubleOrZero(drEmp["OTHERS_AMT"]);
                     drEmp["AG"] = drIncomeAmt[0]["AG"];
                     drEmp["DIRECTORFEE"] = drIncomeAmt[0]["DIRECTORFEE"];
                     drEmp["EECONTRIBUTE"] = drIncomeAmt[0]["EECONTRIBUTE"];
