@@ -242,12 +242,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             }
             else
             {
-                item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
-                item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
-                item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
-                bIsCopyComAdd = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T" ? true : false;
                 if (DbConn.dbDataSet.Tables["dt_Param"] != null && DbConn.dbDataSet.Tables["dt_Param"].Rows.Count > 0)
                 {
+                    item.bAutoComputeResidentValue = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["AUTO_COMPUTE_RESIDENCE"].ToString() == "T" ? true : false;
+                    item.NSP_CODE1 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP1"].ToString().Trim();
+                    item.NSP_CODE2 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["NSP2"].ToString().Trim();
+                    bIsCopyComAdd = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["COPY_COMPANY_ADDRESS"].ToString().Trim() == "T" ? true : false;
                     BONUS_PAID_1999 = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PAID_1999"].ToString().Trim();
                     bonusP_CurrY = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD_NEXT"].ToString();
                     BonusPeriod = DbConn.dbDataSet.Tables["dt_Param"].Rows[0]["BONUS_PERIOD"].ToString();
@@ -547,7 +547,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 if (!objCA.GetIrasHiredDate(ref DbConn, bWithTrans, item, ref hiredDate))
                 {
                     sErrMsg = DbConn.ErrMsg;
-                    return bResult;
+                    return false;
                 }
                 if (hiredDate != null && hiredDate.Rows.Count > 0)
                 {
@@ -608,7 +608,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 {
                     DataTable dt_Addresses = DbConn.dbDataSet.Tables["dt_AddressIRAS"];
 
-                    if (bIsCopyComAdd)
+                    if (bIsCopyComAdd && dtCompanyCopy.Rows.Count > 0)
                     {
                         if (dtIR8E_Main != null && dtIR8E_Main.Rows.Count > 0)
                         {
@@ -1189,7 +1189,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                         catch (Exception ex)
                         {
                             sErrMsg = ex.ToString();
-                            return bResult;
+                            return false;
                         }
                         #endregion
 
@@ -1285,7 +1285,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                                     catch (Exception ex)
                                     {
                                         sErrMsg = ex.ToString();
-                                        return bResult;
+                                        return false;
                                     }
 
 
