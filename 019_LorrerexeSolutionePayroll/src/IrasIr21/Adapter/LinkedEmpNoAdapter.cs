@@ -115,9 +115,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 					{
 						// Rows hired after row1 fill the first slot, and row1 itself or earlier
 						// hires fill the second. With three or more rows, later rows overwrite
-						// earlier ones in each slot. A null HIRED_DATE here makes
-						// Convert.ToDateTime throw on DBNull.
-						if (Convert.ToDateTime(row2["HIRED_DATE"]) > Convert.ToDateTime(row1["HIRED_DATE"]))
+						// earlier ones in each slot. A null HIRED_DATE here fills
+						// the second slot.
+						if (row2["HIRED_DATE"] != DBNull.Value && Convert.ToDateTime(row2["HIRED_DATE"]) > Convert.ToDateTime(row1["HIRED_DATE"]))
 						{
 							dr1["EMP_NO"] = row2["EMP_NO"];
 							dr1["EMP_NAME"] = row2["EMP_NAME"];
@@ -172,7 +172,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 {
                     dr1 = dtEmp.NewRow();
                     // Hire date is read as dd/mm/yyyy text (style 103). When it is copied into the
-                    // DateTime column, it is parsed with the current culture.
+                    // DateTime column, it is parsed as day/month/year.
                     sSQL = "SELECT EMP_NO,EMP_NAME,CONVERT(VARCHAR, HIRED_DATE,103)HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='"+EscapeSqlValue(dr["EMP_NO"].ToString())+"'";
                     bResult = DbConn.OpenTable(sSQL, ref dtTemp);
                     if (!bResult)
@@ -204,7 +204,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                         }
                         else
                         {
-                            dr1["HIRED_DATE"] = dtTemp.Rows[0]["HIRED_DATE"];
+                            dr1["HIRED_DATE"] = dtTemp.Rows[0]["HIRED_DATE"] == DBNull.Value ? (object)DBNull.Value : DateTime.ParseExact(dtTemp.Rows[0]["HIRED_DATE"].ToString().Trim(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         dr1["COMPANYCODE"] = item.sCompanyCode;
                     }
