@@ -392,6 +392,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
                             DataTable Authdt = new DataTable();
                             Authdt = GetAuthoriseData();
+                            base.CloseDB();
                             // Signatory fields are set only when at least one authorised row
                             // exists, and only the first row is used.
                             if (Authdt != null)
@@ -462,10 +463,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                                 // Only sheet 1 is exported to PDF.
                                 xlsFile.ActiveSheet = 1;
                                 pdf.Workbook = xlsFile;
-                                pdf.BeginExport(m);
-                                // The page size is set after the first BeginExport, and export
-                                // begins again below, so this size and the row autofit apply to
-                                // the exported sheet.
+                                // The page size is set before export begins below, so this size
+                                // and the row autofit apply to the exported sheet.
                                 pdf.PageSize = new TPaperDimensions(TPaperSize.A4Rotated);
                                 // Rows are autofitted at 90 percent of their height for PDF; the
                                 // Excel branch uses the full height (1).
