@@ -286,7 +286,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
             Dictionary<string, object> ParamList = new Dictionary<string, object>();
 
-            ParamList = IR21EmptRecDictionary();
+            try
+            {
+                ParamList = IR21EmptRecDictionary();
+            }
+            catch
+            {
+                DbConn.TransRollback();
+                base.CloseDB();
+                throw;
+            }
 
             if (bHasRecord)
             {
@@ -328,6 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             }
 
             DbConn.TransCommit();
+            base.CloseDB();
         }
 
         protected IR21EmploymentRecordItem GetIR21EmptRecItem()
