@@ -156,9 +156,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     if (EMP_NO != string.Empty)
                     {
                         irasAdapter = new IRASAdapter();
-                        // This lookup runs before the list is bound, so it uses whatever the
-                        // drop-down holds at this point, not EMP_NO.
-                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), string.Empty, string.Empty))
+                        // This lookup runs before the list is bound, so it uses the saved
+                        // EMP_NO rather than the drop-down value.
+                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", EMP_NO.Trim(), string.Empty, string.Empty))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg, false);
                             base.CloseDB();
@@ -614,11 +614,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             bool IsHasRecord = false;
 
             base.OpenDB();
+            DbConn.TransBegin();
             EMSGlobal global = new EMSGlobal();
             IR21EmploymentRecAdapter adtIR21 = new IR21EmploymentRecAdapter();
             item21.EMP_NO = ddlEmployee.SelectedValue;
-            // Checks for an existing row by EMPCODE to choose between update and insert; on this
-            // path TransBegin is never called before the writes or the later rollback and commit.
+            // Checks for an existing row by EMPCODE to choose between update and insert; the
+            // writes run in the transaction begun above.
             bResult = global.CheckHasRecord(ref DbConn, true, ref IsHasRecord, "FORMIR21", "EMPCODE", item21.EMP_NO);
             if (!bResult)
             {
@@ -658,11 +659,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 }
                 MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
             }
+            DbConn.TransCommit();
             BindIR21EmptRec(ref DbConn);
             base.CloseDB();
-            // The commit comes after CloseDB, so it runs on a connection that has already been
-            // closed.
-            DbConn.TransCommit();
         }
         #endregion
 
