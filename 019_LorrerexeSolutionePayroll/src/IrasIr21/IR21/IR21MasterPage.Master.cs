@@ -14,6 +14,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         protected void Page_Load(object sender, EventArgs e)
         {
             LoginToken loginToken = Session["LoginToken"] as LoginToken;
+            if (loginToken == null)
+                return;
             int year = Convert.ToInt16(loginToken.Year);
 
             if (year >= 2014)
