@@ -178,10 +178,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
             item.COMPANY_TYPE = "P";
             item.COMM_PAYMENT = "M";
-            item.COMM_PERIOD1 = item.YEAR_LOGIN + "01";
-            item.COMM_PERIOD2 = item.YEAR_LOGIN + "12";
-            item.BONUS_FROM = item.YEAR_LOGIN + "01";
-            item.BONUS_TO = item.YEAR_LOGIN + "12";
+            item.COMM_PERIOD1 = hidLoginYear.Value + "01";
+            item.COMM_PERIOD2 = hidLoginYear.Value + "12";
+            item.BONUS_FROM = hidLoginYear.Value + "01";
+            item.BONUS_TO = hidLoginYear.Value + "12";
             item.PAID_1997_1998 = "F";
             item.BONUS_PAID_1999 = "F";
             item.d1998_BONUS_DECLARED = Convert.ToDateTime(hidLoginYear.Value + "-12-31");
