@@ -322,7 +322,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
                 // The file name takes the status code from the last reply entry, index 0. The file
                 // body is built from the messages at index 1.
-                GenerateTextFile(sData, "Ir21ApiMessage_StatusCode(" + sData1[0].ToString() + ").txt");
+                GenerateTextFile(sData, "Ir21ApiMessage_StatusCode(" + (sData1.Count > 0 ? sData1[0].ToString() : string.Empty) + ").txt");
 
                 return true;
 
