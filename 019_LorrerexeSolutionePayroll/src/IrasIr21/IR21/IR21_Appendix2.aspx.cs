@@ -474,6 +474,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 values.Add("REMARK1", txtRemark1.Text);
                 values.Add("REMARK2", txtRemark2.Text);
                 conditions.Add("EMP_NO", ddlEmployee.SelectedValue);
+                conditions.Add("YEAR", item.sYear);
                 conditions.Add("TYPE", "REM");
                 conditions.Add("GRPID", ddlNextPageNo.SelectedValue);
 
@@ -606,6 +607,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             // row leaves the whole tab unsaved.
             DbConn.TransBegin();
 
+            try
+            {
             if (rdoSelect.SelectedValue == "1")
             {
                 bResult = SaveShareOption(gvEmpSO);
@@ -663,6 +666,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     CloseDB();
                     return;
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, ex.Message, false);
+                DbConn.TransRollback();
+                CloseDB();
+                return;
             }
 
             // Rebinds after commit so the grids show the stored values, including the zeros filled
@@ -751,11 +762,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             {
                 DbConn.TransBegin();
                 InsertDefault("ESO");
-                InsertDefault("EESO");
-                InsertDefault("CSO");
-                InsertDefault("SUO");
-                InsertDefault("REM");
-                DbConn.TransCommit();
+                if (bResult) InsertDefault("EESO");
+                if (bResult) InsertDefault("CSO");
+                if (bResult) InsertDefault("SUO");
+                if (bResult) InsertDefault("REM");
+                if (bResult) DbConn.TransCommit();
             }
         }
         protected void InsertDefault(string sotype)
@@ -804,7 +815,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
                 // InsertDefault runs inside GenerateDefaultRow's transaction. On failure it rolls
                 // back and closes the connection, but it only returns from this call.
-                // GenerateDefaultRow keeps calling the later types and then commits.
+                // GenerateDefaultRow then skips the later types and the commit.
                 bResult = adtC.InsertTable(ref DbConn, true, item.sTableName, values);
                 if (!bResult)
                 {
@@ -862,6 +873,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             // dr stays null only when no branch ran or a guard failed. An empty selection then
             // leaves MoveButtonDisable greying out all move buttons.
             ddlEmployee.SelectedValue = dr != null ? dr[0]["EMP_NO"].ToString().Trim() : "";
+            GetItemValue();
 
             OpenDB();
             GridDataBind();
