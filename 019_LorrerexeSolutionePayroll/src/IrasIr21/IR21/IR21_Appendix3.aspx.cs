@@ -426,7 +426,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         protected Boolean SaveShareOption(GridView gv)
         {
             // Choice "5" is the remarks tab. It has no grid, so btnSave_Click passes null for gv,
-            // and the single REM row is keyed by employee, type and page.
+            // and the single REM row is keyed by employee, year, type and page.
             if (rdoSelect.SelectedValue == "5")
             {
                 Dictionary<string, object> dicData = new Dictionary<string, object>();
@@ -434,6 +434,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 dicData.Add("REMARK1", txtRemark1.Text);
                 dicData.Add("REMARK2", txtRemark2.Text);
                 dicKey.Add("EMP_NO", ddlEmployee.SelectedValue);
+                dicKey.Add("YEAR", item.sYear);
                 dicKey.Add("TYPE", "REM");
                 dicKey.Add("GRPID", ddlNextPageNo.SelectedValue);
                 // The true argument is passed with every write made inside the transaction opened
@@ -449,6 +450,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             {
                 for (int i = 0; i < gv.Rows.Count; i++)
                 {
+                    try
+                    {
                     Dictionary<string, object> dicData = new Dictionary<string, object>();
                     Dictionary<string, object> dicKey = new Dictionary<string, object>();
                     TextBox txtRCBNo = (TextBox)gv.Rows[i].FindControl("txtRCBNo");
@@ -517,6 +520,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     bResult = adtC.UpdateTable(ref DbConn,true, item.sTableName, dicData, dicKey);
                     if (!bResult)
                     {
+                        return false;
+                    }
+                    }
+                    catch (FormatException)
+                    {
+                        sErrorMsg = "Invalid number or date.Row [" + (i + 1).ToString() + "]";
                         return false;
                     }
                 }
@@ -606,6 +615,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             dicKey.Add("EMP_NO", item.sEmpNo);
             dicKey.Add("YEAR", item.sYear);
             dicKey.Add("GRPID", item.iGRPId);
+            DbConn.TransBegin();
             bResult = adtC.DeleteTable(ref DbConn,true, item.sTableName, dicKey);
             if (!bResult)
             {
@@ -615,6 +625,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             }
             else
             {
+                DbConn.TransCommit();
                 GridDataBind();
                 MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Delete);
                 CloseDB();
@@ -680,11 +691,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     // page starts with 13 rows, all inside one transaction.
                     DbConn.TransBegin();
                     InsertDefault("ESO");
-                    InsertDefault("EESO");
-                    InsertDefault("CSO");
-                    InsertDefault("SUO");
-                    InsertDefault("REM");
-                    DbConn.TransCommit();
+                    if (bResult) InsertDefault("EESO");
+                    if (bResult) InsertDefault("CSO");
+                    if (bResult) InsertDefault("SUO");
+                    if (bResult) InsertDefault("REM");
+                    if (bResult) DbConn.TransCommit();
                 }
             }
         }
