@@ -53,10 +53,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 item.sEmpNo = loginToken.EmpNo;
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
-                // The string is built as day/month/year, so parsing depends on the thread culture
-                // reading the first field as the day. The line below builds the month end
+                // The start date is built from the numeric year and month, so it does not depend on
+                // the thread culture. The line below builds the month end
                 // culture-independently, e.g. Month "2", Year "2016" gives 29/02/2016.
-                item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
 
                 item.dToDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1).AddMonths(1).AddDays(-1);
                 // Covers the full year, e.g. 2015 gives "201501" to "201512", whatever the login
