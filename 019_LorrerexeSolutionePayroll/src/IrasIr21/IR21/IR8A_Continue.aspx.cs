@@ -123,9 +123,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 item.sEmpNo = loginToken.EmpNo;
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
-                // This string is parsed with the server culture, so "01/" + month + "/" + year
-                // only reads as day/month/year where that is the date order.
-                item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+                // This is the first day of the login month, built from the year and month numbers.
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
                 // This is the last day of the login month: the first of the month, plus one month,
                 // minus one day. For example, month 2 of 2024 gives 29 Feb 2024.
                 item.dToDate = ((new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1)).AddMonths(1)).AddDays(-1);
@@ -187,6 +186,15 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     ddlEmployee_DataBind();
                     TabPanel4_DataBind();
                     MoveButtonDisable();
+                }
+                else
+                {
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
+                    TabPanel4_DataBind();
+                    // An empty list caches no table to look the employee up in.
+                    if (ddlEmployee.Items.Count > 0)
+                        MoveButtonDisable();
                 }
 
                 if (ddlEmployee != null) lblTotalCount.Text = ddlEmployee.Items.Count.ToString();
@@ -313,9 +321,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 dParams.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                 dParams.Add("YEAR", Year);
 
+                DbConn.TransBegin();
                 if (!irasAdapter.IRDX8A_Insert(ref DbConn, dParams, null, true))
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg, false);
+                    DbConn.TransRollback();
                     CloseDB();
                     return;
                 }
@@ -358,6 +368,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                         }
                     }
                 }
+                DbConn.TransCommit();
             }
 
             // This success message is also shown after the update message in Edit mode.
