@@ -203,14 +203,15 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     }
 
                     // The employee is preselected only if the lookup returned a row.
-                    if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
-                    {
-                        ddlEmployee.SelectedValue = EMP_NO;
-                    }
+                    bool bFound = DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0;
 
                     Employee_GetAll();
 
                     ddlEmployee_DataBind();
+                    if (bFound && ddlEmployee.Items.FindByValue(EMP_NO) != null)
+                    {
+                        ddlEmployee.SelectedValue = EMP_NO;
+                    }
                     TabPanel4_DataBind();
                 }
 
@@ -341,6 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 dicData.Add("REC_ID", "O");
                 dicData.Add("FURNITURE_INDICATOR", "N");
 
+                DbConn.TransBegin();
                 if (!irasAdapter.InsertTable(ref DbConn, true, "IRDX8A", dicData))
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg);
@@ -399,6 +401,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                     }
                 }
 
+                DbConn.TransCommit();
                 MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Save);
             }
 
