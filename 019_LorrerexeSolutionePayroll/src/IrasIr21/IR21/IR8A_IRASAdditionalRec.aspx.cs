@@ -231,14 +231,15 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 							return;
 						}
 
-						if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
+						Employee_GetAll();
+
+						ddlEmployee_DataBind();
+
+						if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0 && ddlEmployee.Items.FindByValue(EMP_NO) != null)
 						{
 							ddlEmployee.SelectedValue = EMP_NO;
 						}
 
-						Employee_GetAll();
-
-						ddlEmployee_DataBind();
 						TabPanel1_DataBind();
 					}
 
