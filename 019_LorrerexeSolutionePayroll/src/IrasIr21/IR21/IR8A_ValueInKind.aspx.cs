@@ -26,6 +26,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
 
         int intCurIndex = 0;
         int intTotalcount = 0;
+        bool isGridSaveFailed = false;
 
         private string EMP_NO
         {
@@ -361,6 +362,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 // The grid rows are written in the same transaction as the header update, and
                 // TransCommit below makes both take effect.
                 SaveIR8AREC_Gridview(irasAdapter);
+                if (isGridSaveFailed)
+                {
+                    return;
+                }
             }
             else if (btnSave.CommandArgument == "Save")
             {
@@ -410,6 +415,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                         }
                     }
 
+                }
+                SaveIR8AREC_Gridview(irasAdapter);
+                if (isGridSaveFailed)
+                {
+                    return;
                 }
             }
             DbConn.TransCommit();
@@ -551,9 +561,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 MsgBoxPayroll(this.Page, MessageIcon.Warning, "Occupation To must be same as basic year.", false);
                 return;
             }
-            // DateTime.Parse throws if the From box is empty, so this handler expects the From
-            // date to be filled in first.
-            if (DateTime.Parse(txtOCCP_FROM.Text).Year > Convert.ToInt16(Year))
+            // The From date is only checked here when it has been filled in.
+            if (txtOCCP_FROM.Text != string.Empty && DateTime.Parse(txtOCCP_FROM.Text).Year > Convert.ToInt16(Year))
             {
                 MsgBoxPayroll(this.Page, MessageIcon.Warning, "Occupation From must be same as basic year.", false);
                 return;
@@ -1094,8 +1103,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg, false);
                     // A failed row rolls back the whole transaction, including the header update
-                    // in btnSave_Click. Control then goes back to btnSave_Click, which does not
-                    // see the failure.
+                    // in btnSave_Click. Control then goes back to btnSave_Click, which sees the
+                    // failure flag and stops.
+                    isGridSaveFailed = true;
                     DbConn.TransRollback();
                     base.CloseDB();
                     return;
