@@ -37,12 +37,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         private Lorrerex.WebUtil.LoginToken loginToken;
         private EPayrollToken ePayrollToken;
         /// <summary>
-        /// Static, so one value is shared by every request and session that runs this page in the
-        /// same process. It picks the REC_ID ("O" or "P") that is read, updated and inserted.
+        /// Set from the address-type radio list on every load, so each request uses its own value.
+        /// It picks the REC_ID ("O" or "P") that is read, updated and inserted.
         /// Page_Load resets it to "O" on every first load, and rdoIrasAddress_CheckedChanged
         /// changes it.
         /// </summary>
-        private static string AddType = "";
+        private string AddType = "";
         private CommonClass item = new CommonClass();
         private DataRow[] dr = null;
         private string sPeriod = string.Empty;
@@ -139,6 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             loginToken = Session["LoginToken"] as LoginToken;
             ePayrollToken = Session["EPayrollToken"] as EPayrollToken;
             EMSGlobal eMsGlo = new EMSGlobal();
+            AddType = rdoIrasAddress.SelectedValue == "1" ? "O" : "P";
             item.sCompanyCode = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.ToString().Trim();
             // When the company is "ALL", only the warning is shown. Nothing below runs, so no
             // employee, year or record is loaded for that request.
@@ -263,14 +264,15 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                             return;
                         }
 
-                        if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
-                        {
-                            ddlEmployee.SelectedValue = EMP_NO;
-                        }
+                        bool bEmpFound = DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0;
                         // Employee_GetAll must run before ddlEmployee_DataBind. It fills
                         // Session["TempEmployee"], which the binding and the move buttons read.
                         Employee_GetAll();
                         ddlEmployee_DataBind();
+                        if (bEmpFound && ddlEmployee.Items.FindByValue(EMP_NO) != null)
+                        {
+                            ddlEmployee.SelectedValue = EMP_NO;
+                        }
                         TabPanel2_DataBind();
                     }
                     #endregion
@@ -561,8 +563,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             Dictionary<string, object> fieldsValue = new Dictionary<string, object>();
             fieldsValue.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
             fieldsValue.Add("YEAR", Year);
-            // REC_ID comes from the static AddType, so it follows the last address-type selection
-            // handled by this process.
+            // REC_ID comes from AddType, so it follows the address type selected on this page.
             fieldsValue.Add("REC_ID", AddType);
             fieldsValue.Add("ADDR1", txtADDR1.Text.Trim());
             fieldsValue.Add("ADDR2", txtADDR2.Text.Trim());
@@ -875,7 +876,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
         /// </summary>
         protected void rdoIrasAddress_CheckedChanged(object sender, EventArgs e)
         {
-            // This handler opens the connection but does not close it.
+            // This handler opens the connection and closes it after binding.
             base.OpenDB();
             if (rdoIrasAddress.SelectedValue == "1")
             {
@@ -883,6 +884,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
             }
             else AddType = "P";
             TabPanel2_DataBind();
+            base.CloseDB();
         }
         /// <summary>
         /// Changing the furnishing type resets every housing amount. "N" accepts only the employee
