@@ -145,6 +145,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                         ddlEmployee_DataBind();
                         TabPanel3_DataBind();
                     }
+                    else
+                    {
+                        Employee_GetAll();
+                        ddlEmployee_DataBind();
+                        TabPanel3_DataBind();
+                    }
 
                     MoveButtonDisable();
                     
