@@ -1244,7 +1244,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                                 // exported.
                                 xls.ActiveSheet = 1;
                                 pdf.Workbook = xls;
-                                pdf.BeginExport(PDF);
                                 pdf.PageSize = new FlexCel.Core.TPaperDimensions(FlexCel.Core.TPaperSize.A4);
                                 pdf.Workbook.AutofitRowsOnWorkbook(true, true, float.Parse(".9"));
                                 pdf.BeginExport(PDF);
