@@ -426,8 +426,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                                 // Only the first sheet of the template is rendered into the PDF.
                                 xlsFile.ActiveSheet = 1;
                                 pdf.Workbook = xlsFile;
-
-                                pdf.BeginExport(stream);
                                 
                                 pdf.PageSize = new FlexCel.Core.TPaperDimensions(FlexCel.Core.TPaperSize.A4);
                                 // Rows are autofitted at 90% of their measured height for PDF,
