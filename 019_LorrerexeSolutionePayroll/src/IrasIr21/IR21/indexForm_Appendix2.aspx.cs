@@ -389,6 +389,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                                 // exception.
                                 fr.SetValue("dt_ERIS_DATE", string.IsNullOrEmpty(dtAuth.Rows[0]["ERIS_DATE"].ToString()) ? "" : Convert.ToDateTime(dtAuth.Rows[0]["ERIS_DATE"]).ToShortDateString() );
                             }
+                            CloseDB();
                         }
 
                         // Set even when there is no data, so the template's year field is always
@@ -451,10 +452,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IR21
                                 // The PDF export always uses sheet 1.
                                 xls.ActiveSheet = 1;
                                 pdf.Workbook = xls;
-                                pdf.BeginExport(ms);
-                                // The page size is set between the two BeginExport calls. The
-                                // export that produces the output is the second one, which runs
-                                // after the autofit.
+                                // The page size is set before BeginExport, which runs after the
+                                // autofit.
                                 pdf.PageSize = new FlexCel.Core.TPaperDimensions(FlexCel.Core.TPaperSize.A4_Rotated);
 
                                 // The autofit factor is 0.9 for PDF and 1 for Excel. float.Parse
