@@ -41,9 +41,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             Adapters.EMSGlobal emsAdapter = new Adapters.EMSGlobal();
 
-            // This casts the session token before the null check below, so a missing EPayrollToken
-            // throws here.
-            item.sCompanyCode = (((EPayrollToken)Session["EPayrollToken"]).SCompanyCode).ToString().Trim();
+            // The company code comes from the session token when present; a missing EPayrollToken
+            // leaves it empty.
+            item.sCompanyCode = ePayrollToken != null ? (ePayrollToken.SCompanyCode).ToString().Trim() : string.Empty;
             // From 2017 on in this mode, the company registration number is required instead of a
             // single selected company; without it the setup dialog opens and loading stops.
             if (EPayrollSession.IsMcoVersion == "1")
