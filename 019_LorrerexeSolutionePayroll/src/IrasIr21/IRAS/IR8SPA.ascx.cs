@@ -48,6 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 this.CloseDB();
+                return false;
             }
           
             StringBuilder CP35_0;
@@ -77,7 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                 if (drOrg["PAYER_ID"].ToString().Trim() != "7" && drOrg["PAYER_ID"].ToString().Trim() != "8" && drOrg["PAYER_ID"].ToString().Trim() != "A"
                     && drOrg["PAYER_ID"].ToString().Trim() != "I" && drOrg["PAYER_ID"].ToString().Trim() != "G" && drOrg["PAYER_ID"].ToString().Trim() != "U" 
-                    && drOrg["PAYER_ID"].ToString().Trim() == "")
+                    || drOrg["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     isError = true;
@@ -319,7 +320,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     // Select returns an empty array, not null, when no row matches.
                     if (drCpf != null)
                     {
-                        if (drCPFSPL != null)
+                        if (drCPFSPL != null && drCPFSPL.Length > 0)
                         {
                             VOLEMPEE = Convert.ToDouble(drCPFSPL[0]["VOLEMPEE"]);
                             VOLEMPER = Convert.ToDouble(drCPFSPL[0]["VOLEMPER"]);
@@ -338,9 +339,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 TOTALAMT += Convert.ToDouble(drRef[l]["ADD_WAGES"]);
                             }
                         }
-                        drP8[0]["IS_CAPPING"] = "N";
+                        drP8 = PadRows(drP8, 1, "IS_CAPPING", "PR_CONT_STATUS", "OVERSEA_CONTRIBUTE", "RENOUNCEMENT_SPR", "OVERSEA_FROM", "OVERSEA_TO");
+                        if (drP8[0]["IS_CAPPING"].ToString().Trim() != "1") drP8[0]["IS_CAPPING"] = "N";
 
-                        drP8[0]["PR_CONT_STATUS"] = "N";
+                        if (drP8[0]["PR_CONT_STATUS"].ToString().Trim() != "1") drP8[0]["PR_CONT_STATUS"] = "N";
                         if (drP8[0]["IS_CAPPING"].ToString().Trim() == "1") drP8[0]["IS_CAPPING"] = "Y";
                         if (drP8[0]["PR_CONT_STATUS"].ToString().Trim() == "1") drP8[0]["PR_CONT_STATUS"] = "Y";
 
@@ -974,12 +976,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             // The voluntary amounts use columns 9–16 and the ZeroFill overload
                             // without a decimals argument, unlike the monthly amounts, which use
                             // 9–19 with 0 decimals.
-                            CP35_0.Append(eSubIris.ZeroFill(9, 16, drCPFSPL[0]["VOLEMPER"].ToString(), false));
+                            CP35_0.Append(eSubIris.ZeroFill(9, 16, drCPFSPL != null && drCPFSPL.Length > 0 ? drCPFSPL[0]["VOLEMPER"].ToString() : "0", false));
                             CP35_0.Append("\r\n");
 
                             CP35_0.Append(eSubIris.SpaceFill(1, 5, "MOA"));
                             CP35_0.Append(eSubIris.SpaceFill(6, 8, "409"));
-                            CP35_0.Append(eSubIris.ZeroFill(9, 16, drCPFSPL[0]["VOLEMPEE"].ToString(), false));
+                            CP35_0.Append(eSubIris.ZeroFill(9, 16, drCPFSPL != null && drCPFSPL.Length > 0 ? drCPFSPL[0]["VOLEMPEE"].ToString() : "0", false));
                             CP35_0.Append("\r\n");
 
                             // The qualifier value 3 starts the refund section that follows.
@@ -990,7 +992,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             // Exactly three refund rows are written, indexes 0 to 2, whatever the
                             // lookup returned. Each row gives five amounts (410–414) and five
                             // dates (502–506) in a fixed order.
-                            DataRow dr1 = drRef[0];
+                            DataRow[] drRefOut = PadRows(drRef, 3, "ADD_WAGES", "ER_REFUND", "ER_INT", "EE_REFUND", "EE_INT", "ADD_FROM_DATE", "ADD_TO_DATE", "ADD_PAY_DATE", "REFUND_ER_DATE", "REFUND_EE_DATE");
+                            DataRow dr1 = drRefOut[0];
                             CP35_0.Append(eSubIris.SpaceFill(1, 5, "MOA"));
                             CP35_0.Append(eSubIris.SpaceFill(6, 8, "410"));
                             // ADD_WAGES may already have been set to 0 by the blank-replacement
@@ -1048,7 +1051,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                             // The second refund row follows the same layout as the first, field
                             // for field.
-                            dr1 = drRef[1];
+                            dr1 = drRefOut[1];
                             CP35_0.Append(eSubIris.SpaceFill(1, 5, "MOA"));
                             CP35_0.Append(eSubIris.SpaceFill(6, 8, "410"));
                             CP35_0.Append(eSubIris.ZeroFill(9, 16, dr1["ADD_WAGES"].ToString(), false));
@@ -1100,7 +1103,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             CP35_0.Append("\r\n");
 
                             // The third refund row uses the same layout again.
-                            dr1 = drRef[2];
+                            dr1 = drRefOut[2];
                             CP35_0.Append(eSubIris.SpaceFill(1, 5, "MOA"));
                             CP35_0.Append(eSubIris.SpaceFill(6, 8, "410"));
                             CP35_0.Append(eSubIris.ZeroFill(9, 16, dr1["ADD_WAGES"].ToString(), false));
@@ -1185,6 +1188,17 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             // True here means the checks passed. Whether a file was queued is shown by sbList and
             // by the Session total, not by this value.
             return true;
+        }
+
+        private static DataRow[] PadRows(DataRow[] rows, int count, params string[] columns)
+        {
+            if (rows != null && rows.Length >= count) return rows;
+            DataTable dtBlank = new DataTable();
+            foreach (string col in columns) dtBlank.Columns.Add(col);
+            DataRow[] padded = new DataRow[count];
+            for (int i = 0; i < count; i++)
+                padded[i] = rows != null && i < rows.Length ? rows[i] : dtBlank.NewRow();
+            return padded;
         }
     }
 }
