@@ -327,29 +327,32 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 else
                                 {
                                     ProcessEngine(ref dsSub, strWhere, Irasadap, item.sPARAM);
-                                    // An empty result for any one company ends the whole run.
-                                    // Later companies are not processed and no success message is
-                                    // shown.
+                                    // An empty result for a company skips that company. Later
+                                    // companies are still processed.
                                     if( item.sPARAM == "A" && dsSub.Tables["dt_APPENDIX8A"].Rows.Count == 0 )
                                     {
                                         MsgBoxPayroll(this.Page, MessageIcon.Info, "No records in selected employees.", false);
-                                        return;
+                                        DbConn.dbDataSet = new DataSet();
+                                        continue;
                                     }
                                     if (item.sPARAM == "IR8A" && dsSub.Tables["dt_IR8E_MAIN"].Rows.Count == 0)
                                     {
                                         MsgBoxPayroll(this.Page, MessageIcon.Info, "No records in selected employees.", false);
-                                        return;
+                                        DbConn.dbDataSet = new DataSet();
+                                        continue;
                                     }
-                                    // IR8S with no CPF rows returns without showing any message.
+                                    // IR8S with no CPF rows skips the company without showing any message.
                                     if (item.sPARAM == "IR8S" && dsSub.Tables["dtCPF_CPF"].Rows.Count == 0)
                                     {
-                                        return;
+                                        DbConn.dbDataSet = new DataSet();
+                                        continue;
                                     }
 
                                     if (item.sPARAM == "APP8B" && dsSub.Tables["dt_Main"].Rows.Count == 0)
                                     {
                                         MsgBoxPayroll(this.Page, MessageIcon.Info, "No records in selected employees.", false);
-                                        return;
+                                        DbConn.dbDataSet = new DataSet();
+                                        continue;
                                     }
                                 }
                                 dsSub = null;
