@@ -392,9 +392,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
                 else
                 {
-                    // An empty dtGrand with the same columns is still added, so the report finds
-                    // the table even when there are no detail rows.
-                    dt1 = dt.Clone();
+                    // An empty dtGrand, with the same columns when the detail table exists, is still
+                    // added, so the report finds the table even when there are no detail rows.
+                    dt1 = dt != null ? dt.Clone() : dt1;
                     dt1.TableName = "dtGrand";
                     dataSet.Tables.Add(dt1);
                 }
