@@ -195,29 +195,34 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     DataTable dtEmployee = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Copy();
                     DataTable dtIncome = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"].Copy();
                     DataTable dtdeduct = DbConn.dbDataSet.Tables["dt_Deduct"].Copy();
-                    // One PDF is rendered per employee row. CopyToDataTable throws when an
-                    // employee has no income or deduction row, because it cannot copy an empty row
-                    // set.
+                    // One PDF is rendered per employee row. When an employee has no income or
+                    // deduction row, the empty clone of that table is used.
                     for (int r = 0; r < dtEmployee.Rows.Count; r++)
                     {
                         DataSet ds = new DataSet();
                         DataTable dtM = new DataTable();
                         dtM = dtEmployee.Clone();
-                        // The Clone on the line above is replaced here. The filter quotes EMP_NO
+                        // The Clone on the line above is replaced here when rows match. The filter quotes EMP_NO
                         // without escaping, so an EMP_NO that contains a quote breaks the filter.
-                        dtM = dtEmployee.Select("EMP_NO ='" + dtEmployee.Rows[r]["EMP_NO"] + "'").CopyToDataTable();
+                        DataRow[] drM = dtEmployee.Select("EMP_NO ='" + dtEmployee.Rows[r]["EMP_NO"] + "'");
+                        if (drM.Length > 0)
+                            dtM = drM.CopyToDataTable();
                         dtM.TableName = "dt_IR8E_MAIN";
                         ds.Tables.Add(dtM);
 
                         DataTable dtI = new DataTable();
                         dtI = dtIncome.Clone();
-                        dtI = dtIncome.Select("EMP_NO ='" + dtEmployee.Rows[r]["EMP_NO"] + "'").CopyToDataTable();
+                        DataRow[] drI = dtIncome.Select("EMP_NO ='" + dtEmployee.Rows[r]["EMP_NO"] + "'");
+                        if (drI.Length > 0)
+                            dtI = drI.CopyToDataTable();
                         dtI.TableName = "dt_IR8E_INCOME";
                         ds.Tables.Add(dtI);
 
                         DataTable dtD = new DataTable();
                         dtD = dtdeduct.Clone();
-                        dtD = dtdeduct.Select("EMP_NO='" + dtEmployee.Rows[r]["EMP_NO"] + "'").CopyToDataTable();
+                        DataRow[] drD = dtdeduct.Select("EMP_NO='" + dtEmployee.Rows[r]["EMP_NO"] + "'");
+                        if (drD.Length > 0)
+                            dtD = drD.CopyToDataTable();
                         dtD.TableName = "dt_Deduct";
                         ds.Tables.Add(dtD);
 
