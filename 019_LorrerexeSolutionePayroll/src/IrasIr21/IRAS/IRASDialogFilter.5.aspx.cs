@@ -65,25 +65,24 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS {
                             DataTable DataTableIRS8S = new DataTable();
                             DataTableIRS8S = dtIRS8S.Clone();
                             // CopyToDataTable throws when the sequence is empty; an employee with
-                            // no matching rows in dt_CPF, dtCPF_CPF or dt_Refund stops the whole
-                            // run, so every employee in dt_IR8S_MAIN is expected to have rows in
-                            // all four tables.
+                            // no matching rows in dt_CPF, dtCPF_CPF or dt_Refund gets an empty
+                            // table with that table's columns instead.
                             DataTableIRS8S = (from DataRow dRow in dtIRS8S.Select("EMP_NO ='" + dtIRS8S.Rows[i]["EMP_NO"] + "'") select dRow).CopyToDataTable();
                             DataTableIRS8S.TableName = "dt_IR8S_MAIN";
                             dsIRS8S.Tables.Add(DataTableIRS8S);
 
                             DataTable DataTablecpf = new DataTable();                            
-                            DataTablecpf = (from DataRow dRow in dtCPF.Select("EMP_CODE='" + dtIRS8S.Rows[i]["EMP_NO"] + "'") select dRow).CopyToDataTable();
+                            DataTablecpf = CopyRowsOrEmpty(dtCPF.Select("EMP_CODE='" + dtIRS8S.Rows[i]["EMP_NO"] + "'"), dtCPF);
                             DataTablecpf.TableName = "dt_CPF";
                             dsIRS8S.Tables.Add(DataTablecpf);
 
                             DataTable DataTableCPFCPF = new DataTable();                          
-                            DataTableCPFCPF = (from DataRow dRow in dtCPFCPF.Select("EMP_NO='" + dtIRS8S.Rows[i]["EMP_NO"] + "'") select dRow).CopyToDataTable();
+                            DataTableCPFCPF = CopyRowsOrEmpty(dtCPFCPF.Select("EMP_NO='" + dtIRS8S.Rows[i]["EMP_NO"] + "'"), dtCPFCPF);
                             DataTableCPFCPF.TableName = "dtCPF_CPF";
                             dsIRS8S.Tables.Add(DataTableCPFCPF);
 
                             DataTable DatatableRefund = new DataTable();
-                            DatatableRefund = (from DataRow dRow in dtRefund.Select("EMP_NO='" + dtIRS8S.Rows[i]["EMP_NO"] + "'") select dRow).CopyToDataTable();
+                            DatatableRefund = CopyRowsOrEmpty(dtRefund.Select("EMP_NO='" + dtIRS8S.Rows[i]["EMP_NO"] + "'"), dtRefund);
                             DatatableRefund.TableName = "dt_Refund";
                             dsIRS8S.Tables.Add(DatatableRefund);
 
@@ -192,6 +191,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS {
             }
 
             return DbConn.dbDataSet;
+        }
+
+        private static DataTable CopyRowsOrEmpty(DataRow[] rows, DataTable source)
+        {
+            return rows.Length > 0 ? rows.CopyToDataTable() : source.Clone();
         }
 
         private String GetSuppTemplateFile()
