@@ -21,6 +21,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
         DataTable dt;
         DataTable dtTemp;
         string sPayGroup = string.Empty;
+        private bool bDeleteFailed = false;
 
         #region Property
 
@@ -189,6 +190,8 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
             GridViewRow gr;
             string DownloadFileName = string.Empty;
 
+            try
+            {
             switch (e.CommandName)
             {
                 case "deleteFile":
@@ -198,6 +201,8 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                         DownloadFileName = DownloadFileName.Substring(0, 49);
                     ud.FILEID = (Int64)(gvNewFiles.DataKeys[gr.RowIndex]["FILEID"]);
                     DeleteFile(ud.FILEID);
+                    if (bDeleteFailed)
+                        break;
                     LoadUploadedFiles();
 
                     AUDIT OpAudit = new AUDIT(DbConn.dbConn, DbConn.dbTrans);
@@ -236,7 +241,11 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                     DownloadFile(DownloadpathName);
                     break;
             }
-            CloseDB();
+            }
+            finally
+            {
+                CloseDB();
+            }
         }
         protected void hdRefereshGrid_ValueChanged(object sender, EventArgs e)
         {
@@ -359,9 +368,11 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
         }
         protected void DeleteFile(Int64 FileId)
         {
+            bDeleteFailed = false;
             SaveFile savfle = new SaveFile();
             if (!savfle.DeleteBinaryFileByFileID(ref DbConn, false, ud))
             {
+                bDeleteFailed = true;
                 MsgBoxPayroll(this.Page, MessageIcon.Error, DbConn.ErrMsg, false, null);
                 return;
             }
@@ -698,6 +709,7 @@ namespace Lorrerex.eSolution.ePayroll.EDocument
                 Session["intCurIndex"] = ud.INTCURINDEX;
                 Session["empNameSelected"] = ud.EMPNAME;
             }
+            CloseDB();
 
             MoveButtonDisable();
             RestrictedUser(ud.EMPNO);
