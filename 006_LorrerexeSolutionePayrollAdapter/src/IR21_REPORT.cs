@@ -462,8 +462,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
  {sRoundIndicator}(ISNULL((SELECT SUM(FUND_PAID_EMPLOYER)FUND_PAID_EMPLOYER FROM IRDX8A WHERE [YEAR]='{item.sYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND = '{item.sBatchIndicator}'),0))FUND_PAID_EMPLOYER,
  (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='{item.sYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND = '{item.sBatchIndicator}')ID_NOS,
  (SELECT GRATUITY_REMARK FROM IRDX8A WHERE [YEAR]='{item.sYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O'  AND BATCH_IND = '{item.sBatchIndicator}')GRATUITY_REMARK,
-  'S45' = CASE WHEN (ISNULL((SELECT S45 FROM IRDX8A WHERE [YEAR]='2013' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O'  AND BATCH_IND = '{item.sBatchIndicator}'),''))='' THEN 'N' ELSE 
- (SELECT S45 FROM IRDX8A WHERE [YEAR]='2013' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O') END,
+  'S45' = CASE WHEN (ISNULL((SELECT S45 FROM IRDX8A WHERE [YEAR]='{item.sYear}' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O'  AND BATCH_IND = '{item.sBatchIndicator}'),''))='' THEN 'N' ELSE 
+ (SELECT S45 FROM IRDX8A WHERE [YEAR]='{item.sYear}' AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND='O') END,
  (SELECT CONVERT(VARCHAR,OVERSEA_TO,103) FROM IRDX8A WHERE [YEAR]='{item.sYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND = '{item.sBatchIndicator}')OVERSEA_TO,
  (SELECT CONVERT(VARCHAR,OVERSEA_TO,103) FROM IRDX8A WHERE [YEAR]='{item.iLastYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND = '{item.sBatchIndicator}')OVERSEA_TO_L,
  {sRoundIndicator}(ISNULL((SELECT SUM(VALUE_OF_FURNITURE)VALUE_OF_FURNITURE FROM IRDX8A WHERE [YEAR]='{item.sYear}'AND EMPCODE = EMPLOYEE.EMP_NO AND REC_ID='O' AND BATCH_IND = '{item.sBatchIndicator}'),0))OTHER_CPFER,
@@ -566,7 +566,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
                                     catch (Exception ex)
                                     {
                                         sErrMsg = ex.ToString();
-                                        return bResult;
+                                        return false;
                                     }
                                     //F----------------------------------------------------------------------
                                     //G----------------------------------------------------------------------
@@ -1820,22 +1820,22 @@ ISNULL((SELECT
 CASE WHEN CONVERT(INT, @PERIOD) <= 201605
 THEN
 CASE
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 16 THEN(SUM(ABS(AMT_EE)) - 10.75)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 12.5 THEN(SUM(ABS(AMT_EE)) - 8)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 5 THEN(SUM(ABS(AMT_EE)) - 3.6)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 3.5 THEN(SUM(ABS(AMT_EE)) - 2.25)
-WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - SUM(ABS(AMT_EE) / 2))
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 16 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 10.75)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 12.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 8)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 3.6)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 3.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 2.25)
+WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @") / 2))
 ELSE SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @"))
 END
 ELSE
 CASE
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 26 THEN(SUM(ABS(AMT_EE)) - 17.50)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 24 THEN(SUM(ABS(AMT_EE)) - 16)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 22 THEN(SUM(ABS(AMT_EE)) - 14.50)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 19.5 THEN(SUM(ABS(AMT_EE)) - 13.50)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 15 THEN(SUM(ABS(AMT_EE)) - 11)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 6.5 THEN(SUM(ABS(AMT_EE)) - 5)
-WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 4.5 THEN(SUM(ABS(AMT_EE)) - 3)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 26 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 17.50)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 24 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 16)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 22 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 14.50)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 19.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 13.50)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 15 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 11)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 6.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 5)
+WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) >= 4.5 THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 3)
 WHEN P_HTRX.PAYCODE = 'MOSQ' THEN(SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @")) - 1.75)
 ELSE SUM(ABS(" + Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @"))
 END
