@@ -260,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         if (drBen["BFIELD"].ToString().Trim().ToUpper() == "CAR_BENEFIT")
                             dr[0]["CAR_BENEFIT1"] = Convert.ToDecimal(dr[0]["CAR_BENEFIT1"]) + Convert.ToDecimal(drBen["BENEFIT_IN_KIND"]);
                         if (drBen["BFIELD"].ToString().Trim().ToUpper() == "OTHER_BENEFIT")
-                            dr[0]["NON_MONETORY_AWARD"] = Convert.ToDecimal(dr[0]["NON_MONETORY_AWARD"]) + Convert.ToDecimal(drBen["BENEFIT_IN_KIND"]);
+                            dr[0]["OTHER_BENEFIT1"] = Convert.ToDecimal(dr[0]["OTHER_BENEFIT1"]) + Convert.ToDecimal(drBen["BENEFIT_IN_KIND"]);
 
                         if (item.ISOverWriteHomeLeavePassageFromPayroll)
                         {
@@ -316,7 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             if (drMed["BFIELD"].ToString().Trim().ToUpper() == "CAR_BENEFIT")
                                 dr[0]["CAR_BENEFIT1"] = Convert.ToDecimal(dr[0]["CAR_BENEFIT1"]) + Convert.ToDecimal(drMed["BENEFIT_IN_KIND"]);
                             if (drMed["BFIELD"].ToString().Trim().ToUpper() == "OTHER_BENEFIT")
-                                dr[0]["NON_MONETORY_AWARD"] = Convert.ToDecimal(dr[0]["NON_MONETORY_AWARD"]) + Convert.ToDecimal(drMed["BENEFIT_IN_KIND"]);
+                                dr[0]["OTHER_BENEFIT1"] = Convert.ToDecimal(dr[0]["OTHER_BENEFIT1"]) + Convert.ToDecimal(drMed["BENEFIT_IN_KIND"]);
 
 
                             if (item.ISOverWriteHomeLeavePassageFromPayroll)
