@@ -144,6 +144,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dtIR8 = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
                     dtDeduc = DbConn.dbDataSet.Tables["dt_Deduct"];
                 }
+                else
+                {
+                    item.sBatchIndicator = "A";
+                    return bResult;
+                }
                 var dtInfo = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
                 for (int x = 0; x < dtAdj.Rows.Count; x++)
                 {
@@ -200,6 +205,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     dtIR8 = DbConn.dbDataSet.Tables["dt_IR8E_INCOME"];
                     dtDeduc = DbConn.dbDataSet.Tables["dt_Deduct"];
                 }
+                else
+                {
+                    return bResult;
+                }
             }
 
             foreach (DataRow rowList in dtEmpInfo.Rows)
@@ -226,7 +235,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     rowList["PENSIONAMT"] = foundRows[0]["PENSIONAMT"];
                     rowList["COMMISSIONAMT"] = foundRows[0]["COMMISSIONAMT"];
-                    rowList["GRATUITYAMT"] = Convert.ToDouble(rowList["GRATUITY_AMT"]) + Convert.ToDouble(rowList["NOTICEPAY_AMT"]) + Convert.ToDouble(rowList["EX_GRATIA_AMT"]) + Convert.ToDouble(rowList["OTHERS_AMT"]);                                  
+                    rowList["GRATUITYAMT"] = ToDoubleOrZero(rowList["GRATUITY_AMT"]) + ToDoubleOrZero(rowList["NOTICEPAY_AMT"]) + ToDoubleOrZero(rowList["EX_GRATIA_AMT"]) + ToDoubleOrZero(rowList["OTHERS_AMT"]);                                  
 
                     rowList["AG"] = foundRows[0]["AG"];
                     rowList["DIRECTORFEE"] = foundRows[0]["DIRECTORFEE"];
@@ -426,6 +435,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             return bResult;
         }
 
+        /// <summary>
+        /// Converts a cell value to double, treating DBNull or null as 0.
+        /// </summary>
+        private static double ToDoubleOrZero(object oValue)
+        {
+            return (oValue == null || oValue == DBNull.Value) ? 0 : Convert.ToDouble(oValue);
+        }
 
     }
 }
