@@ -100,6 +100,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
             try
             {
                 bool flag = false;
+                bool allDeleted = true;
 
                 // chkIDelete holds the values of all checked boxes with that name, joined by
                 // commas, for example "12,-3,15".
@@ -128,17 +129,23 @@ namespace Lorrerex.eSolution.ePayroll.GL
                                 ID = id
                             };
 
-                            // Only the result of the last ID processed is kept in flag, so an
-                            // earlier failed delete can be hidden by a later success.
                             flag = service.Delete(objGLDepActCodeMapping, GetAccessToken());
                         }
                         else
                         {
                             flag = true;
                         }
+                        if (!flag)
+                        {
+                            allDeleted = false;
+                        }
                     }
 
-                    if (flag)
+                    // The cached table is cleared so the next search reloads it from the service.
+                    TempTable = null;
+
+                    // allDeleted is true only when every ID in the list was deleted.
+                    if (allDeleted)
                     {
                         var dtDepActCodeMapping = CreateEmptyGLDepActCodeMappingTable();
                         // The grid is rebuilt from the posted rows minus the checked IDs, not
@@ -732,7 +739,7 @@ namespace Lorrerex.eSolution.ePayroll.GL
                     }
                     break;
                 case "last":
-                    startcount_actcode = pcount_actcode;
+                    startcount_actcode = Math.Max(pcount_actcode, 1);
                     break;
             }
             this.OpenDB();
