@@ -131,6 +131,12 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
         {
         }
 
+        private static int ToIntOrZero(string text)
+        {
+            int value;
+            return int.TryParse(text.Trim(), out value) ? value : 0;
+        }
+
         private void ProfileCodeDataBind()
         {
             PayPara1Service.PayPara1BALClient payroll = new PayPara1Service.PayPara1BALClient();
@@ -175,21 +181,21 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             var sErrMsg="";
             // A rule is only checked when its checkbox is ticked. Empty or zero is rejected, for
             // example a ticked tries box holding "0".
-            if (chkIsNoOfTries.Checked && (txtNoOfTries.Text.Trim() == string.Empty || Convert.ToInt32(txtNoOfTries.Text) == 0))
+            if (chkIsNoOfTries.Checked && (txtNoOfTries.Text.Trim() == string.Empty || ToIntOrZero(txtNoOfTries.Text) == 0))
                 sErrMsg = "- Number of Tries must have value.<br>";
 
             // Minimum length must be 6 to 16 inclusive: 6 and 16 pass, 5 and 17 fail.
-            if (chkIsMinPwChar.Checked && (txtMinPwChar.Text == string.Empty || Convert.ToInt32(txtMinPwChar.Text) < 6 || Convert.ToInt32(txtMinPwChar.Text) > 16))
+            if (chkIsMinPwChar.Checked && (txtMinPwChar.Text == string.Empty || ToIntOrZero(txtMinPwChar.Text) < 6 || ToIntOrZero(txtMinPwChar.Text) > 16))
                 sErrMsg += "- Minimum Password Characters betwee Min 6 to Max 16.<br>";
 
-            if (chkIsReUsePwCycle.Checked && (txtReUsePwdCycle.Text.Trim () == string.Empty || Convert.ToInt32 (txtReUsePwdCycle.Text) == 0))
+            if (chkIsReUsePwCycle.Checked && (txtReUsePwdCycle.Text.Trim () == string.Empty || ToIntOrZero(txtReUsePwdCycle.Text) == 0))
                 sErrMsg += "- Re Use of Password must have value.<br>";
 
-            if (chkIsPasswordAlertInDays.Checked && (txtPasswordExpiredAlert.Text.Trim() == string.Empty || Convert.ToInt32(txtPasswordExpiredAlert.Text) == 0))
+            if (chkIsPasswordAlertInDays.Checked && (txtPasswordExpiredAlert.Text.Trim() == string.Empty || ToIntOrZero(txtPasswordExpiredAlert.Text) == 0))
                 sErrMsg += "- Password Expired must have value.";
 
             // Letters must be above zero. Any negative number is rejected, as is 0.
-            if (chkMinLetters.Checked && (txtMinLetters.Text == string.Empty || Convert.ToInt32(txtMinLetters.Text) <= 0))
+            if (chkMinLetters.Checked && (txtMinLetters.Text == string.Empty || ToIntOrZero(txtMinLetters.Text) <= 0))
                 sErrMsg += "- Minimum Password Letters must have value.<br>";
 
             // All messages are collected first, so one dialog lists every failing rule, joined by
