@@ -163,6 +163,7 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 listrdc = rdc.LoadAllRDCeiling(objrdc, accesstoken);
 
                 hfID.Value = ID.ToString();
+                if (ddlCode.Items.FindByValue(listrdc[0].CODE) == null) ddlCode.Items.Add(new ListItem(listrdc[0].CODE, listrdc[0].CODE));
                 ddlCode.SelectedValue = listrdc[0].CODE;
                 hfCODE.Value = listrdc[0].CODE;
                 ddlRDCeilingFormula.SelectedValue = listrdc[0].RD_CEILING_BASIC;
