@@ -48,8 +48,6 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
             {
                 DropDownDataBinding();
                 ProfileCodeDataBind();
-                GridViewBind();
-                GetPaypara1ByProfileCode();
 
                 if (Session["profileCode"] != null)
                 {
@@ -59,10 +57,16 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
                 {
                     profileCode = ddlProfileCode.SelectedValue.Trim();
                 }
+                if (ddlProfileCode.Items.FindByValue(profileCode) == null)
+                {
+                    profileCode = ddlProfileCode.SelectedValue.Trim();
+                }
 
                 Session["nspprofilecode"] = profileCode;
 
                 ddlProfileCode.SelectedValue = profileCode;
+                GridViewBind();
+                GetPaypara1ByProfileCode();
 
                 if (EPayrollSession.Country == "INDONESIA")
                 {
@@ -99,8 +103,13 @@ namespace Lorrerex.eSolution.ePayroll.CompanySetup
 
         protected void btnCancel_Click(object sender, EventArgs e)
         {
+            string selectedProfile = ddlProfileCode.SelectedValue;
             DropDownDataBinding();
             ProfileCodeDataBind();
+            if (ddlProfileCode.Items.FindByValue(selectedProfile) != null)
+            {
+                ddlProfileCode.SelectedValue = selectedProfile;
+            }
             GridViewBind();
             GetPaypara1ByProfileCode();
         }
