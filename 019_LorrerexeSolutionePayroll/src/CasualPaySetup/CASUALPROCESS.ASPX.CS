@@ -1037,9 +1037,11 @@ namespace Lorrerex.eSolution.ePayroll.CasualPaySetup
                         Run_Obj.DB.dbTrans.Commit();
                         Run_Obj.CloseDB();
                     }
-                    catch
+                    catch (Exception exClear)
                     {
-                        Run_Obj.DB.dbTrans.Rollback();
+                        txtStatus.Text = exClear.Message;
+                        MsgBox.ErrPrompt(this.Page, exClear.Message);
+                        try { Run_Obj.DB.dbTrans.Rollback(); } catch { }
                     }
 
                     txtMessage.Text = string.Empty;
