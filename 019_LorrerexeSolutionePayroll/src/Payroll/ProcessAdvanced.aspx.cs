@@ -1192,9 +1192,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     adp.DB.dbTrans.Commit();
                     adp.CloseDB();
                 }
-                catch
+                catch (Exception exClear)
                 {
-                    ((Lorrerex.DbUtil.DbConnect)adp.DB).dbTrans.Rollback();
+                    txtStatus.Text = exClear.Message;
+                    MsgBox.ErrPrompt(Page, exClear.Message);
+                    try { ((Lorrerex.DbUtil.DbConnect)adp.DB).dbTrans.Rollback(); } catch { }
                 }
                 #endregion            
 
