@@ -391,7 +391,16 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 return;
             }
             Dictionary<string, object> dictIR21Emp = new Dictionary<string, object>();
-            dictIR21Emp = IR21EmptRecDictionary();
+            try
+            {
+                dictIR21Emp = IR21EmptRecDictionary();
+            }
+            catch
+            {
+                DbConn.TransRollback();
+                CloseDB();
+                throw;
+            }
             // For an update, EMPCODE goes only into the filter dictionary, so the key column is
             // never rewritten.
             if (bHasRecord)
