@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     {
                         irasAdapter = new IRASAdapter();
                         
-                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", ddlEmployee.SelectedValue.Trim(), "", ""))
+                        if (!irasAdapter.Employee_GetByEMP_NO(ref DbConn, "Temp", EMP_NO.Trim(), "", ""))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Error, irasAdapter.ErrMsg);
                             CloseDB();
@@ -604,6 +604,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         {
             bool isExist = false;
             OpenDB();
+            DbConn.TransBegin();
             EMSGlobal adtGlobal = new EMSGlobal();
             IR21EmploymentRecAdapter adapter = new IR21EmploymentRecAdapter();
 
@@ -654,10 +655,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             // Rebinding reloads the saved row, so the form shows values as stored, for example
             // amounts reformatted to two decimals.
+            DbConn.TransCommit();
             BindIR21EmptRec(ref DbConn);
             CloseDB();
-
-            DbConn.TransCommit();
         }
 
         protected void btnDelete_Click(object sender, EventArgs e)
