@@ -13,6 +13,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
         protected void Page_Load(object sender, EventArgs e)
         {
             LoginToken loginToken = Session["LoginToken"] as LoginToken;
+            if (loginToken == null)
+                return;
             int year = Convert.ToInt16(loginToken.Year);
             if (year >= 2014) 
                  {
