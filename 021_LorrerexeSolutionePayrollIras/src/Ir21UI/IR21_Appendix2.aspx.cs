@@ -867,11 +867,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 // some of them; GridDataBind relies on the REM row being present.
                 DbConn.TransBegin();
                 InsertDefault("ESO");
-                InsertDefault("EESO");
-                InsertDefault("CSO");
-                InsertDefault("SUO");
-                InsertDefault("REM");
-                DbConn.TransCommit();
+                if (bResult) InsertDefault("EESO");
+                if (bResult) InsertDefault("CSO");
+                if (bResult) InsertDefault("SUO");
+                if (bResult) InsertDefault("REM");
+                if (bResult) DbConn.TransCommit();
             }
 
 
@@ -977,6 +977,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
             // If no case matched, dr stays null and the selection is set to an empty string.
             ddlEmployee.SelectedValue = dr != null ? dr[0]["EMP_NO"].ToString().Trim() : "";
+            GetItemValue();
 
             OpenDB();
             GridDataBind();
