@@ -738,6 +738,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
             colWhere.Add("YEAR", item.sYear);            
             colWhere.Add("GRPID", item.iGRPId);
             
+            DbConn.TransBegin();
             bResult = adtC.DeleteTable(ref DbConn, true, item.sTableName, colWhere);
             if (!bResult)
             {
@@ -747,6 +748,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 return;
             }
 
+            DbConn.TransCommit();
             GridDataBind();
 
             MsgBoxPayroll(this.Page, MessageIcon.Success, MsgBoxMessageType.Delete);
@@ -805,12 +807,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
 
 
                 InsertDefault("ESO");
-                InsertDefault("EESO");
-                InsertDefault("CSO");
-                InsertDefault("SUO");
-                InsertDefault("REM");
+                if (bResult) InsertDefault("EESO");
+                if (bResult) InsertDefault("CSO");
+                if (bResult) InsertDefault("SUO");
+                if (bResult) InsertDefault("REM");
 
-                DbConn.TransCommit();
+                if (bResult) DbConn.TransCommit();
 
             }
         }
