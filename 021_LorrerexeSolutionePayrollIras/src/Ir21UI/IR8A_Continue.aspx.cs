@@ -84,11 +84,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 item.sCycle = loginToken.Cycle;
                 item.sPeriod = loginToken.Period;
 
-                // Builds the date string as day/month/year, so how it is read depends on the
-                // current culture's date order. The end date is the last day of that month: the
-                // 1st, plus one month, minus one day. For example, month 2 of 2024 gives 29 Feb
-                // 2024.
-                item.dFromDate = Convert.ToDateTime("01/" + item.sMonth + "/" + item.sYear);
+                // Builds the first day of the login month from the year and month numbers. The
+                // end date is the last day of that month: the 1st, plus one month, minus one day.
+                // For example, month 2 of 2024 gives 29 Feb 2024.
+                item.dFromDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1);
                 item.dToDate = new DateTime(Convert.ToInt32(item.sYear), Convert.ToInt32(item.sMonth), 1).AddMonths(1).AddDays(-1);
 
                 // Periods are year followed by month. For example, 2023 gives 202301 to 202312,
@@ -154,6 +153,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     
                     TabPanel4_DataBind();
                     MoveButtonDisable();
+                }
+                else
+                {
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
+                    TabPanel4_DataBind();
+                    // An empty list caches no table to look the employee up in.
+                    if (ddlEmployee.Items.Count > 0)
+                        MoveButtonDisable();
                 }
 
                 #endregion
@@ -280,9 +288,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 p1.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                 p1.Add("YEAR", Year);
 
+                DbConn.TransBegin();
                 if (!irasAdapter.IRDX8A_Insert(ref DbConn, p1, (DataTable)null, true, "", "", "", ""))
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg);
+                    DbConn.TransRollback();
                     base.CloseDB();
                     return;
                 }
@@ -329,6 +339,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         }
                     }
                 }
+                DbConn.TransCommit();
             }
 
             // The Edit branch has already shown UpdateSuccessful, so after an update this second
