@@ -294,6 +294,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                 dUpdateField.Add("EMPCODE", ddlEmployee.SelectedValue.Trim());
                 dUpdateField.Add("REC_ID", "O");
                 dUpdateField.Add("FURNITURE_INDICATOR", "N");
+                DbConn.TransBegin();
                 if (!irasAdapter.InsertTable(ref DbConn, true, "IRDX8A", dUpdateField))
                 {
                     base.MsgBoxPayroll(this.Page, MessageIcon.Error, irasAdapter.ErrMsg);
@@ -337,6 +338,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                         }
                     }
                 }
+                DbConn.TransCommit();
 
             }
 
