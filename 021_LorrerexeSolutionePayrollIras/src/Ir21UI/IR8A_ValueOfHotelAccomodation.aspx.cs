@@ -140,6 +140,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.Ir21UI
                     // Datbind the Information Tab's Controls.
                     TabPanel3_DataBind();
                 }
+                else
+                {
+                    Employee_GetAll();
+                    ddlEmployee_DataBind();
+                    TabPanel3_DataBind();
+                }
 
                 // MoveButtonDisable relies on Session["TempEmployee"] once an employee is
                 // selected.
