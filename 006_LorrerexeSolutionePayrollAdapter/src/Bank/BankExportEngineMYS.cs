@@ -543,10 +543,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                 case "HKB":
                     result = string.Empty;
                     dbconn.ExecuteScalar("SELECT CompanyName FROM COMPANIES WHERE CompanyCode='" + (_engineParams.company ?? string.Empty).Replace("'", "''") + "'", false, ref result);
-                    // The connection is closed here but still passed to getSpecialValue below and
-                    // closed again at the end of the method. That only works if DbConnect allows
-                    // use and a repeat close after CloseConnection.
-                    dbconn.CloseConnection();
 
                     bExport = new BankExportUOB()
                     {
@@ -687,12 +683,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
                     break;
                 case "AME1":
                     result = string.Empty;
-                    // This replaces the connection opened above without closing it first. The new
-                    // one is closed at once, yet getSpecialValue still receives it.
+                    // This replaces the connection opened above, closing it first; the new one is
+                    // closed at the end of the method.
+                    dbconn.CloseConnection();
                     dbconn = new DbConnect();
                     dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
                     dbconn.ExecuteScalar("SELECT CompanyName FROM COMPANIES WHERE CompanyCode='" + (_engineParams.company ?? string.Empty).Replace("'", "''") + "'", false, ref result);
-                    dbconn.CloseConnection();
 
                     bExport = new BankExportBOA()
                     {
