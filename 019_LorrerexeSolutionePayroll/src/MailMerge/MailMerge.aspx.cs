@@ -775,7 +775,7 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
                                     // The PDF is loaded from the file written above, then
                                     // encrypted and saved back over the same path. The attachment
                                     // sent below is therefore the encrypted copy.
-                                    lib.LoadFromFile(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + fileName + ".pdf"), "");
+                                    int loadResult = lib.LoadFromFile(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + fileName + ".pdf"), "");
                                     //Only permission set is the ability to open the file.
                                     lib.EncodePermissions(0x0001, 0x0000, 0x0000, 0x0000, 0x0000, 0x0000, 0x0000, 0x0001);
 
@@ -785,12 +785,18 @@ namespace Lorrerex.eSolution.ePayroll.MailMerge
                                     // open-file password, read from the employee table.
                                     string sOpenFilePassword = adpEmployee.GetOpenFilePassword(ref DbConn, false, EMP_No);
 
-                                    lib.Encrypt("OWNER_PASSWORD_PLACEHOLDER", sOpenFilePassword, 2,
+                                    int encryptResult = lib.Encrypt("OWNER_PASSWORD_PLACEHOLDER", sOpenFilePassword, 2,
                                                 lib.EncodePermissions(0x0001, 0x0000, 0x0000, 0x0000, 0x0000, 0x0000, 0x0000, 0x0001));
 
-                                    lib.SaveToFile(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + fileName + ".pdf"));
+                                    int saveResult = lib.SaveToFile(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + fileName + ".pdf"));
 
                                     Int32 errorCode = lib.LastErrorCode();
+                                    if (loadResult != 1 || encryptResult != 1 || saveResult != 1)
+                                    {
+                                        if (fileName != "StandardTemplate")
+                                        File.Delete(Server.MapPath("~/ePayroll/MailMerge/MailExcelTemplate/" + fileName + ".pdf"));
+                                        continue;
+                                    }
 
                                     string mailAddress = adpMailMerge.GetEmailAddress(ref DbConn, false, dr["EMPLOYEE_EMP_NO"].ToString().Trim());
 
