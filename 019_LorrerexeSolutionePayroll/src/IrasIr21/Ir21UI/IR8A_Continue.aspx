@@ -2,7 +2,7 @@
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
     <asp:ValidationSummary ID="vsDetail" runat="server" />
-    ddlEmployee <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+    ddlEmployee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
     txtEmployeeName <asp:TextBox ID="txtEmployeeName" runat="server" />
     txtEducationExpenses <asp:TextBox ID="txtEducationExpenses" runat="server" />
     txtNonMoneratryAwds <asp:TextBox ID="txtNonMoneratryAwds" runat="server" />
