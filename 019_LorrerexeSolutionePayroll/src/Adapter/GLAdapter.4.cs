@@ -271,8 +271,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         if (!(Boolean)HttpContext.Current.Session["ExcelOnly"])
                         {
-                            DbConn.OpenTable("SELECT PARAMETER FROM GLPARA WHERE [KEY] IN ('Server','UserID','Password','Source','PortNo')", "dtConnection");
-                            string strConnect = "Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL = TCP)(HOST=" + DbConn.dbDataSet.Tables["dtConnection"].Rows[0][0].ToString().Trim() + ")(PORT=" + DbConn.dbDataSet.Tables["dtConnection"].Rows[4][0].ToString().Trim() + "))(CONNECT_DATA=(SERVICE_NAME=" + DbConn.dbDataSet.Tables["dtConnection"].Rows[3][0].ToString().Trim() + ")));User Id=" + DbConn.dbDataSet.Tables["dtConnection"].Rows[1][0].ToString().Trim() + ";Password=" + DbConn.dbDataSet.Tables["dtConnection"].Rows[2][0].ToString().Trim() + ";";
+                            DbConn.OpenTable("SELECT [KEY], PARAMETER FROM GLPARA WHERE [KEY] IN ('Server','UserID','Password','Source','PortNo')", "dtConnection");
+                            DataTable dtConnection = DbConn.dbDataSet.Tables["dtConnection"];
+                            Func<string, string> para = k => dtConnection.Select("[KEY] = '" + k + "'")[0]["PARAMETER"].ToString().Trim();
+                            string strConnect = "Data Source=(DESCRIPTION=(ADDRESS=(PROTOCOL = TCP)(HOST=" + para("Server") + ")(PORT=" + para("PortNo") + "))(CONNECT_DATA=(SERVICE_NAME=" + para("Source") + ")));User Id=" + para("UserID") + ";Password=" + para("Password") + ";";
 
                             OracleConn = new OracleConnection(strConnect);
                             OracleConn.Open();
