@@ -874,7 +874,14 @@ GROUP BY EMPLOYEE.DEPARTMENT_CODE";
             DbConnect dbConn = new DbConnect();
             dbConn.OpenConnection(token);
 
-            dbConn.FillTable(qry, false, ref dtTable);
+            try
+            {
+                dbConn.FillTable(qry, false, ref dtTable);
+            }
+            finally
+            {
+                dbConn.CloseConnection();
+            }
 
             foreach (DataRow row in dtTable.Rows)
             {
@@ -911,7 +918,14 @@ GROUP BY EMPLOYEE.COMPANYCODE";
             DbConnect dbConn = new DbConnect();
             dbConn.OpenConnection(token);
 
-            dbConn.FillTable(qry, false, ref dtTable);
+            try
+            {
+                dbConn.FillTable(qry, false, ref dtTable);
+            }
+            finally
+            {
+                dbConn.CloseConnection();
+            }
 
             foreach (DataRow row in dtTable.Rows)
             {
