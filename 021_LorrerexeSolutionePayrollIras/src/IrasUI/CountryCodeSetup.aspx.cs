@@ -29,7 +29,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             ePayrollToken = Session["PayrollToken"] as PayrollToken;
 
             EMSGlobal dal_ems = new EMSGlobal();
-            item.sCompanyCode = ((PayrollToken)Session["PayrollToken"]).SCompanyCode.ToString().Trim();
+            item.sCompanyCode = ePayrollToken != null ? ePayrollToken.SCompanyCode.ToString().Trim() : string.Empty;
 
             // In the MCO version, years before 2017 require a single company, while later years
             // require a registration number and open the setup dialog when it is empty.
