@@ -153,9 +153,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
                 else
                 {
-                    // With no CPF rows, an empty dtGrand with the same columns is still added, so
-                    // the template always finds a table by that name.
-                    dtGrand = dtCPF_CPF.Clone();
+                    // With no CPF rows, an empty dtGrand (with the same columns when dtCPF_CPF
+                    // exists) is still added, so the template always finds a table by that name.
+                    dtGrand = dtCPF_CPF != null ? dtCPF_CPF.Clone() : dtGrand;
                     //declare tablename
                     dtGrand.TableName = "dtGrand";
                     //insert new table in dataset
