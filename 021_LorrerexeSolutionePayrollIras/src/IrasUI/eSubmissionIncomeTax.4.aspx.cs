@@ -277,7 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // Voluntary employer and employee amounts come from the first matching total
                     // row only.
-                    if (drsTotalcpf != null)
+                    if (drsTotalcpf != null && drsTotalcpf.Length > 0)
                     {
                         volEmpEe = Convert.ToDouble(drsTotalcpf[0]["VOLEMPEE"]);
                         volEmpEr = Convert.ToDouble(drsTotalcpf[0]["VOLEMPER"]);
@@ -308,6 +308,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     {
                         totalEmpNo++;
 
+                        drsAdditionalRec = PadRows(drsAdditionalRec, 1, "IS_CAPPING", "PR_CONT_STATUS", "OVERSEA_CONTRIBUTE", "RENOUNCEMENT_SPR", "OVERSEA_FROM", "OVERSEA_TO");
                         drsAdditionalRec[0]["IS_CAPPING"] = "N";
 
                         if (drsAdditionalRec[0]["IS_CAPPING"].ToString().Trim() == "1") drsAdditionalRec[0]["IS_CAPPING"] = "Y";
@@ -642,9 +643,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                         // decimals argument, unlike the monthly fields that pass 2 and 0.
                         sbIR8S.Append(irasSubmission.ZeroFill(805, 811, volEmpEr.ToString(), true, isNegative));
                         sbIR8S.Append(irasSubmission.ZeroFill(812, 818, volEmpEe.ToString(), true, isNegative));
-                        // Refund fields read drsRefund[0] to [2], so every employee who is written
-                        // needs at least three refund rows. Each group holds wages, a period, a
+                        // Refund fields read drsRefund[0] to [2]; missing refund rows are written
+                        // blank. Each group holds wages, a period, a
                         // pay date, and employer and employee refund, interest and date.
+                        drsRefund = PadRows(drsRefund, 3, "ADD_WAGES", "ER_REFUND", "ER_INT", "EE_REFUND", "EE_INT", "ADD_FROM_DATE", "ADD_TO_DATE", "ADD_PAY_DATE", "REFUND_ER_DATE", "REFUND_EE_DATE");
                         sbIR8S.Append(irasSubmission.ZeroFill(819, 825, drsRefund[0]["ADD_WAGES"].ToString(), true, isNegative));
                         sbIR8S.Append(irasSubmission.SpaceFill(826, 833, irasSubmission.GetDateTimeString(drsRefund[0]["ADD_FROM_DATE"].ToString())));
                         sbIR8S.Append(irasSubmission.SpaceFill(834, 841, irasSubmission.GetDateTimeString(drsRefund[0]["ADD_TO_DATE"].ToString())));
@@ -705,6 +707,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
             return true;
+        }
+
+        private static DataRow[] PadRows(DataRow[] rows, int count, params string[] columns)
+        {
+            if (rows != null && rows.Length >= count) return rows;
+            DataTable dtBlank = new DataTable();
+            foreach (string col in columns) dtBlank.Columns.Add(col);
+            DataRow[] padded = new DataRow[count];
+            for (int i = 0; i < count; i++)
+                padded[i] = rows != null && i < rows.Length ? rows[i] : dtBlank.NewRow();
+            return padded;
         }
         #endregion
     }
