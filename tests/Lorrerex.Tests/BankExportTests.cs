@@ -163,5 +163,44 @@ namespace Lorrerex.Tests
 
             Assert.Equal(new[] { "E001", "E002", "E003" }, byNo.Rows.Cast<DataRow>().Select(r => r["EMPCODE"].ToString()).ToArray());
         }
+
+        // The XML payment file stops, as the text file does, when an account paid by bank has no
+        // account number: no file, and the message naming the employee is on the caller's
+        // connection (the page shows DBConn.ErrMsg).
+        [Fact]
+        public void XmlFileWithAnAccountMissingItsNumberStopsAndTellsTheCallerWhichEmployee()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup =
+            {
+                "DELETE FROM BANKTRX WHERE EMP_NO IN ('XMN1', 'XMN2')", "DELETE FROM EMP_BNK WHERE EMP_NO IN ('XMN1', 'XMN2')",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO IN ('XMN1', 'XMN2')", "DELETE FROM COMPANIES WHERE CompanyCode = 'XMNCO'",
+            };
+            Run(db, cleanup);
+            Run(db,
+                "INSERT INTO COMPANIES (CompanyCode, CompanyName) VALUES ('XMNCO', 'Xml Missing Pte Ltd')",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, PAY_GROUP, COMPANYCODE) VALUES ('XMN1', 'Tan Ah Kow', 'S1234567D', 'PG', 'XMNCO'), ('XMN2', 'Lim Mei', 'S7654321A', 'PG', 'XMNCO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_) VALUES ('XMN1', '7171', '081', '1111111111', 100), ('XMN2', '7339', '501', '', 100)",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT, BANK_AMT) VALUES ('XMN1', '202403', 'M', '7171', '1111111111', 1200, 1200), " +
+                "('XMN2', '202403', 'M', '7339', '', 750.25, 750.25)");
+            try
+            {
+                InSession(() =>
+                {
+                    var sp = new StaticParams { CSelectCompany = "XMNCO", CPeriod = "202403", PBankCode = "UOBXML", Cycle = 0 };
+                    DbConnect conn = new DbConnect();
+                    Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                    Assert.Null(new BankExportEngine().processBankExportXML(sp, conn));
+                    Assert.Contains("Bank account number is empty for employee(s): XMN2", conn.ErrMsg);
+                    conn.CloseConnection();
+                });
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
     }
 }

@@ -224,5 +224,38 @@ namespace Lorrerex.Tests
                     Run(new Dictionary<string, object> { { "@CODE", s[0] }, { "@VALUE1", s[1] } }, "INSERT INTO E_SETUP0 ([PARAM], CATEGORY, [VALUE]) VALUES (@CODE, 'ePayroll', @VALUE1)");
             }
         }
+
+        /// <summary>
+        /// Casual allowance mapping (CasualPaySetup/CasualAllowAndDeduct): a stored allowance code with trailing spaces
+        /// (as a fixed-width column gives it back) is shown selected, with the rest of the record (borne by employer).
+        /// </summary>
+        [Fact]
+        public void CasualAllowAndDeductPageShowsAStoredCodeWithTrailingSpaces()
+        {
+            DataTable before = Read("SELECT ID, ALLOW1, BORNED_BY_EMP FROM CASUALALLOWANCE");
+            if (before.Rows.Count == 0)
+                Run("INSERT INTO CASUALALLOWANCE (LUMP_EE_ER, BORNED_BY_EMP, ALLOW1, ALLOW2, ALLOW3, ALLOW4, ALLOW5, CPF_DEDUCT) VALUES ('F', 'F', '', '', '', '', '', '')");
+            Run("UPDATE CASUALALLOWANCE SET ALLOW1 = 'BASIC   ', BORNED_BY_EMP = 'T'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("CasualPaySetup/CasualAllowAndDeduct.aspx");
+                    string meal = page.Substring(page.IndexOf("ddlMeal\""), page.IndexOf("ddlShift\"") - page.IndexOf("ddlMeal\""));
+                    Assert.Contains("selected=\"selected\" value=\"BASIC\"", meal);
+                    Assert.Matches("id=\"[^\"]*chkBornByEmployer\"[^>]*checked", page);
+                }
+            }
+            finally
+            {
+                if (before.Rows.Count == 0)
+                    Run("DELETE FROM CASUALALLOWANCE");
+                else
+                    foreach (DataRow r in before.Rows)
+                        Run(new Dictionary<string, object> { { "@ID", r["ID"] }, { "@ALLOW1", r["ALLOW1"] }, { "@BORNED", r["BORNED_BY_EMP"] } },
+                            "UPDATE CASUALALLOWANCE SET ALLOW1 = @ALLOW1, BORNED_BY_EMP = @BORNED WHERE ID = @ID");
+            }
+        }
     }
 }

@@ -225,5 +225,57 @@ namespace Lorrerex.Tests
                 Run(new Dictionary<string, object> { { "@V", prorate } }, "UPDATE ALLOWNCE SET IS_PRORATE = @V WHERE ALLOW_CODE = 'TRANSPRT' AND [YEAR] = '2026'");
             }
         }
+
+        // Password Setting: a ticked minimum length holding text that is not a number shows the rule's message, and nothing is saved.
+        [Fact]
+        public void PasswordSettingRefusesANonNumericMinimumLength()
+        {
+            string profile = "PN" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Run(p, "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD) VALUES (@P, '6', 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "CompanySetup/N_PwdSetting.aspx", list = "ctl00$cpCompany$ddlProfileCode";
+                    string page = SetupSiteTests.Click(site, path, site.Get(path), null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", list } });
+                    page = SetupSiteTests.Click(site, path, page, null, new Dictionary<string, string> { { "chkIsMinPwChar", "on" }, { "__EVENTTARGET", "ctl00$cpCompany$chkIsMinPwChar" } });
+                    Assert.Contains("Minimum Password Characters betwee Min 6 to Max 16", SetupSiteTests.Click(site, path, page, "btnSave", new Dictionary<string, string> { { "txtMinPwChar", "abc" } }));
+                    Assert.Equal("6", Convert.ToString(Read("SELECT MIN_PW_CHAR FROM PAYPARA1 WHERE PROFILECODE = @P", p).Rows[0][0]).Trim());
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM PAYPARA1 WHERE PROFILECODE = @P");
+            }
+        }
+
+        // Company Misc Parameter: opened with a profile kept from an earlier tab, the page shows that profile's own hours.
+        [Fact]
+        public void CompanyMiscParameterOpensTheKeptProfilesValues()
+        {
+            string profile = "MK" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var p = new Dictionary<string, object> { { "@P", profile } };
+            Run(p, "INSERT INTO PAYPARA1 (PROFILECODE, MIN_PW_CHAR, IS_COMPLEX_PWD, HRS_WRK_PERYR) VALUES (@P, '6', 'F', 2291)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string prorate = "CompanySetup/N_ProrateAllowanceSetup.aspx";
+                    SetupSiteTests.Click(site, prorate, site.Get(prorate), null, new Dictionary<string, string> { { "ddlProfileCode", profile }, { "__EVENTTARGET", "ctl00$cpCompany$ddlProfileCode" } });
+                    string page = site.Get("CompanySetup/N_CompanyMiscParameter.aspx");
+                    Assert.Contains("<option selected=\"selected\" value=\"" + profile + "\"", page);
+                    Match hours = Regex.Match(page, "<input[^>]*txtHoursWorkPerYr[^>]*>");
+                    Assert.True(hours.Success, page);
+                    Assert.Matches("value=\"2291(\\.0*)?\"", hours.Value);
+                }
+            }
+            finally
+            {
+                Run(p, "DELETE FROM PAYPARA1 WHERE PROFILECODE = @P");
+            }
+        }
     }
 }

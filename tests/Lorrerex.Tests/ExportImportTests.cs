@@ -470,5 +470,73 @@ namespace Lorrerex.Tests
             Assert.Equal("Fail", file.Rows[1]["IMPORT_STATUS"].ToString());
             Assert.Contains("Category  cannot be empty.", file.Rows[1]["IMPORT_MESSAGE"].ToString());
         }
+
+        /// <summary>
+        /// A process set up on the Scheduler page with one step (the step typed in the detail grid's footer, Add, then
+        /// Update, as SetUpProcess does) is stored with that one step: the Add that stages the footer's row no longer shows
+        /// an empty footer again, which the Update inserted as a second, blank step of the process.
+        /// </summary>
+        [Fact]
+        public void SchedulerStoresTheOneStepAddedToAProcess()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "exp" + code + ".csv");
+            string[] cleanup = ProcessCleanup(code);
+            TestDatabase.Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    SetUpProcess(site, code, "EXPORT", "CSVEXPORT", file, "\",\"=\"H\"");
+                }
+                DataTable steps = new DataTable();
+                db.FillTable("SELECT PDEXTERNALTABLENAME FROM PDETAIL WHERE PHID IN (SELECT PHID FROM PHEADER WHERE PHNAME = @NAME)", db.dbTrans, steps,
+                    new Dictionary<string, object> { { "@NAME", "EXPORT" + code } });
+                Assert.Equal(new[] { "\",\"=\"H\"" }, steps.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["PDEXTERNALTABLENAME"])).ToArray());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// The Template page's save of the columns of a header added with Add and not yet saved, refused for a blank table
+        /// name, saves nothing: the header is inserted only once the columns pass their checks, so a save retried after
+        /// the refusal does not store the header a second time.
+        /// </summary>
+        [Fact]
+        public void TemplateColumnsRefusedForABlankTableDoNotSaveTheirNewHeader()
+        {
+            string[] cleanup = ProcessCleanup(code);
+            TestDatabase.Run(cleanup);
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string template = "ExportImport/Template.aspx";
+                    string page = site.Get(template);
+                    string footer = Footer(page, "gvTHeader", "txtTHName");
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { footer + "txtTHName", "T" + code }, { "ctl00$cpEI$btnAddTH", "btnAddTH" } }));
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { Row(page, "gvTHeader", "T" + code) + "Button1", "Button1" } }));
+                    // A column staged with Add: the footer shown again after it has a blank table, which the save refuses.
+                    footer = Footer(page, "gvTDetail", "ddlTDTableName");
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "__EVENTTARGET", footer + "ddlTDTableName" }, { footer + "ddlTDTableName", "EMPLOYEE" } }));
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "__EVENTTARGET", footer + "ddlTDColumnName" }, { footer + "ddlTDColumnName", "EMP_NO" } }));
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { footer + "txtTDLength", "255" }, { "ctl00$cpEI$btnAddTDetail", "x" } }));
+                    page = site.PostBack(template, page, Browser(page, new Dictionary<string, string> { { "ctl00$cpEI$btnUpdateTDetail", "x" } }));
+                    Assert.Contains("Table Name cannot be blank.", page);
+                }
+                DataTable headers = new DataTable();
+                db.FillTable("SELECT THID FROM THEADER WHERE THNAME = @NAME", db.dbTrans, headers, new Dictionary<string, object> { { "@NAME", "T" + code } });
+                Assert.Equal(0, headers.Rows.Count);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
     }
 }

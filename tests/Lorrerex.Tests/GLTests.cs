@@ -861,5 +861,48 @@ namespace Lorrerex.Tests
             Assert.Equal(new[] { "E1:CPFEE:200", "E1:CPFER:300", "E2:CPFEE:150", "E2:CPFER:110" },
                 trx.Select("PAYCODE IN ('CPFEE','CPFER')", "EMPCODE, PAYCODE").Select(r => r["EMPCODE"] + ":" + r["PAYCODE"] + ":" + (r["PAYCODE"].ToString() == "CPFEE" ? r["AMT_EE"] : r["AMT_ER"])));
         }
+
+        // The GL code setup page (GL/GLCodeSetup) of a ledger outside the service path (no GLID of its own, as the
+        // demo's): a new code saved ("btnAddGLCode") goes to the audit trail (AUDITMAIN, table GLCODE) with the code
+        // and the type entered, one INSERT row each (the type's row, which holds no code, written in the same seconds).
+        [Fact]
+        public void GLCodeSetupAuditsTheNewCodeWithItsType()
+        {
+            string code = "GU" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string codeRow = "FROM AUDITMAIN WHERE TABLENAME = 'GLCODE' AND FIELDNAME = 'GLCODE' AND OP = 'INSERT' AND NEW_VALUE = '" + code + "'";
+            const string typeRow = "FROM AUDITMAIN WHERE TABLENAME = 'GLCODE' AND FIELDNAME = 'TYPE' AND OP = 'INSERT' AND USERID = 'ADMIN' AND TRANSTAMP BETWEEN @F AND @T";
+            Run("DELETE " + codeRow, "DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            var around = new System.Collections.Generic.Dictionary<string, object>();
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string page = site.Get("GL/GLCodeSetup.aspx");
+                    string saved = site.PostBack("GL/GLCodeSetup.aspx", page, new System.Collections.Generic.Dictionary<string, string>
+                    {
+                        { "txtGLCODE", code }, { "txtDESC", "Wages " + code }, { "ddlGLTYPE", "B" }, { "txtSEQ", "3" },
+                        { "btnAddGLCode", "btnAddGLCode" },
+                    });
+                    string why = System.Text.RegularExpressions.Regex.Match(saved, "Exception[^<]*|alert\\([^)]*\\)|Prompt\\([^)]*\\)").Value;
+                    Assert.True(Read("SELECT GLCODE FROM GLCODE WHERE GLCODE = '" + code + "'").Rows.Count == 1, why);
+                    DataTable audited = Read("SELECT USERID, TRANSTAMP " + codeRow);
+                    Assert.True(audited.Rows.Count == 1, why);
+                    Assert.Equal("ADMIN", audited.Rows[0]["USERID"].ToString().Trim());
+                    DateTime at = Convert.ToDateTime(audited.Rows[0]["TRANSTAMP"]);
+                    around["@F"] = at.AddSeconds(-2);
+                    around["@T"] = at.AddSeconds(2);
+                    DataTable type = Read("SELECT NEW_VALUE " + typeRow, around);
+                    Assert.True(type.Rows.Count > 0, why);
+                    Assert.Equal("B", type.Rows[0][0].ToString().Trim());
+                }
+            }
+            finally
+            {
+                if (around.Count > 0)
+                    Run(around, "DELETE " + typeRow);
+                Run("DELETE " + codeRow, "DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
+            }
+        }
     }
 }

@@ -2304,5 +2304,34 @@ namespace Lorrerex.Tests
                 RemovePrintEmployee("");
             }
         }
+
+        /// <summary>
+        /// IR21 appendix 2 (IrasIr21/Ir21UI/IR21_Appendix2.aspx): moving to an employee with the employee navigation
+        /// buttons shows that employee's share plan rows (APPD2X), here the test's own leaving employee's default rows.
+        /// </summary>
+        [Fact]
+        public void IR21AppendixTwoEmployeeNavigationShowsTheEmployeesRows()
+        {
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    string page = OpenIR21Appendix(site, "2", "1");
+                    Assert.Contains("gvEmpSO$ctl02$txtRCBNo", page);
+                    // The test's employee is at one end of the list (ordered by EMP_NO): First or Last moves to him.
+                    var employees = Regex.Matches(Regex.Match(page, "<select[^>]*name=\"ddlEmployee\"[^>]*>(.*?)</select>", RegexOptions.Singleline).Groups[1].Value,
+                        "<option[^>]*value=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value.Trim()).ToList();
+                    string button = employees.First() == key ? "btnFirst" : employees.Last() == key ? "btnLast" : null;
+                    Assert.NotNull(button);
+                    const string record = "IrasIr21/Ir21UI/IR21_Appendix2.aspx?link=main&batch=A&ComCode=DEMO";
+                    page = site.PostBack(record, page, new Dictionary<string, string> { { "ddlEmployee", key }, { "rdoSelect", "1" }, { button, button } });
+                    Assert.Contains("gvEmpSO$ctl02$txtRCBNo", page);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM APPD2X WHERE EMP_NO = @E; DELETE FROM P_HTRX WHERE EMPCODE = @E; DELETE FROM EMPMISC WHERE EMP_NO = @E; DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
     }
 }

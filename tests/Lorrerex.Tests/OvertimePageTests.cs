@@ -345,5 +345,32 @@ namespace Lorrerex.Tests
                     Run("UPDATE OTSETUP SET IsActive = 1 WHERE OTSETUP_ID = " + row[0]);
             }
         }
+
+        /// <summary>
+        /// OT batch setup (Customization/EllevexInternal/BatchSetup): a new batch code saved with save-and-add-another
+        /// stands as an active code of the batch category (BAT), as one saved with save-and-view-list does.
+        /// </summary>
+        [Fact]
+        public void OTBatchSetupPageSaveAndAddAnotherSavesTheBatchCode()
+        {
+            string batch = "OA" + System.DateTime.Now.Ticks % 100000;
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string path = "Customization/EllevexInternal/BatchSetup.aspx";
+                    string page = site.PostBack(path, site.Get(path), new Dictionary<string, string> { { "btnAddNew", "btnAddNew" } });
+                    site.PostBack(path, page, new Dictionary<string, string> { { "txtCode", batch }, { "txtDescription", "ot batch next" }, { "btnSaveAndAddAnother", "btnSaveAndAddAnother" } });
+                }
+                DataTable saved = Read("SELECT [DESC], CATEGORY, ISACTIVE FROM CODE WHERE CODE = '" + batch + "'");
+                Assert.Equal(1, saved.Rows.Count);
+                Assert.Equal(new object[] { "OT BATCH NEXT", "BAT", "1" }, new object[] { saved.Rows[0][0].ToString().Trim(), saved.Rows[0][1].ToString().Trim(), System.Convert.ToInt32(saved.Rows[0][2]).ToString() });
+            }
+            finally
+            {
+                Run("DELETE FROM CODE WHERE CODE = '" + batch + "'");
+            }
+        }
     }
 }
