@@ -495,9 +495,9 @@ namespace Lorrerex.eSolution.ePayroll.Reports
             if (isSaveToAzure == "1") 
             {
                 var result = azureStorageAdapter.GetListBlobNamesByModule("TPAYSLIP");
-                // Blob names are split on '/': segment 2 must equal the period and segment 3 the
-                // cycle. A name with fewer than four segments throws here.
-                var updatedResult = result.FindAll(name => name.Split('/')[2] == periodObj.Value && name.Split('/')[3] == reportUtil.EPayCycle); // FOR CYCLE
+                // Blob names are split on '/' (module/period/cycle/file, as the payslip pages store
+                // them): segment 1 must equal the period and segment 2 the cycle.
+                var updatedResult = result.FindAll(name => name.Split('/')[1] == periodObj.Value && name.Split('/')[2] == reportUtil.EPayCycle); // FOR CYCLE
 
                 // FOR EMP
                 List<string> selectedEmpList = reportUtil.EmpNo.Split(new string[] { "','" }, StringSplitOptions.None).ToList();
