@@ -85,9 +85,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         // building the text later offered by the detail-message download. Null
                         // concatenates as empty, so the first append needs no reset.
                         Session["iras_message_session"] = Session["iras_message_session"] + message[0].ToString() + "\r\n";
-                        // Appends the entry's text only when it is non-empty; otherwise the
-                        // accumulated text is appended to itself, doubling it.
-                        sResultMessage += message[1].ToString() != string.Empty ? message[1].ToString() : sResultMessage;
+                        // Appends the entry's text only when it is non-empty; otherwise
+                        // nothing is appended.
+                        sResultMessage += message[1].ToString() != string.Empty ? message[1].ToString() : string.Empty;
                     }
                 }
 
