@@ -273,9 +273,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     drCPFrefund = dt_CPF_refund.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
                 }
 
-                // Detail output needs contribution rows for the employee. Without them the row is
-                // neither written nor counted.
-                if (drCPF != null)
+                // Detail output needs twelve contribution rows and an additional record for the
+                // employee. Without them the row is neither written nor counted.
+                if (drCPF != null && drCPF.Length >= 12 && drAddRec != null && drAddRec.Length > 0)
                 {
                     // Get refunded additional wages
                     if (drCPFrefund != null && drCPFrefund.Length > 0)
@@ -309,6 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     {
                         iTotalLines++;
 
+                        string sPR_CONT_STATUS = drAddRec[0]["PR_CONT_STATUS"].ToString().Trim();
                         drAddRec[0]["IS_CAPPING"] = "N";
                         drAddRec[0]["PR_CONT_STATUS"] = "N";
 
@@ -642,8 +643,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         }
 
 
-                        // The stored status is read after the assignments above have run.
-                        string sPR_CONT_STATUS = drAddRec[0]["PR_CONT_STATUS"].ToString().Trim();
+                        // The stored status was read before the assignments above ran.
 
                         // Column 804 is only Y or N when column 803 was Y. With a stored status, 1
                         // maps to Y and 2 to N. Without one, Y requires an approval year after
