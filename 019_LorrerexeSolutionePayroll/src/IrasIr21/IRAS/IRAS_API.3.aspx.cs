@@ -55,6 +55,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             StringBuilder sbIrasData = new StringBuilder();
@@ -102,6 +103,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
 
@@ -231,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     sbIrasData.Append(oAdapterComm.SpaceFill(2, 2, oAdapterComm.GetIDType(dr["NEW_IC"].ToString().Trim())));
                     sbIrasData.Append(oAdapterComm.SpaceFill(3, 14, dr["NEW_IC"].ToString().Trim()));
                 }
-                else if (oAdapterComm.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6")
+                else if (dr["EMP_PASS_AC_NO"].ToString().Trim() == string.Empty && dr["PASSPORT_NO"].ToString().Trim() != string.Empty)
                 {
                     sbIrasData.Append(oAdapterComm.SpaceFill(2, 2, "6"));
                     sbIrasData.Append(oAdapterComm.SpaceFill(3, 14, dr["PASSPORT_NO"].ToString().Trim()));
