@@ -376,8 +376,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                client.DeleteBatchBeforeInsert(ia, token);
 
                #region Amendment
-               // Each pass overwrites AppendixEmployee. After the loop it holds only the last
-               // chunk's employees, and loopcounter equals the number of chunks.
+               // Each pass sets AppendixEmployee to its own chunk's employees, and loopcounter
+               // numbers the chunks.
                if (dtbAll != null && dtbAll.Count() > 0)
                {
                    loopcounter = 0;
@@ -403,15 +403,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                            }
                            item.AppendixEmployee = opendmsappendix;
                        }
+                       dtIrasDataEmpNo.Rows.Clear();
+                       dtSummary.Rows.Clear();
+                       // Each A8A chunk is built and inserted as its own batch, with loopcounter as the batch ID.
+                       ProcessAPI(dtSummary, dtIrasData, dtIrasDataEmpNo, ref A8A, ref IR8A, ref IR8S, ref IR8B, loopcounter, "A8A");
                        
                    }
-               }
-               #endregion
-               #region A8A
-               if (dtbAll != null && dtbAll.Count() > 0)
-               {
-                   // Called once for A8A after the chunk loop, with loopcounter as the batch ID.
-                   ProcessAPI(dtSummary, dtIrasData, dtIrasDataEmpNo, ref A8A, ref IR8A, ref IR8S, ref IR8B, loopcounter, "A8A");
                }
                #endregion
                #region IR8A
@@ -429,6 +426,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                            if (dtbAppendix != null && dtbAppendix.Rows.Count > 0)
                            {
+                               if (Api_IR8A != string.Empty)
+                                   Api_IR8A = Api_IR8A + ",";
+                               if (Api_IR8A_All != string.Empty)
+                                   Api_IR8A_All = Api_IR8A_All + "','";
                                for (int i = 0; i < dtbAppendix.Rows.Count; i++)
                                {
                                    Api_IR8A = Api_IR8A + dtbAppendix.Rows[i]["EMP_NO"].ToString().Trim() + ",";
@@ -452,6 +453,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                            item.sEmpAll_SP = sEmp2;
                        }
                    }
+                   dtIrasDataEmpNo.Rows.Clear();
+                   dtSummary.Rows.Clear();
                    // Called once for IR8A after the loop, whether or not the IR8A chunk loop ran.
                    ProcessAPI(dtSummary, dtIrasData, dtIrasDataEmpNo, ref A8A, ref IR8A, ref IR8S, ref IR8B, loopcounter, "IR8A");
                }
@@ -463,7 +466,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
            #endregion
 
            // result true shows the "already submitted" message instead of "Completed". Each type
-           // that had duplicates overwrites result in turn, so the last such type decides. For
+           // that had duplicates overwrites result in turn, so the last such type decides unless a record was generated. For
            // example, with A8A duplicates and A8A count 0, followed by IR8S duplicates and IR8S
            // count 5, result ends false.
            bool result = true;
@@ -510,6 +513,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                {
                    result = false;
                }
+           }
+           if (A8A > 0 || IR8A > 0 || IR8S > 0 || IR8B > 0)
+           {
+               result = false;
            }
            // With no duplicates found for any type, the run always reports completion.
            if (!IsCheckA8A && !IsCheckIR8A && !IsCheckA8B && !IsCheckIR8S)
@@ -768,6 +775,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
            {
                for (int i = 0; i < dtData.Rows.Count; i++)
                {
+                   typedata = string.Empty;
                    if (dtData.Rows[i]["NAME"].ToString() == "A" && Convert.ToInt32(dtData.Rows[i]["TOTAL"])>0)
                    {
                        doctypedata = dtData.Rows[i]["DATA"].ToString();
@@ -801,6 +809,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                        totalrecords = IR8B;
                    }
 
+                   if (typedata == string.Empty) { continue; }
                    Lorrerex.eSolution.ePayroll.BO.IrasApi spotpayload = new Lorrerex.eSolution.ePayroll.BO.IrasApi();
                    spotpayload.COMPANY_CODE = item.sCompanyCode;
                    spotpayload.YEAR = LoginSession.Year;
