@@ -799,7 +799,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                     isDirector = true;
                                 }
                             }
-                            else if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")
+                            else if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().StartsWith("S") || dr["NEW_IC"].ToString().Trim().StartsWith("T"))
                             && dr["IRAS_NAL_CODE"].ToString().Trim() != "301")
                             {
                                 isDirector = true;
