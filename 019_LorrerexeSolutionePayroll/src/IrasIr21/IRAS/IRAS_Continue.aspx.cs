@@ -575,6 +575,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             // Data Binding
             TabPanel4_DataBind();
+
+            CloseDB();
         }
 
         /// <summary>
