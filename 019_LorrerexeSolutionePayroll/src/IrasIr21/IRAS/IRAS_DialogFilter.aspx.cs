@@ -382,9 +382,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             }
             // AcceptChanges turns the deletions into real removals, so later selects and copies no
             // longer carry those rows.
-            dsReferHere.Tables["PAYTABLE2"].AcceptChanges();
+            if (dsReferHere != null)
+                dsReferHere.Tables["PAYTABLE2"].AcceptChanges();
 
-            if (EPayrollSession.E_IRAS.ToString() == "1")
+            if (dsReferHere != null && EPayrollSession.E_IRAS.ToString() == "1")
             {
                 if (chkEIrasV || this.GenerateEBtn)
                 {
@@ -447,7 +448,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                         // (type 4) per employee, login year and company.
                                         DbConn.ExecuteNonQuery("DELETE FROM E_IRAS WHERE EMPNO='" + EscapeSql(dr1["EMP_NO"].ToString()) + "' AND YEAR ='" + LoginSession.Year + "'" + " AND TYPE='4'"+ " AND COMPANY_CODE='"+ EscapeSql(this.item.sCompanyCode) +"'", false);
                                         string strSql = @"INSERT INTO E_IRAS(EMPNO, YEAR, TYPE, USERID, REPORT, COMPANY_CODE) VALUES('" + EscapeSql(dr1["EMP_NO"].ToString ()) + "','" + LoginSession.Year + "','4','" + EscapeSql(EPayrollSession.sUserId) + "'," + hex + ",'" + EscapeSql(this.item.sCompanyCode) + "')";
-                                        DbConn.ExecuteNonQuery(strSql, false);
+                                        if (!DbConn.ExecuteNonQuery(strSql, false))
+                                        {
+                                            CloseDB();
+                                            throw new Exception("E-IRAS generate fail.");
+                                        }
                                         CloseDB();
 
                                     }
