@@ -332,7 +332,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             }
             catch (Exception Ex)
             {
-                // An exception here skips both the commit and CloseDB.
+                // An exception here skips the commit; closing the connection discards the open
+                // transaction.
+                CloseDB();
                 MsgBoxPayroll(this.Page, MessageIcon.Error, Ex.Message, false, null);
             }
         }
