@@ -650,6 +650,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             field.Add("EMPCODE", (object)this.ddlEmployee.SelectedValue.Trim());
             field.Add("YEAR", (object)Year);
             field.Add("BATCH_IND", (object)this.SESSION_BATCH);
+            if (EPayrollSession.IsMcoVersion == "1")
+            {
+                field.Add("COMPANYCODE", (object)this.lblSelectedCompany.Text);
+            }
+            else
+            {
+                field.Add("COMPANYCODE", (object)EPayrollSession.sCompanyCode);
+            }
             base.OpenDB();
             this.irasAdapter = new IRASAdapter();
             if (!(this.irasAdapter.IRDX8A_Delete(ref this.DbConn, field, false)))
