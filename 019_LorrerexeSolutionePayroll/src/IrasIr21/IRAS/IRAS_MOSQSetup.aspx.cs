@@ -59,6 +59,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             // This flag is cleared on every request.
             Session["success_year_off_assessment"] = null;
             item = GetParameterAll();
+            if (item == null)
+            {
+                return;
+            }
             // The company picker is hidden on every request outside the multi-company version,
             // postbacks included.
             if (EPayrollSession.IsMcoVersion != "1")
@@ -240,7 +244,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         {
             // "ALL" means the grid follows the picker. Otherwise it follows the session company.
             if (item.IsMcoVersion &&
-                item.sCompanyCode == "ALL")
+                EPayrollSession.sCompanyCode == "ALL")
             {
                 item.sCompanyCode = ddlCompanyCodeByRcbNo.SelectedValue;
             }
