@@ -221,7 +221,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 else
                 {
                     errorMsg = ValidateServer();
-                    if (errorMsg != string.Empty) { MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, errorMsg); return; }
+                    if (errorMsg != string.Empty) { MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Error, errorMsg); DbConn.TransRollback(); CloseDB(); return; }
 
                     if (Page.IsValid == true)
                     {
@@ -449,7 +449,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 Condition.Add("PERIOD", lblPeriod.Text);
 
                 bResult = adt.UpdateTable(ref DbConn, true, "IR8S", Data, Condition);
-                if (!bResult) { this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg); CloseDB(); return; }
+                if (!bResult) { this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg); throw new Exception(DbConn.ErrMsg); }
             }
         }
 
@@ -826,7 +826,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 Condition.Add("RECNO", gvRefund.DataKeys[i]["RECNO"].ToString());
 
                 bResult = adt.UpdateTable(ref DbConn, true, "IRREFUND", Data, Condition);
-                if (!bResult) { this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg); CloseDB(); return; }
+                if (!bResult) { this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, DbConn.ErrMsg); throw new Exception(DbConn.ErrMsg); }
 
                 btnDelete.Enabled = true;
             }
