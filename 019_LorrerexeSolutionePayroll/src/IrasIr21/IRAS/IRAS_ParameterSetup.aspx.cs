@@ -238,11 +238,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 fldV.Add("YEAR", Year);
 
-                // The pre-2017 delete filter puts the registration number into COMPANY_CODE, while
-                // GetParam writes sCompanyCode into that column.
+                // The pre-2017 delete filter matches COMPANY_CODE on sCompanyCode, the same value
+                // GetParam writes into that column.
                 if (Year < 2017)
                 {
-                    fldV.Add("COMPANY_CODE", EPayrollSession.CompanyRegistrationNumber);
+                    fldV.Add("COMPANY_CODE", EPayrollSession.sCompanyCode);
                 }
                 else
                 {
@@ -275,6 +275,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             // that row already exists, which decides between insert and update.
             fldV = new Dictionary<string, object>();
             fldV.Add("YEAR", "9998");
+            fldV.Add("INCLUDE2", (chkInlucdeCPFCurrentYear.Checked) ? "T" : "F");
 
             Dictionary<string, object> whereV = new Dictionary<string, object>();
             whereV.Add("YEAR", "9998");
