@@ -785,6 +785,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 dicNewValue.Add("REMARK1", txtRemark1.Text);
                 dicNewValue.Add("REMARK2", txtRemark2.Text);
                 dicOldValue.Add("EMP_NO", ddlEmployee.SelectedValue);
+                dicOldValue.Add("YEAR", item.sYear);
+                dicOldValue.Add("COMPANYCODE", item.sCompanyCode);
                 dicOldValue.Add("TYPE", "REM");
                 dicOldValue.Add("GRPID", ddlNextPageNo.SelectedValue);
 
@@ -959,6 +961,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             else if (rdoSelect.SelectedValue == "4")
             {
                 bValidate = ValidateDate(gvSUO);
+            }
+            else if (rdoSelect.SelectedValue == "5")
+            {
+                bValidate = true;
             }
 
             if (bValidate)
@@ -1270,7 +1276,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
                     break;
                 case "last":
-                    dr = ((DataTable)ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount) + "'");
+                    dr = ((DataTable)ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(intTotalcount - 1) + "'");
                     break;
             }
             ddlEmployee.SelectedValue = dr != null ? dr[0]["EMP_NO"].ToString().Trim() : "";
