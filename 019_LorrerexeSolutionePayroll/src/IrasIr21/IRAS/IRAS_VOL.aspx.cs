@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             this.Session["success_year_off_assessment"] = null;
             item = GetParameterAll();
 
-            if (!IsPostBack)
+            if (!IsPostBack && item != null)
             {
                 this.OpenDB();
 
