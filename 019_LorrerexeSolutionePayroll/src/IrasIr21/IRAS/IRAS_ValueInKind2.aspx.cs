@@ -32,7 +32,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         private Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass item = new Lorrerex.eSolution.ePayroll.IrasIr21.Class.CommonClass();
         private string sPeriod = string.Empty;
         private string Year = string.Empty;
-        static string AddType = "";
+        string AddType = "";
+        bool isCalculateValid = true;
         Lorrerex.eSolution.ePayroll.IrasIr21.Adapter.IRASAdapter irasAdapter;
         Lorrerex.WebUtil.LoginToken loginToken;
         EPayrollToken ePayrollToken;
@@ -278,6 +279,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             }
 
 
+            if (IsPostBack)
+            {
+                AddType = rdoIrasAddress.SelectedValue == "1" ? "O" : "P";
+            }
+
             if (!IsPostBack)
             {
                 rdoIrasAddress.SelectedValue = "1";
@@ -470,6 +476,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 {
                     
                     this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Warning, "Rent paid to Landlord must more than Rent paid by Employee.");
+                    isCalculateValid = false;
                     return;
 
                 }
@@ -511,6 +518,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if ((double.Parse(this.txtAVRentPaindbyEmployer.Text.Trim()) + smallflatResidentMktRentalRoomResidenceValue) < (double.Parse(this.txtRentPaidByEmp.Text.Trim())))
                 {
                     this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Warning, "Annual Value of Premises must more than Rent paid by Employee.");
+                    isCalculateValid = false;
                     return;
                 }
 
@@ -546,6 +554,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if ((double.Parse(this.txtAVRentPaindbyEmployer.Text.Trim()) + smallflatResidentMktRentalRoomResidenceValue) < (double.Parse(this.txtRentPaidByEmp.Text.Trim())))
                 {
                     this.MsgBoxPayroll(this.Page, Lorrerex.eSolution.ePayroll.Core.EPayrollBasePage.MessageIcon.Warning, "Annual Value of Premises must more than Rent paid by Employee.");
+                    isCalculateValid = false;
                     return;
                 }
 
@@ -648,6 +657,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if (!chkOverwrite.Checked)
                 {
                     CalculateRV();
+                    if (!isCalculateValid)
+                    {
+                        return;
+                    }
                 }
             }
 
@@ -1063,7 +1076,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         {
                             // A termination date in year 1900 or earlier is treated as no date,
                             // and the year end is used instead.
-                            if (Convert.ToDateTime(strTermination_Date).Year > 1900)
+                            if (Convert.ToDateTime(strTermination_Date).Year > 1900 && Convert.ToDateTime(strTermination_Date) < item.dToDate)
                             {
                                 txtOCCP_TO.Text = Convert.ToDateTime(strTermination_Date).ToShortDateString();
                             }
@@ -1120,6 +1133,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             // The record is reloaded for the chosen address type because each type is stored as a
             // separate row.
             TabPanel2_DataBind();
+
+            base.CloseDB();
         }
 
         protected void ddlTypeFurnish_CheckedChanged(object sender, EventArgs e)
