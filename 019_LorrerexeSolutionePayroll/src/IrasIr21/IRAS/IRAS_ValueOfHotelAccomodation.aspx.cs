@@ -80,10 +80,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 this.item.sEmpNo = this.loginToken.EmpNo;
                 this.item.sCycle = this.loginToken.Cycle;
                 this.item.sPeriod = this.loginToken.Period;
-                // The dates are built as day/month/year strings and parsed with the current
-                // culture. A month-first culture would read "31/12" as an invalid date.
-                this.item.dFromDate = Convert.ToDateTime("01/01/" + this.item.sYear);
-                this.item.dToDate = Convert.ToDateTime("31/12/" + this.item.sYear);
+                // The dates are built from the year as 1 January and 31 December.
+                this.item.dFromDate = new DateTime(Convert.ToInt32(this.item.sYear), 1, 1);
+                this.item.dToDate = new DateTime(Convert.ToInt32(this.item.sYear), 12, 31);
                 // Periods are year plus two-digit month. For 2023, this gives "202301" to
                 // "202312", and "202201" to "202212" for the previous year.
                 this.item.sFromPeriod = this.item.sYear + "01";
@@ -127,8 +126,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 this.btnSave.CommandArgument = "Edit";
 
                 this.OpenDB();
-                // The employee list and record load only when an employee was chosen earlier in
-                // the session. Otherwise the drop-down stays unbound on first load.
+                this.Employee_GetAll();
+                this.ddlEmployee_DataBind();
+                // The record loads only when an employee was chosen earlier in the session.
                 if (EMP_NO != string.Empty)
                 {
                     irasAdapter = new IRASAdapter();
@@ -142,14 +142,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
                     if (DbConn.dbDataSet.Tables["Temp"].Rows.Count > 0)
                     {
-                        // SelectedValue is set before the list is bound, and the bind that follows
-                        // keeps this value.
+                        // SelectedValue is set on the list bound above.
                         this.ddlEmployee.SelectedValue = EMP_NO;
                         this.txtEmployeeName.Text = DbConn.dbDataSet.Tables["Temp"].Rows[0]["EMP_NAME"].ToString();
                     }
-
-                    this.Employee_GetAll();
-                    this.ddlEmployee_DataBind();
 
                     this.TabPanel3_DataBind();
                     this.MoveButtonDisable();
