@@ -694,12 +694,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         #endregion
 
         /// <summary>
-        /// Rebinds for the new record type with the company already held in item.
+        /// Rebinds for the new record type with the company selected in the company dropdown.
         /// </summary>
         protected void ddlControlType_SelectedIndexChanged(object sender, EventArgs e)
         {
 
             item.UDRecordType = ddlControlType.SelectedValue;
+            if (item.IsMcoVersion)
+            {
+                item.sCompanyCode = ddlCompanyCodeByRcbNo.SelectedValue;
+            }
             OpenDB();
             BindEmployee(item);
             CloseDB();
