@@ -293,6 +293,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             TabPanel3_DataBind();
 
+            // To enable/disabled First, Previous, Next, Last.
+            MoveButtonDisable();
+
             CloseDB();
         }
 
@@ -726,6 +729,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
 
                     dr = ((DataTable)this.ViewState["TempEmployee"]).Select("EMP_NO='" + ddlEmployee.SelectedValue.Trim().Replace("'", "''") + "'");
+                    if (dr.Length == 0 || int.Parse(dr[0]["ROWNO"].ToString()) <= 0)
+                    {
+                        break;
+                    }
                     dr = ((DataTable)this.ViewState["TempEmployee"]).Select("ROWNO='" + Convert.ToString(int.Parse(dr[0]["ROWNO"].ToString()) - 1) + "'");
                     break;
 
