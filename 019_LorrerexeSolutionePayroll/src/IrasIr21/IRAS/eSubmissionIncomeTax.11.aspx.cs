@@ -286,7 +286,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     // Every employee is written once into each file up to the number that its
                     // largest section needs. An employee with 20 AESOP rows and 5 BEESOP rows
                     // appears in files 1 and 2.
-                    for (int i = 1; i <= fileCount; i++)
+                    for (int i = 1; i <= fileCount && i <= eStringList.Count; i++)
                     {
                         e8StringBuilder = eStringList[i - 1];
                         // The LIN number counts employees within each file separately, so the same
