@@ -48,6 +48,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             StringBuilder sl = new StringBuilder();
@@ -802,18 +803,22 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             }
 
             // If several income rows share one EMP_NO with zero bonus, the same main row can be
-            // queued more than once.
+            // queued more than once, so a row already removed is skipped.
             if (removeList.Count > 0)
             {
                 foreach (DataRow rr in removeList)
                 {
-                    dtDetail.Rows.Remove(rr);
+                    if (rr.RowState != DataRowState.Detached)
+                    {
+                        dtDetail.Rows.Remove(rr);
+                    }
                 }
             }
 
             incomeDr = null;
             decimal decNetTotal = 0;
             decimal decAmouTotal = 0;
+            int recordCount = 0;
 
             // This loop runs over the table after zero-bonus rows were removed; an employee with
             // no matching income row writes no detail lines at all.
@@ -1220,14 +1225,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     sl.Append(CAdr.SpaceFill(1, 5, "NAD"));
                     sl.Append(CAdr.SpaceFill(6, 8, "PE"));
 
-                    // The ID field holds the NRIC when present, otherwise the passport number or
-                    // work permit number depending on the ID type returned for the blank NRIC.
+                    // The ID field holds the NRIC when present, otherwise the passport number when
+                    // there is no work permit number, else the work permit number.
                     if (dr["NEW_IC"].ToString().Trim() != string.Empty)
                     {
                         sl.Append(CAdr.SpaceFill(9, 20, dr["NEW_IC"].ToString().Trim()));
 
                     }
-                    else if (CAdr.GetIDType(dr["NEW_IC"].ToString().Trim()) == "6")
+                    else if (dr["EMP_PASS_AC_NO"].ToString().Trim() == "" && dr["PASSPORT_NO"].ToString().Trim() != "")
                     {
                         sl.Append(CAdr.SpaceFill(9, 20, dr["PASSPORT_NO"].ToString().Trim()));
                     }
@@ -1239,8 +1244,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     sl.Append(CAdr.SpaceFill(50, 79, dr["OCCUPATION"].ToString().Trim()));
                     sl.Append(CAdr.SpaceFill(80, 119, " "));
 
-                    // Only L, C and F write the name and address block; for N neither branch runs
-                    // and the line goes straight on to the country code positions.
+                    // L, C and F write the name and their address block; N writes the name with a
+                    // blank address block.
                     if (countryCode == "L")
                     {
                         sl.Append(CAdr.SpaceFill(120, 224, ""));
@@ -1284,7 +1289,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         // At most three pieces are written; with more than three pieces only the
                         // first three are used, and with one piece the other two fields are left
                         // as spaces.
-                        if (bArray.Length == 3)
+                        if (bArray.Length >= 3)
                         {
                             sl.Append(CAdr.SpaceFill(120, 149, bArray[0].ToString()));
                             sl.Append(CAdr.SpaceFill(150, 154, ""));
@@ -1309,6 +1314,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         sl.Append(CAdr.SpaceFill(225, 304, dr["EMP_NAME"].ToString().Trim()));
                         sl.Append(CAdr.SpaceFill(305, 586, ""));
                         sl.Append(CAdr.SpaceFill(587, 592, dr["POSTAL"].ToString().Trim()));
+                    }
+                    else
+                    {
+                        sl.Append(CAdr.SpaceFill(120, 224, ""));
+                        sl.Append(CAdr.SpaceFill(225, 304, dr["EMP_NAME"].ToString().Trim()));
+                        sl.Append(CAdr.SpaceFill(305, 592, ""));
                     }
 
                     // The overseas country code is written only for F; L, C and N leave positions
@@ -2147,6 +2158,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     // 301; MOA 353 and MOA 355 always carry the same total.
                     decNetTotal += CommonAdapter.RoundNumber(netIncome,0);
                     decAmouTotal += CommonAdapter.RoundNumber(Convert.ToDecimal(incomeDr[0]["BONUS"]), 0);
+                    recordCount++;
                 }
 
             }
@@ -2182,9 +2194,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
              */
             sl.Append(CAdr.SpaceFill(1, 5, "RFF"));
             sl.Append(CAdr.SpaceFill(6, 8, "AWY"));
-            // The record count is the main table size after zero-bonus removal, which can include
-            // employees skipped above for having no income row.
-            sl.Append(CAdr.SpaceFill(9, 14, dtMainSupp.Rows.Count.ToString()));
+            // The record count is the number of employees written above.
+            sl.Append(CAdr.SpaceFill(9, 14, recordCount.ToString()));
             sl.Append("\r\n");
 
 
