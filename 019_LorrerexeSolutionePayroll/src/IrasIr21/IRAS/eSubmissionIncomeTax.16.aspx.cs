@@ -470,8 +470,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
 
 
-                // The employee's DERIS rows are read and summed again here, and the sums go into
-                // this block's MOA 602 and 604.
+                // The employee's DERIS rows are read and summed again here. The main block already
+                // reports their sums, so this block's MOA 602 and 604 leave them out.
                 DataTable detailDERIS1 = new DataTable();
 
                 DataTable dtDERIS1 = DbConn.dbDataSet.Tables["dt_DERIS"];
@@ -516,9 +516,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 MOA725 = MOA725 + MOA357;
                 MOA726 = MOA726 + MOA358; //MOA358
 
-                MOA602 = MOA352 + MOA355 + MOA358 + MOA348; //MOA348
+                MOA602 = MOA352 + MOA355 + MOA358; //MOA358
                 MOA603 = MOA304 + MOA318 + MOA338; //MOA338
-                MOA604 = MOA351 + MOA354 + MOA357 + MOA347; //MOA347
+                MOA604 = MOA351 + MOA354 + MOA357; //MOA357
 
                 // These are cleared again so the next call starts the DERIS sums from zero.
                 MOA348 = 0;
