@@ -59,13 +59,18 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
 
                 base.OpenDB();
-                // Timeout 0 lets the long yearly queries run without a command time limit.
-                DbConn.Timeout = 0;
-                CommonAdapter _CommonAdapter = new CommonAdapter();
+                try
+                {
+                    // Timeout 0 lets the long yearly queries run without a command time limit.
+                    DbConn.Timeout = 0;
+                    CommonAdapter _CommonAdapter = new CommonAdapter();
 
-                ProcessMainEngine(ReportType);
-
-                base.CloseDB();
+                    ProcessMainEngine(ReportType);
+                }
+                finally
+                {
+                    base.CloseDB();
+                }
             }
             catch (Exception ex)
             {
@@ -96,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             GetEmpList();
 
             // Stops before any report query when an employee number is invalid; the database is
-            // closed here, and btnGenerate_Click closes it again only on the normal path.
+            // closed here, and btnGenerate_Click closes it again once generation ends.
             if (CheckInvalidEmpNo() == false)
             {
                 base.CloseDB();
