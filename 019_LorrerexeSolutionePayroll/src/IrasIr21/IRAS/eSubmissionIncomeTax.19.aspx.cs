@@ -40,8 +40,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 DataRow[] _drOthers = dsResult.Tables["dt_XML_OTHERS"].Select("EMP_NO='" + drEmployee["EMP_NO"].ToString().Trim() + "'");
                 for (int iEmployee = 0; iEmployee < _drIR8E.Length; iEmployee++)
                 {
-                    _strXmlBuild.Append("<Employee>");
-                    _strXmlBuild.Append(@"<FormType ID=""1"" FormDesc=""IR8A"">");
+                    if (iEmployee == 0)
+                    {
+                        _strXmlBuild.Append("<Employee>");
+                        _strXmlBuild.Append(@"<FormType ID=""1"" FormDesc=""IR8A"">");
+                    }
 
 
                     _strXmlBuild.Append("<Header>");
@@ -142,7 +145,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         if (!string.IsNullOrEmpty(_drIR8A[iEmployee]["ADDR3"].ToString().Trim()))
                             _strAddress1 = _strAddress1 + EncodeXMLValue(_drIR8A[iEmployee]["ADDR3"].ToString().Trim());
                         _strXmlBuild.Append("<ADRES2>" + _strAddress1 + "</ADRES2>");
-                        string _strAddress2 = EncodeXMLValue(_drIR8A[iEmployee]["ADDRESS_COUNTRY"].ToString().Trim()) + " " + _drIR8A[iEmployee]["POSTAL_CODE"].ToString().Trim();
+                        string _strAddress2 = string.Empty;
                         // The country and postal code are joined in the same way as the lines
                         // above, each part encoded.
                         if (!string.IsNullOrEmpty(_drIR8A[iEmployee]["ADDRESS_COUNTRY"].ToString().Trim()))
