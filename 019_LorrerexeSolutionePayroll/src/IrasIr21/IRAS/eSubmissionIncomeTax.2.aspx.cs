@@ -31,15 +31,15 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             DataTable dtNormal = new DataTable();
 
-            // A failed header query shows the error and closes the connection, but execution still
-            // continues with whatever dtNormal holds, so an empty table simply skips the header
-            // checks and header output.
+            // A failed header query shows the error, closes the connection and returns false, so
+            // no file is queued without a header record.
             bResult = adapInterface.GeteSubmissionHeader(ref DbConn, false, comItem, ref dtNormal);
 
             if (!bResult)
             {
                 MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             StringBuilder Appendix8Str = new StringBuilder();
@@ -71,10 +71,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     bFoundError = true;                    
                 }
 
-                // The last term compares with == rather than !=, so this branch is entered only
-                // when PAYER_ID is blank; a non-blank value outside the listed codes is not
-                // logged.
-                if (drH["PAYER_ID"].ToString().Trim() != "7" && drH["PAYER_ID"].ToString().Trim() != "8" && drH["PAYER_ID"].ToString().Trim() != "A" && drH["PAYER_ID"].ToString().Trim() != "I" && drH["PAYER_ID"].ToString().Trim() != "G" && drH["PAYER_ID"].ToString().Trim() != "U" && drH["PAYER_ID"].ToString().Trim() == "") // Payer ID
+                // Any PAYER_ID outside the listed codes, including a blank one, is logged.
+                if (drH["PAYER_ID"].ToString().Trim() != "7" && drH["PAYER_ID"].ToString().Trim() != "8" && drH["PAYER_ID"].ToString().Trim() != "A" && drH["PAYER_ID"].ToString().Trim() != "I" && drH["PAYER_ID"].ToString().Trim() != "G" && drH["PAYER_ID"].ToString().Trim() != "U") // Payer ID
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bFoundError = true;
@@ -282,7 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     Appendix8Str.Append(IrasAdp.SpaceFill(2, 2, IrasAdp.GetIDType(drA8A["NEW_IC"].ToString().Trim())));
                     Appendix8Str.Append(IrasAdp.SpaceFill(3, 14, drA8A["NEW_IC"].ToString().Trim()));
                 }
-                else if (IrasAdp.GetIDType(drA8A["NEW_IC"].ToString().Trim()) == "6")   // Passport Number
+                else if (drA8A["EMP_PASS_AC_NO"].ToString().Trim() == "" && drA8A["PASSPORT_NO"].ToString().Trim() != "")   // Passport Number
                 {
                     Appendix8Str.Append(IrasAdp.SpaceFill(2, 2, "6"));
                     Appendix8Str.Append(IrasAdp.SpaceFill(3, 14, drA8A["PASSPORT_NO"].ToString().Trim()));
