@@ -777,8 +777,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
         /// <summary>
         /// Formats the amount with exactly 2 or 5 decimals by truncation, not rounding. Example:
         /// 12.347 with 2 gives "12.34". For negatives the fraction is taken as positive, and the
-        /// sign comes from the whole part. So -12.5 gives "-12.50", but -0.5 gives "0.50" because
-        /// the truncated whole part is 0. Any other decimal place count with a zero fraction
+        /// sign comes from the whole part. So -12.5 gives "-12.50", and -0.5 gives "-0.50" because
+        /// the sign is added when the truncated whole part is 0. Any other decimal place count with a zero fraction
         /// returns an empty string.
         /// </summary>
         private string SetDecimal(decimal Amt, int decimalplace)
@@ -811,7 +811,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 {
                     val2 = (int)((val2 % 1) * 100000);
                 }
-                str = val1.ToString() + "." + val2.ToString().PadLeft(decimalplace, '0');
+                str = (Amt < 0 && val1 == 0 ? "-" : "") + val1.ToString() + "." + val2.ToString().PadLeft(decimalplace, '0');
             }
             return str;
         }
