@@ -235,6 +235,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 {
                     item3["EECONTRIBUTE"] = 0;
                 }
+                if (item3["EXEMPT_INCOME"].ToString() == string.Empty)
+                {
+                    item3["EXEMPT_INCOME"] = 0;
+                }
 
                 if (Convert.ToDouble(item3["GRATUITY_AMT"]) + Convert.ToDouble(item3["COMPENSATION_AMT"]) + Convert.ToDouble(item3["NOTICEPAY_AMT"]) + Convert.ToDouble(item3["EX_GRATIA_AMT"]) + Convert.ToDouble(item3["OTHERS_AMT"]) + Convert.ToDouble(item3["COMMISSIONAMT"]) + Convert.ToDouble(item3["EREXCESSVOL"]) + Convert.ToDouble(item3["PENSIONAMT"]) + Convert.ToDouble(item3["TRANSAMT"]) + Convert.ToDouble(item3["ENTERAMT"]) + Convert.ToDouble(item3["OTHERAMT"]) + Convert.ToDouble(item3["ACCRUED_2"]) + Convert.ToDouble(item3["FUND_PAID_EMPLOYER"]) + Convert.ToDouble(item3["AG"]) + Convert.ToDouble(item3["GROSSWAGE"]) + Convert.ToDouble(item3["BONUS"]) + Convert.ToDouble(item3["PROFIT"]) + Convert.ToDouble(item3["EXEMPT_INCOME"]) + Convert.ToDouble(item3["DIRECTORFEE"]) + Convert.ToDouble(item3["LIPD"]) + Convert.ToDouble(item3["EECONTRIBUTE"]) + Convert.ToDouble(item3["FUND1"]) + Convert.ToDouble(item3["FUND2"]) == 0.0)
                 {
@@ -479,6 +483,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     ErrorLog(ErrorModule.IR8A, "[From date] must be earlier than or equal to the [To Date] .", item5["EMP_NO"].ToString(), "11B");
                     flag = true;
                 }
+                if (array2.Length == 0)
+                {
+                    continue;
+                }
                 // A set exemption indicator requires a non-zero EXEMPT_INCOME.
                 if (array2[0]["EXEMPT_IND"].ToString().Trim() != string.Empty && IsExampTrue(array2[0]["EXEMPT_IND"].ToString().Trim()))
                 {
@@ -505,7 +513,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
                 if (array2[0]["INCOME_TAX_TAX"].ToString().Trim() == "F" || array2[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
-                    if (!string.IsNullOrEmpty(array2[0]["INC_BORNE_EE"].ToString()) && Convert.ToDouble(array2[0]["INC_BORNE_ER"]) != 0.0)
+                    if (!string.IsNullOrEmpty(array2[0]["INC_BORNE_ER"].ToString()) && Convert.ToDouble(array2[0]["INC_BORNE_ER"]) != 0.0)
                     {
                         ErrorLog(ErrorModule.IR8A, "Amount of employment income for which tax is borne by employer must be blank or zero if item(25) is 'F or H'.", item5["EMP_NO"].ToString(), "21");
                         flag = true;
@@ -567,6 +575,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             decimal num10 = 0m;
             decimal num11 = 0m;
             decimal num12 = 0m;
+            int recordCount = 0;
             foreach (DataRow item7 in dataTable.Rows)
             {
                 // Employees with no income row produce no detail record.
@@ -575,6 +584,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 {
                     continue;
                 }
+                recordCount++;
                 // The blank-to-zero defaults are repeated on the income row so the decimal
                 // conversions below never see an empty string.
                 if (array2[0]["FUND1"].ToString().Trim() == string.Empty)
@@ -688,7 +698,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     // national code is 301 and the director fee is non-zero. Otherwise the
                     // remaining sub-expression decides. A non-director gets true only when a
                     // director fee is paid.
-                    flag4 = ((!(item7["NEW_IC"].ToString().Trim() == "") || !(item7["PASSPORT_NO"].ToString().Trim() != "")) ? ((!(item7["NEW_IC"].ToString().Trim() != "") || !(item7["IRAS_NAL_CODE"].ToString().Trim() == "301") || (!(item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") && !(item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")) || !(Convert.ToDecimal(array2[0]["DIRECTORFEE"]) != 0m)) ? ((item7["NEW_IC"].ToString().Trim() != "" || item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "S" || item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "T") && item7["IRAS_NAL_CODE"].ToString().Trim() != "301") : true) : true);
+                    flag4 = ((!(item7["NEW_IC"].ToString().Trim() == "") || !(item7["PASSPORT_NO"].ToString().Trim() != "")) ? ((!(item7["NEW_IC"].ToString().Trim() != "") || !(item7["IRAS_NAL_CODE"].ToString().Trim() == "301") || (!(item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "S") && !(item7["NEW_IC"].ToString().Trim().Substring(0, 1) == "T")) || !(Convert.ToDecimal(array2[0]["DIRECTORFEE"]) != 0m)) ? ((item7["NEW_IC"].ToString().Trim() != "" || item7["NEW_IC"].ToString().Trim().StartsWith("S", StringComparison.Ordinal) || item7["NEW_IC"].ToString().Trim().StartsWith("T", StringComparison.Ordinal)) && item7["IRAS_NAL_CODE"].ToString().Trim() != "301") : true) : true);
                 }
                 else if (Convert.ToDecimal(array2[0]["DIRECTORFEE"]) != 0m)
                 {
@@ -1193,8 +1203,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             }
 
             stringBuilder.Append(iRAS_eSubmission.SpaceFill(1, 1, "2"));
-            // The record count is the number of main rows left after the zero-pay removal.
-            stringBuilder.Append(iRAS_eSubmission.SpaceFill(2, 7, dataTable.Rows.Count.ToString()));
+            // The record count is the number of employee records written above.
+            stringBuilder.Append(iRAS_eSubmission.SpaceFill(2, 7, recordCount.ToString()));
             // Convert.ToInt64 on a decimal rounds to the nearest whole number, with halves going
             // to even. This matters for FUND1 and FUND2, whose totals carry one decimal place.
             stringBuilder.Append(iRAS_eSubmission.ZeroFill(8, 19, Convert.ToInt64(num).ToString(), isRightAligned: true, isNegative));
