@@ -41,6 +41,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
             StringBuilder SbFileEntire = new StringBuilder();
 
@@ -64,7 +65,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8" && dr["PAYER_ID"].ToString().Trim() != "A"
                         && dr["PAYER_ID"].ToString().Trim() != "I" && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U"
-                        && dr["PAYER_ID"].ToString().Trim() == ""
+                        || dr["PAYER_ID"].ToString().Trim() == ""
                     )
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
@@ -246,9 +247,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
 
                 // Detail records are built only for employees with a match in dt_CPF.
-                if (dr_CPF != null)
+                if (dr_CPF != null && dr_CPF.Length > 0)
                 {
-                    if (dr_add_Refund != null)
+                    if (dr_add_Refund != null && dr_add_Refund.Length > 0)
                     {
                         // Only the first matching row supplies the voluntary amounts. Both are
                         // compared to zero below to decide whether to skip the employee.
@@ -275,9 +276,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
 
                     // An employee gets no detail record when both voluntary amounts and the summed
-                    // additional wages are all zero. Such employees are only counted in total_8,
-                    // and that count is later subtracted to give the number of records in the
-                    // file.
+                    // additional wages are all zero. Such employees are only counted in total_8.
                     if ((eeMab == 0 && eerMab == 0) && (addAmt == 0))
                     {
                         total_8 = total_8 + 1;
@@ -639,13 +638,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 }
             }
 
-            // This is the number of employees that received a detail record: all main rows minus
-            // those skipped for having no voluntary or additional amounts.
-            Session["total_8s"] = (dt_IR8S_MAIN.Rows.Count - total_8).ToString();
+            // This is the number of employees that received a detail record.
+            Session["total_8s"] = totalIR8S.ToString();
 
             if (dt_IR8S_MAIN != null)
                 if (dt_IR8S_MAIN.Rows.Count > 0)
-                    if (dt_IR8S_MAIN.Rows.Count - total_8 > 0)
+                    if (totalIR8S > 0)
                     {
                         // The file is queued only when at least one detail record exists.
                         // Otherwise the builder is cleared, so a file holding only the header is
