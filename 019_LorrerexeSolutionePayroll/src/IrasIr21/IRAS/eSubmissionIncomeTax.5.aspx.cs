@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     isError = true;
                 }
 
-                if ((dr["PAYER_ID"].ToString().Trim() != "7") && (dr["PAYER_ID"].ToString().Trim() != "8") && (dr["PAYER_ID"].ToString().Trim() != "A") && (dr["PAYER_ID"].ToString().Trim() != "I") && (dr["PAYER_ID"].ToString().Trim() != "G") && (dr["PAYER_ID"].ToString().Trim() != "U") && (dr["PAYER_ID"].ToString().Trim() == ""))
+                if (((dr["PAYER_ID"].ToString().Trim() != "7") && (dr["PAYER_ID"].ToString().Trim() != "8") && (dr["PAYER_ID"].ToString().Trim() != "A") && (dr["PAYER_ID"].ToString().Trim() != "I") && (dr["PAYER_ID"].ToString().Trim() != "G") && (dr["PAYER_ID"].ToString().Trim() != "U")) || (dr["PAYER_ID"].ToString().Trim() == ""))
                 {
                     ErrorLog(ErrorModule.IR8B, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     isError = true;
