@@ -68,7 +68,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if (dr["PAYER_ID"].ToString().Trim() != "7" && dr["PAYER_ID"].ToString().Trim() != "8"
                     && dr["PAYER_ID"].ToString().Trim() != "A" && dr["PAYER_ID"].ToString().Trim() != "I"
                     && dr["PAYER_ID"].ToString().Trim() != "G" && dr["PAYER_ID"].ToString().Trim() != "U"
-                    && dr["PAYER_ID"].ToString().Trim() == "")
+                    || dr["PAYER_ID"].ToString().Trim() == "")
                 {
                     ErrorLog(ErrorModule.APPENDIX8A, "Organization ID Type should be: 7,8,A,I,G,U", "HEADER", "4");
                     bIndicator = true;
@@ -448,6 +448,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             decimal grossTotal = 0;
             decimal bonusTotal = 0;
+            int recordCount = 0;
 
             foreach (DataRow dr1 in dtIR8AMain.Rows)
             {
@@ -482,7 +483,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                         ir8a.Append(eTaxClass.SpaceFill(2, 2, eTaxClass.GetIDType(dr1["NEW_IC"].ToString().Trim())));
                         ir8a.Append(eTaxClass.SpaceFill(3, 14, dr1["NEW_IC"].ToString().Trim()));
                     }
-                    else if (eTaxClass.GetIDType(dr1["NEW_IC"].ToString().Trim()) == "6")
+                    else if (dr1["EMP_PASS_AC_NO"].ToString().Trim() == "" && dr1["PASSPORT_NO"].ToString().Trim() != "")
                     {
                         ir8a.Append(eTaxClass.SpaceFill(2, 2, "6"));
                         ir8a.Append(eTaxClass.SpaceFill(3, 14, dr1["PASSPORT_NO"].ToString().Trim()));
@@ -569,7 +570,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                         // Any pieces beyond the third are not written, and a single piece leaves
                         // the second and third lines blank.
-                        if (address.Length == 3)
+                        if (address.Length >= 3)
                         {
                             ir8a.Append(eTaxClass.SpaceFill(152, 181, address[0].ToString()));
                             ir8a.Append(eTaxClass.SpaceFill(182, 211, address[1].ToString()));
@@ -593,6 +594,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                         ir8a.Append(eTaxClass.SpaceFill(242, 247, dr1["POSTAL"].ToString().Trim()));
 
+                    }
+                    else
+                    {
+                        ir8a.Append(eTaxClass.SpaceFill(96, 247, ""));
                     }
 
                     // The country code is written only for foreign addresses. For all other
@@ -836,6 +841,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     // fields in the trailer.
                     grossTotal = grossTotal + CommonAdapter.RoundNumber(decBonus, 0);
                     bonusTotal = bonusTotal + CommonAdapter.RoundNumber(Convert.ToDecimal(dr2[0]["BONUS"]), 0);
+                    recordCount++;
 
                 }
 
@@ -844,9 +850,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
             //Trailer Record
             ir8a.Append(eTaxClass.SpaceFill(1, 1, "2"));//Constant
-            // The record count is the number of main rows left after staff with no bonus were
-            // removed.
-            ir8a.Append(eTaxClass.SpaceFill(2, 7, dtIR8AMain.Rows.Count.ToString()));//no of IR8A records
+            // The record count is the number of employee records written above.
+            ir8a.Append(eTaxClass.SpaceFill(2, 7, recordCount.ToString()));//no of IR8A records
             // Each total is converted to a whole number before zero-filling into a 12-position
             // field.
             ir8a.Append(eTaxClass.ZeroFill(8, 19, Convert.ToInt64(grossTotal).ToString(), true, isNegative));
