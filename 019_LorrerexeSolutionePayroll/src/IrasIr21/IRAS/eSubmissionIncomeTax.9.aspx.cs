@@ -40,6 +40,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             #region VALIDATE HEADER
