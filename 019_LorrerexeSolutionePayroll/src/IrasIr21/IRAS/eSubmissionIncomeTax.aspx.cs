@@ -268,8 +268,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 DataRow dr = ds.Tables[0].Rows[0];
 
 
-                // The print date defaults to today on every load, including postbacks.
-                txtPrintDate.Text = DateTime.Now.ToShortDateString();
+                // The print date defaults to today on the first load only.
+                if (!IsPostBack)
+                {
+                    txtPrintDate.Text = DateTime.Now.ToShortDateString();
+                }
 
                 // The XML button shows only when the user's IS_ENABLE_IRAS_XML flag is exactly "Y"
                 // after trimming.
