@@ -208,6 +208,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     dr["FUND1"] = 0;
                 if (dr["FUND2"].ToString() == string.Empty)
                     dr["FUND2"] = 0;
+                if (dr["EXEMPT_INCOME"].ToString() == string.Empty)
+                    dr["EXEMPT_INCOME"] = 0;
                 #endregion
 
                 // The null test never fires for a DataRow cell; DBNull is caught by the string
@@ -564,7 +566,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                 if (_drs[0]["INCOME_TAX_TAX"].ToString().Trim() == "F"
                     || _drs[0]["INCOME_TAX_TAX"].ToString().Trim() == "H")
                 {
-                    if (!string.IsNullOrEmpty(_drs[0]["INC_BORNE_EE"].ToString())
+                    if (!string.IsNullOrEmpty(_drs[0]["INC_BORNE_ER"].ToString())
                         && Convert.ToDouble(_drs[0]["INC_BORNE_ER"]) != 0)
                     {
                         ErrorLog(ErrorModule.IR8A, "Amount of employment income for which tax is borne by employer must be blank or zero if [RFF-9] is 'F or H'.", dr["EMP_NO"].ToString(), "MOA-11");
@@ -739,7 +741,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 }
                             }
                         }
-                        if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "S" || dr["NEW_IC"].ToString().Trim().Substring(0, 1) == "T") && dr["IRAS_NAL_CODE"].ToString().Trim() != "301")
+                        if ((dr["NEW_IC"].ToString().Trim() != "" || dr["NEW_IC"].ToString().Trim().StartsWith("S") || dr["NEW_IC"].ToString().Trim().StartsWith("T")) && dr["IRAS_NAL_CODE"].ToString().Trim() != "301")
                         {
                             _bL8OutPut = true;
                         }
