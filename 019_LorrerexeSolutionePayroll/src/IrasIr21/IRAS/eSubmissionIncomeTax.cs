@@ -45,6 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 			{
 				MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
 				CloseDB();
+				return false;
 			}
 			// Every header check runs before the method returns, so all header errors are logged
 			// in one pass rather than one at a time.
@@ -95,12 +96,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 			{
 				MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
 				CloseDB();
+				return false;
 			}
 			bResult = objSubmit.GeteSubmissionIR8ASupp(ref DbConn, item, itemIR8, itemTax, ref dtIR8ASupp);
 			if (!bResult)
 			{
 				MsgBox.ErrPrompt(Page, DbConn.ErrMsg);
 				CloseDB();
+				return false;
 			}
 			// This table is filled by the queries above under the name dtDetail_4_41, so this line
 			// must stay after them.
@@ -359,6 +362,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 				// Single quotes are doubled for the DataTable.Select filter expression. For
 				// example, O'NEIL becomes O''NEIL.
 				results = dtIR8ASupp.Select("EMP_NO='" + dr["EMP_NO"].ToString().Replace("'", "''") + "'");
+				if (results.Length == 0 || results[0]["BONUS"] == DBNull.Value)
+				{
+					continue;
+				}
 
 				// An employee whose bonus is zero is skipped entirely. They are not counted, not
 				// written and not added to the trailer totals.
@@ -437,11 +444,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 				sb.Append(objSubmit.SpaceFill(146, 151, "")); // RESERVED FOR FUTURE - UNIT NO
 
 				// WordWrap output is split on '$' into lines of at most 30 characters. Two or
-				// three pieces fill the address slots in order; any other count writes only the
-				// first piece.
+				// more pieces fill the address slots in order, up to three; a single piece is
+				// written alone.
 				string[] strTemp = IRAS_eSubmission.WordWrap(dr["6G"].ToString().Trim() + " " + dr["6H"].ToString().Trim() + " " + dr["6I"].ToString().Trim(), 30).Split("$".ToCharArray());
 
-				if (strTemp.Length == 3)
+				if (strTemp.Length >= 3)
 				{
 					sb.Append(objSubmit.SpaceFill(152, 181, strTemp[0].ToString()));
 					sb.Append(objSubmit.SpaceFill(182, 211, strTemp[1].ToString()));
