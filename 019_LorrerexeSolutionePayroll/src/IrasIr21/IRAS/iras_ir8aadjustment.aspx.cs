@@ -1124,6 +1124,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     recordcount = DbConn.dbDataSet.Tables["Temp"].Rows.Count;
 
                     this.ViewState["recordcount_ir8aAdj"] = recordcount.ToString();
+                    this.ViewState["srno_ir8aAdj"] = srno;
 
                     sr = DbConn.dbDataSet.Tables["Temp"].Rows[srno - 1];
 
@@ -1473,7 +1474,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                     }
                     this.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Success, "Done");
                     Session["ir8a_adjustment_type"] = "A";
-                    Response.Redirect(String.Format("FormIndex.aspx?param=ADJ_A&Ir8aMain=Y"));
+                    Response.Redirect(String.Format("FormIndex.aspx?param=ADJ_A&Ir8aMain=Y"), false);
                 }
                 else
                 {
