@@ -435,7 +435,6 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             // Re-selects the status that was queried, so the list shows the same status the grid
             // was loaded with.
             ddlStatus.SelectedValue = value;
-            EPayrollSession.SelectedEmpNo = "0000006";
         }
 
 
