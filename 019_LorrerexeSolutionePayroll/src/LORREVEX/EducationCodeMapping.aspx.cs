@@ -115,7 +115,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             BO.OccuMap OccuMap = new BO.OccuMap();
             OccuMap.Code = ddlOccupation.SelectedValue;
             OccuMap.Code2 = "OCU";
-            OccuMap.mapType = "EMP_OCC";
+            OccuMap.mapType = "OCU_EDU";
             OccuMap.Period.Value = LoginSession.Period;
             OccuMap.Period.Year = LoginSession.Year;
             objBO = BalClient.LoadByOccupation(accesstoken, OccuMap);
