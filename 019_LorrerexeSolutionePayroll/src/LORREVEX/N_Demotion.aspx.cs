@@ -106,7 +106,6 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 LoadNewDropdown(ddlWorkGroup, "WGP", "");
 
                 GetPayGroupByEmployment();
-                GetLeaveSchemeByEmploymentAndPayGruoup();
             }
 
             var sFirstType = ddlNewEmploymentType.SelectedValue;
@@ -122,6 +121,9 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             else {
                 ddlWorkGroup.SelectedValue = "";
             }
+
+            if (ddlNewEmploymentType.SelectedValue != string.Empty)
+                GetLeaveSchemeByEmploymentAndPayGruoup();
         }
 
         protected void GetPayGroupByEmployment()
@@ -858,7 +860,8 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                     break;
                 }
 
-                lastIncreementDate = Convert.ToDateTime(sProDate);
+                if (sProDate != string.Empty)
+                    lastIncreementDate = Convert.ToDateTime(sProDate);
 
                 if ((oldEmpt == "HRGE" || oldEmpt == "MRGE" || newEmpt == "MRRT") && sProDate != string.Empty && Convert.ToDateTime(sProDate).Year > 1900 && sEmpType == newEmpt && sJobgrade == newjobGrade)
                 {
