@@ -434,8 +434,8 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
         {
             EmployeeService.EmployeeBALClient client = new EmployeeService.EmployeeBALClient();
             BonusMapping bonusMapping = new BonusMapping();
-            // The mapped code is refreshed only when a mapping row exists. Otherwise the previous
-            // code stays in the read-only box, and the Process button would still use it.
+            // The mapped code is refreshed when a mapping row exists. Otherwise the read-only box
+            // is cleared, so the Process button warns that no mapping is found.
             if (ddlEmploymentType.SelectedValue != string.Empty)
             {
                 AccessTokenDB accessTokenDb = new AccessTokenDB();
@@ -444,6 +444,10 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 if (dsLoadBonus != null && dsLoadBonus.Tables.Count > 0 && dsLoadBonus.Tables[0].Rows.Count > 0)
                 {
                     txtAllowanceCode.Text = dsLoadBonus.Tables[0].Rows[0]["BONU_CODE"].ToString();
+                }
+                else
+                {
+                    txtAllowanceCode.Text = string.Empty;
                 }
 
 
@@ -667,6 +671,10 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 if (dsLoadBonus != null && dsLoadBonus.Tables.Count > 0 && dsLoadBonus.Tables[0].Rows.Count > 0)
                 {
                     txtAllowanceCode.Text = dsLoadBonus.Tables[0].Rows[0]["BONU_CODE"].ToString();
+                }
+                else
+                {
+                    txtAllowanceCode.Text = string.Empty;
                 }
 
 
