@@ -97,7 +97,6 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 LoadNewDropdown(ddlNewOccupation, "JOB", lblOldJobGrade.Text);
                 LoadNewDropdown(ddlWorkGroup, "WGP", "");
                 GetPayGroupByEmployment();
-                GetLeaveSchemeByEmploymentAndPayGruoup();
             }
 
             #region Remove GEL from occupation list
@@ -135,6 +134,9 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             {
                 ddlWorkGroup.SelectedValue = string.Empty;
             }
+
+            if (ddlNewEmploymentType.SelectedValue != string.Empty)
+                GetLeaveSchemeByEmploymentAndPayGruoup();
         }
 
         protected void GetPayGroupByEmployment()
