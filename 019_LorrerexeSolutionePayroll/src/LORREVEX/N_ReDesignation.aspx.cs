@@ -116,7 +116,10 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 // the same. For example, HRRT to HRCO keeps it, but HRRT to MRRT clears it. Both
                 // values need at least two characters.
                 if (newEmpType.Substring(0, 2) == oldEmpType.Substring(0, 2))
+                {
                     ddlWorkGroup.SelectedValue = ddlWorkGroup.Items.FindByValue(hfWorkGroup.Value) != null ? hfWorkGroup.Value : "";
+                    GetLeaveSchemeByEmploymentAndPayGruoup();
+                }
                 else
                     ddlWorkGroup.SelectedValue = "";
             }
