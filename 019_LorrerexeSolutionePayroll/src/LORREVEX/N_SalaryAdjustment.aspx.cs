@@ -75,13 +75,19 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
         }
 
         /// <summary>
-        /// Clears only the editable fields and labels for the old career record. Hidden fields such
-        /// as hfOldCareer keep their last values until LoadCurrentData overwrites them.
+        /// Clears the editable fields, labels and hidden fields for the old career record, so
+        /// values from a previously loaded employee are not reused.
         /// </summary>
         protected void ResetControl()
         {
             this.inputNewSection.Value = string.Empty;
             this.inputNewCostCenter.Value = string.Empty;
+            this.hiddenCostCenter.Value = string.Empty;
+            this.hiddenOldCostCenter.Value = string.Empty;
+            hfOldCareer.Value = string.Empty;
+            hfOldOccu.Value = string.Empty;
+            hfCategory.Value = string.Empty;
+            hfDivision.Value = string.Empty;
             this.txtWageMaxSalary.Text = "";
             this.txtWageMinSalary.Text = "";
             this.txtNewWage.Text = "";
@@ -418,6 +424,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
             objwageBO.DEPARTMENT = ddlDepartment.SelectedValue;
             objwageBO.EDUCATION_CODE = lblOldEducation.Text;
             objwageBO.SCHEME = hfScheme.Value;
+            objwageBO.JOB_GRADE = lblOldJobGrade.Text;
 
             // For SATM and SAEE the wage band is found by education, so job grade is blanked. For
             // all other types education is blanked.
