@@ -64,7 +64,14 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                         return;
                     }
 
-                    boinactive.PAY_PERIOD = (int)Convert.ToInt16(txtbox.Text);
+                    short payCycle;
+                    if (!short.TryParse(txtbox.Text, out payCycle))
+                    {
+                        MsgBoxPayroll(Page, MessageIcon.Error, "Pay cycle must be a valid number.");
+                        return;
+                    }
+
+                    boinactive.PAY_PERIOD = (int)payCycle;
                     boinactive.ID = (int)gvTerAbsence.DataKeys[i].Values[0];
                     boinactive.Period.Value = Lorrerex.WebUtil.LoginSession.Period;
                     boinactive.Period.sCycle = Lorrerex.WebUtil.LoginSession.Cycle;
