@@ -847,12 +847,12 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                     {
                         // For salaried types, computed 3600, max 3500 and product 12000 give 100 *
                         // 6 * 1000 = 600000.
-                        exceedingBonus = (computedFinal - max) * 6 * (product / 12);
+                        exceedingBonus = computedFinal > max ? (computedFinal - max) * 6 * (product / 12) : 0;
 
                     }
                     else // percentage
                     {
-                        percentDifference = oldAmt - (max-oldAmt) / oldAmt;
+                        percentDifference = oldAmt != 0 ? (max - oldAmt) / oldAmt : 0;
                         yearMonthlyRate = product / 12;
                         exceedingBonus = percentDifference * yearMonthlyRate * (PBNewRate / 100);
 
@@ -963,7 +963,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 {
                     ddlPromotionType.Items.Insert(1, new ListItem("SALARIED", "SE2H"));
                 }
-                if (ddlEmploymentType.SelectedValue == "SAEE")
+                if (ddlEmploymentType.SelectedValue == "SATM")
                 {
                     ddlPromotionType.Items.Insert(1, new ListItem("SALARIED TM", "ST2H"));
 
