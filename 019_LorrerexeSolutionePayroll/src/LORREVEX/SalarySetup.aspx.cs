@@ -516,9 +516,9 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 wageHead.SCHEME = ddlScheme.SelectedValue;
                 wageHead.WAGE_TYPE = 10;
                 wageDetail = new Lorrerex.eSolution.ePayroll.BO.WageDetails();
-                wageDetail.MIN_AMT = Convert.ToDecimal(txtSR.Text);
-                wageDetail.MID_AMT = Convert.ToDecimal(txtSP.Text);
-                wageDetail.MAX_AMT = Convert.ToDecimal(txtEP.Text);
+                wageDetail.MIN_AMT = Convert.ToDecimal(txtSR.Text.Replace("%", ""));
+                wageDetail.MID_AMT = Convert.ToDecimal(txtSP.Text.Replace("%", ""));
+                wageDetail.MAX_AMT = Convert.ToDecimal(txtEP.Text.Replace("%", ""));
 
                 lstWageHeader.Add(wageHead);
                 wageHead.DetailList.Add(wageDetail);
