@@ -544,8 +544,8 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 SetupBALClient objSetup = new SetupBALClient();
                 objSetup.TerminateInactiveStaff(objEmployee, lstEmployeeNN, accesstoken);
 
-                // The grid is cleared here, so the "TOIS" loop below runs over the rows left after
-                // this step.
+                // The grid is cleared here, so the "TOIS" loop below runs over the employees
+                // collected above.
                 if (this.Page.IsValid)
                 {
                     MsgBoxPayroll(this.Page, MessageIcon.Success, "Process completed.", false, null);
@@ -557,9 +557,10 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
 
                 if (ddlTypeOfTermination.SelectedValue == "TOIS")
                 {
-                    for (int i = 0; i < gvInActiveStaff.Rows.Count; i++)
+                    for (int i = 0; i < lstEmployeeNN.Count; i++)
                     {
-                        lblEmpCode = (Label)gvInActiveStaff.Rows[i].FindControl("lblEmpCode");
+                        lblEmpCode = new Label();
+                        lblEmpCode.Text = lstEmployeeNN[i].EMP_NO;
 
                         // Leave is computed through the leave module when that module is enabled,
                         // otherwise through the leave engine when RuneLeave is set.
@@ -792,7 +793,7 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                         if (Session["lorrevex_inactive_staff"] != null)
                         {
                             DataTable dt = (DataTable) Session["lorrevex_inactive_staff"];
-                            ds.Tables.Add(dt);
+                            ds.Tables.Add(dt.Copy());
                         }
                         else
                         {
