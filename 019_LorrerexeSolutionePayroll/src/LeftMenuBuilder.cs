@@ -155,14 +155,15 @@ namespace Lorrerex.eSolution.ePayroll
                 }
                 if (dv.Count > 0)
                 {
+                    WebPanel wpnlParent = wpnlControl;
                     foreach (DataRowView dr in dv)
                     {
                         MenuBarItem mnItem = CreateMenuBarItem(dr);
                         // Children of the root go straight under the parent control. Deeper items
                         // go under the panel created just above. The recursion overwrites
-                        // wpnlControl, but each iteration here uses its current value.
+                        // wpnlControl, so the panel is kept in a local before the loop.
                         if (MenuBarItem.nodeId != 0)
-                            CreateMenu(mnItem, level + 1, wpnlControl);
+                            CreateMenu(mnItem, level + 1, wpnlParent);
                         else
                             CreateMenu(mnItem, level + 1, parent);
                     }
