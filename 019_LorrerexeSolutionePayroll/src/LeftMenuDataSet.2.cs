@@ -313,13 +313,12 @@ namespace Lorrerex.eSolution.ePayroll
                     }
                     else
                     {
-                        // This filter is applied, but its Count is never read. The branch below
-                        // depends only on the company and country, so whenever nodes 500010 to
-                        // 500012 are all missing, TPL and Malaysian users reach the employer bank
-                        // page whatever right they hold for 500013.
+                        // The branch below depends on this filter and on the company and country,
+                        // so whenever nodes 500010 to 500012 are all missing, TPL and Malaysian
+                        // users reach the employer bank page only if they may view 500013.
                         expresion = "PARENT_ID = '5001020' AND NODE_ID = '500013' AND ALLOW_VIEW= 'T'";
                         dvAccessRight.RowFilter = expresion;
-                        if (EPayrollSession.Customize_Company == "TPL" || EPayrollSession.Country == "MALAYSIA")
+                        if (dvAccessRight.Count > 0 && (EPayrollSession.Customize_Company == "TPL" || EPayrollSession.Country == "MALAYSIA"))
                         {
                             sUrl = PathUtil.GetPayrollPath() + "/CompanySetup/N_CompanyEmployerBankSetup.aspx";
                             return sUrl;
