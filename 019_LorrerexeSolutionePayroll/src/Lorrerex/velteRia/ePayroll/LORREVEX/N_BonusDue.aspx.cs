@@ -377,6 +377,8 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
                 actkDB = GetAccessTokenDB();
 
                 DataSet ds = employeeObj.LoadBonusMappingByEmpType(EmploymentType, actkDB);
+                if (!isPageLoad)
+                    txtAllowanceCode.Text = string.Empty;
 
                 if (ds != null && ds.Tables.Count > 0)
                 {
@@ -520,6 +522,11 @@ namespace Lorrerex.eSolution.ePayroll.LORREVEX
         [WebMethod]
         public static string UpdateBonusCodeMapping(Dictionary<string, object> param)
         {
+            if (EPayrollSession.sGroupId != "ADM" &&
+                EPayrollSession.sGroupId != "ADMIN")
+            {
+                return "You are not authorised to update bonus code mapping.";
+            }
             try
             {
                 BO.AccessTokenDB actk = new BO.AccessTokenDB();
