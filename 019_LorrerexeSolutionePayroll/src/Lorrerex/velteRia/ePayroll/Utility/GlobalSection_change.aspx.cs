@@ -46,6 +46,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         private string sDepartmentCode = string.Empty;
         private DateTime dtCreationDate = DateTime.Now;
         private string sGroupBy = string.Empty;
+        private bool empServFailed = false;
         
 
         GlobalSetting_TORMENEX adtGloTormenex = new GlobalSetting_TORMENEX();
@@ -227,6 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         {
             base.OpenDB();            
             
+            DbConn.TransBegin();
             bool success = SaveDepartmentGroup();
             if (!success)
             {
@@ -234,6 +236,7 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             }
             else
             {
+                DbConn.TransCommit();
                 MsgBox.SaveSuccess(this.Page);
                 lblSuccessMsg.Text = "SAVE SUCCESSFUL";
                 DepartmentGrouping(ddlDepartment.SelectedValue, rdoGlobalGroupBy.SelectedValue);
@@ -461,12 +464,12 @@ namespace Lorrerex.eSolution.ePayroll.Utility
         protected void btnSaveCategoryGroup_Click(object sender, EventArgs e)
         {
             base.OpenDB();
-            // The wipe of all "S" mappings and the reinsert run in one transaction, so a failed
-            // insert restores the previous mapping.
+            // The wipe of the profile's "S" mappings and the reinsert run in one transaction, so a
+            // failed insert restores the previous mapping.
             DbConn.TransBegin();
             Dictionary<string, object> deleteTabl = new Dictionary<string, object>();
-            // Deletes every mapping with CODETYPE "S", including those of other profiles. Only the
-            // current profile's rows are reinserted below.
+            // Deletes the current profile's mappings with CODETYPE "S". They are reinserted below.
+            deleteTabl.Add("PROFILECODE", ddlProfileCode.SelectedValue);
             deleteTabl.Add("CODETYPE", "S");
             bool success = adtGloTormenex.DeletePayparaTORMENEX(ref DbConn, true, deleteTabl);
             if (!success)
@@ -737,9 +740,14 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                                     return success;
                                 }
 
-                                // The result of this call is not checked here. UpdateEMPServe
-                                // reports its own failure and closes the connection.
+                                // UpdateEMPServe reports its own failure, rolls back and closes
+                                // the connection, so the loop stops here on failure.
+                                empServFailed = false;
                                 UpdateEMPServe(sEmpNo, dt3, ssectioncode, sAreaCode);
+                                if (empServFailed)
+                                {
+                                    return false;
+                                }
                             }
                         }
                     }
@@ -837,9 +845,8 @@ namespace Lorrerex.eSolution.ePayroll.Utility
                 // the server culture, and text that is not a date throws here.
                 sPeriod = getPeriod(dtpEffectiveDate.Text);
 
-                // PROGRESSION_DATE is converted without an empty check. Only PAY_EFFECTIVE_DATE
-                // was tested above.
-                effectDate = Convert.ToDateTime(dt.Rows[0]["PROGRESSION_DATE"].ToString());
+                // When PROGRESSION_DATE is empty, the pay effective date tested above is used.
+                effectDate = dt.Rows[0]["PROGRESSION_DATE"].ToString() == String.Empty ? Convert.ToDateTime(progressionDate) : Convert.ToDateTime(dt.Rows[0]["PROGRESSION_DATE"].ToString());
 
                 paymentDate = Convert.ToDateTime(dt.Rows[0]["PAY_EFFECTIVE_DATE"].ToString());
 
@@ -897,7 +904,9 @@ namespace Lorrerex.eSolution.ePayroll.Utility
             success = adtEmp.UpdateEmpServ(ref this.DbConn, true, dictEmpServSet1);
             if (!success)
             {
+                empServFailed = true;
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
+                DbConn.TransRollback();
                 base.CloseDB();
                 return;
             }
