@@ -396,6 +396,7 @@ namespace Lorrerex.eSolution.ePayroll.Managers
                     else
                     {
                         readerEmp.Close();
+                        throw new Exception("You do not have accesses to Payroll. \r\n Invalid User/Password.");
                     }
                 }
                 else
