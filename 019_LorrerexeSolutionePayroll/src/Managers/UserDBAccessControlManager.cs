@@ -545,15 +545,13 @@ namespace Lorrerex.eSolution.ePayroll.Managers
 
             if (userDbAccCtrls != null && userDbAccCtrls.Count > 0)
             {
-                DatabaseGroupManager dbGrpMgr = new DatabaseGroupManager();
-
                 // Get distinct database group ID's.
                 List<string> distinctGroupIds = userDbAccCtrls.Select(s => s.DBGroupId).Distinct().ToList();
 
-                // Remove access to every database of each assigned group.
+                // Remove every database access the user holds under each assigned group.
                 foreach (string dbGrpId in distinctGroupIds)
                 {
-                    var databases = dbGrpMgr.GetDatabases(dbGrpId, dbConn);
+                    var databases = userDbAccCtrls.Where(a => a.DBGroupId == dbGrpId).Select(a => new Database(a.DBName, a.DBName)).ToList();
 
                     if (databases != null && databases.Count > 0)
                     {
@@ -561,8 +559,6 @@ namespace Lorrerex.eSolution.ePayroll.Managers
                         {
                             UserDBAccessControl delDbAccCtrl = new UserDBAccessControl(userId, dbGrpId, database.Name);
 
-                            // RemoveAccessControl returns true when no entry exists, so group
-                            // databases the user never had are skipped without error.
                             this.RemoveAccessControl(delDbAccCtrl, dbConn);
                         }
                     }
