@@ -57,10 +57,10 @@ namespace Lorrerex.eSolution.ePayroll.Managers
                     // an empty string, so SUPERVISOR is never set to null here.
                     user.Up.SUPERVISOR = row["SUPERVISOR"] == null ? null : row["SUPERVISOR"].ToString().Trim();
 
-                    // This compares against null, not DBNull, so a DBNull ACCESS_DATE reaches the
-                    // cast and throws InvalidCastException. The same applies to the other direct
-                    // casts such as PW_EFF_DATE and LOCK_BASIC.
-                    user.Up.ACCESS_DATE = row["ACCESS_DATE"] != null ? (DateTime)row["ACCESS_DATE"] : default(DateTime);
+                    // This compares against DBNull, so a DBNull ACCESS_DATE maps to DateTime.MinValue.
+                    // The other direct casts such as PW_EFF_DATE and LOCK_BASIC still throw
+                    // InvalidCastException on DBNull.
+                    user.Up.ACCESS_DATE = row["ACCESS_DATE"] != DBNull.Value ? (DateTime)row["ACCESS_DATE"] : default(DateTime);
 
                     //Group_U_Profile
                     user.Gup.GROUP_ID = row["GROUP_ID"].ToString().Trim();
