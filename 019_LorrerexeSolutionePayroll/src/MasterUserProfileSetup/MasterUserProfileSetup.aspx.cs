@@ -109,6 +109,17 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                 else {
                     btnSave.Enabled = true;
                 }
+                if (gvUserSetup.Rows.Count > 0 && ddlDbGroup != null && !String.IsNullOrEmpty(ddlDbGroup.SelectedValue))
+                {
+                    UserID = this.gvUserSetup.DataKeys[this.gvUserSetup.SelectedIndex].Values[0].ToString();
+                    BindUserDatabaseAssignment(UserID, ddlDbGroup.SelectedValue);
+                }
+                else
+                {
+                    gvUserDbAssignment.DataSource = null;
+                    gvUserDbAssignment.DataBind();
+                    Session["UserDbList"] = null;
+                }
             }
             catch (Exception ex)
             {
@@ -202,9 +213,9 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                             if (chkIsDbAssigned.Checked)
                                 dbAccessMgr.SetAccessControl(new BO.UserDBAccessControl(UserID, ddlDbGroup.SelectedValue, lblDbName.Text) { IsDBLockedEnabled = false }, DbConn, true);
                         }
-                        //update visualization  
-                        BindUserDatabaseAssignment(UserID, ddlDbGroup.SelectedValue);
                     }
+                    //update visualization  
+                    BindUserDatabaseAssignment(UserID, ddlDbGroup.SelectedValue);
                     MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
                 }
                 else
@@ -497,9 +508,8 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
             {
                 Label lblUserID = (Label)gr.FindControl("lblUserId");
                 Button btnImgView = (Button)gr.FindControl("btnImgView");
-                // The user id is placed unescaped inside a quoted JavaScript string, so an id
-                // containing a quote changes the script.
-                btnImgView.Attributes.Add("onclick", string.Format("javascript:ViewUserDatabaseList('{0}');", lblUserID.Text));
+                // The user id is encoded before being placed inside a quoted JavaScript string.
+                btnImgView.Attributes.Add("onclick", string.Format("javascript:ViewUserDatabaseList('{0}');", HttpUtility.JavaScriptStringEncode(lblUserID.Text)));
             }
         }
 
