@@ -149,7 +149,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                             }
                         }
                     }
-                    if (UserID == txtUserId.Text.Trim().ToUpper()) ddlSuperviosr.Enabled = false; else ddlSuperviosr.Enabled = true;
+                    if (EPayrollSession.sUserId.Trim().ToUpper() == txtUserId.Text.Trim().ToUpper()) ddlSuperviosr.Enabled = false; else ddlSuperviosr.Enabled = true;
 
                     if (txtUserId.Text.Trim().ToUpper() == EPayrollSession.sUserId.Trim().ToUpper() && EPayrollSession.MultiLevelAccess == "1" && EPayrollSession.sProfileID != "DEFAULT")
                     { ddlGroup.Enabled = false; ddlProfile.Enabled = false; }
