@@ -133,6 +133,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                 {
                     OpenDB();
                     UserDBAccessControlManager mgr = new UserDBAccessControlManager();
+                    List<BO.UserDBAccessControl> pendingList = new List<BO.UserDBAccessControl>();
 
                     foreach (GridViewRow Row in gvUserDbAccCtrl.Rows)
                     {
@@ -158,8 +159,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                             txtDbLockEffDate.Text = txtHDbLockEffDate.Text.Trim();
                         }
 
-                        // Returning here stops the loop midway. Rows before this one have already
-                        // been saved.
+                        // Returning here stops the loop midway, before any row has been saved.
                         if (IsLocked && String.IsNullOrEmpty(txtDbLockEffDate.Text.Trim()) && String.IsNullOrEmpty(txtHDbLockEffDate.Text.Trim()))
                         {
                             MsgBoxPayroll(Page, MessageIcon.Info, "Please select an effective date for the database [" + lblDbName.Text + "] to lock the access of the sepcified user", false);
@@ -168,9 +168,12 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
 
                         BO.UserDBAccessControl userDbAccCtrl = new BO.UserDBAccessControl(selectedUserId, selectedGroupId, lblDbName.Text) { IsDBLockedEnabled = IsLocked, DBLockEffDate = dbLockEffDateTime };
 
-                        // Each row is written as it is read.
-                        mgr.SetAccessControl(userDbAccCtrl, DbConn, true);
+                        // Each row is queued here and written once every row has been read.
+                        pendingList.Add(userDbAccCtrl);
                     }
+
+                    foreach (BO.UserDBAccessControl pending in pendingList)
+                        mgr.SetAccessControl(pending, DbConn, true);
 
                     MsgBoxPayroll(Page, MessageIcon.Success, MsgBoxMessageType.Save);
                 }
