@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
             if (!IsPostBack)
             {
                 // The list cached here is the only source Search filters.
-                Session["UserDBAccessList"] = null;
+                Session["UserDBAccessList_" + Request.QueryString["UserId"]] = null;
 
                 try
                 {
@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
                 gvUserDbList.DataBind();
             }
 
-            Session["UserDBAccessList"] = userDbAccCtrlList;
+            Session["UserDBAccessList_" + userId] = userDbAccCtrlList;
         }
 
         protected void txtSearch_TextChanged(object sender, EventArgs e)
@@ -112,9 +112,10 @@ namespace Lorrerex.eSolution.ePayroll.MasterUserProfileSetup
         protected void Search()
         {
             List<BO.UserDBAccessControl> UserDbAccessControlList = new List<BO.UserDBAccessControl>();
-            if (Session["UserDBAccessList"] != null)
+            string cacheKey = "UserDBAccessList_" + txtUserId.Text;
+            if (Session[cacheKey] != null)
             {
-                List<BO.UserDBAccessControl> db = (List<BO.UserDBAccessControl>)Session["UserDBAccessList"];
+                List<BO.UserDBAccessControl> db = (List<BO.UserDBAccessControl>)Session[cacheKey];
                 if (ddlSearch.SelectedValue == "DBName")
                     UserDbAccessControlList = db.FindAll(p => p.DBName.ToUpper().Contains(txtSearch.Text.Trim().ToUpper()));
 
