@@ -78,6 +78,7 @@ namespace Lorrerex.eSolution.ePayroll.MyReport
             {
                 base.OpenDB();
                 adpFlexReport.DeleteFlexReportbyFilter(ref this.DbConn, false, sFilterId);
+                base.CloseDB();
                 Response.Redirect("MyReports.aspx");
             }
 
@@ -94,32 +95,39 @@ namespace Lorrerex.eSolution.ePayroll.MyReport
             string sFilterId = row.Cells[2].Text.ToString().Trim();
 
             base.OpenDB();
-            bool cmdResult = adpFlexReport.OpenFlexReportbyFilter(ref this.DbConn, false, sFilterId, "OneReport");
-            if (!cmdResult)
-                return;
-
-            if (this.DbConn.dbDataSet.Tables["OneReport"].Rows.Count > 0)
+            try
             {
-                DataRow drFlexRpt = this.DbConn.dbDataSet.Tables["OneReport"].Rows[0];
-                string sRptCode = drFlexRpt["RPTCODE"].ToString().Trim();
-                string sRptName = drFlexRpt["RPTNAME"].ToString().Trim();
-                string sRptFormat = drFlexRpt["RPTFORMAT"].ToString().Trim();
+                bool cmdResult = adpFlexReport.OpenFlexReportbyFilter(ref this.DbConn, false, sFilterId, "OneReport");
+                if (!cmdResult)
+                    return;
 
-                if (sRptFormat == "PDF")
-                    sRptName = sRptName + ".pdf";
-                else
-                    sRptName = sRptName + ".xls";
+                if (this.DbConn.dbDataSet.Tables["OneReport"].Rows.Count > 0)
+                {
+                    DataRow drFlexRpt = this.DbConn.dbDataSet.Tables["OneReport"].Rows[0];
+                    string sRptCode = drFlexRpt["RPTCODE"].ToString().Trim();
+                    string sRptName = drFlexRpt["RPTNAME"].ToString().Trim();
+                    string sRptFormat = drFlexRpt["RPTFORMAT"].ToString().Trim();
 
-                Response.Clear();
-                Response.AddHeader("Content-Disposition", "attachment; filename=" + sRptName);
-                Response.ContentEncoding = System.Text.Encoding.UTF8;
-                if (sRptFormat == "PDF")
-                    Response.ContentType = "application/pdf";
-                else
-                    Response.ContentType = "application/ms-excel";
-                Response.BinaryWrite(Convert.FromBase64String(sRptCode));
-                Response.Flush();
-                Response.End();
+                    if (sRptFormat == "PDF")
+                        sRptName = sRptName + ".pdf";
+                    else
+                        sRptName = sRptName + ".xls";
+
+                    Response.Clear();
+                    Response.AddHeader("Content-Disposition", "attachment; filename=" + sRptName);
+                    Response.ContentEncoding = System.Text.Encoding.UTF8;
+                    if (sRptFormat == "PDF")
+                        Response.ContentType = "application/pdf";
+                    else
+                        Response.ContentType = "application/ms-excel";
+                    Response.BinaryWrite(Convert.FromBase64String(sRptCode));
+                    Response.Flush();
+                    Response.End();
+                }
+            }
+            finally
+            {
+                base.CloseDB();
             }
         }
 
@@ -191,6 +199,10 @@ namespace Lorrerex.eSolution.ePayroll.MyReport
             catch (Exception ex)
             {
                 Response.Write(ex.Message.ToString());
+            }
+            finally
+            {
+                base.CloseDB();
             }
         }
 
