@@ -447,7 +447,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void pbProcessStatus_RunTask(object sender, ProgressTaskEventArgs e)
         {
 
-            if (!Check1.Checked && !Check2.Checked && !Check3.Checked && !chkEmail.Checked)
+            if (!Check1.Checked && !Check2.Checked && !Check3.Checked && !chkEmail.Checked && !chkRelease.Checked)
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, "Please check at least one of the Check Box from Generate/Reset/Change", false, null);
 
             else
