@@ -97,7 +97,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             AccessTokenDB accessTokenObj = GetAccessTokenDB();
             // Only the first table of the returned DataSet is used. Any further tables are
             // ignored.
-            CompCountryObj = clientBal.LoadLockEmployeeByPeriodAndCycle(searchparam, accessTokenObj).Tables[0];
+            try
+            {
+                CompCountryObj = clientBal.LoadLockEmployeeByPeriodAndCycle(searchparam, accessTokenObj).Tables[0];
+            }
+            finally
+            {
+                CloseClient(clientBal);
+            }
 
             return CompCountryObj;
         }
@@ -113,6 +120,21 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             ddlCycle.DataSource = _ListCycle;
             ddlCycle.DataBind();
+        }
+
+        private static void CloseClient(System.ServiceModel.ICommunicationObject client)
+        {
+            try
+            {
+                if (client.State == System.ServiceModel.CommunicationState.Faulted)
+                    client.Abort();
+                else
+                    client.Close();
+            }
+            catch (Exception)
+            {
+                client.Abort();
+            }
         }
 
         #endregion
@@ -155,6 +177,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             catch (Exception)
             {
                 throw;
+            }
+            finally
+            {
+                CloseClient(clientBal);
             }
         }
 
