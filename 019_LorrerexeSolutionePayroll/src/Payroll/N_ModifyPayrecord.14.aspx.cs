@@ -209,6 +209,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     try
                     {
+                        RunObj.CloseDB();
                         RunObj = new PayrollRunAdapter();
                         RunObj.OpenDB();
                         RunObj.DB.dbTrans = RunObj.DB.dbConn.BeginTransaction();
@@ -226,6 +227,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                     this.MsgBoxPayroll(this.Page, MessageIcon.Error, DB.ErrMsg, false, null);
                                     RunObj.DB.TransRollback();
                                     RunObj.CloseDB();
+                                    mainPayroll.CONNECTIONS.Close();
+                                    return;
                                 }
                             }
                         }
@@ -234,6 +237,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     catch
                     {
                         RunObj.DB.dbTrans.Rollback();
+                        RunObj.CloseDB();
+                        mainPayroll.CONNECTIONS.Close();
+                        throw;
                     }
 
                     base.Session["PERFORMANCE"] = null;
@@ -318,8 +324,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 if (pbo.Remarks.Trim() != string.Empty)
                 {
                     dal.InsertPhtrxRemark(pbo, DB);
+                    DB.CloseConnection();
                     return "Save successful.";
                 }
+                DB.CloseConnection();
                 return "";
             }
             catch (Exception ex)
