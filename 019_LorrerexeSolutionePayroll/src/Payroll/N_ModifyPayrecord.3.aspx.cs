@@ -649,9 +649,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             //Lock WAPA Fields for payweely and service language country payroll
             if (IsComputeBasic == CYCLE && CYCLE != "E")
             {
-                // Find returns null when there is no wages or BASIC row, and that null is added to
-                // the list.
-                lstResult.Add(lstModifyRecord.Find(x => x.TRANSTYPE == "WAGES" || x.PAYCODE == "BASIC"));
+                // Find returns null when there is no wages or BASIC row, and then nothing is added
+                // to the list.
+                ModifyRecord mrBasic = lstModifyRecord.Find(x => x.TRANSTYPE == "WAGES" || x.PAYCODE == "BASIC");
+                if (mrBasic != null)
+                    lstResult.Add(mrBasic);
                 List<ModifyRecord> tmpList = lstModifyRecord.FindAll(x => x.TRANSTYPE == "ALLOW" || x.TRANSTYPE == "");
 
                 if (tmpList != null && tmpList.Count > 0)
