@@ -1386,8 +1386,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 }
                 hfJpID.Value = objModRecord.ID.ToString();
-                // JKK and JKM do not reset objModRecord first. If a code is missing, its box shows
-                // the amount from the previous row, which is JMP or JKK.
+                // JKK and JKM reset objModRecord first. If a code is missing, its box shows 0.00.
+                objModRecord = new ModifyRecord();
                 objListModifyRecord = listData.FindAll(x => x.TRANSTYPE == "WAGES").FindAll(x => x.PAYCODE == "JKK");
                 if (objListModifyRecord.Count > 0)
                 {
@@ -1397,6 +1397,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     txtJKK.Text = string.Format("{0:n2}", objModRecord.AMT_EE, 2);
                 }
+                objModRecord = new ModifyRecord();
                 objListModifyRecord = listData.FindAll(x => x.TRANSTYPE == "WAGES").FindAll(x => x.PAYCODE == "JKM");
                 if (objListModifyRecord.Count > 0)
                 {
