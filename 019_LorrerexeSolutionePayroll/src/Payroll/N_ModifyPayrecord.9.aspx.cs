@@ -195,7 +195,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (EPayrollSession.Country == "SINGAPORE")
             {
                 // The Singapore summary record reads the CPF recalculation boxes. The Indonesia
-                // block reuses this same record and the same boxes.
+                // block builds the same record from its own boxes.
                 mdyrec = new ModifyRecord();
                 mdyrec.PAYCODE = "YtdEmployeeCpfAndEmployerCPfUpdate";
                 mdyrec.AMT_EE = (txtRecalCPFEE.Text == string.Empty) ? 0 : Convert.ToDouble(txtRecalCPFEE.Text);
@@ -300,14 +300,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 modifyrec.Add(mdyrec);
             }
             // Indonesia reuses the Singapore paycodes and hidden ID fields (CPF, FWL, SDF) but
-            // takes the amounts from its own boxes. The one exception is the summary record, which
-            // still reads txtRecalCPFEE and txtRecalCPFER.
+            // takes the amounts from its own boxes, including for the summary record.
             if (EPayrollSession.Country == "INDONESIA")
             {
                 mdyrec = new ModifyRecord();
                 mdyrec.PAYCODE = "YtdEmployeeCpfAndEmployerCPfUpdate";
-                mdyrec.AMT_EE = (txtRecalCPFEE.Text == string.Empty) ? 0 : Convert.ToDouble(txtRecalCPFEE.Text);
-                mdyrec.AMT_ER = (txtRecalCPFER.Text == string.Empty) ? 0 : Convert.ToDouble(txtRecalCPFER.Text);
+                mdyrec.AMT_EE = (txtIndoRecalEE.Text == string.Empty) ? 0 : Convert.ToDouble(txtIndoRecalEE.Text);
+                mdyrec.AMT_ER = (txtIndoRecalER.Text == string.Empty) ? 0 : Convert.ToDouble(txtIndoRecalER.Text);
                 GetDefaultValue(mdyrec);
                 modifyrec.Add(mdyrec);
 
@@ -349,8 +348,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 mdyrec = new ModifyRecord();
                 // Both CPFEMP amounts come from the Indonesian boxes, so they match the
-                // FIXED_CPF_EE and FIXED_CPF_ER records above. They do not match the summary
-                // record, which reads other controls.
+                // FIXED_CPF_EE and FIXED_CPF_ER records above and the summary record.
                 mdyrec.AMT_EE = (txtIndoRecalEE.Text == string.Empty) ? 0.00 : Convert.ToDouble(txtIndoRecalEE.Text);
                 mdyrec.AMT_ER = (txtIndoRecalER.Text == string.Empty) ? 0.00 : Convert.ToDouble(txtIndoRecalER.Text);
                 mdyrec.ID = (hfCpfID.Value == string.Empty) ? 0 : Convert.ToInt32(hfCpfID.Value);
