@@ -140,11 +140,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 hfCpfID.Value = modelModifyRecord.ID.ToString();
                 hfEpfID.Value = modelModifyRecord.ID.ToString();
 
-                if (EPayrollSession.Country == "SINGAPORE")
+                if (EPayrollSession.Country == "SINGAPORE" && results.Count > 0)
                 {
-                    // Indexes results[0] directly. With an empty result list this throws, unlike
-                    // the guarded lookups, and it reads the OW and AW wages from whichever row
-                    // comes first.
+                    // Indexes results[0] directly when the result list has rows, and it reads the
+                    // OW and AW wages from whichever row comes first.
                     txtRecalCpfOW.Text = string.Format("{0:n2}", results[0].CpfOwWage);
                     txtRecalCpfAW.Text = string.Format("{0:n2}", results[0].CpfAwWage);
                 }
