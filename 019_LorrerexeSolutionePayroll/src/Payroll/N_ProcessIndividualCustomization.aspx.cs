@@ -1451,11 +1451,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // Each code was added with a trailing "','", so three characters are cut off. For
             // example, "A01','B02','" becomes "A01','B02", and the wrapper then makes it IN
             // ('A01','B02'). If every row is locked the list stays empty and becomes IN (''),
-            // while sEmp_No2 stays empty and adds no filter at all.
+            // and sEmp_No2 also becomes IN (''), so it matches no employee.
             if (sEmp_No != string.Empty)
                 sEmp_No = sEmp_No.Substring(0, sEmp_No.Length - 3);
             if (sEmp_No != string.Empty)
                 sEmp_No2 = " AND EMP_CODE IN ('" + sEmp_No + "')";
+            else
+                sEmp_No2 = " AND EMP_CODE IN ('')";
             sEmp_No = " AND EMPLOYEE.EMP_NO IN ('" + sEmp_No + "')";
 
             OpenDB();
@@ -1517,13 +1519,17 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                 p_Adapter.OpenDB();
                                 ((DbConnect)p_Adapter.DB).dbTrans = ((DbConnect)p_Adapter.DB).dbConn.BeginTransaction();
 
-                                p_Adapter.ExecuteClearPeriodCyle(iPeriod, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, sBatchGroup, sEmpFilter, ((DbConnect)p_Adapter.DB).dbTrans);
+                                if (!p_Adapter.ExecuteClearPeriodCyle(iPeriod, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, sBatchGroup, sEmpFilter, ((DbConnect)p_Adapter.DB).dbTrans))
+                                    throw new Exception(((DbConnect)p_Adapter.DB).ErrMsg);
 
                                 ((DbConnect)p_Adapter.DB).dbTrans.Commit();
                             }
                             catch
                             {
                                 ((DbConnect)p_Adapter.DB).dbTrans.Rollback();
+                                e.UpdateProgress(iPercent, "Clear @" + (x + 1).ToString() + " : Employee Code[" + dtEmp_Code.Rows[x]["EMP_NO"].ToString().Trim() + "] - Clear failed.");
+                                sbErrFound.Append((x + 1).ToString() + " : Employee Code[" + dtEmp_Code.Rows[x]["EMP_NO"].ToString().Trim() + "] - Clear failed.\r\n");
+                                continue;
                             }
 
 
@@ -1668,13 +1674,17 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                 p_Adapter.OpenDB();
                                 ((DbConnect)p_Adapter.DB).dbTrans = ((DbConnect)p_Adapter.DB).dbConn.BeginTransaction();
 
-                                p_Adapter.ExecuteClearPeriodCyle(iPeriod, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, sBatchGroup, sEmpFilter, ((DbConnect)p_Adapter.DB).dbTrans);
+                                if (!p_Adapter.ExecuteClearPeriodCyle(iPeriod, CYCLE, ((EPayrollToken)Session["EPayrollToken"]).Country, sBatchGroup, sEmpFilter, ((DbConnect)p_Adapter.DB).dbTrans))
+                                    throw new Exception(((DbConnect)p_Adapter.DB).ErrMsg);
 
                                 ((DbConnect)p_Adapter.DB).dbTrans.Commit();
                             }
                             catch
                             {
                                 ((DbConnect)p_Adapter.DB).dbTrans.Rollback();
+                                e.UpdateProgress(iPercent, "Clear @" + (x + 1).ToString() + " : Employee Code[" + dtEmp_Code.Rows[x]["EMP_NO"].ToString().Trim() + "] - Clear failed.");
+                                sbErrFound.Append((x + 1).ToString() + " : Employee Code[" + dtEmp_Code.Rows[x]["EMP_NO"].ToString().Trim() + "] - Clear failed.\r\n");
+                                continue;
                             }
 
 
