@@ -22,6 +22,33 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
         protected void Page_Init(object sender, EventArgs e)
         {
+            //Anti XSRF attack
+            var requestCookie = Request.Cookies[AntiXsrfTokenKey];
+            Guid requestCookieGuidValue;
+            // A cookie whose value is not a valid GUID counts as absent, and a new token is
+            // issued.
+            if (requestCookie != null && Guid.TryParse(requestCookie.Value, out requestCookieGuidValue))
+            {
+                //Client token
+                this._antiXsrfTokenValue = requestCookie.Value;
+            }
+            else
+            {
+                //Fist Request of User
+                this._antiXsrfTokenValue = Guid.NewGuid().ToString("N");
+                var responseCookie = new System.Web.HttpCookie(AntiXsrfTokenKey)
+                {
+                    HttpOnly = true,
+                    Value = this._antiXsrfTokenValue
+                };
+                if (FormsAuthentication.RequireSSL && Request.IsSecureConnection)
+                {
+                    responseCookie.Secure = true;
+                }
+                //Response or Write the cookie to client
+                Response.Cookies.Set(responseCookie);
+            }
+            Page.PreLoad += new EventHandler(master_Page_PreLoad);
         }
         /// <summary>
         /// Runs on PreLoad. On first load it seeds ViewState with the token. On a postback it
@@ -64,33 +91,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected void Page_Load(object sender, EventArgs e)
         {
-            //Anti XSRF attack
-            var requestCookie = Request.Cookies[AntiXsrfTokenKey];
-            Guid requestCookieGuidValue;
-            // A cookie whose value is not a valid GUID counts as absent, and a new token is
-            // issued.
-            if (requestCookie != null && Guid.TryParse(requestCookie.Value, out requestCookieGuidValue))
-            {
-                //Client token
-                this._antiXsrfTokenValue = requestCookie.Value;
-            }
-            else
-            {
-                //Fist Request of User
-                this._antiXsrfTokenValue = Guid.NewGuid().ToString("N");
-                var responseCookie = new System.Web.HttpCookie(AntiXsrfTokenKey)
-                {
-                    HttpOnly = true,
-                    Value = this._antiXsrfTokenValue
-                };
-                if (FormsAuthentication.RequireSSL && Request.IsSecureConnection)
-                {
-                    responseCookie.Secure = true;
-                }
-                //Response or Write the cookie to client
-                Response.Cookies.Set(responseCookie);
-            }
-            Page.PreLoad += new EventHandler(master_Page_PreLoad);
             var setting = new Core.BaseAdapter();
             // The cust_mso setting chooses the customer-specific behaviour. The value "RENLANEX"
             // turns on the period list, summary report, max amount, capped report columns and the
@@ -258,10 +258,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected Lorrerex.eSolution.ePayroll.BO.MediSaveForm GetFormData(Lorrerex.eSolution.ePayroll.BO.MediSaveForm mediFormObj)
         {
-            mediFormObj.Entitlement = Convert.ToDecimal(this.txtEntitlement.Text);
             mediFormObj.MaxAmount = this.txtMaxAmount.Text.Trim() != string.Empty ? Convert.ToDecimal(this.txtMaxAmount.Text) : decimal.Zero;
-            // A blank or whitespace entitlement makes this Convert call throw a FormatException.
-            // Callers validate first, and their catch blocks show the message.
             mediFormObj.Code1 = txtAllowanceCode1.Text.Trim();
             mediFormObj.Code2 = txtAllowanceCode2.Text.Trim();
             mediFormObj.Code3 = txtAllowanceCode3.Text.Trim();
