@@ -408,13 +408,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     {
                         progressCount += 1;
                         sEmp1 = filteredEmployees.Rows[i - 1]["EMP_NO"].ToString();
-                        // A stop request closes both connections and leaves this loop.
+                        // A stop request closes both connections and ends the task.
                         if (e.IsStopped)
                         {
                             this.Session["PERFORMANCE"] = null;
                             processing.CONNECTIONS.Close();
                             payrollRunAdapter.CloseDB();
-                            break;
+                            return;
                         }
 
                         //CHECKING PAY FIREZE OR NOT
