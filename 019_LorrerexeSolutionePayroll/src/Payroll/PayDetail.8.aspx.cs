@@ -107,9 +107,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // The amount as it stood before this save is kept, so that what changed
                         // can be compared later.
                         dtAllowance.Rows[i]["OLDVALUE"] = dtAllowance.Rows[i]["AMT_EE"];
-                        if (((TextBox)gvAllowance.Rows[i].FindControl("txtCode")) == null && string.IsNullOrEmpty(((TextBox)gvAllowance.Rows[i].FindControl("txtCode")).Text))
+                        if (((TextBox)gvAllowance.Rows[i].FindControl("txtCode")) == null || string.IsNullOrEmpty(((TextBox)gvAllowance.Rows[i].FindControl("txtCode")).Text))
                         {
-                            if (((Label)gvAllowance.Rows[i].FindControl("lblAllowanceCode1")) == null && string.IsNullOrEmpty(((Label)gvAllowance.Rows[i].FindControl("lblAllowanceCode1")).Text))
+                            if (((Label)gvAllowance.Rows[i].FindControl("lblAllowanceCode1")) == null || string.IsNullOrEmpty(((Label)gvAllowance.Rows[i].FindControl("lblAllowanceCode1")).Text))
                             {
                                 continue;
                             }
@@ -139,6 +139,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // then the save aborts. Rows already changed in this loop are not
                             // carried into the reset table.
                             dtAllowance = (DataTable)dtTempAllowance;
+                            Session["tblAllowance"] = dtTempAllowance;
                             throw new Exception("Code " + tbCode.Text + " does not exist in allowance table!");
                         }
 
@@ -280,7 +281,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // down, frequency times rate overwrites it.
                         if (nonMultiply(tbFrequency.Text, tbRate.Text) || (string)dtAllowance.Rows[i]["PAYCODE"] == "BASIC")
                         {
-                            dtAllowance.Rows[i]["OLDVALUE"] = dtAllowance.Rows[i]["AMT_EE"].ToString();
+                            dtAllowance.Rows[i]["OLDVALUE"] = dtTempAllowance.Rows[i]["AMT_EE"].ToString();
 
                             if (tbAmount == null || tbAmount.Text.Trim() == "")
                             {
@@ -297,7 +298,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                 // For a daily-paid employee, BASIC ignores the typed amount and
                                 // becomes days times the daily rate. For example, a frequency of
                                 // 21.5 at a daily rate of 120 gives 2,580.00.
-                                dtAllowance.Rows[i]["AMT_EE"] = string.Format("{0:n2}", Convert.ToDouble(tbFrequency.Text) * daily_rate);
+                                double days = L.isNumeric(tbFrequency.Text, System.Globalization.NumberStyles.Float) ? Convert.ToDouble(tbFrequency.Text) : 0;
+                                dtAllowance.Rows[i]["AMT_EE"] = string.Format("{0:n2}", days * daily_rate);
                             }
 
                             if (tbCode.Text == "BASIC" && PAY_TYPE.Length > 0 && PAY_TYPE.Substring(0, 1) == "H")
@@ -319,7 +321,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             }
                         }
 
-                        if (tbExchange.Text.Trim() != "" && L.isNumeric(dtAllowance.Rows[i]["AMT_EE"].ToString(), System.Globalization.NumberStyles.Float))
+                        if (tbExchange.Text.Trim() != "" && L.isNumeric(dtAllowance.Rows[i]["AMT_EE"].ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands))
                         {
                             // The foreign amount is the employee amount times the exchange rate
                             // stored on the row, shown to six decimals. For example, 1,000.00 at
@@ -500,6 +502,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             }
             catch (Exception ex)
             {
+                RunObj.CloseDB();
                 UpdateProratedBackgroundCell();
                 string message = ex.Message.ToString();
                 MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, message);
@@ -524,14 +527,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             _ALLOWInEditMode = false;
 
-            for (int i = 0; i < dtAllowance.Rows.Count; i++)
+            for (int i = dtAllowance.Rows.Count - 1; i >= 0; i--)
             {
                 if (dtAllowance.Rows[i] != null)
                 {
                     if (dtAllowance.Rows[i]["ROWSTATE"].ToString().Trim() == "INSERT")
                     {
-                        // Delete only marks the row. AcceptChanges below removes it, so the loop
-                        // indexes stay valid while it runs.
+                        // Delete marks the row, or removes a newly added one at once. The loop
+                        // runs backwards, so the indexes still to visit stay valid.
                         dtAllowance.Rows[i].Delete();
                     }
                 }
@@ -660,7 +663,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         }
                         else
                         {
-                            tblBlankForeign = null;
+                            tblBlankForeign = new DataTable();
                         }
                         if (this.gvForeignCodes != null)
                         {
@@ -885,7 +888,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Same cleanup as CancelAllowance, except that this grid binds the session table
             // directly, without masking wage columns.
-            for (int i = 0; i < dtAllowance.Rows.Count; i++)
+            for (int i = dtAllowance.Rows.Count - 1; i >= 0; i--)
             {
                 if (dtAllowance.Rows[i] != null)
                 {
