@@ -140,7 +140,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // BATCH_GROUP is taken from the employee row only when the page does not already have
             // one. A value that is already set is never overwritten.
-            if (string.IsNullOrEmpty(this.BATCH_GROUP))
+            if (string.IsNullOrEmpty(this.BATCH_GROUP) && dtB != null && dtB.Rows.Count > 0)
             {
                 this.BATCH_GROUP = dtB.Rows[0]["BATCH_GROUP"].ToString().Trim();
             }
