@@ -114,8 +114,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             _P_DTRXSF objsf = new _P_DTRXSF(CONNECTIONS, TRANSACTIONS);
             _P_HTRX objhtrx = new _P_HTRX(CONNECTIONS, TRANSACTIONS);
 
-            // Snapshots of the stored rows are copied before any write in this method. Later they
-            // rebuild the grids and feed RefreshRecalc, so they hold the values as read at this
+            // Snapshots of the stored rows are copied before any write in this method. The
+            // allowance snapshot feeds RefreshRecalc, so it holds the values as read at this
             // point, not as saved below.
             if (objnd.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
             {
@@ -575,6 +575,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 string s = ex.Message.ToString();
                 TRANSACTIONS.Rollback();
+                EndConnection();
+                lblMessages.Text = s;
+                return;
             }
             // The connection is closed before the country recalculation, so the recalculation
             // works from the committed edits.
@@ -625,6 +628,58 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             objaw = new _P_DTRXAW(CONNECTIONS, TRANSACTIONS);
             objrd = new _P_DTRXRD(CONNECTIONS, TRANSACTIONS);
             objsf = new _P_DTRXSF(CONNECTIONS, TRANSACTIONS);
+            objhtrx = new _P_HTRX(CONNECTIONS, TRANSACTIONS);
+
+            // The grids are rebuilt from the rows as stored after the first phase and the
+            // recalculation.
+            dtnd = new DataTable();
+            if (objnd.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                dtnd = objnd.GetDataSet.Tables[0].Copy();
+                objnd.ClearDataSet();
+            }
+            dtnh = new DataTable();
+            if (objnh.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                dtnh = objnh.GetDataSet.Tables[0].Copy();
+                objnh.ClearDataSet();
+            }
+            dtas = new DataTable();
+            if (objas.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                dtas = objas.GetDataSet.Tables[0].Copy();
+                objas.ClearDataSet();
+            }
+            dtot = new DataTable();
+            if (objot.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                dtot = objot.GetDataSet.Tables[0].Copy();
+                objot.ClearDataSet();
+            }
+            dtaw = new DataTable();
+            if (objaw.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                dtaw = objaw.GetDataSet.Tables[0].Copy();
+                objaw.ClearDataSet();
+            }
+            htrx = new DataTable();
+            if (objhtrx.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), "BASIC", TRIALMODE))
+            {
+                htrx = objhtrx.GetDataSet.Tables[0].Copy();
+                objhtrx.ClearDataSet();
+            }
+            dtrd = new DataTable();
+            if (objrd.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), TRIALMODE))
+            {
+                dtrd = objrd.GetDataSet.Tables[0].Copy();
+                objrd.ClearDataSet();
+            }
+            dtsf = new DataTable();
+            if (objsf.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), TRIALMODE))
+            {
+                dtsf = objsf.GetDataSet.Tables[0].Copy();
+                objsf.ClearDataSet();
+            }
 
             // This table name is used by the delete and the BASIC update in the second phase.
             string SQL_SECURE_TABLE = "P_HTRX";
