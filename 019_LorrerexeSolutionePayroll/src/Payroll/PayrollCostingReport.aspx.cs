@@ -4,6 +4,7 @@ using FlexCel.XlsAdapter;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Web;
@@ -56,11 +57,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 year = _loginToken.Year.ToInt();
             }
 
-            // The year is parsed from a day/month/year string, so this depends on the server
-            // culture reading "31/12/2024" as the 31st of December. If there is no login token,
+            // The year is parsed from a day/month/year string with a day-first format, so
+            // "31/12/2024" is read as the 31st of December whatever the server culture. If there is no login token,
             // year stays 0 and the string becomes "01/01/0".
-            FromDate = Convert.ToDateTime("01/01/" + year.ToString());
-            ToDate = Convert.ToDateTime("31/12/" + year.ToString());
+            DateTimeFormatInfo dayFirst = new DateTimeFormatInfo { ShortDatePattern = "dd/MM/yyyy" };
+            FromDate = Convert.ToDateTime("01/01/" + year.ToString(), dayFirst);
+            ToDate = Convert.ToDateTime("31/12/" + year.ToString(), dayFirst);
 
             // The lists are filled only on the first request. Filling them again on a postback
             // would reset the user's chosen period and employee range.
