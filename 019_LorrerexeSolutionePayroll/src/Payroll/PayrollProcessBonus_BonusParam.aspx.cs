@@ -277,6 +277,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (isError)
             {
                 Session["error_found_bonus_process"] = sb.ToString();
+                Run_Obj.CloseDB();
                 return;
             }
             else
@@ -418,6 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             if (String.IsNullOrEmpty(txtBonusCode.Text))
             {
                 Session["vsSkipExecute"] = true;
+                Run_Obj.CloseDB();
                 return;
             }
             else
