@@ -84,8 +84,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         private DataTable dtEmpStatus = null;
 
         /// <summary>
-        /// Employees processed after the main query list. They come from GetEmployee on the first
-        /// load, or from Session["RECONCILE_EMP"] when the cycle is "E".
+        /// Employees processed after the main query list. They come from GetEmployee, or from
+        /// Session["RECONCILE_EMP"] when the cycle is "E".
         /// </summary>
         private DataTable dtReconcileEmployees = null;
         private string _sDBName;
@@ -552,6 +552,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // end the SQL string.
             sQueryCondition += " AND TABLE_REF.USERID = '" + (EPayrollSession.sUserId ?? "").Replace("'", "''") + "'";
 
+            if (BQUERY == null)
+                Run_Obj.GetBQueryByBatchID(ref BQUERY, ddlBatchGroup.SelectedValue.Trim(), PERIOD, CYCLE);
             sQueryCondition += UQUERY + BQUERY;
             // When the load fails, tblEmployee stays an empty table rather than null, and the
             // transfer count is 0.
@@ -593,7 +595,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
 
             }
-            else if (CYCLE == "E" && !Page.IsPostBack && EPayrollSession.Payroll_Custom_TORMENEX == "1")
+            else if (CYCLE == "E" && EPayrollSession.Payroll_Custom_TORMENEX == "1")
             {
                 dtReconcileEmployees = new DataTable();
                 if (Run_Obj.GetTRXTableAllEmployeeNotEndInTransfer(PERIOD, ref dtReconcileEmployees))
@@ -1036,8 +1038,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     {
                         PROCESS_NO = tblEmployee.Rows[processCount - 1]["EMP_NO"].ToString().Trim();
 
-                        // Stopping closes both connections and breaks out of this loop only. The
-                        // reconcile loop and the audit code below still run after it.
+                        // Stopping closes both connections and ends the run, before the
+                        // reconcile loop and the audit code below.
                         if (e.IsStopped)
                         {
 
@@ -1045,7 +1047,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             Session["PERFORMANCE"] = null;
                             hsCCalc.CONNECTIONS.Close();
                             Run_Obj.CloseDB();
-                            break;
+                            return;
                         }
                         bool bIsLocked = false;
                         // When the company is "ALL", the lock is checked per employee with the
@@ -1222,6 +1224,28 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // iProcessMaxCount equals the query count.
                         PROCESS_NO = dtReconcileEmployees.Rows[reconcileCount - 1]["EMP_NO"].ToString().Trim();
 
+                        if (e.IsStopped)
+                        {
+                            //order to stop abruptly, User has stop this task...
+                            Session["PERFORMANCE"] = null;
+                            hsCCalc.CONNECTIONS.Close();
+                            Run_Obj.CloseDB();
+                            return;
+                        }
+                        bool bIsLocked = false;
+                        if (!string.IsNullOrEmpty(sCompanycode) && sCompanycode.Trim().ToUpper() == "ALL")
+                        {
+                            //skip employees whose pay period is locked
+                            if (Run_Obj.GetLockPeriodValue(sCompanycode, hsCCalc.COUNTRY, PERIOD, PROCESS_NO))
+                                bIsLocked = true;
+                        }
+                        if (!bIsLocked)
+                        {
+                            //skip employees locked by employee number
+                            if (Run_Obj.GetLockPeriodValueByEmpNo(CYCLE, PERIOD, PROCESS_NO))
+                                bIsLocked = true;
+                        }
+
                         // stype is cleared for each employee, so a status from an earlier employee
                         // cannot carry over.
                         IsProcess = true;
@@ -1237,7 +1261,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         }
                         iInt = Convert.ToInt32(processCount * pbProcessStatus.Maximum / iProcessMaxCount);
                         // Start Process
-                        if (IsProcess && EPayrollSession.Customize_Company == "LORREVEX")
+                        if (!bIsLocked && IsProcess && EPayrollSession.Customize_Company == "LORREVEX")
                         {
                             #region LORREVEX Bonus
                             {
@@ -1287,7 +1311,18 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             #endregion
 
                         }
-                        if (!IsProcess)
+                        if (bIsLocked)
+                        {
+                            //record employees that cannot be processed
+                            if (hsCCalc.ProcessedEmployees > 0)
+                                hsCCalc.ProcessedEmployees = hsCCalc.ProcessedEmployees - 1;
+                            dr = dtEmpStatus.NewRow();
+                            e.UpdateProgress(iInt, "Processing @" + processCount.ToString() + " " + "Employee Code : " + PROCESS_NO.Trim() + " - Skipped (LOCKED)\r\n");
+                            sb.Append("Processing @" + processCount.ToString() + " " + "Employee Code : " + PROCESS_NO.Trim() + " - Skipped (LOCKED)\r\n");
+                            dr["STATUS"] = "Processing @" + processCount.ToString() + " " + "Employee Code : " + PROCESS_NO.Trim() + " - Skipped (LOCKED)\r\n";
+                            dtEmpStatus.Rows.Add(dr);
+                        }
+                        else if (!IsProcess)
                         {
                             dr = dtEmpStatus.NewRow();
                             if (stype == "P")
