@@ -979,6 +979,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 ps.CloseDB();
                 return;
             }
+            ps.CloseDB();
 
             string sEmployeeCodes = string.Empty;
             string strXquery = string.Empty;
@@ -1050,13 +1051,16 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // The clear runs inside one transaction, so a failure rolls back the whole
                     // clear rather than leaving part of it applied.
                     ps.DB.dbTrans = ps.DB.dbConn.BeginTransaction();
-                    ps.ExecuteClearPeriodCyle(sPeriod, sCycle, sCountry, sBatch, strExclusion + strQuery + strQuerycode + strSorting, ps.DB.dbTrans);
+                    if (!ps.ExecuteClearPeriodCyle(sPeriod, sCycle, sCountry, sBatch, strExclusion + strQuery + strQuerycode + strSorting, ps.DB.dbTrans))
+                        throw new Exception(ps.DB.ErrMsg);
                     ps.DB.dbTrans.Commit();
                     ps.CloseDB();
                 }
                 catch
                 {
                     ps.DB.dbTrans.Rollback();
+                    ps.CloseDB();
+                    throw;
                 }
 
                 Session["PERFORMANCE"] = null;
