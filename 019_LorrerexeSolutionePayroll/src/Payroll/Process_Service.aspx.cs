@@ -82,6 +82,19 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 string selectedQuery = !string.IsNullOrEmpty(((EPayrollToken)Session["EPayrollToken"]).QueryCode) ? ((EPayrollToken)Session["EPayrollToken"]).QueryCode : "ALL";
                 lblSelectedQuery.Text = "QUERY: " + selectedQuery.ToUpper().Trim();
 
+                RunObj.GetBatchTable(ref batchDt, dic);
+                if (batchDt != null && batchDt.Rows.Count > 0)
+                {
+                    ddlBatchGroup.DataSource = batchDt;
+                    ddlBatchGroup.DataBind();
+                    ddlBatchGroup.SelectedIndex = 0;
+                }
+                else
+                {
+                    // Falls back to a single DEFAULT batch group so SelectedValue is never empty.
+                    ddlBatchGroup.Items.Add(new ListItem("DEFAULT", "DEFAULT"));
+                }
+
                 GetPayrollServiceParameterByUserIDPeriodCycle();
 
                 //disable option thta no records to gen
@@ -101,18 +114,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     rblist1.SelectedIndex = 0;
                 }
             
-                RunObj.GetBatchTable(ref batchDt, dic);
-                if (batchDt != null && batchDt.Rows.Count > 0)
-                {
-                    ddlBatchGroup.DataSource = batchDt;
-                    ddlBatchGroup.DataBind();
-                    ddlBatchGroup.SelectedIndex = 0;
-                }
-                else
-                {
-                    // Falls back to a single DEFAULT batch group so SelectedValue is never empty.
-                    ddlBatchGroup.Items.Add(new ListItem("DEFAULT", "DEFAULT"));
-                }
                 txtInterValTime.Text = "0";
                 rblInterval.SelectedIndex = 0;
                 chkSendEmailToUser.Enabled = false;
@@ -182,10 +183,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 //radio button selection
                 if (row["PROCESS_TYPE"].ToString().Trim() != string.Empty)
                 {
-                    // PROCESS_TYPE "C" selects option 3. Any other value is used directly as the
-                    // option index, so stored codes "0", "2" and "3" select options 0, 2 and 3.
+                    // PROCESS_TYPE "C" selects option 3, "3" selects option 2 and "2" selects
+                    // option 1. Any other value is used directly as the option index.
                     if (row["PROCESS_TYPE"].ToString() == "C")
                         rblist1.SelectedIndex = 3; // Incremental by emp Id (Changed emp)
+                    else if (row["PROCESS_TYPE"].ToString() == "3")
+                        rblist1.SelectedIndex = 2;
+                    else if (row["PROCESS_TYPE"].ToString() == "2")
+                        rblist1.SelectedIndex = 1;
                     else
                         rblist1.SelectedIndex = Convert.ToInt16(row["PROCESS_TYPE"]);
                 }
@@ -217,6 +222,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 //now just check and display the current control statuses
                 hfIsProcess.Value = row["IS_SERVICE_REQUEST"].ToString();
                 btnRequestStart.Enabled = true;
+
+                // A missing PROGRESS value defaults to 0 before it is read.
+                if (row["PROGRESS"] == null || row["PROGRESS"].ToString() == string.Empty)
+                {
+                    row["PROGRESS"] = 0;
+                }
 
                 // A progress value strictly between 0 and 100 means a run is underway, so no new
                 // request can be started.
@@ -250,13 +261,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         lblEventLog.Text = row["PROGRESS"].ToString() + "% Complete...";
                     }
                 }
-                // The default of 0 is written only after the earlier Convert.ToInt16 calls on
-                // PROGRESS.
-                if (row["PROGRESS"] == null || row["PROGRESS"].ToString() == string.Empty)
-                {
-                    row["PROGRESS"] = 0;
-                }
-
                 // The bar is shown only for partial progress. At 0 or 100 the text label is shown
                 // instead.
                 if (Convert.ToInt16(row["PROGRESS"]) == 0 || Convert.ToInt16(row["PROGRESS"]) == 100)
@@ -358,8 +362,15 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             dic.Add("END_TIME", System.DBNull.Value);
             dic.Add("LOG_MESSAGE", string.Empty);
             dic.Add("SEND_EMAIL", "F");
-            // Throws if the interval text is not a whole number within the Int16 range.
-            dic.Add("INTERVAL_TIME", Convert.ToInt16(txtInterValTime.Text));
+            // The interval text must be a whole number within the Int16 range.
+            short intervalTime;
+            if (!Int16.TryParse(txtInterValTime.Text, out intervalTime))
+            {
+                MsgBoxPayroll(Page, MessageIcon.Error, "Interval time must be a whole number.");
+                RunObj.CloseDB();
+                return;
+            }
+            dic.Add("INTERVAL_TIME", intervalTime);
             dic.Add("INTERVAL_TYPE", rblInterval.SelectedValue);
             dic.Add("PROGRESS", 0);
             dic.Add("IS_SERVICE_REQUEST", "T");
