@@ -163,16 +163,16 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             foreach (DataRow dynRow in dynTable.Rows)
             {
                 sb.Append("<tr>");
-                sb.Append("<td>" + dynRow["ExpenseItemId"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["ItemCode"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["ApprovedAmount"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["Description"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["DateofExpense"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["ClaimType"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["Ledger"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["ExpenseCategory"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["ProjectCode"].ToString() + "</td>");
-                sb.Append("<td>" + dynRow["InvoiceNumber"].ToString() + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ExpenseItemId"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ItemCode"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ApprovedAmount"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["Description"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["DateofExpense"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ClaimType"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["Ledger"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ExpenseCategory"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["ProjectCode"].ToString()) + "</td>");
+                sb.Append("<td>" + HttpUtility.HtmlEncode(dynRow["InvoiceNumber"].ToString()) + "</td>");
                 sb.Append("</tr>");
             }
             sb.Append("</table>");
@@ -717,7 +717,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     string rejected_expense_reason = row["comments"].ToString().Trim();
                     EVVIRIOReimburseAPIExpense expense = new EVVIRIOReimburseAPIExpense(emp_no, reimb_code, qty, rejected_expense_items, "", tran_status, reimb_tran_code, reaccrual_row_item_id, rejected_expense_reason);
                     expenses.Add(expense);
-                    EVVIRIOReimburseAPIRequest request = new EVVIRIOReimburseAPIRequest(apiKey, expenses);
+                    EVVIRIOReimburseAPIRequest request = new EVVIRIOReimburseAPIRequest(apiKey, new List<EVVIRIOReimburseAPIExpense> { expense });
                     ImportReimburseAPI<EVVIRIOReimburseAPIRequest, EVVIRIOReimburseAPIResponse>("EVVIRIO", request, ref responses);
                     reimbIds.Add(reimb_code);
                 }
