@@ -1002,6 +1002,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 return;
             }
 
+            adapter.CloseDB();
+
             var ds_employee = new DataTable();
 
             var numFilter = string.Empty;
@@ -1079,6 +1081,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 catch (Exception)
                 {
                     dpy.DB.dbTrans.Rollback();
+                    throw;
                 }
 
 
