@@ -1276,6 +1276,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             try
             {
+                adp.CloseDB();
                 adp = new PayrollRunAdapter();
                 Session["ProcessStatus"] = null;
                 try
@@ -1294,6 +1295,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 catch
                 {
                     adp.DB.dbTrans.Rollback();
+                    adp.CloseDB();
+                    throw;
                 }
 
                 Session["PERFORMANCE"] = null;
