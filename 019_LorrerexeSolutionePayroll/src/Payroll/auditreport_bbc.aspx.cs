@@ -535,6 +535,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataTable tblAuditSelect = new DataTable();
 
             DB.FillTable(sQuery, true, ref tblAuditSelect);
+            EndConnection();
 
             
 
@@ -589,11 +590,14 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         tblAuditSelect.Rows[i]["NEW_VALUE"] = tblAuditSelect.Rows[i]["NEW_VALUE"].ToString().Trim().Substring(0, 14);
                 }
             }
-            // The data set returned comes from running sQuery again through DbConn under the table
-            // name DTAUDIT, which is the name the report template binds to.
-            DbConn.OpenTable(sQuery, true, "DTAUDIT");
+            // The data set returned holds the processed table under the table name DTAUDIT,
+            // which is the name the report template binds to.
+            DataTable tblAuditResult = tblAuditSelect.Copy();
+            tblAuditResult.TableName = "DTAUDIT";
+            DataSet dsAudit = new DataSet();
+            dsAudit.Tables.Add(tblAuditResult);
             base.CloseDB();
-            return DbConn.dbDataSet;
+            return dsAudit;
         }
 
         /// <summary>
