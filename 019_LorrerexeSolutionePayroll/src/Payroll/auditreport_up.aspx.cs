@@ -383,6 +383,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             NewConnection();
             DTReport = new DataTable();
             this.DB.FillTable(XQUERY, true, ref DTReport);
+            EndConnection();
 
             // Each old and new value is first tried as a date and then as a number. A failed parse
             // leaves the text as it was, so plain text passes through unchanged.
@@ -463,11 +464,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
 
 
-            // The data set returned is filled by OpenTable under the name DTAUDIT. The template's
-            // named ranges refer to that name, not to DTReport.
-            DbConn.OpenTable(XQUERY, true, "DTAUDIT");
+            // The data set returned holds DTReport under the name DTAUDIT. The template's
+            // named ranges refer to that name.
+            DTReport.TableName = "DTAUDIT";
+            DataSet dsReport = new DataSet();
+            dsReport.Tables.Add(DTReport);
             base.CloseDB();
-            return DbConn.dbDataSet;
+            return dsReport;
         }
 
 
