@@ -79,8 +79,8 @@ public class lockperiod : EPayrollBasePage
         Query oQuery = new Query();
         companycountrylockBAL = new CompanyCountryLockBALClient(); 
         Lorrerex.eSolution.ePayroll.BO.CompanyCountryLock Criteria =new BO.CompanyCountryLock();
-        Criteria.Company.Code = ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim();
-        Criteria.Country.Name = ((EPayrollToken)Session["EPayrollToken"]).Country.Trim();
+        Criteria.Company.Code = Session["EPayrollToken"] != null ? ((EPayrollToken)Session["EPayrollToken"]).SCompanyCode.Trim() : "";
+        Criteria.Country.Name = Session["EPayrollToken"] != null ? ((EPayrollToken)Session["EPayrollToken"]).Country.Trim() : "";
         try
         {
             // Session["YEAR"] holds the period picked in the drop-down and takes precedence over
