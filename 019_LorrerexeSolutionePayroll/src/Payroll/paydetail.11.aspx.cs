@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // BATCH_GROUP is taken from the employee record only when the page has not already set
             // one.
-            if(string.IsNullOrEmpty(BATCH_GROUP))
+            if(string.IsNullOrEmpty(BATCH_GROUP) && dt != null && dt.Rows.Count > 0)
             {
                 BATCH_GROUP = dt.Rows[0]["BATCH_GROUP"].ToString().Trim();
             }
