@@ -382,6 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         catch (Exception ex)
                         {
                             ex.Message.ToString();
+                            throw;
                         }
                     }
                 }
@@ -498,6 +499,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 ex1.Message.ToString();
                 TRANSACTIONS.Rollback();
+                EndConnection();
+                MsgBoxPayroll(this.Page, MessageIcon.Error, ex1.Message.ToString().Replace("\n", ""), false);
+                return;
             }
             EndConnection();
 
@@ -564,6 +568,58 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             _P_DTRXAW = new Lorrerex.PayrollCore.DataAccess._P_DTRXAW(CONNECTIONS, TRANSACTIONS);
             _P_DTRXRD = new Lorrerex.PayrollCore.DataAccess._P_DTRXRD(CONNECTIONS, TRANSACTIONS);
             _P_DTRXSF = new Lorrerex.PayrollCore.DataAccess._P_DTRXSF(CONNECTIONS, TRANSACTIONS);
+            _P_HTRX = new Lorrerex.PayrollCore.DataAccess._P_HTRX(CONNECTIONS, TRANSACTIONS);
+
+            // The grids are rebuilt from the rows as stored after the first phase and the
+            // recalculation.
+            tblND = new System.Data.DataTable();
+            if (_P_DTRXND.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                tblND = _P_DTRXND.GetDataSet.Tables[0].Copy();
+                _P_DTRXND.ClearDataSet();
+            }
+            tblNH = new System.Data.DataTable();
+            if (_P_DTRXNH.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                tblNH = _P_DTRXNH.GetDataSet.Tables[0].Copy();
+                _P_DTRXNH.ClearDataSet();
+            }
+            tblAS = new System.Data.DataTable();
+            if (_P_DTRXAS.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                tblAS = _P_DTRXAS.GetDataSet.Tables[0].Copy();
+                _P_DTRXAS.ClearDataSet();
+            }
+            tblOTd = new System.Data.DataTable();
+            if (_P_DTRXOT.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                tblOTd = _P_DTRXOT.GetDataSet.Tables[0].Copy();
+                _P_DTRXOT.ClearDataSet();
+            }
+            tblAT = new System.Data.DataTable();
+            if (_P_DTRXAW.LoadByKey(PERIOD, CYCLE, EMPCODE, TRIALMODE))
+            {
+                tblAT = _P_DTRXAW.GetDataSet.Tables[0].Copy();
+                _P_DTRXAW.ClearDataSet();
+            }
+            tblhSAL = new System.Data.DataTable();
+            if (_P_HTRX.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), "BASIC", TRIALMODE))
+            {
+                tblhSAL = _P_HTRX.GetDataSet.Tables[0].Copy();
+                _P_HTRX.ClearDataSet();
+            }
+            tblRDd = new System.Data.DataTable();
+            if (_P_DTRXRD.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), TRIALMODE))
+            {
+                tblRDd = _P_DTRXRD.GetDataSet.Tables[0].Copy();
+                _P_DTRXRD.ClearDataSet();
+            }
+            tblSHD = new System.Data.DataTable();
+            if (_P_DTRXSF.LoadByKey(PERIOD, CYCLE, EMPCODE.Trim(), TRIALMODE))
+            {
+                tblSHD = _P_DTRXSF.GetDataSet.Tables[0].Copy();
+                _P_DTRXSF.ClearDataSet();
+            }
 
             try
             {
