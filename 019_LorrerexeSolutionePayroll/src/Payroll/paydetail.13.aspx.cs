@@ -215,10 +215,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     row["OT_TYPE"] = tbl.Rows[i]["OT_TYPE"];
                     tblallowance.Rows.Add(row);
                 }
-                // Every row re-added from the deleted-rows table above is dropped again here, so
-                // the session allowance table is left empty after a cancel.
-                // Session["tbldeletedallow"] is stored back unchanged.
-                tblallowance.Rows.Clear();
+                // The rows re-added from the deleted-rows table above are kept in the session
+                // allowance table after a cancel.
+                // Session["tbldeletedallow"] is stored back emptied.
+                tbl.Rows.Clear();
                 Session["tblAllowance"] = tblallowance;
                 Session["tbldeletedallow"] = tbl;
             }
@@ -319,9 +319,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     else if (objCodeTb.Text.Trim() == "INCO" && _sCountry == "INDONESIA")
                     {
 
-                        // This assumes dt holds an INCO row; if it has none, indexing [0] throws.
+                        // If dt holds no INCO row, the amount becomes 0.00.
                         DataRow[] DtInco = dt.Select("PAYCODE='" + objCodeTb.Text.Trim() + "'");
-                        double dIncoAmt = (!string.IsNullOrEmpty(DtInco[0]["AMT_EE"].ToString().Trim()) ? Convert.ToDouble(DtInco[0]["AMT_EE"]) : 0.00);
+                        double dIncoAmt = (DtInco.Length > 0 && !string.IsNullOrEmpty(DtInco[0]["AMT_EE"].ToString().Trim()) ? Convert.ToDouble(DtInco[0]["AMT_EE"]) : 0.00);
                         objAmtTb.Text = string.Format("{0:n2}", dIncoAmt);
                     }
                     else
