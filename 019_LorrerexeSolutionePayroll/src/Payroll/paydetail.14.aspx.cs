@@ -337,7 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                                      false, ref dblJPER, dicPara);
                 }
             }
-            catch (Exception ex) { string str = ex.Message.ToString(); }
+            catch (Exception ex) { string str = ex.Message.ToString(); throw; }
 
             try
             {
