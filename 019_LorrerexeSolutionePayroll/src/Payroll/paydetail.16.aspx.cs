@@ -148,15 +148,20 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
 
             }
-            catch
+            catch (Exception ex)
             {
                 // Any exception in the two audit loops or in SaveAllowance() ends the handler
-                // here. No message box is shown, the grid saves below are not reached, and no
-                // commit or rollback is called.
+                // here. The transaction is rolled back, the connection is closed, the error is
+                // shown, and the grid saves below are not reached.
+                sSaveMessage = ex.Message.ToString().Replace("\n", "") + "; ";
+                TRANSACTIONS.Rollback();
+                EndConnection();
+                MsgBoxPayroll(this.Page, MessageIcon.Error, sSaveMessage, false);
                 return;
             }
 
             string sDEPT = "", sCATEGORY = "", sCOMPANY = "", sCOSTCENTRE = "";
+            bool bSaveFailed = false;
 
             // Clears the row-editing flag so the grid is no longer treated as being in edit mode
             // after the save.
@@ -869,6 +874,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 // in the message box.
                 sSaveMessage = ex.Message.ToString().Replace("\n", "") + "; ";
                 TRANSACTIONS.Rollback();
+                bSaveFailed = true;
             }
 
             #region Finally      
@@ -949,24 +955,27 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 auditmain = null;
             }
 
-            // A SAVE audit entry is written on every save that gets this far, whether or not
-            // anything changed.
-            auditmain = new Lorrerex.PayrollCore.BusinessLogic.AUDIT(this.CONNECTIONS, this.TRANSACTIONS);
-            auditmain.Generate(
-                "P_HTRX",
-                "SAVE MODIFY PAY RECORD",
-                "",
-                "",
-                this.UserID,
-                DateTime.Now,
-                this.EMPCODE,
-                "SAVE",
-                "SAVE OPERATION PERFORMED ON P_HTRX",
-                "MODIFY PAY RECORD",
-                this.PERIOD,
-                this.CYCLE
-            );
-            auditmain = null;
+            // A SAVE audit entry is written on every save whose grid saves committed, whether or
+            // not anything changed.
+            if (!bSaveFailed)
+            {
+                auditmain = new Lorrerex.PayrollCore.BusinessLogic.AUDIT(this.CONNECTIONS, this.TRANSACTIONS);
+                auditmain.Generate(
+                    "P_HTRX",
+                    "SAVE MODIFY PAY RECORD",
+                    "",
+                    "",
+                    this.UserID,
+                    DateTime.Now,
+                    this.EMPCODE,
+                    "SAVE",
+                    "SAVE OPERATION PERFORMED ON P_HTRX",
+                    "MODIFY PAY RECORD",
+                    this.PERIOD,
+                    this.CYCLE
+                );
+                auditmain = null;
+            }
             RefreshDisplay();
 
             TIMING = DateTime.Now - STARTTIME;
@@ -1013,7 +1022,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // Any process message, even a lone "; " from an empty MSG, shows the box with the
             // error icon. The save message and the process messages are shown together.
-            MsgBoxPayroll(this.Page, (sProcessMsg != string.Empty) ? MessageIcon.Error : MessageIcon.Success, sSaveMessage, false);
+            MsgBoxPayroll(this.Page, (sProcessMsg != string.Empty || bSaveFailed) ? MessageIcon.Error : MessageIcon.Success, sSaveMessage, false);
         }
         #endregion
     }
