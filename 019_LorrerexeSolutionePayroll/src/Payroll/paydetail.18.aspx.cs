@@ -270,6 +270,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // refresh and audit below run.
             if (p.CheckTerm(this.EMPCODE) != "NT" && p.CheckTerm(this.EMPCODE) != "T" && p.CheckTerm(this.EMPCODE) != "NA")
             {
+                bool bCommitted = false;
                 try
                 {
                     // Every component below is built with p.TRANSACTIONS after this point, so all
@@ -784,6 +785,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // The prorated components are committed before the payroll rerun, because
                     // Process and ProcessBonus run as their own steps and must see these rows.
                     p.TRANSACTIONS.Commit();
+                    bCommitted = true;
 
                     // p is set up again with the same run settings before the rerun, since the
                     // earlier transaction is finished.
@@ -862,9 +864,10 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     PayrollRunObj.CloseDB();
 
 
-                    // The rollback covers everything written since BeginTransaction. The trimmed
-                    // message, with newlines removed, is kept for display.
-                    p.TRANSACTIONS.Rollback();
+                    // Before the commit, the rollback covers everything written since
+                    // BeginTransaction. The trimmed message, with newlines removed, is kept for display.
+                    if (!bCommitted)
+                        p.TRANSACTIONS.Rollback();
 
                     sSaveMessage = strErr.Trim().Replace("\n", "") + "... ";
                 }
