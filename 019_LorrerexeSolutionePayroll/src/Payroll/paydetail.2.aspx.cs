@@ -858,7 +858,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 // This replaces the postback onclick set above, so clicking a row calls the
                 // client-side GetValue with the decoded code and its description instead of
                 // posting back.
-                e.Row.Attributes["onclick"] = string.Format("javascript:GetValue('" + field1_value + "','" + field2_value + "');", e.Row.RowIndex);
+                e.Row.Attributes["onclick"] = string.Format("javascript:GetValue('{0}','{1}');", field1_value.Replace("\\", "\\\\").Replace("'", "\\'"), field2_value.Replace("\\", "\\\\").Replace("'", "\\'"));
 
 
             }
