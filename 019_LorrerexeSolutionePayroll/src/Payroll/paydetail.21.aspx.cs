@@ -67,7 +67,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 dtCodes = (DataTable)Session["dtCodes"];
                 DataTable dtCode = dtCodes.Clone();
-                DataRow[] drows = null;
+                DataRow[] drows = dtCodes.Select();
                  
                 foreach (DataRow row in drows)
                 {
