@@ -998,11 +998,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             payrow["FCURR_CODE"] = P_DTRXAW.FCURR_CODE.Trim();
                             payrow["SCURR_CODE"] = P_DTRXAW.SCURR_CODE.Trim();
                             payrow["SPLIT_AMT"] = P_DTRXAW.SPLIT_AMT.Trim();
-                            // Allowance rates and exchange rates are always formatted to two
-                            // places here, whatever decimalPlaces says.
-                            payrow["EXCHANGE_RATE"] = string.Format("{0:n2}", P_DTRXAW.EXCHANGE_RATE);
+                            // The display row below formats allowance rates and exchange rates to
+                            // two places, whatever decimalPlaces says.
+                            payrow["EXCHANGE_RATE"] = string.Format("{0:n6}", P_DTRXAW.EXCHANGE_RATE);
                             payrow["FREQUENCY"] = string.Format("{0:n2}", P_DTRXAW.FREQUENCY);
-                            payrow["RATE"] = string.Format("{0:n2}", P_DTRXAW.RATE);
+                            payrow["RATE"] = decimalPlaces.Trim() == "6" ? string.Format("{0:n6}", P_DTRXAW.RATE) : string.Format("{0:n2}", P_DTRXAW.RATE);
                             payrow["AMT_EE"] = string.Format("{0:n2}", P_DTRXAW.AMT_EE);
                             payrow["FAMOUNT_EE"] = string.Format("{0:n2}", P_DTRXAW.EXCHANGE_RATE * P_DTRXAW.AMT_EE);
                             payrow["ROWSTATE"] = "NORMAL";
