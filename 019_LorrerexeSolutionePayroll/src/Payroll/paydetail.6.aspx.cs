@@ -632,7 +632,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             // Two tables are kept apart. The session copy keeps real figures and the edit state.
             // The copy bound to the grid may have its RATE and AMT_EE replaced by mask characters,
             // so masked text is never written back into the session table.
-            DataTable npltableforedit = (DataTable)npltable.Copy();
+            DataTable npltableforedit = npltable != null ? (DataTable)npltable.Copy() : new DataTable();
             Session["bRowEditing"] = true;
             _NPLInEditMode = true;
             if (npltable != null && npltable.Rows.Count > 0)
@@ -722,7 +722,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             DataTable restdaytable = (DataTable)Session["tblRD"];
             // This mirrors the unpaid-leave grid. The session table keeps the real figures and
             // edit flags, and the bound copy may carry masked RATE and AMT_EE values.
-            DataTable restdaytableforedit = (DataTable)restdaytable.Copy();
+            DataTable restdaytableforedit = restdaytable != null ? (DataTable)restdaytable.Copy() : new DataTable();
 
             Session["bRowEditing"] = true;
             _RDInEditMode = true;
