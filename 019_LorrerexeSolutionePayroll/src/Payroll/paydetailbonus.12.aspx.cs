@@ -669,7 +669,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
 
                 // Commits every update, delete and insert above together. Any exception rolls all
-                // of them back, and the method then carries on with the recalculation.
+                // of them back, and the method then shows the error and stops.
                 TRANSACTIONS.Commit();
 
             }
@@ -677,6 +677,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 ex.Message.ToString();
                 TRANSACTIONS.Rollback();
+                EndConnection();
+                lblMessages.Text = ex.Message;
+                return;
             }
 
             // The transaction must end before the recalculation, which works outside this
@@ -745,17 +748,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             // A second transaction covers the rebuild and write-back below.
             NewConnection(true);
-
-            if (ConfigurationManager.AppSettings["TriggerTurboProcess"] != null && ConfigurationManager.AppSettings["TriggerTurboProcess"] == "1")
-            {
-                // The run object is pointed at the page's connection and transaction, so its
-                // header update commits or rolls back with the rest of this block.
-                RunObj.OpenDB();
-                ((DbConnect)RunObj.DB).dbConn = CONNECTIONS;
-                ((DbConnect)RunObj.DB).dbTrans = TRANSACTIONS;
-                RunObj.DB.TRANSACTIONS = TRANSACTIONS;
-                RunObj.SetDataToP_Htrx(EMPCODE, PERIOD, true, true);
-            }
 
             // Fresh record objects are bound to the new transaction. The earlier objects belong to
             // the ended one.
@@ -1510,6 +1502,17 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         utResultRD.MoveNext();
 
                     }
+                }
+
+                if (ConfigurationManager.AppSettings["TriggerTurboProcess"] != null && ConfigurationManager.AppSettings["TriggerTurboProcess"] == "1")
+                {
+                    // The run object is pointed at the page's connection and transaction, so its
+                    // header update commits or rolls back with the rest of this block.
+                    RunObj.OpenDB();
+                    ((DbConnect)RunObj.DB).dbConn = CONNECTIONS;
+                    ((DbConnect)RunObj.DB).dbTrans = TRANSACTIONS;
+                    RunObj.DB.TRANSACTIONS = TRANSACTIONS;
+                    RunObj.SetDataToP_Htrx(EMPCODE, PERIOD, true, true);
                 }
 
                 // Commits the rebuild. On any exception the whole block rolls back, and the page
