@@ -226,7 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     tblAllowAll.Rows.Add(newRow);
                 }
 
-                tblAllowAll.Rows.Clear();
+                tblAllowanceDeleted.Rows.Clear();
                 Session["tblAllowance"] = tblAllowAll;
                 Session["tbldeletedallow"] = tblAllowanceDeleted;
             }
