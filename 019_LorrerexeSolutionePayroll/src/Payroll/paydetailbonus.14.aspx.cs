@@ -258,9 +258,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.Message.ToString();
+                throw;
             }
 
             try
