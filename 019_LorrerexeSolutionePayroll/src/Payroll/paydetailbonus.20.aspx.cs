@@ -121,9 +121,9 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 BG = txtBatch.Text;
             }
 
-            // This reads the token without a null check, so a missing session token throws here,
-            // before the null-safe fallback further down is reached.
-            COUNTRY = ((EPayrollToken)Session["EPayrollToken"]).Country;
+            // A missing session token leaves the country empty here; the fallback further down
+            // sets the payroll country.
+            COUNTRY = Session["EPayrollToken"] != null ? ((EPayrollToken)Session["EPayrollToken"]).Country : "";
 
             INDO_MAIN payObj = new INDO_MAIN(PERIOD, CYCLE, _sDBName, _sUser, _sUserId, _sServer);
             payObj.ISENCRYPT = EPayrollSession.IsEncrypt;
