@@ -1219,6 +1219,19 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     npltable.Rows.Clear();
                     npltable = sorttable.Copy();
                 }
+                else
+                {
+                    foreach (DataRow nplrow in npltable.Rows)
+                    {
+                        payrow = equipment.NewRow();
+                        payrow.ItemArray = nplrow.ItemArray;
+                        payrow["RATE"] = RunObj.GetHideWageChars(
+                            HIDEWAGE, dtHideEmpWage, EMPCODE, nplrow["RATE"].ToString());
+                        payrow["AMT_EE"] = RunObj.GetHideWageChars(
+                            HIDEWAGE, dtHideEmpWage, EMPCODE, nplrow["AMT_EE"].ToString());
+                        equipment.Rows.Add(payrow);
+                    }
+                }
 
                 // In this branch the grid shows equipment, which holds masked rate and amount
                 // text. npltable keeps the real figures, and it is what goes into
