@@ -472,22 +472,22 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             System.Globalization.NumberStyles.Float))
                     {
                         // Special calculation for OT rates
-                        if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().Substring(0, 5) == "OT1.0")
+                        if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().StartsWith("OT1.0", StringComparison.Ordinal))
                         {
                             // This records the base rate that the multiplied OT codes on later
                             // rows will use.
                             _dOT1_0 = Convert.ToDouble(_dt.Rows[currentIdx]["RATE"].ToString()); 
                             dRate = Convert.ToDouble(_dt.Rows[currentIdx]["RATE"].ToString()); 
                         }
-                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().Substring(0, 5) == "OT1.5" && _sTORMENEX == "1")
+                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().StartsWith("OT1.5", StringComparison.Ordinal) && _sTORMENEX == "1")
                         {
                             dRate = _dOT1_0 * 1.5; 
                         }
-                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().Substring(0, 5) == "OT2.0" && _sTORMENEX == "1")
+                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().StartsWith("OT2.0", StringComparison.Ordinal) && _sTORMENEX == "1")
                         {
                             dRate = _dOT1_0 * 2; 
                         }
-                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().Substring(0, 5) == "OT3.0" && _sTORMENEX == "1")
+                        else if(_dt.Rows[currentIdx]["PAYCODE"] != null && _dt.Rows[currentIdx]["PAYCODE"].ToString().StartsWith("OT3.0", StringComparison.Ordinal) && _sTORMENEX == "1")
                         {
                             dRate = _dOT1_0 * 3;
                         }
