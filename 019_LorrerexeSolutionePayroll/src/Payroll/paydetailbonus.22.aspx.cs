@@ -252,14 +252,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     }
                 }
 
-                // These checks compare to C# null, which DataRow never holds; database nulls
-                // arrive as DBNull and pass through unchanged.
-                if (dtSQL6.Rows[i]["EX_RATE"] == null)
+                // These checks catch both C# null and the DBNull that database nulls arrive as.
+                if (dtSQL6.Rows[i]["EX_RATE"] == null || dtSQL6.Rows[i]["EX_RATE"] == DBNull.Value)
                 {
                     dtSQL6.Rows[i]["EX_RATE"] = "0";
                 }
 
-                if (dtSQL6.Rows[i]["AMOUNT"] == null)
+                if (dtSQL6.Rows[i]["AMOUNT"] == null || dtSQL6.Rows[i]["AMOUNT"] == DBNull.Value)
                 {
                     dtSQL6.Rows[i]["AMOUNT"] = "0";
                 }
