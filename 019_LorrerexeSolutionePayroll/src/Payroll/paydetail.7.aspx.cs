@@ -470,20 +470,20 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         // row, it uses whatever otRate holds at that point, which is zero at the
                         // start. Example: OT1.0 at 10.00 followed by an OT1.5 row gives a rate of
                         // 15.00.
-                        if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT1.0")
+                        if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().StartsWith("OT1.0", StringComparison.Ordinal))
                         {
                             otRate = Convert.ToDouble(tblOT.Rows[i]["RATE"].ToString());
                             drate = Convert.ToDouble(tblOT.Rows[i]["RATE"].ToString());
                         }
-                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT1.5" && OTpayAfterWorking == "1")
+                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().StartsWith("OT1.5", StringComparison.Ordinal) && OTpayAfterWorking == "1")
                         {
                             drate = otRate * 1.5;
                         }
-                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT2.0" && OTpayAfterWorking == "1")
+                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().StartsWith("OT2.0", StringComparison.Ordinal) && OTpayAfterWorking == "1")
                         {
                             drate = otRate * 2.0;
                         }
-                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT3.0" && OTpayAfterWorking == "1")
+                        else if (tblOT.Rows[i]["PAYCODE"] != null && tblOT.Rows[i]["PAYCODE"].ToString().StartsWith("OT3.0", StringComparison.Ordinal) && OTpayAfterWorking == "1")
                         {
                             drate = otRate * 3.0;
                         }
