@@ -504,25 +504,22 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     if (Library.isNumeric(overtimetable.Rows[i]["RATE"].ToString(), System.Globalization.NumberStyles.Float))
                     {
-                        // Substring(0, 5) throws on pay codes shorter than five characters, and
-                        // the catch then leaves the row unchanged. A DBNull PAYCODE passes the
-                        // null check and becomes an empty string.
-                        if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT1.0")
+                        if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().StartsWith("OT1.0", StringComparison.Ordinal))
                         {//OT1.0
                             OTRate = Convert.ToDouble(overtimetable.Rows[i]["RATE"].ToString()); 
                             Rate = Convert.ToDouble(overtimetable.Rows[i]["RATE"].ToString());
                         }
-                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT1.5" && OTParamsTORMENEX=="1")
+                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().StartsWith("OT1.5", StringComparison.Ordinal) && OTParamsTORMENEX=="1")
                         {//OT1.5
                             // For example, an OT1.0 rate of 20 gives OT1.5 = 30, OT2.0 = 40 and
                             // OT3.0 = 60, regardless of this row's own RATE.
                             Rate = OTRate * 1.5;
                         }
-                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT2.0" && OTParamsTORMENEX == "1")
+                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().StartsWith("OT2.0", StringComparison.Ordinal) && OTParamsTORMENEX == "1")
                         {//OT2.0
                             Rate = OTRate * 2;
                         }
-                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().Substring(0, 5) == "OT3.0" && OTParamsTORMENEX == "1")
+                        else if (overtimetable.Rows[i]["PAYCODE"] != null && overtimetable.Rows[i]["PAYCODE"].ToString().StartsWith("OT3.0", StringComparison.Ordinal) && OTParamsTORMENEX == "1")
                         {//OT3.0
                             Rate = OTRate * 3;
                         }
