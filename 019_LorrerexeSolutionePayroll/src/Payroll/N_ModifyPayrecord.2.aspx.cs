@@ -386,7 +386,16 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 SingaporePayEngineService.SingaporePayEngineBALClient proxy = new SingaporePayEngineService.SingaporePayEngineBALClient();
                 BO.ERROR_OBJ err = new BO.ERROR_OBJ();
-                err = proxy.ValidateEmployeeBeforeProcess(EMP_CODE, PERIOD, accesstoken);
+                try
+                {
+                    err = proxy.ValidateEmployeeBeforeProcess(EMP_CODE, PERIOD, accesstoken);
+                    proxy.Close();
+                }
+                catch
+                {
+                    proxy.Abort();
+                    throw;
+                }
 
                 var validationMessage = string.Empty;
                 if (err.ERROR_MSG1 != string.Empty) validationMessage = err.ERROR_MSG1;
@@ -503,7 +512,16 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 remarkPayload.EMPCODE = (EPayrollSession.Country == "MALAYSIA") ? ddlEmpNoMy.SelectedValue : ddlEmpNo.SelectedValue;
 
                 remarkPayload.Period.Value = PERIOD;
-                remarkPayload = proxy.LoadRemark(remarkPayload, accesstoken);
+                try
+                {
+                    remarkPayload = proxy.LoadRemark(remarkPayload, accesstoken);
+                    proxy.Close();
+                }
+                catch
+                {
+                    proxy.Abort();
+                    throw;
+                }
 
                 txtMessage1.Text = remarkPayload.REMARK1;
                 txtMessage2.Text = remarkPayload.REMARK2;
