@@ -247,6 +247,12 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 sMSG = "- Advanced code cannot be blank.\r\n";
             if (txtAmount.Text.Trim() == string.Empty)
                 sMSG = sMSG + "- Amount cannot be blank.\r\n";
+            else
+            {
+                double dAmount;
+                if (!double.TryParse(txtAmount.Text, out dAmount))
+                    sMSG = sMSG + "- Amount must be numeric.\r\n";
+            }
 
             if (txtDeductionCode1.Text.Trim() == string.Empty)
                 sMSG = sMSG + "- Deduction code 1 cannot be blank.\r\n";
@@ -822,7 +828,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 for (int i = 0; i < gvEmployee.Rows.Count; i++)
                 {
                     CheckBox chkSelect = (CheckBox)gvEmployee.Rows[i].FindControl("chkSelect");
-                    if (!chkSelect.Checked)
+                    if (chkSelect.Checked)
                         strEmployee = strEmployee + ((Label)gvEmployee.Rows[i].FindControl("lblCode")).Text.Replace("'", "''") + "','";
                 }
                 if (strEmployee != string.Empty)
@@ -1037,7 +1043,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 for (int i = 0; i < gvEmployee.Rows.Count; i++)
                 {
                     CheckBox chkSelect = (CheckBox)gvEmployee.Rows[i].FindControl("chkSelect");
-                    if (!chkSelect.Checked)
+                    if (chkSelect.Checked)
                         strEmployee = strEmployee + ((Label)gvEmployee.Rows[i].FindControl("lblCode")).Text.Replace("'", "''") + "','";
                 }
                 if (strEmployee != string.Empty)
@@ -1088,6 +1094,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
             try
             {
+                adp.CloseDB();
                 adp = new PayrollRunAdapter();
                 Session["ProcessStatus"] = null;
 
@@ -1188,7 +1195,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                         sLockEmp = sLockEmp.Substring(0, sLockEmp.Length - 3);
                         sQry = sQry + " AND EMPLOYEE.COMPANY_CODE NOT IN('" + sLockEmp + "')";
                     }
-                    adp.ExecuteClearPeriodCyle(sPeriod, sCycle, sCTY, sBatchGrp, xqry + uqry + validCycleQry + qry + sQry, adp.DB.dbTrans);
+                    if (!adp.ExecuteClearPeriodCyle(sPeriod, sCycle, sCTY, sBatchGrp, xqry + uqry + validCycleQry + qry + sQry, adp.DB.dbTrans))
+                        throw new Exception(adp.DB.ErrMsg);
                     adp.DB.dbTrans.Commit();
                     adp.CloseDB();
                 }
@@ -1197,6 +1205,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     txtStatus.Text = exClear.Message;
                     MsgBox.ErrPrompt(Page, exClear.Message);
                     try { ((Lorrerex.DbUtil.DbConnect)adp.DB).dbTrans.Rollback(); } catch { }
+                    adp.CloseDB();
                 }
                 #endregion            
 
