@@ -251,7 +251,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
             // emplyoeeNoCPF counts employees skipped for having no voluntary contributions and no
-            // refund wages. It drives the submitted total and whether any file is queued.
+            // refund wages. totalEmpNo counts employees written; it drives the submitted total and
+            // whether any file is queued.
             int emplyoeeNoCPF = 0;
             int totalEmpNo = 0;
             // Details1
@@ -268,7 +269,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 if (dtCPFCPF != null && dtCPFCPF.Rows.Count > 0) drsTotalcpf = dtCPFCPF.Select("EMP_NO='" + drDetailMain["EMP_NO"].ToString() + "'");
                 if (dtRefund != null && dtRefund.Rows.Count > 0) drsRefund = dtRefund.Select("EMP_NO='" + drDetailMain["EMP_NO"].ToString() + "'");
 
-                if (drs1 == null)
+                if (drs1 == null || drs1.Length == 0)
                 {
                 }
                 else
@@ -689,12 +690,11 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
             }
 
-            // The stored total is all employee rows minus those skipped. For example, 10 rows with
-            // 3 skipped gives "7".
-            Session["total_8s"] = (dtEmpMain.Rows.Count - emplyoeeNoCPF).ToString();
+            // The stored total is the number of employees written.
+            Session["total_8s"] = totalEmpNo.ToString();
             // The file is queued only when at least one employee was written. Otherwise the
             // builder is cleared and nothing is added to the download lists.
-            if (dtEmpMain != null && dtEmpMain.Rows.Count > 0 && (dtEmpMain.Rows.Count - emplyoeeNoCPF) > 0)
+            if (dtEmpMain != null && dtEmpMain.Rows.Count > 0 && totalEmpNo > 0)
             {
                 // sbList and fileNameLsit are filled in step, so the file name at each position
                 // matches the content at that position.
