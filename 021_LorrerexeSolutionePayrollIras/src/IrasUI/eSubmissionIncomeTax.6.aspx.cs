@@ -94,8 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             if (isError) return false;
 
             // dt_MainInfo and dtMain at 366 read the same DataTable from the dataset. Rows removed
-            // at 392 also come out of dt_MainInfo, so the trailer count at 644 only counts
-            // employees who have a bonus.
+            // at 392 also come out of dt_MainInfo.
             DataTable dt_MainInfo = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"];
             DataTable dt_IncomeInfo = DbConn.dbDataSet.Tables["dt_IR8E_INCOME_Supp"];
 
@@ -432,11 +431,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             incomeRow = null;
             decimal _totalBonus=0;
             decimal _totalCPF=0;
+            int recordCount = 0;
             foreach (DataRow mainRow in dtMain.Rows)
             {
                 incomeRow = dt_IncomeInfo.Select("EMP_NO='" + mainRow["EMP_NO"].ToString() + "'");
-                // Employees without an income row produce no detail record. They still count in
-                // the trailer if they stay in the main table.
+                // Employees without an income row produce no detail record and are not counted
+                // in the trailer.
                 if (incomeRow == null || incomeRow.Length == 0 ) continue;
 
                 if (incomeRow[0]["BONUS"].ToString().Trim() == string.Empty) incomeRow[0]["BONUS"] = 0;
@@ -502,13 +502,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     string sFullAddress = mainRow["ADDRESS1"].ToString().Trim() + " " + mainRow["ADDRESS2"].ToString().Trim() + " " + mainRow["ADDRESS3"].ToString().Trim();
                     // The address is wrapped at 30 characters, and the pieces are split on '$'
-                    // into 30-character fields. Two or three pieces fill that many lines. Any
-                    // other count writes only the first piece.
+                    // into 30-character fields. Two or three pieces fill that many lines, and
+                    // pieces past the third are dropped.
                     string sAddress = IRAS_eSubmission.WordWrap(sFullAddress, 30);
 
                     string[] sSplitedAddress = sAddress.Split('$');
 
-                    if (sSplitedAddress.Length == 3)
+                    if (sSplitedAddress.Length >= 3)
                     {
                         fileContent.Append(oIrasData.SpaceFill(152, 181, sSplitedAddress[0].ToString()));
                         fileContent.Append(oIrasData.SpaceFill(182, 211, sSplitedAddress[1].ToString()));
@@ -529,6 +529,10 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     }
 
                     fileContent.Append(oIrasData.SpaceFill(242, 247, mainRow["POSTAL"].ToString().Trim()));
+                }
+                else
+                {
+                    fileContent.Append(oIrasData.SpaceFill(96, 247, ""));
                 }
 
                 // The country code is written only for overseas addresses ("F"). Local and "C"
@@ -708,13 +712,14 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // carries the same total in positions 8-19 and 32-43.
                 _totalCPF+= CommonAdapter.RoundNumber(_Bonus, 0);
                 _totalBonus+= CommonAdapter.RoundNumber(Convert.ToDecimal(incomeRow[0]["BONUS"]),0);
+                recordCount++;
             }
 
 
             // Trailer record: type "2", the record count in positions 2-7, then the amount totals,
             // padded to 1200.
             fileContent.Append(oIrasData.SpaceFill(1, 1, "2"));
-            fileContent.Append(oIrasData.SpaceFill(2, 7, dt_MainInfo.Rows.Count.ToString()));
+            fileContent.Append(oIrasData.SpaceFill(2, 7, recordCount.ToString()));
             // The decimal totals are already whole numbers, so the Int64 conversion only removes
             // the decimal point.
             fileContent.Append(oIrasData.ZeroFill(8, 19, Convert.ToInt64(_totalCPF).ToString(),true, isNegative));
