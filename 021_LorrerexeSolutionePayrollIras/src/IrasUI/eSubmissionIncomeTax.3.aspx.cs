@@ -113,6 +113,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             bResult = adapter.GeteSubmissionIR8ASupp(ref DbConn, item, itemIR8, itemIrasID, ref dtSupp_4_41);
@@ -120,6 +121,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 CloseDB();
+                return false;
             }
 
             // The table is looked up by name in the DataSet that was replaced at the start of the
@@ -416,9 +418,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
 
                 // Single quotes in the employee number are doubled so the filter expression stays
-                // valid. drSupp[0] is then read directly, so every detail row is expected to have
-                // a matching supplementary row.
+                // valid. A detail row without a matching supplementary row is skipped.
                 drSupp = dtSupp_4_41.Select("EMP_NO='" + dr1["EMP_NO"].ToString().Replace("'", "''") + "'");
+                if (drSupp.Length == 0)
+                {
+                    continue;
+                }
                 if (drSupp[0]["BONUS"] != null)
                 {
                     // Employees whose bonus is zero are dropped before count is increased. They
@@ -506,9 +511,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                 string[] splitArray = str2.Split('$');
 
-                // Three pieces fill all three fields. Two pieces leave the third field blank. Any
-                // other count writes only the first piece, so text past a third break is dropped.
-                if (splitArray.Length == 3)
+                // Three or more pieces fill all three fields, and text past a third break is
+                // dropped. Two pieces leave the third field blank. One piece fills the first only.
+                if (splitArray.Length >= 3)
                 {
                     sb.Append(adapter.SpaceFill(152, 181, splitArray[0].ToString()));
                     sb.Append(adapter.SpaceFill(182, 211, splitArray[1].ToString()));
