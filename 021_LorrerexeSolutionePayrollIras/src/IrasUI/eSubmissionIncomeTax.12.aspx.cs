@@ -668,8 +668,8 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 sb.Append(eSubmission.SpaceFill(80, 119, " "));
 
                 // Local addresses use the structured block, street, level, unit and postal fields.
-                // Foreign and C-type addresses use the free-text lines. Type "N" writes neither
-                // block, so the record continues straight at position 593.
+                // Foreign and C-type addresses use the free-text lines. Type "N" writes the name
+                // with a blank address block.
                 if (strAddB == "L")
                 {
                     sb.Append(eSubmission.SpaceFill(120, 224, ""));
@@ -710,7 +710,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     // Each wrapped-line count pads the unused slots with spaces, so the record
                     // always ends its address part at position 219.
-                    if (arrAdd.Length == 3)
+                    if (arrAdd.Length >= 3)
                     {
                         sb.Append(eSubmission.SpaceFill(120, 149, arrAdd[0].ToString()));
                         sb.Append(eSubmission.SpaceFill(150, 154, ""));
@@ -735,6 +735,12 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                     sb.Append(eSubmission.SpaceFill(225, 304, dr1["EMP_NAME"].ToString().Trim()));
                     sb.Append(eSubmission.SpaceFill(305, 586, ""));
                     sb.Append(eSubmission.SpaceFill(587, 592, dr1["POSTAL"].ToString().Trim()));
+                }
+                else
+                {
+                    sb.Append(eSubmission.SpaceFill(120, 224, ""));
+                    sb.Append(eSubmission.SpaceFill(225, 304, dr1["EMP_NAME"].ToString().Trim()));
+                    sb.Append(eSubmission.SpaceFill(305, 592, ""));
                 }
 
                 // The country code goes in positions 593 to 595 only for foreign addresses. Other
