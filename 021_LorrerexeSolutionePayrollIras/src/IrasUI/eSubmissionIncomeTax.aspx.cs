@@ -280,7 +280,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 // expects the user record to exist.
                 var dr = dsMelretra.Tables[0].Rows[0];
 
-                txtPrintDate.Text = DateTime.Now.ToShortDateString();
+                // The print date defaults to today on the first load only.
+                if (!IsPostBack)
+                    txtPrintDate.Text = DateTime.Now.ToShortDateString();
 
                 if (dr["IS_ENABLE_IRAS_XML"].ToString().Trim() == "Y")
                     btnXML.Visible = true;
