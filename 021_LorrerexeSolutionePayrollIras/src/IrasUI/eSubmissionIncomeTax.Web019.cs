@@ -45,12 +45,17 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 }
 
                 base.OpenDB();
-                // Timeout 0 lets the long yearly queries run without a command time limit.
-                DbConn.Timeout = 0;
+                try
+                {
+                    // Timeout 0 lets the long yearly queries run without a command time limit.
+                    DbConn.Timeout = 0;
 
-                ProcessMainEngine(ReportType);
-
-                base.CloseDB();
+                    ProcessMainEngine(ReportType);
+                }
+                finally
+                {
+                    base.CloseDB();
+                }
             }
             catch (Exception ex)
             {
