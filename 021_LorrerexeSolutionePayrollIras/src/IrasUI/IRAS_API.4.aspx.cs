@@ -39,14 +39,15 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             bool isErr = false;
 
             DataTable dtHeader = new DataTable();
-            // If the header query fails, an error is shown and the connection is closed, but
-            // execution carries on into the validation loop.
+            // If the header query fails, an error is shown, the connection is closed and the run
+            // ends.
             bResult = irasL.GeteSubmissionHeader(ref DbConn, false, comItem, ref dtHeader);
 
             if (!bResult)
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 base.CloseDB();
+                return false;
             }
             StringBuilder coreHeader = new StringBuilder();
 
@@ -119,13 +120,13 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
 
 
-            // Fills DbConn.dbDataSet with the "dt_APPENDIX8A" table. If the call fails, execution
-            // continues, and the table lookup below may return null.
+            // Fills DbConn.dbDataSet with the "dt_APPENDIX8A" table. If the call fails, the run ends.
             bResult = irasL.GetAppendixParameter(ref DbConn, false, comItem, ref sSQLExec);
             if (!bResult)
             {
                 MsgBox.ErrPrompt(this.Page, DbConn.ErrMsg);
                 base.CloseDB();
+                return false;
             }
 
             DataTable dtAppendix = DbConn.dbDataSet.Tables["dt_APPENDIX8A"];
