@@ -456,7 +456,10 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
                 else
                 {
-                    ddlBatchGroup.SelectedValue = "";
+                    if (ddlBatchGroup.Items.FindByValue("") != null)
+                        ddlBatchGroup.SelectedValue = "";
+                    else
+                        ddlBatchGroup.ClearSelection();
                 }
                 txtPayslipMsg1.Text = obj.Message1;
                 txtPayslipMsg2.Text = obj.Message2;
@@ -469,9 +472,8 @@ namespace Lorrerex.eSolution.ePayroll.PayrollSetup
                 }
 
                 // Restricted users always get false and cannot save their own record. The check
-                // compares the profile employee number (upper-cased) with the selected id, which
-                // is trimmed but not upper-cased, so the match is only exact when the selected id
-                // is already upper case. On refusal it also clears IsPageRefresh, so PreRender
+                // compares the profile employee number with the selected id, both trimmed and
+                // upper-cased. On refusal it also clears IsPageRefresh, so PreRender
                 // reloads the stored data over the user's edits.
                 txtRemark1.Text = obj.Remark1;
                 txtRemark2.Text = obj.Remark2;
