@@ -434,6 +434,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             catch (Exception ex)
             {
+                CloseDB();
                 base.MsgBoxPayroll(this.Page, EPayrollBasePage.MessageIcon.Warning, ex.Message);
             }
         }
