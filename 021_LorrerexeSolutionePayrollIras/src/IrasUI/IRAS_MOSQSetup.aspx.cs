@@ -233,7 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
         /// </summary>
         protected void GetAllData()
         {
-            if (item.IsMcoVersion && item.sCompanyCode == "ALL")
+            if (item.IsMcoVersion && PayrollSession.sCompanyCode == "ALL")
                 item.sCompanyCode = ddlCompanyCodeByRcbNo.SelectedValue;
             else
                 item.sCompanyCode = PayrollSession.sCompanyCode;
