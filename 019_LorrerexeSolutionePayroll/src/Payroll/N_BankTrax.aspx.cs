@@ -621,13 +621,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 else
                     myRow["CURR_CODE"] = "";
 
-                // chkFixed (not chkFixBox) is what gets read here, and ADJ_INDICATOR is set again
-                // from the fixed checkbox. This overwrites the value set from chkAdjInd2 above;
-                // sBankID/sAccNo still come from the adjust checkbox.
+                // ADJ_INDICATOR is set again from the adjust checkbox, matching the value set from
+                // chkAdjInd2 above; sBankID/sAccNo also come from the adjust checkbox.
                 CheckBox chkFixBox = (CheckBox)gvBTRXRow.FindControl("chkFixed2");
 
-                if (chkFixed != null)
-                    blnAdjInd = chkFixed.Checked;
+                blnAdjInd = (chkAdjInd != null) && chkAdjInd.Checked;
                 
                 if (blnAdjInd)
                     myRow["ADJ_INDICATOR"] = "1";
