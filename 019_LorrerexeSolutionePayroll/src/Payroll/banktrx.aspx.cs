@@ -580,8 +580,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                 #region ADJ_INDICATOR
                 CheckBox chkAdj1 = (CheckBox)row.FindControl("chkFixed2");
-                if (chkFixed != null)
-                    chkAdjInd = chkFixed.Checked;
+                chkAdjInd = chkAdj != null && chkAdj.Checked;
                 if (chkAdjInd)
                     dr["ADJ_INDICATOR"] = "1";
                 else
