@@ -166,5 +166,35 @@ namespace Lorrerex.Tests
                 Run(remove);
             }
         }
+
+        /// <summary>
+        /// Bonus pay detail's summary button (psummaryviewer): an allowance of the period saved with no exchange rate
+        /// and no foreign amount (both NULL) is still filled into the summary template, which is shown with the
+        /// employee.
+        /// </summary>
+        [Fact]
+        public void BonusPayDetailSummaryShowsAnAllowanceWithNoExchangeRate()
+        {
+            string[] remove = Array.ConvertAll(RemoveBonusEmployee, s => s.Replace("BNSITE1", "PBSITE2"));
+            Run(remove);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP) VALUES ('PBSITE2', 'Bonus Summary Site Test', '2020-01-06', 'PBSITE2', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, TRIAL_RUN) VALUES ('202601', 'B', 'PBSITE2', 'NETT_WAGE', 'WAGES', 1000, 'F')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, RATE, FREQUENCY, TRIAL_RUN) VALUES ('202601', 'B', 'PBSITE2', 'BONU', 'ALLOW', 1000, 1000, 1, 'F')");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    const string page = "Payroll/paydetailbonus.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployee1", "PBSITE2" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    html = site.PostBack(page, html, new Dictionary<string, string> { { "txtEmployee1", "PBSITE2" }, { "ddlPeriod1", "202601" }, { "btnHelpAllInfo", "btnHelpAllInfo" } });
+                    Assert.Contains("BONUS SUMMARY SITE TEST", html);
+                }
+            }
+            finally
+            {
+                Run(remove);
+            }
+        }
     }
 }

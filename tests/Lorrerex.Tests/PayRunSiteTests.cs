@@ -976,5 +976,74 @@ namespace Lorrerex.Tests
                 Run("DELETE FROM GLCODE WHERE GLCODE = '" + code + "'");
             }
         }
+
+        /// <summary>
+        /// MSO process (N_ProcessMso): Clear with the entitlement box left blank saves the form with the entitlement
+        /// as 0 and shows it so, as a run does.
+        /// </summary>
+        [Fact]
+        public void ProcessMsoClearTakesABlankEntitlementAsZero()
+        {
+            const string page = "Payroll/N_ProcessMso.aspx";
+            DataTable kept = Read("SELECT Control, ControlValue FROM FormData WHERE FormName = 'MediSave' AND UserID = 'ADMIN'");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    site.SignIn();
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string>
+                    {
+                        { "txtEntitlement", "" }, { "txtFromDate", "01/01/2026" }, { "txtToDate", "31/12/2026" }, { "btnClear", "btnClear" },
+                    });
+                    Assert.Contains("value=\"0\"", System.Text.RegularExpressions.Regex.Match(html, "<input[^>]*name=\"txtEntitlement\"[^>]*>").Value);
+                }
+            }
+            finally
+            {
+                Run("DELETE FROM FormData WHERE FormName = 'MediSave' AND UserID = 'ADMIN'");
+                foreach (DataRow row in kept.Rows)
+                    Run(new Dictionary<string, object> { { "@C", row[0] }, { "@V", row[1] } }, "INSERT INTO FormData (Control, ControlValue, FormName, UserID) VALUES (@C, @V, 'MediSave', 'ADMIN')");
+            }
+        }
+
+        /// <summary>
+        /// Pay data entry (paydetail): an amount changed in the pay-item grid and recalculated stays at the new amount;
+        /// the second phase of the recalculation does not write the amount as it was before the change.
+        /// </summary>
+        [Fact]
+        public void PayDetailPageRecalculateKeepsAChangedAmount()
+        {
+            string[] remove = Array.ConvertAll(RemovePayRunEmployee, s => s.Replace("PRSITE1", "PDSITE3"));
+            Run(remove);
+            Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DOB, HIRED_DATE, PAY_GROUP, PAY_TYPE, FUND_LEVY, COMPANYCODE, BATCH_GROUP, DAY_WORK_PERWEEK, HRS_WORK_PERYEAR, DAYRATE_FMLR_CODE, NPLRATE_FMLR_CODE) " +
+                "VALUES ('PDSITE3', 'PAY DETAIL RECALC SITE TEST', '1991-05-10', '2020-01-06', 'PDSITE3', 'MONTHLY', 'CLASS1', 'DEMO', 'DEFAULT', 5, 2288, 'DAYRATE', 'NPLRATE')",
+                "INSERT INTO EMP_PROS (EMP_NO, CODE, PAY_EFFECTIVE_DATE, PROGRESSION_DATE, OLD_SALARY, NEW_SALARY) VALUES ('PDSITE3', 'NEW', '2020-01-06', '2020-01-06', 0, 4000)",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, AMOUNT, IS_DEFAULT) VALUES ('PDSITE3', '7171', '001', '0011234567', 100, 0, 'T')",
+                "INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) VALUES ('PDSITE3', '2026-01-01', 'W')",
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WORK_DAY1, WORK_DAY2, TOTAL) VALUES ('PDSITE3', '2026', '202601', '2026-01-01', '2026-01-15', '2026-01-31', 11, 11, 22)",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP) VALUES ('202601', 'E', 'PDSITE3', 'BASIC', 'WAGES', 4000, 0, 4000, 1, 'DEMO', 'DEFAULT')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER, RATE, FREQUENCY, COMPANY, BATCH_GROUP, NO, EXCHANGE_RATE, FAMOUNT_EE) VALUES ('202601', 'E', 'PDSITE3', 'BONU', 'ALLOW', 1000, 0, 1000, 1, 'DEMO', 'DEFAULT', 1, 1, 0)");
+            try
+            {
+                using (var site = new WebSite())
+                {
+                    Assert.Contains("SubMenu.aspx", site.SignIn());
+                    const string page = "Payroll/paydetail.aspx";
+                    string html = site.PostBack(page, site.Get(page), new Dictionary<string, string> { { "txtEmployee1", "PDSITE3" }, { "ddlPeriod1", "202601" }, { "btnHidden", "btnHidden" } });
+                    Assert.Contains("value=\"BONU\" name=\"gridviewallowsingle$ctl03$txtCode\"", html);
+                    site.PostBack(page, html, new Dictionary<string, string>
+                    {
+                        { "txtEmployee1", "PDSITE3" }, { "ddlPeriod1", "202601" }, { "gridviewallowsingle$ctl03$txtRate", "1500" }, { "gridviewallowsingle$ctl03$txtallowamount", "1500" }, { "btnRecalculate", "btnRecalculate" },
+                    });
+                }
+
+                DataTable pay = Read("SELECT PAYCODE, AMT_EE FROM P_HTRX WHERE EMPCODE = 'PDSITE3' AND PERIOD = '202601' AND CYCLE = 'E'");
+                Assert.Equal(1500d, System.Convert.ToDouble(pay.Select("PAYCODE = 'BONU'")[0]["AMT_EE"]));
+            }
+            finally
+            {
+                Run(remove);
+            }
+        }
     }
 }
