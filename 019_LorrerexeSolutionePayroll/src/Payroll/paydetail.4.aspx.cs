@@ -147,8 +147,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     Refresh();
                     RefreshDisplay();
 
-                    EndConnection();
-
 
                     // This runs again after the refresh. When the name box is empty, the name is
                     // looked up from EMPCODE, so it is not left as the blank value set earlier.
@@ -174,6 +172,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // Passing true shows the locked warning on postback as well, so the user sees
                     // it after the clear.
                     CheckLockPeriod(true);
+
+                    EndConnection();
                 }
                 catch (Exception ex)
                 {
