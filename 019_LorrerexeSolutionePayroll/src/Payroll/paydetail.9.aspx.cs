@@ -127,13 +127,13 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     gvForeignCodes.DataSource = dtCurr;
                     gvForeignCodes.DataBind();
                 }
-                if (dtCurr.Rows.Count > 1)
+                if (dtCurr != null && dtCurr.Rows.Count > 1)
                 {
                     lblSummaryForeignText.Text = dtCurr.Rows.Count.ToString() + " records found!";
                 }
                 else
                 {
-                    lblSummaryForeignText.Text = dtCurr.Rows.Count.ToString() + " record found!";
+                    lblSummaryForeignText.Text = (dtCurr != null ? dtCurr.Rows.Count : 0).ToString() + " record found!";
                 }
 
                 // check whether to hide wages or not
@@ -271,6 +271,11 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 gridviewallow1 = gridviewallowsingle;
             }
+            if (RunObj == null)
+            {
+                RunObj = new PayrollRunAdapter();
+            }
+            bool bHideWage = RunObj.GetHideWageChars(HIDEWAGE, (DataTable)Session["dtHideWageEmployees"], EMPCODE);
             // Unsaved values typed into the grid are copied back into a copy of the table first,
             // so deleting one row does not throw away edits made to other rows.
             for (int i = 0; i < gridviewallow1.Rows.Count; i++)
@@ -285,21 +290,25 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 Label lblallowforeign = (Label)gridviewallow1.Rows[i].FindControl("lblallowforeign");
 
                 // Rows with an empty code field are left with their stored values. Grid row i is
-                // taken to match table row i.
+                // taken to match the i-th undeleted table row.
                 if (Tempdt != null && Tempdt.Rows.Count > 0 && Tempdt.Rows[i] != null && txtCode != null && !string.IsNullOrEmpty(txtCode.Text))
                 {
-                    Tempdt.Rows[i]["PAYCODE"] = (txtCode != null ? txtCode.Text : "");
-                    Tempdt.Rows[i]["DESC"] = (gridviewallow1.Rows[i].Cells[1] != null ? gridviewallow1.Rows[i].Cells[1].Text : "");
-                    Tempdt.Rows[i]["IS_FUND"] = (gridviewallow1.Rows[i].Cells[2] != null ? gridviewallow1.Rows[i].Cells[2].Text : "");
+                    DataRow drGrid = Tempdt.DefaultView[i].Row;
+                    drGrid["PAYCODE"] = (txtCode != null ? txtCode.Text : "");
+                    drGrid["DESC"] = (gridviewallow1.Rows[i].Cells[1] != null ? gridviewallow1.Rows[i].Cells[1].Text : "");
+                    drGrid["IS_FUND"] = (gridviewallow1.Rows[i].Cells[2] != null ? gridviewallow1.Rows[i].Cells[2].Text : "");
                     // The split checkbox is stored as "T" or "F"; a missing checkbox counts as
                     // "F".
-                    Tempdt.Rows[i]["SPLIT_AMT"] = (chkSplitAmt != null ? (chkSplitAmt.Checked ? "T" : "F") : "F");
-                    Tempdt.Rows[i]["FCURR_CODE"] = (txtForeign != null ? txtForeign.Text : "");
-                    Tempdt.Rows[i]["EXCHANGE_RATE"] = (txtallowexchange != null ? txtallowexchange.Text : "");
-                    Tempdt.Rows[i]["FREQUENCY"] = (txtFrequency != null ? txtFrequency.Text : "");
-                    Tempdt.Rows[i]["RATE"] = (txtRate != null ? txtRate.Text : "");
-                    Tempdt.Rows[i]["AMT_EE"] = (txtallowamount != null ? txtallowamount.Text : "");
-                    Tempdt.Rows[i]["FAMOUNT_EE"] = (lblallowforeign != null ? lblallowforeign.Text : "");
+                    drGrid["SPLIT_AMT"] = (chkSplitAmt != null ? (chkSplitAmt.Checked ? "T" : "F") : "F");
+                    drGrid["FCURR_CODE"] = (txtForeign != null ? txtForeign.Text : "");
+                    drGrid["EXCHANGE_RATE"] = (txtallowexchange != null ? txtallowexchange.Text : "");
+                    drGrid["FREQUENCY"] = (txtFrequency != null ? txtFrequency.Text : "");
+                    if (!bHideWage)
+                    {
+                        drGrid["RATE"] = (txtRate != null ? txtRate.Text : "");
+                        drGrid["AMT_EE"] = (txtallowamount != null ? txtallowamount.Text : "");
+                        drGrid["FAMOUNT_EE"] = (lblallowforeign != null ? lblallowforeign.Text : "");
+                    }
                 }
             }
 
@@ -318,6 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 {
                     iDelRowIndex = 0;
                 }
+                iDelRowIndex = iDelRowIndex < dt.DefaultView.Count ? dt.Rows.IndexOf(dt.DefaultView[iDelRowIndex].Row) : iDelRowIndex;
             }
 
             if (dt != null && dt.Rows.Count > 0 && sRowIndex != null && sRowIndex.Trim() != "" && dt.Rows[iDelRowIndex]["PAYCODE"].ToString().Trim() != "BASIC")
