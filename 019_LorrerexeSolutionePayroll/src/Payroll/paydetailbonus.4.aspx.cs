@@ -131,7 +131,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     FillEmployees();
 
                     // EMPNAME is set from the name box before FillEmployees results are refreshed
-                    // and set again after EndConnection, where an empty box falls back to a lookup
+                    // and set again after the refresh, where an empty box falls back to a lookup
                     // by EMPCODE.
                     if (this.txtName.Value != null && !String.IsNullOrEmpty(this.txtName.Value))
                         EMPNAME = this.txtName.Value.Trim();
@@ -151,7 +151,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
 
                     Refresh();
                     RefreshDisplay();
-                    EndConnection();
 
                     if (this.txtName.Value != null && !String.IsNullOrEmpty(this.txtName.Value))
                         EMPNAME = this.txtName.Value.Trim();
@@ -171,6 +170,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     // check can hide action buttons that CheckNavButtons has just enabled.
                     CheckNavButtons();
                     CheckLockPeriod(true);
+                    EndConnection();
                     #endregion
                 }
                 catch (Exception ex)
