@@ -147,8 +147,6 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     Refresh();
                     RefreshDisplay();
 
-                    EndConnection();
-
                     // A name typed on the page wins. Otherwise the name is looked up from the
                     // employee code.
                     EMPNAME = (txtName.Value != null && !string.IsNullOrEmpty(txtName.Value))
@@ -166,6 +164,8 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                     CheckNavButtons();
                     // Passing true makes the lock warning show even on postback.
                     CheckLockPeriod(true);
+
+                    EndConnection();
                 }
                 catch (Exception ex)
                 {
