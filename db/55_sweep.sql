@@ -1,5 +1,4 @@
--- 55_sweep.sql: db pieces of the setup, code setup, bank, GL and export/import pages that no other file holds
--- (issues 17, 18 and 21, round 5 sweep).
+-- 55_sweep.sql: db pieces of the setup, code setup, bank, GL and export/import pages that no other file holds.
 
 -- The code categories of the code setup (PayrollCodeSetup/N_CodeSetup, CodeBAL.LoadCategory reads CATEGORYTABLE's
 -- active rows): the categories of CODE that the employee master, the pay run and the reports read. Without them the

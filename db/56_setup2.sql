@@ -1,4 +1,4 @@
--- The setup and employee master pages (issue 17), second part: what their jobs reach that stood nowhere.
+-- The setup and employee master pages, second part: what their jobs reach that stood nowhere.
 
 -- The employee master's free field tab (PayrollSetup/N_EMSFreeField) with 30 slots (E_SETUP0 freefield30 = 1):
 -- slots 21 to 30 are not EMPMISC columns but rows of EMP_FREEFIELD, one per employee and free field

@@ -1,4 +1,4 @@
--- 58_payroll2.sql: procedures and tables that the pay run, pay entry and utility pages reach (issue 18, round 6).
+-- 58_payroll2.sql: procedures and tables that the pay run, pay entry and utility pages reach.
 
 -- The payroll periods of a year and their state, listed by the period listing page
 -- (Customization/GaldalorSalaryApi/GaldalorPeriodListing, SetupAdapter.GaldalorLoadPeriods reads YEAR, PERIOD and

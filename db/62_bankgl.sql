@@ -1,4 +1,4 @@
--- Bank, GL and Malaysian statutory pieces (issues 21 and 22).
+-- Bank, GL and Malaysian statutory pieces.
 
 -- The pay rows' week of a weekly pay group (1-5); 0 for the rows of a monthly run. The multi-currency payslip
 -- (ReportFlex/Malaysia/PaySlipMc through MultiCurrencyDAL.PaySlip_Get) takes a month's rows as weeks 0 and 1 and a

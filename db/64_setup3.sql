@@ -1,4 +1,4 @@
--- Setup and employee master pages (issue 17), third part.
+-- Setup and employee master pages, third part.
 
 -- The employee master gives an employee the working hours per year and working days per week of his pay
 -- group's PAYGROUPMASTER row (HOURWORKPERYEAR, DAYWORKPERWEEK: EMSDetails, EMSCalendar, ActivateEmployee, the

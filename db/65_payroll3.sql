@@ -1,4 +1,4 @@
--- 65_payroll3.sql: procedures and tables that the pay run, pay entry and utility pages reach (issue 18, round 7).
+-- 65_payroll3.sql: procedures and tables that the pay run, pay entry and utility pages reach.
 
 -- AUDITGMS: the audit log of the Galdalor customisation. PaycodeAdapter.GaldalorAudit (the period listing's lock
 -- and run, category E-PAYROLL) and CodeBAL's cost centre audit (category GALDALOR_COST_CENTRE) write it through

@@ -1,4 +1,4 @@
--- Bank, GL, import/export and statutory pieces, round 7 (issues 21 and 22).
+-- Bank, GL, import/export and statutory pieces.
 
 -- The SFTP login of the export/import run (ExportImport/Run: Get_SFTP_CREDENTIAL_SETTING reads the rows of its
 -- customised company, country SINGAPORE, profile DEFAULT; the GIRO file page's SFTP upload, Bank/Default btnSFTP,

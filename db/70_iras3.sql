@@ -1,4 +1,4 @@
--- IRAS module, third part (issue 24): schema corrections the IRAS pages need.
+-- IRAS module, third part: schema corrections the IRAS pages need.
 
 -- Appendix 8A residence (IrasUI/IRAS_ValueInKind2): the period of occupation is saved and read as dates
 -- (DateTime.Parse of the page's From/To dates; ValueInKindDAL and the import compare them with DateTime).

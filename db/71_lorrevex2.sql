@@ -1,4 +1,4 @@
--- 71_lorrevex2.sql: what the LORREVEX HR movement pages reach (issue 18, round 7, follow-up).
+-- 71_lorrevex2.sql: what the LORREVEX HR movement pages reach.
 
 -- LV_PROMOTE: the leave scheme an employee moves to on a promotion, re-designation or demotion, linked to its
 -- LEV_BEF_SCHEME row (FK_LV). EmployeeBAL.TansferLORREVEX (LeavePromoteDAL.Insert) writes it when the new

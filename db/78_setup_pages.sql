@@ -1,4 +1,4 @@
--- Setup pages (issue 46).
+-- Setup pages.
 -- The user setup section (1001040) opens its first page the user may view (LeftMenuDataSet
 -- GetUserSetup_UrlAccessRight: 100010 N_UserSetup, else 100012 N_MenuSetup). N_UserSetup came with no part,
 -- so the seeded roles' rights follow the pages that exist: no right on 100010, and the section opens N_MenuSetup.

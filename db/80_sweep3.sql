@@ -1,4 +1,4 @@
--- Sweep of the statutory and IRAS pages (issues 22, 24). Re-runnable (the stand-in has no COL_LENGTH).
+-- Sweep of the statutory and IRAS pages. Re-runnable (the stand-in has no COL_LENGTH).
 
 -- The BPJS registration with family (ReportFlex/Indonesia/Pendaftaran_Tenaga_Kerja_..._Susunan_Keluarga, EmployeeDAL
 -- LoadEmployeeInfowithFamilybyEmployeeNoandQueryandPeriod): each family member's sex and blood type (its marital

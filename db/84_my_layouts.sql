@@ -1,5 +1,5 @@
--- Malaysian bank formats whose files are workbooks filled on the plainest templates of ReportFlex/Malaysia/Templates
--- (issue 22): the format each page offers (OUT_D_H by IS_BANKSUB: T EPF, S SOCSO, E EIS, L LHDN), which the page's
+-- Malaysian bank formats whose files are workbooks filled on the plainest templates of ReportFlex/Malaysia/Templates:
+-- the format each page offers (OUT_D_H by IS_BANKSUB: T EPF, S SOCSO, E EIS, L LHDN), which the page's
 -- code sends to its AmBank (AAB_*, ReportBAL.GetAABBankSubmission) or Hong Leong ConnectFirst (CFIRST_*/CBIZ_SOCSO,
 -- GetConnectFirstBankSubmission) workbook; neither takes a text layout (OUT_D_D).
 IF NOT EXISTS (SELECT 1 FROM [dbo].[OUT_D_H] WHERE [CODE] = N'AABT')

@@ -1,4 +1,4 @@
--- The casual reports' section (location) list (issue 43): the casual data entry (CasualPaySetup/CasualDataEntry) gives
+-- The casual reports' section (location) list: the casual data entry (CasualPaySetup/CasualDataEntry) gives
 -- each new row of its casual workers the section NONE, and the overall cost centre summary
 -- (CasualPaySetup/OverallCostCenterSummaryReport, CasualDAL) reads its section range from the SEC codes, which the
 -- seeded company had none of.

@@ -1,5 +1,5 @@
 -- 99z_report_seeds.sql: what the internal and customised reports read of the shipped seed, as the program's own
--- saves write it (issues 92, 94, 97 and 103). Loaded last, after every file that seeds these rows.
+-- saves write it. Loaded last, after every file that seeds these rows.
 
 -- DEMO's seeded pay rows (IRS00001, db/47_iras.sql; RPS00001, db/43_reports.sql) as the pay run writes them: the
 -- employee's department, cost centre and category (NONE, as the employee add gives them, db/87) and a final run's
