@@ -117,7 +117,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 111: the index's service-year grid saved with a row's option box left blank stops at a message asking for a
+        // The index's service-year grid saved with a row's option box left blank stops at a message asking for a
         // whole number, and the items stay as they were.
         [Fact]
         public void AutoPromptIndexAsksForAWholeNumberWhenAServiceYearOptionIsBlank()

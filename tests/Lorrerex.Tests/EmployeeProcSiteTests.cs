@@ -5,7 +5,7 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The employee master's and e-documents' pages of issue 17 over HTTP on the started program, signed in as ADMIN.
+    /// The employee master's and e-documents' pages over HTTP on the started program, signed in as ADMIN.
     /// </summary>
     public class EmployeeProcSiteTests
     {

@@ -159,7 +159,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// Issue 111: the claimable leave report's export with the end date cleared stops at the prompt for the dates
+        /// The claimable leave report's export with the end date cleared stops at the prompt for the dates
         /// instead of failing on the empty date.
         /// </summary>
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The Malaysian files and reports whose templates came with no part (issue 22), on their plainest templates in
+    /// The Malaysian files and reports whose templates came with no part, on their plainest templates in
     /// ReportFlex/Malaysia/Templates, from their pages over HTTP. Each test's rows carry its own key and are removed again.
     /// </summary>
     public class MalaysiaLayoutsSiteTests

@@ -39,7 +39,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// Issue 103: Pay Variance (customised) of 202601 (CustomizeReport/PayVarianceIndex_Customize, Excel, full month)
+        /// Pay Variance (customised) of 202601 (CustomizeReport/PayVarianceIndex_Customize, Excel, full month)
         /// lists the seeded RPS00001's final run (TRIAL_RUN F): his basic pay 3,200.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// Issue 103: the customised Department Report's detail (CustomizeReport/PayrollDepartmentRptMGMT, by department,
+        /// The customised Department Report's detail (CustomizeReport/PayrollDepartmentRptMGMT, by department,
         /// Excel) of 202601 lists the seeded MMG00001 by his seeded career row (its LASTUPDATEDATE), paid 2,800 and a 150
         /// allowance by the test.
         /// </summary>

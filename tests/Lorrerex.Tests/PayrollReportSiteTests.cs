@@ -13,7 +13,7 @@ using static Lorrerex.Tests.TestDatabase;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// The payroll report (019 ReportFlex/PayRollIndex) and the other ReportFlex report pages of issue 19 over HTTP on the started program (host/start.sh), signed in
+    /// The payroll report (019 ReportFlex/PayRollIndex) and the other ReportFlex report pages over HTTP on the started program (host/start.sh), signed in
     /// as ADMIN.
     /// </summary>
     public class PayrollReportSiteTests
@@ -709,7 +709,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 92: Career Progression (Report/WebRptCareerProg) as it opens, exported to Excel over the seeded career
+        // Career Progression (Report/WebRptCareerProg) as it opens, exported to Excel over the seeded career
         // codes (category PRO, NEW to TRANSFER): the workbook comes back with the company's heading.
         [Fact]
         public void CareerProgressionExportOpensOverTheSeededCareerCodes()
@@ -730,7 +730,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 92: Payroll Summary (ReportFlex/PayrollSummaryReport) of 202601 for all departments and employees lists
+        // Payroll Summary (ReportFlex/PayrollSummaryReport) of 202601 for all departments and employees lists
         // the seeded RPS00001 (department NONE) with his basic pay 3200 and nett 2680.
         [Fact]
         public void PayrollSummaryListsTheSeededSingaporeEmployeesPay()
@@ -748,7 +748,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 92: Payment Variance's preview (ReportFlex/PaymentVarianceIndex, by employee, All ticked) of 202512 to
+        // Payment Variance's preview (ReportFlex/PaymentVarianceIndex, by employee, All ticked) of 202512 to
         // 202601 lists DEMO's paid employees and none of the other companies' (ID00001 of IDDEMO, paid by the test).
         [Fact]
         public void PaymentVariancePreviewWithAllListsTheCompanysEmployeesOnly()
@@ -777,7 +777,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 94: Common Law (ReportFlex/CommonLawReport) prints its heading with the login period's month.
+        // Common Law (ReportFlex/CommonLawReport) prints its heading with the login period's month.
         [Fact]
         public void CommonLawReportHeadingNamesTheMonth()
         {
@@ -792,7 +792,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 94: Leave Attendance's summary (ReportFlex/Leave/LeaveAttendance, print option S) comes back as a workbook.
+        // Leave Attendance's summary (ReportFlex/Leave/LeaveAttendance, print option S) comes back as a workbook.
         [Fact]
         public void LeaveAttendanceSummaryComesBackAsAWorkbook()
         {
@@ -809,7 +809,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 94: the Exception Report (ReportFlex/ExceptionReport) of 202601, all codes: the seeded IRS00001 (BASIC
+        // The Exception Report (ReportFlex/ExceptionReport) of 202601, all codes: the seeded IRS00001 (BASIC
         // 5000, no nett wage line; occupation ACCOUNTANT, category LOCAL) is listed.
         [Fact]
         public void ExceptionReportListsTheSeededEmployeeWithNoNettWage()

@@ -464,7 +464,7 @@ namespace Lorrerex.Tests
             }
         }
 
-        // Issue 111: the payroll checklist for a period other than the login period (202601) is headed with the period
+        // The payroll checklist for a period other than the login period (202601) is headed with the period
         // chosen, whose pay item it lists.
         [Fact]
         public void ChecklistPayrollReportIsHeadedWithTheChosenPeriod()

@@ -10,7 +10,7 @@ using static Lorrerex.Tests.TestDatabase;
 namespace Lorrerex.Tests
 {
     /// <summary>
-    /// Jobs of issues 18 and 21 that no other test drives over HTTP, through the started program (company DEMO,
+    /// Jobs that no other test drives over HTTP, through the started program (company DEMO,
     /// period 202601, cycle E). Each test makes its own rows and removes them again.
     /// </summary>
     public class SweepSiteTests

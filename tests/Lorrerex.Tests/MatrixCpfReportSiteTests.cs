@@ -10,8 +10,8 @@ using static Lorrerex.Tests.TestDatabase;
 
 namespace Lorrerex.Tests
 {
-    /// <summary>The report pages of 019 ReportFlex mended in the issue 19 sweep, over HTTP on the started program, signed in as ADMIN.</summary>
-    public class Sweep19SiteTests
+    /// <summary>The report pages of 019 ReportFlex (matrix and CPF maximum reports) over HTTP on the started program, signed in as ADMIN.</summary>
+    public class MatrixCpfReportSiteTests
     {
         // The matrix report (MatrixIndex, head count, Excel): the employees are counted by the department (X axis) and
         // category (Y axis) codes ticked on the page.
