@@ -178,8 +178,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         string[] whereColArray = new string[5];
                         string[] whereValArray = new string[5];
                         #endregion
-                        #region; "validate logic TS00098902"
-                        // validate logic TS00098902 - START
+                        #region; "validate logic"
+                        // validate logic - START
 
                         //get whether can update confirm on and confirm due, if last record has no record, fill this new record.
 

@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 					// For excel or pdf output that is not grouped by cost centre, rows are added
 					// one by one without summing; every other case merges through SumAndInsert.
-					if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+					if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                     {
                         if (reportUtil.GroupBy1 == "Cost_Centre")
                             SumAndInsert(glObj, dr_result, dt);
@@ -286,7 +286,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         }
                         else if (decTotalPercent == 0 && bCorrectPercent)
                         {
-                            if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+                            if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                             {
                                 if (reportUtil.GroupBy1 == "Cost_Centre")
                                     SumAndInsert(glObj, dr_result, dt);
@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             dr_result["COType3T"] = drTemp1["RechargeCST"].ToString().Trim() != string.Empty ? dr_result["GLTYPE"].ToString().Trim() == "P" ? "T" : "" : dr_result["COType3T"].ToString().Trim();
                             dr_result["CO3TradingPartner"] = drTemp1["RechargeCST"].ToString().Trim() != string.Empty ? dr_result["GLTYPE"].ToString().Trim() == "P" ? drTemp1["TradingPartner"].ToString().Trim() : "" : dr_result["CO3TradingPartner"].ToString().Trim();
                         }
-                        if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+                        if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                         {
                             if (reportUtil.GroupBy1 == "Cost_Centre")
                                 SumAndInsert(glObj, dr_result, dt);
@@ -413,7 +413,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     }
                     else if (decTotalPercent == 0 && bCorrectPercent)
                     {
-                        if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+                        if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                         {
                             if (reportUtil.GroupBy1 == "Cost_Centre")
                                 SumAndInsert(glObj, dr_result, dt);
@@ -440,7 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         dr_result["CO3TradingPartner"] = drTemp1["RechargeCST"].ToString().Trim() != string.Empty ? dr_result["GLTYPE"].ToString().Trim() == "P" ? drTemp1["TradingPartner"].ToString().Trim() : "" : dr_result["CO3TradingPartner"].ToString().Trim();
                     }
 
-                    if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+                    if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                     {
                         if (reportUtil.GroupBy1 == "Cost_Centre")
                             SumAndInsert(glObj, dr_result, dt);
@@ -513,7 +513,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     dr_result["CO4MovementType_Channel"] = drTemp1["Division"].ToString().Trim();
 
 
-                    if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")//#143
+                    if (glObj.GLReportFormat == "excel" || glObj.GLReportFormat == "pdf")
                     {
                         if (reportUtil.GroupBy1 == "Cost_Centre")
                             SumAndInsert(glObj, dr_result, dt);
