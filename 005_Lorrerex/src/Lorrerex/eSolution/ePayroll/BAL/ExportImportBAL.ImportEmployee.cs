@@ -122,13 +122,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 string seqOfName = sdal.LoadSetupParam(new ESetup0 { Category = "ePayroll", Param = "seq_of_name" }, dbconn);
                 if (!string.IsNullOrEmpty(seqOfName))
                 {
-                    seqOfName = ((string)seqOfName.ToUpper()).ToTrim();
+                    seqOfName = seqOfName.ToUpper().ToTrim();
                 }
 
                 string lblStm = sdal.LoadSetupParam(new ESetup0 { Category = "ePayroll", Param = "casual_labour_system" }, dbconn);
                 if (!string.IsNullOrEmpty(lblStm))
                 {
-                    lblStm = ((string)lblStm.ToUpper()).ToTrim();
+                    lblStm = lblStm.ToUpper().ToTrim();
                 }
 
                 string skipFund = sdal.LoadSetupParam(new ESetup0 { Category = "ePayroll", Param = "skip_nric_alphabet" }, dbconn);
