@@ -331,8 +331,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             // result is an empty string.
             foreach (DataRow dr in Sections.ToList())
                 mapC = dr["MAPCODE"].ToString().Trim();
-            string output = mapC;
-            return output;
+            return mapC;
         }
 
         private void RenderPOSTING_KEY(ref DataRow dr, GL glObj, DataRow drTransaction)
