@@ -157,20 +157,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             int beginYear = int.Parse(sPeriod.Substring(0, 4));
             int beginMonth = int.Parse(sPeriod.Substring(4, 2));
             string beginDate = string.Empty;
-            switch ((int)beginMonth)
+            switch (beginMonth)
             {
-                case (int)1: beginDate = "-01-01"; break;
-                case (int)2: beginDate = "-02-01"; break;
-                case (int)3: beginDate = "-03-01"; break;
-                case (int)4: beginDate = "-04-01"; break;
-                case (int)5: beginDate = "-05-01"; break;
-                case (int)6: beginDate = "-06-01"; break;
-                case (int)7: beginDate = "-07-01"; break;
-                case (int)8: beginDate = "-08-01"; break;
-                case (int)9: beginDate = "-09-01"; break;
-                case (int)10: beginDate = "-10-01"; break;
-                case (int)11: beginDate = "-11-01"; break;
-                case (int)12: beginDate = "-12-01"; break;
+                case 1: beginDate = "-01-01"; break;
+                case 2: beginDate = "-02-01"; break;
+                case 3: beginDate = "-03-01"; break;
+                case 4: beginDate = "-04-01"; break;
+                case 5: beginDate = "-05-01"; break;
+                case 6: beginDate = "-06-01"; break;
+                case 7: beginDate = "-07-01"; break;
+                case 8: beginDate = "-08-01"; break;
+                case 9: beginDate = "-09-01"; break;
+                case 10: beginDate = "-10-01"; break;
+                case 11: beginDate = "-11-01"; break;
+                case 12: beginDate = "-12-01"; break;
             }
 
             return beginYear.ToString() + beginDate;
@@ -182,20 +182,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             int endYear = int.Parse(sPeriod.Substring(0, 4));
             int endMonth = int.Parse(sPeriod.Substring(4, 2));
             string endDate = string.Empty;
-            switch ((int)endMonth)
+            switch (endMonth)
             {
-                case (int)1: endDate = "-01-31"; break;
-                case (int)2: if (DateTime.IsLeapYear(endYear)) endDate = "-02-29"; else endDate = "-02-28"; break;
-                case (int)3: endDate = "-03-31"; break;
-                case (int)4: endDate = "-04-30"; break;
-                case (int)5: endDate = "-05-31"; break;
-                case (int)6: endDate = "-06-30"; break;
-                case (int)7: endDate = "-07-31"; break;
-                case (int)8: endDate = "-08-31"; break;
-                case (int)9: endDate = "-09-30"; break;
-                case (int)10: endDate = "-10-31"; break;
-                case (int)11: endDate = "-11-30"; break;
-                case (int)12: endDate = "-12-31"; break;
+                case 1: endDate = "-01-31"; break;
+                case 2: if (DateTime.IsLeapYear(endYear)) endDate = "-02-29"; else endDate = "-02-28"; break;
+                case 3: endDate = "-03-31"; break;
+                case 4: endDate = "-04-30"; break;
+                case 5: endDate = "-05-31"; break;
+                case 6: endDate = "-06-30"; break;
+                case 7: endDate = "-07-31"; break;
+                case 8: endDate = "-08-31"; break;
+                case 9: endDate = "-09-30"; break;
+                case 10: endDate = "-10-31"; break;
+                case 11: endDate = "-11-30"; break;
+                case 12: endDate = "-12-31"; break;
             }
 
             return endYear.ToString() + endDate;
@@ -239,20 +239,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (cycle.ToUpper().Contains("E"))
             {
-                switch ((int)endIntMonth)
+                switch (endIntMonth)
                 {
-                    case (int)1: endDay = "31"; break;
-                    case (int)2: if (DateTime.IsLeapYear(endIntYear)) endDay = "29"; else endDay = "28"; break;
-                    case (int)3: endDay = "31"; break;
-                    case (int)4: endDay = "30"; break;
-                    case (int)5: endDay = "31"; break;
-                    case (int)6: endDay = "30"; break;
-                    case (int)7: endDay = "31"; break;
-                    case (int)8: endDay = "31"; break;
-                    case (int)9: endDay = "30"; break;
-                    case (int)10: endDay = "31"; break;
-                    case (int)11: endDay = "30"; break;
-                    case (int)12: endDay = "31"; break;
+                    case 1: endDay = "31"; break;
+                    case 2: if (DateTime.IsLeapYear(endIntYear)) endDay = "29"; else endDay = "28"; break;
+                    case 3: endDay = "31"; break;
+                    case 4: endDay = "30"; break;
+                    case 5: endDay = "31"; break;
+                    case 6: endDay = "30"; break;
+                    case 7: endDay = "31"; break;
+                    case 8: endDay = "31"; break;
+                    case 9: endDay = "30"; break;
+                    case 10: endDay = "31"; break;
+                    case 11: endDay = "30"; break;
+                    case 12: endDay = "31"; break;
                 }
             }
             else if (cycle.ToUpper().Contains("M"))
@@ -279,20 +279,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 
             string endDate = string.Empty;
-            switch ((int)endMonth)
+            switch (endMonth)
             {
-                case (int)1: endDate = "-01-01"; break;
-                case (int)2: endDate = "-02-01"; break;
-                case (int)3: endDate = "-03-01"; break;
-                case (int)4: endDate = "-04-01"; break;
-                case (int)5: endDate = "-05-01"; break;
-                case (int)6: endDate = "-06-01"; break;
-                case (int)7: endDate = "-07-01"; break;
-                case (int)8: endDate = "-08-01"; break;
-                case (int)9: endDate = "-09-01"; break;
-                case (int)10: endDate = "-10-01"; break;
-                case (int)11: endDate = "-11-01"; break;
-                case (int)12: endDate = "-12-01"; break;
+                case 1: endDate = "-01-01"; break;
+                case 2: endDate = "-02-01"; break;
+                case 3: endDate = "-03-01"; break;
+                case 4: endDate = "-04-01"; break;
+                case 5: endDate = "-05-01"; break;
+                case 6: endDate = "-06-01"; break;
+                case 7: endDate = "-07-01"; break;
+                case 8: endDate = "-08-01"; break;
+                case 9: endDate = "-09-01"; break;
+                case 10: endDate = "-10-01"; break;
+                case 11: endDate = "-11-01"; break;
+                case 12: endDate = "-12-01"; break;
             }
 
             return endYear.ToString() + endDate;
