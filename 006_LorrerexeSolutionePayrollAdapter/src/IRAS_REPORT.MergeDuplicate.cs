@@ -314,8 +314,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                            {
                                                // Nothing is summed. The first row stands in for the
                                                // whole group.
-                                               DataRow firstRow = g.First();
-                                               return firstRow;
+                                               return g.First();
                                            })
                                            .CopyToDataTable();
 

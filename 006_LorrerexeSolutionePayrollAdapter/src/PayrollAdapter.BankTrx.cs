@@ -66,8 +66,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             string month = DateTime.Now.Month.ToString();
             if (Int32.Parse(month) < 10)
                 month = "0" + month.ToString();
-            string period = year + month;
-            return period;
+            return year + month;
         }
 
         #region GBTemp

@@ -254,8 +254,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("COUNTRY", itemReportWriter.sCountryCode ?? "");
             String sSql = "SELECT ID, CODE, DESCRIPTION, HEADER, DATATYPE, (CASE WHEN M.CODETYPE='EMP' THEN 'EMPLOYEE' ELSE 'EMPSERV' END) TABLENAME, COALESCE((SELECT CHARACTER_MAXIMUM_LENGTH CHAR_LEN FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = (CASE WHEN M.CODETYPE='EMP' THEN 'EMPLOYEE' ELSE 'EMPSERV' END) AND COLUMN_NAME = M.CODE), 10) [LENGTH] FROM REPORTCODE_M M WHERE (CODETYPE = 'EMP' OR CODETYPE='EMSV') AND COUNTRY = " + DB.GetParamSyntax() + "COUNTRY AND ISUSING = '1' ORDER BY " + GetReportCodeOrderBy(itemReportWriter);
-            Boolean retVal = DB.FillTable(sSql, false, ref dt, param);
-            return retVal;
+            return DB.FillTable(sSql, false, ref dt, param);
         }
         public Boolean GetQueryReportCodeM(ref DataTable dt, ReportWriterProfileItem itemReportWriter, String search)
         {
@@ -263,8 +262,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             param.Add("COUNTRY", itemReportWriter.sCountryCode ?? "");
             param.Add("SEARCH", search ?? "");
             String sSql = "SELECT ID, CODE, DESCRIPTION, HEADER, DATATYPE, (CASE WHEN M.CODETYPE='EMP' THEN 'EMPLOYEE' ELSE 'EMPSERV' END) TABLENAME, COALESCE((SELECT CHARACTER_MAXIMUM_LENGTH CHAR_LEN FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = (CASE WHEN M.CODETYPE='EMP' THEN 'EMPLOYEE' ELSE 'EMPSERV' END) AND COLUMN_NAME = M.CODE), 10) [LENGTH] FROM REPORTCODE_M M WHERE (CODETYPE = 'EMP' OR CODETYPE='EMSV') AND COUNTRY = " + DB.GetParamSyntax() + "COUNTRY AND ISUSING = '1' AND HEADER LIKE '%' + " + DB.GetParamSyntax() + "SEARCH + '%' ORDER BY " + GetReportCodeOrderBy(itemReportWriter);
-            Boolean retVal = DB.FillTable(sSql, false, ref dt, param);
-            return retVal;
+            return DB.FillTable(sSql, false, ref dt, param);
             
 
         }
@@ -615,8 +613,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sSql = "SELECT ID, CODE, DESCRIPTION, HEADER, DATATYPE, COALESCE((SELECT CHARACTER_MAXIMUM_LENGTH CHAR_LEN FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = '" + sTable + "' AND COLUMN_NAME = M.CODE), 10) [LENGTH] FROM REPORTCODE_M M WHERE CODETYPE=" + DB.GetParamSyntax() + "CODETYPE AND COUNTRY=" + DB.GetParamSyntax() + "COUNTRY AND ISUSING = '1' AND (CODE LIKE '%' + " + DB.GetParamSyntax() + "CODE + '%' OR DESCRIPTION LIKE '%' + " + DB.GetParamSyntax() + "CODE + '%')";
             else
                 sSql = "SELECT MAX(ID) ID, CODE, DESCRIPTION, HEADER, MIN(DATATYPE) DATATYPE, COALESCE((SELECT MAX(CHARACTER_MAXIMUM_LENGTH) FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME IN ('" + sTable + "', 'EMPSERV') AND COLUMN_NAME = M.CODE), 10) [LENGTH] FROM REPORTCODE_M M WHERE (CODETYPE=" + DB.GetParamSyntax() + "CODETYPE OR CODETYPE='EMSV') AND COUNTRY=" + DB.GetParamSyntax() + "COUNTRY AND ISUSING = '1' AND (CODE LIKE '%' + " + DB.GetParamSyntax() + "CODE + '%' OR DESCRIPTION LIKE '%' + " + DB.GetParamSyntax() + "CODE + '%') GROUP BY CODE, [DESCRIPTION], HEADER ORDER BY CODE ";
-            Boolean retVal = DB.FillTable(sSql, false, ref dt, param);
-            return retVal;
+            return DB.FillTable(sSql, false, ref dt, param);
         }
         public DataRow GetQueryExpertDtl(int iReportId, int iFieldId)
         {

@@ -223,9 +223,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
             }
 
-            string beginDate = beginYear + "-" + beginMonth + "-" + beginDay;
-
-            return beginDate;
+            return beginYear + "-" + beginMonth + "-" + beginDay;
         }
 
 
@@ -260,9 +258,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 endDay = "15";
             }
 
-            string endDate = endYear + "-" + endMonth + "-" + endDay;
-
-            return endDate;
+            return endYear + "-" + endMonth + "-" + endDay;
         }
         public string GetPreviousBeginDate(string sPeriod)
         {

@@ -33,8 +33,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow row = DbConn.dbDataSet.Tables["ReportMain"].Rows[0];
                 string sTemp;
                 sTemp = row["REPORTID"].ToString();
-                int iReportId = int.Parse(sTemp);
-                return iReportId;
+                return int.Parse(sTemp);
             }
             else
                 return 99999;
@@ -68,8 +67,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow row = DbConn.dbDataSet.Tables["ReportDetail"].Rows[0];
                 string sTemp;
                 sTemp = row["FIELDID"].ToString();
-                int iReportDetailId = int.Parse(sTemp) + 1;
-                return iReportDetailId;
+                return int.Parse(sTemp) + 1;
             }
             else
                 return 1;
@@ -93,8 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
                 else
                 {
-                    int iColumnId = int.Parse(row[0].ToString());
-                    return iColumnId;
+                    return int.Parse(row[0].ToString());
                 }
             }
             else

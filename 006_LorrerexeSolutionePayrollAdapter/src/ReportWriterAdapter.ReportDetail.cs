@@ -167,8 +167,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 				if (myRow[0].ToString() == "") {
 					return 0;
 				} else {
-					int _count = int.Parse((myRow[0].ToString()));
-					return _count;
+					return int.Parse((myRow[0].ToString()));
 				}
 			} else
 				return 0;
@@ -188,8 +187,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 				if (myRow[0].ToString() == "") {
 					return 0;
 				} else {
-					int _count = int.Parse((myRow[0].ToString()));
-					return _count;
+					return int.Parse((myRow[0].ToString()));
 				}
 			} else
 				return 0;
@@ -209,8 +207,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 				if (myRow[0].ToString() == "") {
 					return 0;
 				} else {
-					int _count = int.Parse((myRow[0].ToString()));
-					return _count;
+					return int.Parse((myRow[0].ToString()));
 				}
 			} else
 				return 0;
@@ -231,8 +228,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters {
 				if (myRow[0].ToString() == "") {
 					return 0;
 				} else {
-					int _count = int.Parse((myRow[0].ToString()));
-					return _count;
+					return int.Parse((myRow[0].ToString()));
 				}
 			} else
 				return 0;

@@ -771,8 +771,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 String _ReportID = _drMain["REPORTID"].ToString();
                 // The ordering puts the largest REPORTID first. int.Parse throws if that value is
                 // not an integer.
-                int _IntReportID = int.Parse(_ReportID) + 1;
-                return _IntReportID;
+                return int.Parse(_ReportID) + 1;
             }
             else
             {

@@ -388,8 +388,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
 
         public DataTable ProcessClaim()
         {
-            DataTable dt = new DataTable();
-            return dt;
+            return new DataTable();
         }
 
         #endregion << NEW >>

@@ -321,9 +321,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                             {
                                 // No columns are summed for refunds, so the kept row is just the
                                 // group's first row as it appeared in dt.
-                                DataRow row = g.First();
-
-                                return row;
+                                return g.First();
                             }).CopyToDataTable();
 
                         for (int x = 0; x < distinctDataTable.Rows.Count; x++)
