@@ -459,7 +459,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 return bResult;
             }
 
-            DataTable dt1998195797 = DbConn.dbDataSet.Tables["dt_IR8E_INCOME_Supp"];
+            DataTable dtIncomeSupp = DbConn.dbDataSet.Tables["dt_IR8E_INCOME_Supp"];
 
             if (dtMergeData!=null && dtMergeData.Rows.Count>0)
             {
@@ -468,16 +468,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      DataRow[] drOldEMP = null;
                      DataRow[] drNewEMP = null;
 
-                     drOldEMP = dt1998195797.Select("EMP_NO='" + drMerge["EMP_NO2"].ToString().Trim() + "'");
+                     drOldEMP = dtIncomeSupp.Select("EMP_NO='" + drMerge["EMP_NO2"].ToString().Trim() + "'");
                      if (drOldEMP.Length != 0)
                      {
-                         drNewEMP = dt1998195797.Select("EMP_NO='" + drMerge["EMP_NO"].ToString().Trim() + "'");
+                         drNewEMP = dtIncomeSupp.Select("EMP_NO='" + drMerge["EMP_NO"].ToString().Trim() + "'");
                          if (drNewEMP.Length != 0)
                          {
                              SumDataRowGrossSUPP(drOldEMP, drNewEMP);
                          }
 
-                         RemoveDataRowSUPP(dt1998195797, drOldEMP);
+                         RemoveDataRowSUPP(dtIncomeSupp, drOldEMP);
                      }
                      
                     drOldEMP=null;
@@ -495,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 DataTable dtEmpSupp = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"];
                 List<DataRow> drListRowEmp = new List<DataRow>();
                 List<DataRow> drListRow = new List<DataRow>();
-                foreach (DataRow drEMP in dt1998195797.Rows)
+                foreach (DataRow drEMP in dtIncomeSupp.Rows)
                 {
                     if (Convert.ToDouble(drEMP["BONUS"]) == 0)
                     {
@@ -517,7 +517,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 {
                     foreach (DataRow dr in drListRow)
                     {
-                        dt1998195797.Rows.Remove(dr);
+                        dtIncomeSupp.Rows.Remove(dr);
                     }
                 }
 
