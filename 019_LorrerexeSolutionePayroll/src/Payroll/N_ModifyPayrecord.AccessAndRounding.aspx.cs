@@ -191,8 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected void UserAccess()
         {
-            DataTable dt = ((EPayrollToken)(Page.Session["EPayrollToken"])).DtUserAccess;
-            DataView dv = new DataView(dt);
+            DataView dv = new DataView(((EPayrollToken)(Page.Session["EPayrollToken"])).DtUserAccess);
 
             btnSave.Enabled = false;
             btnCancel.Enabled = false;

@@ -588,8 +588,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             {
                 gvAdhocAllowance.DataSource = null;
                 gvAdhocAllowance.DataBind();
-                DataTable dtUserAccess = ((EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
-                DataView dView = new DataView(dtUserAccess);
+                DataView dView = new DataView(((EPayrollToken)Session["EPayrollToken"]).DtUserAccess);
 
                 btnSave.Enabled = false;
                 btnCancel.Enabled = false;

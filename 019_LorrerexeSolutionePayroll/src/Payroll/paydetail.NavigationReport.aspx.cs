@@ -655,8 +655,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
             //open connection
             OpenDB();
 
-            CompanynameAdapter objAdapter = new CompanynameAdapter();
-            if (!objAdapter.OpenTableCompanyProfile(ref DbConn, false, "CompanyTable"))
+            if (!new CompanynameAdapter().OpenTableCompanyProfile(ref DbConn, false, "CompanyTable"))
             {
                 return "";
             }

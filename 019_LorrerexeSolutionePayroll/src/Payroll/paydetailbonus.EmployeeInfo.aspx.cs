@@ -702,8 +702,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         }
         protected string GetContractedCurrency()
         {
-            string value = "";
-            return value;
+            return "";
         }
         /// <summary>
         /// Reads the FREQUENCY of the employee's BASIC wages row as days worked and formats it to

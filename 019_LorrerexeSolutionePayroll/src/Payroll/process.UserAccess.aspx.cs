@@ -25,8 +25,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         /// </summary>
         protected void UserAccess()
         {
-            DataTable dt = ((EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
-            DataView dv = new DataView(dt);
+            DataView dv = new DataView(((EPayrollToken)Session["EPayrollToken"]).DtUserAccess);
             String nodeId = "6010";
 
             // Only the first matching row is read, so duplicate rows for this node leave any after

@@ -129,8 +129,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                             // the rows merged from each company keep a known schema.
                             if (dtADDtlLockEmpG == null || dtADDtlLockEmpG.Columns.Count == 0)
                             {
-                                DataColumn dc = new DataColumn("EMP_CODE", typeof(string));
-                                dtADDtlLockEmpG.Columns.Add(dc);
+                                dtADDtlLockEmpG.Columns.Add(new DataColumn("EMP_CODE", typeof(string)));
                             }
 
                             // Adds this company's locked employees to the running list. The list
@@ -625,8 +624,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
                 }
                 catch (System.Exception xc)
                 {
-                    string sEx = xc.Message.ToString();
-                    MsgBox.ErrPrompt(Page, sEx);
+                    MsgBox.ErrPrompt(Page, xc.Message.ToString());
                     blnClearOk = false;
                 }
 

@@ -414,8 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Payroll
         protected void UserAccess()
         {
 
-            DataTable dsUserAccess = ((EPayrollToken)Session["EPayrollToken"]).DtUserAccess;
-            DataView dvUserAccess = new DataView(dsUserAccess);
+            DataView dvUserAccess = new DataView(((EPayrollToken)Session["EPayrollToken"]).DtUserAccess);
             string nodeID = "6020";
             dvUserAccess.RowFilter = "NODE_ID = '" + nodeID + "'";
             btnBonusProcess.Visible = false;
