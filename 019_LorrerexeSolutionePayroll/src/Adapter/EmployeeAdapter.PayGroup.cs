@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 {
     public partial class EmployeeAdapter
     {
-        // Ticket 16617 : inserting the EMP_Number, emp_name, company,subcompany into the setup table
+        // Inserts the EMP_Number, emp_name, company,subcompany into the setup table
 
         public bool InsertSetupTable(ref DbConnect dbConn, bool bWithTrans, System.Collections.Generic.Dictionary<string, object> dParams)
         {

@@ -22,7 +22,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             "where P_HTRX.EMPCODE=B.EMP_NO and P_HTRX.EMPCODE=EMPLOYEE.EMP_NO and B.EMP_NO=EMPLOYEE.EMP_NO and P_HTRX.PERIOD=B.PERIOD and P_HTRX.PAYCODE=D.Allow_Code " +
                             "AND D.Year = '" + EscapeSqlText(sYear) + "' and B.PERIOD between '" + EscapeSqlText(itemPayhistory.PeriodFrom) + "' and '" + EscapeSqlText(itemPayhistory.PeriodTo) + "' and Cycle in ('" + EscapeSqlTextList(itemPayhistory.Cycle) + "') and P_HTRX.AMT_EE<>0 ";
 
-            //#2425241 exclude Trial Run - 100918
+            // Excludes trial-run rows.
             sqlCmd += " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) ";
 
             string _WQuery = ((EPayrollToken)System.Web.HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
@@ -99,7 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
 
 
-                    //#2399438 - Payslip Ordering wrong
+                    // Skips the TOTAL* rows so they do not upset the payslip ordering.
                     if (_sPaycode.Length > 5 && _sPaycode.Substring(0, 5).ToUpper() == "TOTAL")
                     {
                         continue;
