@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DataRow[] dtTemp4 = Get_GLHeaderNewPerformance(ref IsSwap, GLObj, dtHeaderNew);
 
             if (dtTemp4.Length > 0)
-                dtTemp3 = (DataTable)dtTemp4.CopyToDataTable();
+                dtTemp3 = dtTemp4.CopyToDataTable();
 
             if (dtTemp3.Rows.Count > 0)
             {
