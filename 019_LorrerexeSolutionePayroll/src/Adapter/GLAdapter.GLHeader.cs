@@ -204,8 +204,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         private DataTable CreateTempTable()
         {
-            DataTable dtTemp = new DataTable("Result");
-            return dtTemp;
+            return new DataTable("Result");
         }
 
         private static string SqlName(string value)

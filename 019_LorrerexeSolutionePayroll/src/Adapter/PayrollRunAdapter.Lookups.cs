@@ -233,8 +233,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter {
 
             string strSql = "SELECT ALLOW_CODE, YEAR, [DESC], IS_FUND, IS_TAX, IS_NSP, IS_OT, IS_NPL, IS_GRP, IS_GROSS_RATEPAY "
                             + "FROM ALLOWNCE WHERE YEAR= " + DB.GetParamSyntax() + "YEAR AND IS_ACTIVE <> 'F'";
-            bool boolResult = DB.FillTable(strSql, false, ref dtAllowance, dct);
-            return boolResult;
+            return DB.FillTable(strSql, false, ref dtAllowance, dct);
         }
 
         /// <summary>

@@ -307,8 +307,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         public string GetLastPeriod(string CPERIOD)
         {
-            string sLastPeriod = DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Year.ToString() + DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Month.ToString().PadLeft(2, '0');
-            return sLastPeriod;
+            return DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Year.ToString() + DateTime.ParseExact(CPERIOD + "01", "yyyyMMdd", CultureInfo.InvariantCulture).AddMonths(-1).Month.ToString().PadLeft(2, '0');
         }
 
         public void SetDataToP_HtrxTrax(string PERIOD, string EMPCODE, bool TRANSACTION, bool IsBonus)

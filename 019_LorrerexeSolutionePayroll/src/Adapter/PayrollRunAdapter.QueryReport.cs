@@ -737,8 +737,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 "FROM REPORTCODE_M M" + " WHERE (CODETYPE=" + DB.GetParamSyntax() + "CODETYPE OR CODETYPE='EMSV') AND COUNTRY=" + DB.GetParamSyntax() + "COUNTRY AND ISUSING = '1' AND (CODE LIKE '%' + " + DB.GetParamSyntax() + "SEARCHCODE + '%' OR DESCRIPTION LIKE '%' + " + DB.GetParamSyntax() + "SEARCHCODE + '%') " +
                 "GROUP BY CODE, [DESCRIPTION], HEADER ORDER BY CODE ";
             }
-            bool blnSuccess = DB.FillTable(strSQL, false, ref dt, parameters);
-            return blnSuccess;
+            return DB.FillTable(strSQL, false, ref dt, parameters);
 
         }
         public DataRow GetQueryExpertDtl(int iReportId, int iFieldId)

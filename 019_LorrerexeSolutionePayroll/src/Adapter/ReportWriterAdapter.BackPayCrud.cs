@@ -405,8 +405,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             else if (cycle.ToUpper().Contains("E"))
                 day = "01";
 
-            string date = $"{year}-{month}-{day}";
-            return date;
+            return $"{year}-{month}-{day}";
         }
 
         /// <summary>
@@ -472,8 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             else if (cycle.ToUpper().Contains("M"))
                 day = "15";
 
-            string date = $"{year}-{month}-{day}";
-            return date;
+            return $"{year}-{month}-{day}";
         }
         /// <summary>
         /// Returns the first day of the payroll period before the given one

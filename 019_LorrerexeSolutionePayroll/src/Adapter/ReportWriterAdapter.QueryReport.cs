@@ -37,8 +37,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 DataRow dr = DbConn.dbDataSet.Tables["ReportMain"].Rows[0];
                 string sReportId = dr["REPORTID"].ToString();
-                int iReportId = int.Parse(sReportId);
-                return iReportId;
+                return int.Parse(sReportId);
             }
             else
                 return 99999;
@@ -70,8 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 DataRow dr = DbConn.dbDataSet.Tables["ReportDetail"].Rows[0];
                 string strFieldId = dr["FIELDID"].ToString();
-                int iFieldId = int.Parse(strFieldId) + 1;
-                return iFieldId;
+                return int.Parse(strFieldId) + 1;
             }
             else
                 return 1;
@@ -93,8 +91,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else
                 {
-                    int iFieldId = int.Parse(dr[0].ToString());
-                    return iFieldId;
+                    return int.Parse(dr[0].ToString());
                 }
             }
             else

@@ -663,8 +663,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 DataRow dr = DbConn.dbDataSet.Tables["ReportMain"].Rows[0];
                 string sReportID = dr["REPORTID"].ToString();
-                int iReportID = int.Parse(sReportID) + 1;
-                return iReportID;
+                return int.Parse(sReportID) + 1;
             }
             return 101;
         }

@@ -49,8 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             // Pads the month to two digits so the result is always yyyyMM, e.g. month 3 gives
             // yyyy03.
             if (int.Parse(sMonth) < 10) sMonth = "0" + sMonth.ToString();
-            string sPeroid = sYear + sMonth;
-            return sPeroid;
+            return sYear + sMonth;
         }
 
         public bool OpenBankTrxTable(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)

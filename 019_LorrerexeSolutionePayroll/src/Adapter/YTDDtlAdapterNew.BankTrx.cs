@@ -71,8 +71,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             string sMonth = DateTime.Now.Month.ToString();
             if (Int32.Parse(sMonth) < 10)
                 sMonth = "0" + sMonth.ToString();
-            string sPeriod = sYear + sMonth;
-            return sPeriod;
+            return sYear + sMonth;
         }
         public bool OpenBankTrxTable(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,
             string sTableName)
@@ -502,8 +501,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     sMonth = "-12-01 00:00:00";
                     break;
             }
-            string sDate = sYear + sMonth;
-            return sDate;
+            return sYear + sMonth;
         }
         public string GetEndDate(string sPeriod)
         {
@@ -553,8 +551,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     sMonth = "-12-31";
                     break;
             }
-            string sDate = sYear + sMonth;
-            return sDate;
+            return sYear + sMonth;
         }
 
         public bool OpenEmpCountbyPeriod(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll,

@@ -88,8 +88,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         /// </summary>
         private TPaperSize GetTPaperSize(ReportType reportType)
         {
-            TPaperSize paperSize = TPaperSize.Letter;
-            return paperSize;
+            return TPaperSize.Letter;
         }
         #endregion
     }

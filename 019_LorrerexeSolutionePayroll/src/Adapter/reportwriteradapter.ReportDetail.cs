@@ -292,8 +292,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else
                 {
-                    int DateCount = int.Parse(dr[0].ToString());
-                    return DateCount;
+                    return int.Parse(dr[0].ToString());
                 }
             }else
                   return 0;
@@ -317,8 +316,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else
                 {
-                    int DateCount = int.Parse(dr[0].ToString());
-                    return DateCount;
+                    return int.Parse(dr[0].ToString());
                 }
             }
             else
@@ -343,8 +341,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else
                 {
-                    int DateCount = int.Parse(dr[0].ToString());
-                    return DateCount;
+                    return int.Parse(dr[0].ToString());
                 }
             }
             else
@@ -369,8 +366,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
                 else
                 {
-                    int DateCount = int.Parse(dr[0].ToString());
-                    return DateCount;
+                    return int.Parse(dr[0].ToString());
                 }
             }
             else
@@ -592,8 +588,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             int calendarYear = int.Parse(periodNew.Substring(0, 4));
             string sql = "SELECT DISTINCT(ALLOW_CODE) PAYCODE, 'ALLOW' TRANSTYPE FROM ALLOWNCE WHERE YEAR = " + calendarYear + " UNION SELECT DISTINCT(PAYCODE), TRANSTYPE FROM P_HTRX WHERE TRANSTYPE = 'WAGES' AND PERIOD = (SELECT TOP 1 PERIOD FROM P_HTRX WHERE PERIOD <= '" + SqlLiteral(periodNew.Trim()) + "' ORDER BY PERIOD DESC) ORDER BY TRANSTYPE";
             // A failure here does not set ErrMsg, unlike the other methods.
-            bool isResultPassed = DbConn.OpenTable(sql, false, "TempGetTranstype");
-            return isResultPassed;
+            return DbConn.OpenTable(sql, false, "TempGetTranstype");
         }
 
         public bool GetReportDetailPeriodFromTo(ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter, string sDataTable)

@@ -408,8 +408,7 @@ namespace Lorrerex.eSolution.ePayroll.BankExport.Controllers
         /// </summary>
         public DataTable ProcessClaim()
         {
-            DataTable newDt = new DataTable();
-            return newDt;
+            return new DataTable();
         }
         #endregion
     }
