@@ -313,15 +313,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         dr["DESC"] = "Bonus";
                         dr["CURRENT"] = Convert.ToDouble(drBonus[0]["CURRENT"].ToString().Trim());
                         dr["YEARLY"] = Convert.ToDouble(drBonus[0]["YEARLY"].ToString().Trim());
-                        dr["BALANCE"] = (double)0.00;
+                        dr["BALANCE"] = 0.00;
                     }
                     else
                     {
                         dr["ID"] = 9;
                         dr["DESC"] = "Bonus";
-                        dr["CURRENT"] = (double)0.00;
-                        dr["YEARLY"] = (double)0.00;
-                        dr["BALANCE"] = (double)0.00;
+                        dr["CURRENT"] = 0.00;
+                        dr["YEARLY"] = 0.00;
+                        dr["BALANCE"] = 0.00;
                     }
 
                 }

@@ -566,7 +566,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             // The result is the rounded value scaled up to a whole number, not the rounded value
             // itself. For example, "12.345" with 2 places rounds to 12.34 (Decimal.Round rounds a
             // midpoint to the even digit), and 12.34 × 100 = 1234 is returned.
-            Value = (Math.Truncate((decimal)(result * Convert.ToInt32(multipleValue)))).ToString();
+            Value = Math.Truncate(result * Convert.ToInt32(multipleValue)).ToString();
 
             return Convert.ToDecimal(Value);
         }

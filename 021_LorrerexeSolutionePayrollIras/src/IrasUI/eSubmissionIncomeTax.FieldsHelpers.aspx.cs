@@ -327,7 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             }
             // Math.Truncate drops any fraction left after scaling, which makes the returned value
             // whole.
-            Value = Math.Truncate((decimal)value * Convert.ToInt32(iOption)).ToString();
+            Value = Math.Truncate(value * Convert.ToInt32(iOption)).ToString();
 
             return Convert.ToDecimal(Value);
         }
