@@ -221,7 +221,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             if (proplist[i].ToString().Trim().ToUpper().Split('.')[1] == newobjproperties[k].Name.Trim().ToUpper())
                                             {
                                                 
-                                                newvalue = (object)newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[] {});
+                                                newvalue = newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[] {});
                                                 System.Type oldobjtype = newobj.GetType();
                                                 System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
                                                 // The old value is read at the same indexes j and k
@@ -230,7 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 // holds while both are the same type.
                                                 System.Type oldnewobjtype = oldobjproperties[j].PropertyType;
                                                 System.Reflection.PropertyInfo[] oldnewobjproperties = oldnewobjtype.GetProperties();
-                                                oldvalue = (object)oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(newobj,new object[]{ }),new object[] {});
+                                                oldvalue = oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(newobj,new object[]{ }),new object[] {});
                                                 break;
                                             }
 
@@ -238,10 +238,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     }
                                     else
                                     {
-                                        newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
+                                        newvalue = objproperties[j].GetValue(obj,new object[]{ });
                                         System.Type oldobjtype = newobj.GetType();
                                         System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
-                                        oldvalue = (object)oldobjproperties[j].GetValue(newobj,new object[]{ });
+                                        oldvalue = oldobjproperties[j].GetValue(newobj,new object[]{ });
                                     }
                                 }
                             }
@@ -249,10 +249,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 if (proplist[i].ToString().Trim().ToUpper() == objproperties[j].Name.Trim().ToUpper())
                                 {
-                                    newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
+                                    newvalue = objproperties[j].GetValue(obj,new object[]{ });
                                         // Old and new values are matched by position j, not by
                                         // name, so both objects must be of the same type.
-                                        oldvalue = (object)newobj.GetType().GetProperties()[j].GetValue(newobj,new object[]{ });
+                                        oldvalue = newobj.GetType().GetProperties()[j].GetValue(newobj,new object[]{ });
                                 }
                             }
                             // Null is treated as "", so a change between null and an empty string
@@ -399,7 +399,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 // opened here still commits.
                 for (int x = 0; x < oldobjlist.Count; x++)
                 {
-                    oldobj = (BO.Address)oldobjlist[x];
+                    oldobj = oldobjlist[x];
                     // The types handled here each add their own fields. A stored record of any
                     // other type leaves proplist empty, so nothing is logged.
                     if (oldobj.Type == BO.AddressType.Permanent)
@@ -479,12 +479,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                                 if (proplist[i].ToString().Trim().ToUpper().Split('.')[1] == newobjproperties[k].Name.Trim().ToUpper())
                                                 {
-                                                    newvalue = (object)newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[]{ });
+                                                    newvalue = newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[]{ });
                                                     System.Type oldobjtype = oldobj.GetType();
                                                     System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
                                                     System.Type oldnewobjtype = oldobjproperties[j].PropertyType;
                                                     System.Reflection.PropertyInfo[] oldnewobjproperties = oldnewobjtype.GetProperties();
-                                                    oldvalue = (object)oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(oldobj,new object[]{ }),new object[]{ });
+                                                    oldvalue = oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(oldobj,new object[]{ }),new object[]{ });
                                                     break;
                                                 }
 
@@ -492,10 +492,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         }
                                         else
                                         {
-                                            newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
+                                            newvalue = objproperties[j].GetValue(obj,new object[]{ });
                                             System.Type oldobjtype = oldobj.GetType();
                                             System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
-                                            oldvalue = (object)oldobjproperties[j].GetValue(oldobj,new object[]{ });
+                                            oldvalue = oldobjproperties[j].GetValue(oldobj,new object[]{ });
                                         }
                                     }
                                 }
@@ -503,8 +503,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 {
                                     if (proplist[i].ToString().Trim().ToUpper() == objproperties[j].Name.Trim().ToUpper())
                                     {
-                                        newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
-                                        oldvalue = (object)oldobj.GetType().GetProperties()[j].GetValue(oldobj,new object[]{ });
+                                        newvalue = objproperties[j].GetValue(obj,new object[]{ });
+                                        oldvalue = oldobj.GetType().GetProperties()[j].GetValue(oldobj,new object[]{ });
                                     }
                                 }
                                 // Null is treated as "", so a change between null and an empty
@@ -715,7 +715,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                             if (proplist[i].ToString().Trim().ToUpper().Split('.')[1] == newobjproperties[k].Name.Trim().ToUpper())
                                              {
-                                                newvalue = (object)newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[]{ });
+                                                newvalue = newobjproperties[k].GetValue(objproperties[j].GetValue(obj,new object[]{ }),new object[]{ });
                                                 System.Type oldobjtype = oldobj.GetType();
                                                 System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
                                                 // The old nested value is read through the same
@@ -724,7 +724,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 // property order.
                                                 System.Type oldnewobjtype = oldobjproperties[j].PropertyType;
                                                 System.Reflection.PropertyInfo[] oldnewobjproperties = oldnewobjtype.GetProperties();
-                                                oldvalue = (object)oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(oldobj,new object[]{ }),new object[]{ });
+                                                oldvalue = oldnewobjproperties[k].GetValue(oldobjproperties[j].GetValue(oldobj,new object[]{ }),new object[]{ });
                                                 break;
                                             }
 
@@ -732,10 +732,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     }
                                     else
                                     {
-                                        newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
+                                        newvalue = objproperties[j].GetValue(obj,new object[]{ });
                                         System.Type oldobjtype = oldobj.GetType();
                                         System.Reflection.PropertyInfo[] oldobjproperties = oldobjtype.GetProperties();
-                                        oldvalue = (object)oldobjproperties[j].GetValue(oldobj,new object[]{ });
+                                        oldvalue = oldobjproperties[j].GetValue(oldobj,new object[]{ });
                                     }
                                 }
                             }
@@ -743,8 +743,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 if (proplist[i].ToString().Trim().ToUpper() == objproperties[j].Name.Trim().ToUpper())
                                 {
-                                    newvalue = (object)objproperties[j].GetValue(obj,new object[]{ });
-                                    oldvalue = (object)oldobj.GetType().GetProperties()[j].GetValue(oldobj,new object[]{ });
+                                    newvalue = objproperties[j].GetValue(obj,new object[]{ });
+                                    oldvalue = oldobj.GetType().GetProperties()[j].GetValue(oldobj,new object[]{ });
                                 }
                             }
                             // Null on either side becomes "", so null and empty are treated as the

@@ -20,7 +20,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		/// </summary>
 		public void GenerateEmpServPayGroupAndCalendar(string Emp_No, string PayGroup, DateTime LastPaymentDate, string Period, Lorrerex.eSolution.ePayroll.BO.AccessToken accessToken)
 		{
-			DbToken dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accessToken);
+			DbToken dbToken = MiscBAL.initsqlserverDbToken(accessToken);
 			// A connection and transaction are opened here only when none is held yet. No commit
 			// or close happens in this method, so the caller owns ending the transaction.
 			if (zo == null)
@@ -341,7 +341,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		/// </summary>
 		public DataSet GetEsetupByCategory(string Category, AccessTokenDB accesstoken)
 		{
-			DbToken _dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accesstoken);
+			DbToken _dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
             ESETUP0DAL dal = new ESETUP0DAL();
 			DataSet ds = new DataSet();
 			bool isInternalConnect = false;
@@ -377,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         public void GenerateEmpServPayGroupAndCalendar(Employee empObj, string payGroup, string period, AccessToken accessToken)
         {
-            DbToken dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accessToken);
+            DbToken dbToken = MiscBAL.initsqlserverDbToken(accessToken);
             if (zo == null)
             {
                 this.OpenDB(dbToken);
@@ -595,7 +595,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         /// </summary>
         List<int> GetEmployeePayGroupYears(PAYGROUP_OBJ pgobj, int projectStartYear, DateTime hiredDate, DateTime lastPaymentDate, AccessToken accessToken)
         {
-            DbToken dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accessToken);
+            DbToken dbToken = MiscBAL.initsqlserverDbToken(accessToken);
             if (zo == null)
             {
                 this.OpenDB(dbToken);
@@ -645,7 +645,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		/// </summary>
 		public DataSet GetSalaryAndEmpType(string EmployeeNo, AccessTokenDB accesstoken)
 		{
-			DbToken _dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accesstoken);
+			DbToken _dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
             EmployeeProgressionDAL dal = new EmployeeProgressionDAL();
 			DataSet ds = new DataSet();
 			try
@@ -674,7 +674,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		{
 			bool Status = false;
             EmployeeDAL dal = new EmployeeDAL();
-			DbToken _dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accesstoken);
+			DbToken _dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
 			try
 			{
 				if (zo == null)
@@ -699,7 +699,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
 		public DataSet GetSubCodeByMainCode(CodeSubBO obj, AccessTokenDB accesstoken)
 		{
-			DbToken _dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accesstoken);
+			DbToken _dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
             EmployeeProgressionDAL dal = new EmployeeProgressionDAL();
             DataSet ds = new DataSet();
 			try
@@ -730,7 +730,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 		/// </summary>
 		public byte[] GetTimeStamp(string TableName, string ColumnaName, string UniqueColumn, Object UniqueValue, AccessToken accesstoken)
 		{
-			DbToken _dbToken = (DbToken)MiscBAL.initsqlserverDbToken(accesstoken);
+			DbToken _dbToken = MiscBAL.initsqlserverDbToken(accesstoken);
             SQLDAL sQLDAL = new SQLDAL();
             byte[] timeStamp = new byte[0];
 			try

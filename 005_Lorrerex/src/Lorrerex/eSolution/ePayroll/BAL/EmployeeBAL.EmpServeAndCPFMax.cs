@@ -414,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     this.OpenDB(dbToken);
 
                 }
-                ds.Tables.Add(employeeDAL.LoadData_NPL_Shift_OT_Absent(period, cycle, reportUtil, periodlst, emplst, query, (DBManager)uldb));
+                ds.Tables.Add(employeeDAL.LoadData_NPL_Shift_OT_Absent(period, cycle, reportUtil, periodlst, emplst, query, uldb));
 
             }
             catch (Exception ex)
@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     this.OpenDB(dbToken);
                 }
 
-                ds.Tables.Add(employeeDAL.GetCPFMaxSummaryReport(period, reportutil, query, emplst, periodlst, (DBManager)uldb));
+                ds.Tables.Add(employeeDAL.GetCPFMaxSummaryReport(period, reportutil, query, emplst, periodlst, uldb));
 
             }
             catch (Exception ex)
@@ -488,7 +488,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     this.OpenDB(dbToken);
                 }
 
-                DataTable dt = employeeDAL.GetCPFMaxDetailReport(period, reportutil, query, emplst, periodlst, (DBManager)uldb);
+                DataTable dt = employeeDAL.GetCPFMaxDetailReport(period, reportutil, query, emplst, periodlst, uldb);
                 string periodValue = period.Value;
 
 
@@ -680,13 +680,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     #region GET USER ACCESS For Career Page for Customer LORREVEX
                     UserAccessDAL userAccDAL = new UserAccessDAL();
 
-                    ds.Tables.Add(userAccDAL.GetEnabledAutoCreated(accesstoken.User.UserID, (DBManager)uldb));
+                    ds.Tables.Add(userAccDAL.GetEnabledAutoCreated(accesstoken.User.UserID, uldb));
                     #endregion
                 }
 
                 if (query.IsHideWage != "N")
                 {
-                    DataTable dtUserAccess = userAccessDAL.LoadDataByUser(accesstoken.User.UserID, (DBManager)uldb);
+                    DataTable dtUserAccess = userAccessDAL.LoadDataByUser(accesstoken.User.UserID, uldb);
                     dtUserAccess.TableName = "dt_user_access";
                     ds.Tables.Add(dtUserAccess);
                 }

@@ -45,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 // This conversion works by column names, so the DAL columns must match the
                 // EmployeeAutoComplete property names.
-                lstresult = (List<EmployeeAutoComplete>)CollectionHelper.ConvertTo<EmployeeAutoComplete>(dt);
+                lstresult = CollectionHelper.ConvertTo<EmployeeAutoComplete>(dt);
                 if (accesstoken.IsLargeEmpCount == "1")
                 {
                     if (lstresult.Count > 0)
@@ -454,7 +454,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 if (db != null) db.IsEncrypt = accesstoken.IsEncrypt;
 
                 dt = dalObj.LoadEmployeeNoAndNameWithQuery(obj, db);
-                lstresult = (List<EmpNoAndEmpName>)CollectionHelper.ConvertTo<EmpNoAndEmpName>(dt);
+                lstresult = CollectionHelper.ConvertTo<EmpNoAndEmpName>(dt);
             }
             catch (Exception exc)
             {

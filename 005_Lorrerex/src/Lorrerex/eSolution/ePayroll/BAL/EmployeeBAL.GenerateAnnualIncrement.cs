@@ -641,7 +641,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             cbn34MthCount = wagB - wageC;
                                             cbn34TotalSalary = cbn34_CEPF / 12;
                                         }
-                                        cbn34Avg = cbn34MthCount * cbn34TotalSalary * ((decimal)CEPF_MAX / 100);
+                                        cbn34Avg = cbn34MthCount * cbn34TotalSalary * (CEPF_MAX / 100);
                                     }
                                     else
                                     {
@@ -651,7 +651,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             // is the rate applied to the capped salary. Otherwise
                                             // it is six times the excess, for example an excess of
                                             // 40 gives 240.
-                                            cbn34Avg = wageC * (decimal)CEPF_MAX / 100;
+                                            cbn34Avg = wageC * CEPF_MAX / 100;
                                         }
                                         else
                                         {
