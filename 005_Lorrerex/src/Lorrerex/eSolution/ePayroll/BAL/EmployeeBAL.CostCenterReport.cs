@@ -1463,74 +1463,29 @@ WHERE (GROSS_WAGE = 0 AND TOTAL_ALLOWANCE = 0 AND TOTAL_DEDUCTION = 0 AND NETT_W
 
                         foreach (DataRow row in dtTransaction.Rows)
                         {
-                            decimal basic = Convert.ToDecimal(row["BASIC"]);
-                            sumBasic += basic;
-
-                            decimal npl = Convert.ToDecimal(row["NPL"]);
-                            sumNpl += npl;
-
-                            decimal ot = Convert.ToDecimal(row["OT"]);
-                            sumOt += ot;
-
-                            decimal cpfee = Convert.ToDecimal(row["CPFEE"]);
-                            sumCPFEE += cpfee;
-
-                            decimal cpfer = Convert.ToDecimal(row["CPFER"]);
-                            sumCPFER += cpfer;
-
-                            decimal netPay = Convert.ToDecimal(row["NetPay"]);
-                            sumNetPay += netPay;
-
-                            decimal fwl = Convert.ToDecimal(row["FWL"]);
-                            sumFWL += fwl;
-
-                            decimal sdf = Convert.ToDecimal(row["SDF"]);
-                            sumSDF += sdf;
-
-                            decimal grossWage = Convert.ToDecimal(row["GrossWage"]);
-                            sumGrossWage += grossWage;
-
-                            decimal allowances = Convert.ToDecimal(row["Allowances"]);
-                            sumAllowances += allowances;
-
-                            decimal deductions = Convert.ToDecimal(row["Deductions"]);
-                            sumDeductions += deductions;
-
-                            decimal bonus = Convert.ToDecimal(row["Bonus"]);
-                            sumBonus += bonus;
-
-                            decimal shiftRestDay = Convert.ToDecimal(row["Shift_RestDay"]);
-                            sumShiftRestDay += shiftRestDay;
-
-                            decimal shift = Convert.ToDecimal(row["Shift"]);
-                            sumShift += shift;
-
-                            decimal restDay = Convert.ToDecimal(row["RestDay"]);
-                            sumRestDay += restDay;
-
-                            decimal cpfWage = Convert.ToDecimal(row["CPFWage"]);
-                            sumCPFWage += cpfWage;
-
-                            decimal nsp = Convert.ToDecimal(row["NSP"]);
-                            sumNsp += nsp;
-
-                            decimal cpfWage1 = Convert.ToDecimal(row["CPFWage"]);
-                            sumCpfWage1 += cpfWage1;
-
-                            decimal cdac = Convert.ToDecimal(row["CDAC"]);
-                            sumCdac += cdac;
-
-                            decimal eucf = Convert.ToDecimal(row["EUCF"]);
-                            sumEucf += eucf;
-
-                            decimal sinda = Convert.ToDecimal(row["SINDA"]);
-                            sumSinda += sinda;
-
-                            decimal mosq = Convert.ToDecimal(row["MOSQ"]);
-                            sumMosq += mosq;
-
-                            decimal mso = Convert.ToDecimal(row["MSO"]);
-                            sumMso += mso;
+                            sumBasic += Convert.ToDecimal(row["BASIC"]);
+                            sumNpl += Convert.ToDecimal(row["NPL"]);
+                            sumOt += Convert.ToDecimal(row["OT"]);
+                            sumCPFEE += Convert.ToDecimal(row["CPFEE"]);
+                            sumCPFER += Convert.ToDecimal(row["CPFER"]);
+                            sumNetPay += Convert.ToDecimal(row["NetPay"]);
+                            sumFWL += Convert.ToDecimal(row["FWL"]);
+                            sumSDF += Convert.ToDecimal(row["SDF"]);
+                            sumGrossWage += Convert.ToDecimal(row["GrossWage"]);
+                            sumAllowances += Convert.ToDecimal(row["Allowances"]);
+                            sumDeductions += Convert.ToDecimal(row["Deductions"]);
+                            sumBonus += Convert.ToDecimal(row["Bonus"]);
+                            sumShiftRestDay += Convert.ToDecimal(row["Shift_RestDay"]);
+                            sumShift += Convert.ToDecimal(row["Shift"]);
+                            sumRestDay += Convert.ToDecimal(row["RestDay"]);
+                            sumCPFWage += Convert.ToDecimal(row["CPFWage"]);
+                            sumNsp += Convert.ToDecimal(row["NSP"]);
+                            sumCpfWage1 += Convert.ToDecimal(row["CPFWage"]);
+                            sumCdac += Convert.ToDecimal(row["CDAC"]);
+                            sumEucf += Convert.ToDecimal(row["EUCF"]);
+                            sumSinda += Convert.ToDecimal(row["SINDA"]);
+                            sumMosq += Convert.ToDecimal(row["MOSQ"]);
+                            sumMso += Convert.ToDecimal(row["MSO"]);
                         }
                         dtCompanyTotal.Rows[0]["BASIC"] = sumBasic;
                         dtCompanyTotal.Rows[0]["NPL"] = sumNpl;

@@ -496,8 +496,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     if (eisNationality.Trim() != "MAL" && eisNationality.Trim() != "MY" && eisNationality.Trim() != "MYS")
                     {
-                        string sErrMsg = "EIS Type : Employee's Nationality Code must be either MAL, MY or MYS";
-                        throw new Exception(sErrMsg);
+                        throw new Exception("EIS Type : Employee's Nationality Code must be either MAL, MY or MYS");
                     }
                 }
 

@@ -94,8 +94,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         }
         public DataTable ProcessCostCenter(DataTable dt, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken)
         {
-            DataTable dtCostcenter = new DataTable();
-            return dtCostcenter;
+            return new DataTable();
         }
         public DataTable GetDataforAuditCheckingForKnow(string EmpNo, string TableName,DbConnect dbconn)
         {
