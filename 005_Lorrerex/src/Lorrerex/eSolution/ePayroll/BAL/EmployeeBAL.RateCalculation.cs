@@ -68,17 +68,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     Type objtype = obj.GetType();
                     PropertyInfo[] rec = objtype.GetProperties();
-                    object zz = null;
-                    object zzz = null;
+                    object newValue = null;
+                    object oldValue = null;
                     // For each listed field every property is scanned; only a matching name sets
-                    // zz and zzz, and all other properties leave both as empty strings, so they
+                    // newValue and oldValue, and all other properties leave both as empty strings, so they
                     // compare equal and write nothing.
                     for (int i = 0; i < fieldnameList.Count; i++)
                     {
                         for (int l = 0; l < rec.Length; l++)
                         {
-                            zz = null;
-                            zzz = null;
+                            newValue = null;
+                            oldValue = null;
 
                             // The same field name is trimmed, upper-cased and split on every pass,
                             // so matching ignores case and surrounding spaces.
@@ -97,7 +97,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                         {
                                             if (fieldnameList[i].ToString().Trim().ToUpper().Split('.')[1] == propInfos[j].Name.Trim().ToUpper())
                                             {
-                                                zz = propInfos[j].GetValue(rec[l].GetValue(obj, null), null);
+                                                newValue = propInfos[j].GetValue(rec[l].GetValue(obj, null), null);
                                                 // The old value is read by the same index l and j on
                                                 // oldobj's property list, which assumes obj and
                                                 // oldobj are the same type with properties in the
@@ -106,17 +106,17 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                                 PropertyInfo[] offoldprop = oldobjtype.GetProperties();
                                                 Type oldpropType = offoldprop[l].PropertyType;
                                                 PropertyInfo[] oldpropInfos = oldpropType.GetProperties();
-                                                zzz = oldpropInfos[j].GetValue(offoldprop[l].GetValue(oldobj, null), null);
+                                                oldValue = oldpropInfos[j].GetValue(offoldprop[l].GetValue(oldobj, null), null);
                                                 break;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        zz = rec[l].GetValue(obj, null);
+                                        newValue = rec[l].GetValue(obj, null);
                                         Type oldobjtype = oldobj.GetType();
                                         PropertyInfo[] offoldprop = oldobjtype.GetProperties();
-                                        zzz = offoldprop[l].GetValue(oldobj, null);
+                                        oldValue = offoldprop[l].GetValue(oldobj, null);
                                     }
                                 }
                             }
@@ -124,21 +124,21 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             {
                                 if (fieldnameList[i].ToString().Trim().ToUpper() == rec[l].Name.Trim().ToUpper())
                                 {
-                                    zz = rec[l].GetValue(obj, null);
+                                    newValue = rec[l].GetValue(obj, null);
                                     // The old value is read by position l rather than by name,
                                     // which holds only while oldobj's type lists its properties in
                                     // the same order as obj's.
-                                    zzz = oldobj.GetType().GetProperties()[l].GetValue(oldobj, null);
+                                    oldValue = oldobj.GetType().GetProperties()[l].GetValue(oldobj, null);
                                 }
                             }
 
                             // Null is turned into an empty string so that null against empty is
                             // not logged as a change and ToString below cannot throw.
-                            if (zz == null) zz = "";
-                            if (zzz == null) zzz = "";
+                            if (newValue == null) newValue = "";
+                            if (oldValue == null) oldValue = "";
                             // Values are compared as ordinal-culture strings, so two DateTime
                             // values that differ only by time of day still count as changed here.
-                            if (zz.ToString().CompareTo(zzz.ToString()) != 0)
+                            if (newValue.ToString().CompareTo(oldValue.ToString()) != 0)
                             {
                                 // Only for the LORREVEX customisation, a single header row is
                                 // created on the first change and its returned transid is shared
@@ -160,36 +160,36 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 // and keeps its default ToString form.
                                 if (rec[l].PropertyType.Name.ToUpper() == "DATETIME")
                                 {
-                                    if (zz != null)
+                                    if (newValue != null)
                                     {
                                         // DateTime.MinValue, the default, means "no date" and is
                                         // stored as an empty string instead of 01/01/0001.
-                                        if (Convert.ToDateTime(zz) != new DateTime())
+                                        if (Convert.ToDateTime(newValue) != new DateTime())
                                         {
-                                            zz = Convert.ToDateTime(zz).ToString("dd/MM/yyyy"); //date cannot auto convert, just manual convert date format so that can be display at frmauditview
+                                            newValue = Convert.ToDateTime(newValue).ToString("dd/MM/yyyy"); //date cannot auto convert, just manual convert date format so that can be display at frmauditview
                                         }
                                         else
                                         {
-                                            zz = "";
+                                            newValue = "";
                                         }
                                     }
-                                    if (zzz != null)
+                                    if (oldValue != null)
                                     {
-                                        if (Convert.ToDateTime(zzz) != new DateTime())
+                                        if (Convert.ToDateTime(oldValue) != new DateTime())
                                         {
-                                            zzz = Convert.ToDateTime(zzz).ToString("dd/MM/yyyy"); //date cannot auto convert, just manual convert date format so that can be display at frmauditview
+                                            oldValue = Convert.ToDateTime(oldValue).ToString("dd/MM/yyyy"); //date cannot auto convert, just manual convert date format so that can be display at frmauditview
                                         }
                                         else
                                         {
-                                            zzz = "";
+                                            oldValue = "";
                                         }
                                     }
                                 }
 
 
                                 auditobj.Empno = obj.No;
-                                auditobj.NewValue = zz.ToString().Trim();
-                                auditobj.OldValue = zzz.ToString().Trim();
+                                auditobj.NewValue = newValue.ToString().Trim();
+                                auditobj.OldValue = oldValue.ToString().Trim();
                                 auditobj.Operation = "UPDATE";
                                 auditobj.Description = "StopPayment";
                                 // The local server clock is used, not UTC.
