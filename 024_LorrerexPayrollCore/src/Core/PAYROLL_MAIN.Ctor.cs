@@ -179,7 +179,7 @@ namespace Lorrerex.PayrollCore.Core
         public string IsTimesSolution = "0";
         #endregion
 
-        #region variable - Issue 55597 2017 03 39 : Process payroll : Logic issue - Employee not paid in Bank amount not tally.
+        #region variable - Bank amount not tallying with the nett wage
         public string BankAmountNotTally = string.Empty;
         #endregion
 
