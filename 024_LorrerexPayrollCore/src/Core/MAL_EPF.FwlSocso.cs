@@ -134,7 +134,7 @@ namespace Lorrerex.PayrollCore.Core
 		private double CalPayTrxFWL()
 		{
 			double dFWL = 0;
-			this.nProrate_CPFOW_Factor = (double) 1.00;
+			this.nProrate_CPFOW_Factor = 1.00;
 		
 			ComObj.CODE5 = _CODE5;
 			ComObj.PROFILECODE = _ProfileCode;
@@ -298,11 +298,11 @@ namespace Lorrerex.PayrollCore.Core
 			if (this.Is_Deduct_Mid_CPF == "F" && this.CYCLE == "M")
 			{
 				this.CPF_Wage = (double) this.CPFOrd_Wage + (double) this.CPFAW_Wage;
-				this.nCurrentAWWage = (double) 0.00;
-				this.nCurrentOWWage = (double) 0.00;
+				this.nCurrentAWWage = 0.00;
+				this.nCurrentOWWage = 0.00;
 				
-				this.NCURRENT_ACTAWWAGE = (double) 0.00;
-				this.NCURRENT_ACTOWWAGE = (double) 0.00;
+				this.NCURRENT_ACTAWWAGE = 0.00;
+				this.NCURRENT_ACTOWWAGE = 0.00;
 			}
 			
 			if ( this.nProrate_CPFOW_Factor > 1 )
