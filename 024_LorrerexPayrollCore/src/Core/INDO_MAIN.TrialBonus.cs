@@ -172,8 +172,7 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         public DataSet GetPaySummary(string EMPCODE, string PERIOD, string CYCLE)
         {
-            DataSet ds = new DataSet();
-            return ds;
+            return new DataSet();
         }
 
     }

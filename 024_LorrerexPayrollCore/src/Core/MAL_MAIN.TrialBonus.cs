@@ -157,9 +157,7 @@ namespace Lorrerex.PayrollCore.Core
         /// </summary>
         public DataSet GetPaySummary(string aEmpCode, string aPeriod, string aCycle)
         { 
-            DataSet result = new DataSet();
-
-            return result;
+            return new DataSet();
         }
     }
 }

@@ -241,9 +241,7 @@ namespace Lorrerex.PayrollCore.Core
         }
         public System.Data.DataSet GetPaySummary(string EMPCODE, string PERIOD, string CYCLE)
         {
-            System.Data.DataSet lret = new System.Data.DataSet();
-            
-            return lret;
+            return new System.Data.DataSet();
 
         }
 
