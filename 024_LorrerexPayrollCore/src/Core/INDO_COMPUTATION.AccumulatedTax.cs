@@ -944,9 +944,7 @@ namespace Lorrerex.PayrollCore.Core
 
             // Take the last n sentences
             int count = Math.Min(n, lines.Length);
-            var lastNSentences = lines.Skip(lines.Length - count).ToArray();
-
-            return lastNSentences;
+            return lines.Skip(lines.Length - count).ToArray();
         }
     }
 }

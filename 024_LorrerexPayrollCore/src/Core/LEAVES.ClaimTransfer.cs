@@ -185,8 +185,7 @@ namespace Lorrerex.PayrollCore.Core
 							}
 							catch (Exception ex)
 							{
-								string strMassage__1 = ex.Message;
-								throw new Exception("LEAVES.CS, Error in TransferOTRD function : " + strMassage__1);
+								throw new Exception("LEAVES.CS, Error in TransferOTRD function : " + ex.Message);
 							}//end try catch
 						}
 					}//end _MEDICAL.OTTYPE > 0
@@ -270,8 +269,7 @@ namespace Lorrerex.PayrollCore.Core
 								}
 								catch (Exception ex)
 								{
-									string strMassage__1 = ex.Message;
-									throw new Exception("LEAVES.CS (2) ln:3569, Error in TransferOTRD function : " + strMassage__1);
+									throw new Exception("LEAVES.CS (2) ln:3569, Error in TransferOTRD function : " + ex.Message);
 								}//end try catch
 							
 							}
@@ -317,8 +315,7 @@ namespace Lorrerex.PayrollCore.Core
 					}
 					catch (Exception ex)
 					{
-						string strMassage__1 = ex.Message;
-						throw new Exception("LEAVES.CS (E-CLAIM), Error in TransferOTRD function : " + strMassage__1);
+						throw new Exception("LEAVES.CS (E-CLAIM), Error in TransferOTRD function : " + ex.Message);
 					}//end try catch
 					_P_HTRX.MoveNext();
 				}
@@ -346,8 +343,7 @@ namespace Lorrerex.PayrollCore.Core
 						}
 						catch (Exception ex)
 						{
-							string strMassage__1 = ex.Message;
-							throw new Exception("LEAVES.CS (DELETE 1), Error in TransferOTRD function : " + strMassage__1);
+							throw new Exception("LEAVES.CS (DELETE 1), Error in TransferOTRD function : " + ex.Message);
 						}//end try catch
 					}
 					else if (_P_STRX.NO == -200)
@@ -367,8 +363,7 @@ namespace Lorrerex.PayrollCore.Core
 							}
 							catch (Exception ex)
 							{
-								string strMassage__1 = ex.Message;
-								throw new Exception("LEAVES.CS (DELETE 2), Error in TransferOTRD function : " + strMassage__1);
+								throw new Exception("LEAVES.CS (DELETE 2), Error in TransferOTRD function : " + ex.Message);
 							}//end try catch
 						}//end _P_LTRX.LoadByKey
 
@@ -383,8 +378,7 @@ namespace Lorrerex.PayrollCore.Core
 						}
 						catch (Exception ex)
 						{
-							string strMassage__1 = ex.Message;
-							throw new Exception("LEAVES.CS (DELETE 3), Error in TransferOTRD function : " + strMassage__1);
+							throw new Exception("LEAVES.CS (DELETE 3), Error in TransferOTRD function : " + ex.Message);
 						}//end try catch
 					}
 					_P_STRX.MoveNext();
@@ -475,8 +469,7 @@ namespace Lorrerex.PayrollCore.Core
 							}
 							catch (Exception ex)
 							{
-								string strMassage__1 = ex.Message;
-								throw new Exception("LEAVES.CS (LINE 3353), Error in TransferOTRD function : " + strMassage__1);
+								throw new Exception("LEAVES.CS (LINE 3353), Error in TransferOTRD function : " + ex.Message);
 							}//end try catch
 						}
 						else
@@ -507,8 +500,7 @@ namespace Lorrerex.PayrollCore.Core
 							}
 							catch (Exception ex)
 							{
-								string strMassage__1 = ex.Message;
-								throw new Exception("LEAVES.CS (LINE 3369), Error in TransferOTRD function : " + strMassage__1);
+								throw new Exception("LEAVES.CS (LINE 3369), Error in TransferOTRD function : " + ex.Message);
 							}//end try catch
 						}
 						// P_DTRXAW
@@ -535,8 +527,7 @@ namespace Lorrerex.PayrollCore.Core
 							}
 							catch (Exception ex)
 							{
-								string strMassage__1 = ex.Message;
-								throw new Exception("LEAVES.CS (LINE 3418), Error in TransferOTRD function : " + strMassage__1);
+								throw new Exception("LEAVES.CS (LINE 3418), Error in TransferOTRD function : " + ex.Message);
 							}//end try catch
 						}
 					}
