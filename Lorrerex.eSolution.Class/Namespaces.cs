@@ -25,7 +25,7 @@ namespace Lorrerex.eSolution.Class.ePayroll.Iras.Report { internal static class 
 namespace Lorrerex.eSolution.Class
 {
     /// <summary>
-    /// Named by a "using static" line (005 GLBAL.16); nothing of it is used.
+    /// Named by a "using static" line (005 GLBAL.PayElementsClaim); nothing of it is used.
     /// </summary>
     public static class QueryBuilder { }
 }

@@ -114,7 +114,7 @@ END
 GO
 
 -- EMP_PROS: the career record columns of the LORREVEX customisation that its career load
--- (002 EmployeeProgressionDAL.LoadCareerDataByAutoID) and save (EmployeeProgressionDAL.2's insert) name and no
+-- (002 EmployeeProgressionDAL.LoadCareerDataByAutoID) and save (EmployeeProgressionDAL.Insert's insert) name and no
 -- earlier db file adds: the computed amount of a promotion or transfer and whether the record counts for AWS.
 ALTER TABLE [dbo].[EMP_PROS] ADD [COMPUTED_AMT] FLOAT NULL
 GO

@@ -1,5 +1,5 @@
 -- The Malaysian payslip page (019 Reports/rptPayslip_MY, Export PDF): the procedures ReportBAL.LoadPayslip calls
--- (EmployeeDAL.27/.28), on the pay history the pay run keeps (P_HTRX, BANKTRX, EMP_LVTX). @EMPCODE is the
+-- (EmployeeDAL.PayslipEmployee/.PayslipDetails), on the pay history the pay run keeps (P_HTRX, BANKTRX, EMP_LVTX). @EMPCODE is the
 -- employee list (A,B or A','B), @CYCLE the cycle list (E or E','B).
 
 -- Allowance lines of the selected pay whose allowance's group code is no allowance of the year (the older payslip

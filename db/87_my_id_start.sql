@@ -89,7 +89,7 @@ GO
 -- The Indonesian employees, Rp8,000,000 and Rp10,000,000 a month, single with no dependants (TK/0), with their BPJS
 -- rates: JKN 1% and 4%, JHT 2% and 3.7%, JP 1% and 2%, JKK 0.24% and JKM 0.3% (the employer's); pay group IDDEMO, pay
 -- type SN as the Malaysian employees';
--- the income tax pay item INCO in rupiah that the employee add gives every Indonesian employee (EmployeeBAL.40), their
+-- the income tax pay item INCO in rupiah that the employee add gives every Indonesian employee (EmployeeBAL.InsertEmployeeDB), their
 -- service record of the period (the run files them under its company), their employment record of tenure PERM
 -- (permanent, as the employment page saves it; SPT Masa counts employees by it), and day-rate and NPL formulas 04 as the
 -- Malaysian employees'.

@@ -1,5 +1,5 @@
 // The service-point share of PayrollAdapter that only the ePayroll web application's copy
-// (019 src/Adapter/PayrollAdapter.14.cs, out of the 019 build as a repeat) held, joined here for
+// (019 src/Adapter/PayrollAdapter.OTSetup.cs, out of the 019 build as a repeat) held, joined here for
 // the service point page (019 Payroll/ProcessServicePoint).
 using System;
 using System.Collections.Generic;

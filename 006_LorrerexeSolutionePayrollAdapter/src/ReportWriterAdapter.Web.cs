@@ -1,5 +1,5 @@
 // The members of ReportWriterAdapter that only the ePayroll web application's copy (019 src/Adapter/
-// reportwriteradapter.2.cs, .11.cs, .12.cs) held, joined here so that one ReportWriterAdapter serves the report writer pages.
+// reportwriteradapter.ReportDetail.cs, ReportWriterAdapter.BackPayCrud.cs, .ZeroPayFilter.cs) held, joined here so that one ReportWriterAdapter serves the report writer pages.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1140,7 +1140,7 @@ namespace Lorrerex.Tests
             Assert.Equal(38.46m, staff[2].NettAmt);
         }
 
-        // ReportWriterAdapter (006, ReportWriterAdapter.13.cs SubCount): without the mend the GB1+GB2-only row is counted
+        // ReportWriterAdapter (006, ReportWriterAdapter.BackPayCrud.cs SubCount): without the mend the GB1+GB2-only row is counted
         // into the D1/S1/U1/T1 entry (one row, count 2) and the row with an apostrophe in GB1 is dropped from the counts.
         [Fact]
         public void ReportGroupCountsKeepShallowGroupsAndApostrophesApart()
@@ -1157,7 +1157,7 @@ namespace Lorrerex.Tests
             Assert.All(counts.Rows.Cast<DataRow>(), r => Assert.Equal(1, (int)r["Count"]));
         }
 
-        // ReportWriterAdapter (006, ReportWriterAdapter.2.cs GetCycleIn): without the mend the report column's cycle M is
+        // ReportWriterAdapter (006, ReportWriterAdapter.ReportDetail.cs GetCycleIn): without the mend the report column's cycle M is
         // left out of the in-list because its text appears inside the default cycle M2.
         [Fact]
         public void ReportCycleListKeepsACycleThatIsPartOfAnother()
@@ -1369,7 +1369,7 @@ namespace Lorrerex.Tests
         }
 
         // The YTD report (YTDDtlAdapterNew.OpenTrxTableByFilter, YTD payroll report without grouping). Without the mend
-        // of YTDDtlAdapterNew.2.cs the employee's only earning row (basic) already holds his loan when his EPF share comes,
+        // of YTDDtlAdapterNew.TrxByFilter.cs the employee's only earning row (basic) already holds his loan when his EPF share comes,
         // and the Employee EPF amount is silently dropped.
         [Fact]
         public void YtdPayrollReportKeepsTheEmployeeEpfWhenNoEarningRowIsFree()
@@ -1402,7 +1402,7 @@ namespace Lorrerex.Tests
         }
 
         // The YTD report (YTDDtlAdapterNew.OpenBankTrxTablebyGB1, YTD payroll report grouped by category). Without the
-        // mend of YTDDtlAdapterNew.7.cs an employee paid in cash in two months of the range is counted twice in his group.
+        // mend of YTDDtlAdapterNew.BankTrx.cs an employee paid in cash in two months of the range is counted twice in his group.
         [Fact]
         public void YtdPaymentSummaryByGroupCountsAnEmployeeOnceOverSeveralMonths()
         {
@@ -1435,7 +1435,7 @@ namespace Lorrerex.Tests
         }
 
         // The YTD report (YTDDtlAdapterNew.OpenTrxTableByGB2, Indonesian YTD payroll report grouped by department and
-        // category). Without the mend of YTDDtlAdapterNew.6.cs the Employer JKN row keeps the raw department code and forms
+        // category). Without the mend of YTDDtlAdapterNew.TrxByGB2.cs the Employer JKN row keeps the raw department code and forms
         // a group of its own, apart from the employee's other rows.
         [Fact]
         public void IndonesianYtdReportByTwoGroupsLabelsEmployerJknLikeTheOtherRows()

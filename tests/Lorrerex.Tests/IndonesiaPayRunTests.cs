@@ -48,7 +48,7 @@ namespace Lorrerex.Tests
             finally { AppDomain.Unload(domain); }
         }
 
-        // The process page's calls (process.6): the engine on its own connection with the page's
+        // The process page's calls (process.IndonesiaEngine): the engine on its own connection with the page's
         // run settings, then Process for the employee's row of the page's list.
         private static void RunEngine()
         {

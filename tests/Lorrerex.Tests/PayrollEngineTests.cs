@@ -263,7 +263,7 @@ namespace Lorrerex.Tests
 
         /// <summary>
         /// The run reads records one after another on one object: each employee's misc row in the transfer
-        /// (PAYROLL_MAIN.16), its settings, each bank's name for the bank rows. Each lookup reads the row it loaded,
+        /// (PAYROLL_MAIN.Transfer), its settings, each bank's name for the bank rows. Each lookup reads the row it loaded,
         /// and one that finds nothing says so; they read the first row ever loaded.
         /// </summary>
         [Fact]
@@ -368,7 +368,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The CPF run's ceiling row of a new employee (CPF.6, GetYTDCPF) sets no basic and no name: the row is stored
+        /// The CPF run's ceiling row of a new employee (CPF.YtdOwAwWage, GetYTDCPF) sets no basic and no name: the row is stored
         /// with the basic as 0. Its save failed, so the year's ceiling was never kept.
         /// </summary>
         [Fact]

@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Bank
         /// <summary>
         /// The rows of the bank export's cover report (processBankExportAttachRpt_Flexcel), per the bank
         /// code's layout, from the engine's main query; joined here from the Malaysian engine's copy
-        /// (BankExportEngineMYS.2), which is not built.
+        /// (BankExportEngineMYS.BankXml), which is not built.
         /// </summary>
         public DataTable GetDataTableForBankExport()
         {

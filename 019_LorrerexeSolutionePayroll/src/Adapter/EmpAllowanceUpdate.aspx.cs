@@ -15,7 +15,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 {
 	public partial class YTDDtlAdapter
 	{
-		// EscapeSqlLiteral stands in YTDDtlAdapter.7.cs (the same body).
+		// EscapeSqlLiteral stands in YTDDtlAdapter.EmpCountByGB1.cs (the same body).
 		private static string EscapeSqlLiteralList(string value)
 		{
 			if (value == null) return value;

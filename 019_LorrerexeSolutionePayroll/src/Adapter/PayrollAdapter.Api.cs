@@ -9,7 +9,7 @@ using PayrollAdapter = Lorrerex.eSolution.ePayroll.Adapters.PayrollAdapter;
 
 namespace Lorrerex.eSolution.ePayroll.Adapter
 {
-    // The pay history API's JSON (PayrollAdapter.11.cs, out of the build), on 006's PayrollAdapter, which cannot see Salary.
+    // The pay history API's JSON (PayrollAdapter.ApiPayHistory.cs, out of the build), on 006's PayrollAdapter, which cannot see Salary.
     public static class PayrollAdapterApi
     {
         public static string GenerateJsonData(this PayrollAdapter adapter, DataTable dtSalary, DataTable dtSalaryAllow, DataTable dtAllow, DataTable dtOT, DataTable dtNpl, DataTable dtRd, DataTable dtSf, DataTable dtMain)

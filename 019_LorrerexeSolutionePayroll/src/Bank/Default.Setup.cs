@@ -17,11 +17,11 @@ namespace Lorrerex.eSolution.ePayroll.Bank
 {
     /// <summary>
     /// The bank file page's members that came with no piece of it, written from their callers (Default,
-    /// default.2 to Default.5).
+    /// default.BankFile and the other pieces).
     /// </summary>
     public partial class Default
     {
-        // The bank control report's output (Default.4: PDF or Excel).
+        // The bank control report's output (Default.BankControlReport: PDF or Excel).
         public enum ReportFormat { Excel = 1, PDF }
 
         /// <summary>"1" where the page runs the claim GIRO (query string Page, or the Times solution's query).</summary>

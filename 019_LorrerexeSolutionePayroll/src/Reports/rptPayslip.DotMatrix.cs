@@ -6,7 +6,7 @@ namespace Lorrerex.eSolution.ePayroll.Reports
     {
         /// <summary>
         /// Printing straight to a dot-matrix printer turns the exported sheet into text through Excel itself
-        /// (Microsoft.Office.Interop.Excel, rptPayslip.3.aspx.cs), which no registry serves and no machine here
+        /// (Microsoft.Office.Interop.Excel, rptPayslip.XlsToTxtInterop.aspx.cs), which no registry serves and no machine here
         /// runs: this stand-in refuses that run with its message; every other payslip output works.
         /// </summary>
         private void XlsToTxt()

@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 {
     /// <summary>
     /// The print button of the form print dialog, which the older copy of this page (019 IrasIr21
-    /// IRASDialogFilter.2) holds and this one lacks: it loads the chosen form (ProcessEngine) and exports
+    /// IRASDialogFilter.GenerateEIras) holds and this one lacks: it loads the chosen form (ProcessEngine) and exports
     /// the filled template as a PDF.
     /// </summary>
     public partial class IRASDialogFilter : IrasBasePage

@@ -1,4 +1,4 @@
-// MAL_MAIN's transfer step, written from INDO_MAIN.TransferStart (INDO_MAIN.13.cs) for the Malaysian engine.
+// MAL_MAIN's transfer step, written from INDO_MAIN.TransferStart (INDO_MAIN.Transfer.cs) for the Malaysian engine.
 using System;
 using System.Data.SqlClient;
 using System.Data;

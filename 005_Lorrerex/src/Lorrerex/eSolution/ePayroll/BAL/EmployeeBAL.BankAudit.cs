@@ -8,7 +8,7 @@ using Lorrerex.eSolution.ePayroll.DAL;
 namespace Lorrerex.eSolution.ePayroll.BAL
 {
     /// <summary>
-    /// The audits of the employee bank and employer bank code changes that EmployeeBAL.15 calls
+    /// The audits of the employee bank and employer bank code changes that EmployeeBAL.Bank calls
     /// before it writes: each listed property of the new object is compared (by reflection, as
     /// string) with the stored column, and every difference becomes one Audit row, inside the
     /// caller's transaction or one of their own.
