@@ -18,7 +18,6 @@ using FlexCel.Report;
 using Renci.SshNet;
 using Lorrerex.Misc;
 using Lorrerex;
-using DBManager = Lorrerex.DbUtil.DbConnect;
 
 #endregion
 
