@@ -163,7 +163,7 @@ GO
 INSERT INTO EMP_PROS (EMP_NO, CAREERID, PAY_EFFECTIVE_DATE, CATEGORY, DEPARTMENT, COST_CENTRE, NEW_SALARY) VALUES ('MMG00001', 1, '2021-03-01', 'LOCAL', 'NONE', 'NONE', 2800)
 GO
 
--- The report writer (Query/ReportWriterIndex.14, ReportWriterIndexNew): the employee columns its column list
+-- The report writer (Query/ReportWriterIndexNew): the employee columns its column list
 -- offers (REPORTCODE_M of code type EMP: the employee's number and name), and one shared report, EMPLOYEE
 -- LIST, of those two columns; the page opens on the first report of the list. The older report writer
 -- (Query/ReportWriterIndex) lists a table's columns of the company's country (COUNTRY, SG unless Malaysia/Indonesia).

@@ -159,7 +159,7 @@ namespace Lorrerex.Tests
         public void ReportWriterDefinesRunsAndExportsAReport()
         {
             string name = "RWT" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
-            const string path = "Query/ReportWriterIndex.14.aspx";
+            const string path = "Query/ReportWriterIndexNew.aspx";
             try
             {
                 using (var site = new WebSite())
@@ -211,7 +211,7 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
-        /// The report writer (Query/ReportWriterIndex.14) over HTTP for a user with no reports: with ADMIN's own and the
+        /// The report writer (Query/ReportWriterIndexNew) over HTTP for a user with no reports: with ADMIN's own and the
         /// shared reports set aside, the page opens with an empty report list and its new-report box.
         /// </summary>
         [Fact]
@@ -224,7 +224,7 @@ namespace Lorrerex.Tests
                 using (var site = new WebSite())
                 {
                     site.SignIn();
-                    string page = site.Get("Query/ReportWriterIndex.14.aspx");
+                    string page = site.Get("Query/ReportWriterIndexNew.aspx");
                     Assert.Matches("<select name=\"ddlReportName\"[^>]*>\\s*</select>", page);
                     Assert.Contains("name=\"btnNewReportSave\"", page);
                 }

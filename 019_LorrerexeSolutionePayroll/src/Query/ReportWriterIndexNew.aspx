@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="ReportWriterIndex.14.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndexNew" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" CodeBehind="ReportWriterIndexNew.aspx.cs" Inherits="Lorrerex.eSolution.ePayroll.Query.ReportWriterIndexNew" %>
 <%-- Event validation is off: under Mono the page-break radio group fails validation on every postback (RadioButton.LoadPostData) though it rendered it. --%>
 <!DOCTYPE html>
 <html xmlns="http://www.w3.org/1999/xhtml">
