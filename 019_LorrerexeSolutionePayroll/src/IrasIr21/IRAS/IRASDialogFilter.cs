@@ -48,12 +48,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 {
     public partial class IRASDialogFilter : EPayrollBasePage
     {
-        private static DataTable SelectOrEmpty(DataTable source, string filter)
-        {
-            DataRow[] rows = source.Select(filter);
-            return rows.Length > 0 ? rows.CopyToDataTable<DataRow>() : source.Clone();
-        }
-
         /// <summary>
         /// Process Engine by EMPID.
         /// </summary>
@@ -171,7 +165,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             {
                                 // Income rows are filtered to the same employee as the main table,
                                 // so the report never mixes one employee's income with another's.
-                                dt_AA = SelectOrEmpty(ds.Tables["dt_IR8E_INCOME"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                dt_AA = CopyRowsOrEmpty(ds.Tables["dt_IR8E_INCOME"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_IR8E_INCOME"]);
                             }
                             else
                             {
@@ -197,7 +191,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 // Deductions are filtered per employee. The refund, stock option,
                                 // CPF, donation and fund tables above are copied whole, and all
                                 // their rows go into every employee's report.
-                                dt_AJ = SelectOrEmpty(ds.Tables["dt_Deduct"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                dt_AJ = CopyRowsOrEmpty(ds.Tables["dt_Deduct"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_Deduct"]);
                             }
                             else
                             {
@@ -435,7 +429,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             {
                                 // dtCPF_CPF rows are filtered to this employee here. The IR8A
                                 // branch copies the same table whole.
-                                dt_ZC = SelectOrEmpty(ds.Tables["dtCPF_CPF"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                dt_ZC = CopyRowsOrEmpty(ds.Tables["dtCPF_CPF"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dtCPF_CPF"]);
                             }
                             else
                             {
@@ -461,7 +455,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             {
                                 // dt_CPF holds the employee number in EMP_CODE rather than EMP_NO,
                                 // so the filter uses that column.
-                                dt_ZK = SelectOrEmpty(ds.Tables["dt_CPF"], "EMP_CODE='" + Emp_No.ToTrim() + "'");
+                                dt_ZK = CopyRowsOrEmpty(ds.Tables["dt_CPF"].Select("EMP_CODE='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_CPF"]);
                             }
                             else
                             {
@@ -474,7 +468,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                             {
                                 // Refund rows are filtered per employee in this branch. The IR8A
                                 // branch copies them whole.
-                                dt_ZA = SelectOrEmpty(ds.Tables["dt_Refund"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                dt_ZA = CopyRowsOrEmpty(ds.Tables["dt_Refund"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_Refund"]);
                             }
                             else
                             {
@@ -872,7 +866,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                                 if (ds.Tables["dt_AESOP"].Rows.Count > 0)
                                 {
-                                    dt_P = SelectOrEmpty(ds.Tables["dt_AESOP"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_P = CopyRowsOrEmpty(ds.Tables["dt_AESOP"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_AESOP"]);
                                 }
                                 else
                                 {
@@ -885,7 +879,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                                 if(ds.Tables["dt_BEESOP"].Rows.Count > 0)
                                 {
-                                    dt_Q = SelectOrEmpty(ds.Tables["dt_BEESOP"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_Q = CopyRowsOrEmpty(ds.Tables["dt_BEESOP"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_BEESOP"]);
                                 }
                                 else
                                 {
@@ -897,7 +891,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                                 if(ds.Tables["dt_CCSOP"].Rows.Count > 0)
                                 {
-                                    dt_R = SelectOrEmpty(ds.Tables["dt_CCSOP"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_R = CopyRowsOrEmpty(ds.Tables["dt_CCSOP"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_CCSOP"]);
                                 }
                                 else
                                 {
@@ -909,7 +903,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
 
                                 if(ds.Tables["dt_DERIS"].Rows.Count > 0)
                                 {
-                                    dt_S = SelectOrEmpty(ds.Tables["dt_DERIS"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_S = CopyRowsOrEmpty(ds.Tables["dt_DERIS"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["dt_DERIS"]);
                                 }
                                 else
                                 {
@@ -1322,7 +1316,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 if (ds.Tables["PAYTABLE"].Rows.Count > 0)
                                 {
                                     // Pay lines are filtered to this employee.
-                                    dt_dtPH20AD = SelectOrEmpty(ds.Tables["PAYTABLE"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_dtPH20AD = CopyRowsOrEmpty(ds.Tables["PAYTABLE"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["PAYTABLE"]);
                                 }
                                 else
                                 {
@@ -1336,7 +1330,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
                                 {
                                     // The PAYTABLE2 rows used for totals are filtered to the same
                                     // employee as the pay lines.
-                                    dt_dtPH20ADtot = SelectOrEmpty(ds.Tables["PAYTABLE2"], "EMP_NO='" + Emp_No.ToTrim() + "'");
+                                    dt_dtPH20ADtot = CopyRowsOrEmpty(ds.Tables["PAYTABLE2"].Select("EMP_NO='" + Emp_No.ToTrim() + "'"), ds.Tables["PAYTABLE2"]);
                                 }
                                 else
                                 {
