@@ -39,12 +39,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             ds.Tables.Add(dt);
         }
 
-        /// <summary>The company filter of the report queries: the chosen company.</summary>
+        /// <summary>The company filter of the report queries: the chosen company, its quotes doubled for the IN list.</summary>
         private static void SetCompanyIn(Dictionary<string, object> param)
         {
             if (param.ContainsKey("CompanyIn")) return;
             object company = param.ContainsKey("CompanyCode") ? param["CompanyCode"] : param.ContainsKey("COMPANYCODE") ? param["COMPANYCODE"] : "";
-            param.Add("CompanyIn", company);
+            param.Add("CompanyIn", Convert.ToString(company).Replace("'", "''"));
         }
 
         /// <summary>The employees' default addresses ("Address"), as the payslip reads them.</summary>
