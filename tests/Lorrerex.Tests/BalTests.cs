@@ -250,6 +250,33 @@ namespace Lorrerex.Tests
             }
         }
         /// <summary>
+        /// Form 2 (SOCSO new hires) lists the hires of every company under the employer's SOCSO number, also one whose
+        /// code holds an apostrophe.
+        /// </summary>
+        [Fact]
+        public void Form2ListsTheHireOfACompanyCodeWithAnApostrophe()
+        {
+            string id = "F2" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper(), company = "O'" + id;
+            var keys = new System.Collections.Generic.Dictionary<string, object> { { "@E", id }, { "@C", company } };
+            string[] cleanup = { "DELETE FROM EMPSERV WHERE EMP_NO = @E", "DELETE FROM EMPLOYEE WHERE EMP_NO = @E", "DELETE FROM STATUTORY WHERE TRANSVALUE = @E" };
+            try
+            {
+                TestDatabase.Run(keys, "INSERT INTO STATUTORY (COMPANYCODE, TRANSTYPE, TRANSVALUE, COUNTRY) VALUES (@C, 'CSOCSO_NO', @E, 'MALAYSIA')",
+                    "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, COMPANYCODE) VALUES (@E, @E, '2026-01-05', @C, @C)",
+                    "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES (@E, '202601', @C)");
+                var param = new System.Collections.Generic.Dictionary<string, object> { { "Period", "202601" }, { "Start", "2026-1-01" }, { "End", "2026-1-31" },
+                    { "COMPANYCODE", company }, { "TransType", "CSOCSO_NO" }, { "Year", 2026 }, { "Month", 1 }, { "Query", "" } };
+
+                System.Data.DataSet ds = new ReportBAL().GetForm2(param, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" }, out _, out _);
+
+                Assert.Single(ds.Tables["Employee"].Select("EMP_NAME = '" + id + "'"));
+            }
+            finally
+            {
+                TestDatabase.Run(keys, cleanup);
+            }
+        }
+        /// <summary>
         /// With no exchange rate defined for the period, an amount in another currency is converted at 1, not 0.
         /// </summary>
         [Fact]

@@ -1375,8 +1375,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
         /// <summary>
         /// Joins company codes into one string for an SQL IN list. For example, rows A and B give
-        /// "A','B','" and the last three characters are then cut off, leaving "A','B". The caller
-        /// adds the outer quotes. No rows gives an empty string.
+        /// "A','B','" and the last three characters are then cut off, leaving "A','B". A quote in a
+        /// code is doubled. The caller adds the outer quotes. No rows gives an empty string.
         /// </summary>
         public string GetCompanyIn(AccessTokenDB accessTokenDB, string erAccNo, string transtype)
         {
@@ -1397,7 +1397,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     foreach (DataRow dr in dtStatDetails.Rows)
                     {
-                        companyin = companyin + dr["COMPANYCODE"].ToString().Trim() + "','";
+                        companyin = companyin + dr["COMPANYCODE"].ToString().Trim().Replace("'", "''") + "','";
                     }
                     // Each code is trimmed, so the string ends with exactly the "','" that is
                     // removed here.
@@ -1436,7 +1436,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 {
                     foreach (DataRow dr in dtStatDetails.Rows)
                     {
-                        companyin = companyin + dr["COMPANYCODE"].ToString().Trim() + "','";
+                        companyin = companyin + dr["COMPANYCODE"].ToString().Trim().Replace("'", "''") + "','";
                     }
                     if (companyin.Trim().Length >= 3) companyin = companyin.Substring(0, companyin.Trim().Length - 3);
                 }
