@@ -81,6 +81,23 @@ namespace Lorrerex.Tests
             Assert.All(menu.Rows.Cast<DataRow>(), r => Assert.Equal("PayrollSetup/N_EMSBank.aspx", r["CONTROL"]));
         }
 
+        [Fact]
+        public void SettlementBankDeleteIsRefusedToAUserWithoutTheDeleteRight()
+        {
+            var access = new DataTable();
+            access.Columns.Add("NODE_ID", typeof(int));
+            foreach (string c in new[] { "ALLOW_ADD", "ALLOW_EDIT", "ALLOW_VIEW", "ALLOW_DELETE" })
+                access.Columns.Add(c, typeof(string));
+            access.Rows.Add(1070, "T", "T", "T", "F");
+
+            InContext("ReportFlex/Malaysia/SettlementBankSetup.aspx", "", new StringWriter(), context =>
+            {
+                context.Session["EPayrollToken"] = new EPayrollToken { DtUserAccess = access };
+                Assert.Throws<UnauthorizedAccessException>(() => Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia.SettlementBankSetup.Delete(
+                    new System.Collections.Generic.Dictionary<string, object> { { "AutoID", -1 } }));
+            });
+        }
+
 
         private static DbConnect Open(params string[] sql)
         {

@@ -66,9 +66,23 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
             }
         }
 
+        /// <summary>
+        /// Throws unless a user is signed in and, where the user's access rows (the session token's, which
+        /// page load's AccessRight reads) hold this page's node 1070, its right (ALLOW_ADD, ALLOW_EDIT or
+        /// ALLOW_DELETE) is "T". Without a row for the node, page load's AccessRight leaves the rights open.
+        /// </summary>
+        private static void CheckRight(string sAllow)
+        {
+            EPayrollToken token = HttpContext.Current.Session["EPayrollToken"] as EPayrollToken;
+            DataRow[] rows = (token == null || token.DtUserAccess == null) ? new DataRow[0] : token.DtUserAccess.Select("NODE_ID = '1070'");
+            if (token == null || (rows.Length > 0 && rows[0][sAllow].ToString().Trim() != "T"))
+                throw new UnauthorizedAccessException("You have no right to change the settlement banks.");
+        }
+
         [WebMethod]
         public static void Save(Dictionary<string, object> param)
         {
+            CheckRight("ALLOW_ADD");
             AccessTokenDB token = new AccessTokenDB();
             token.SqlServer = EPayrollSession.SqlServerName;
             token.CompanyKey = LoginSession.Company;
@@ -85,6 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         [WebMethod]
         public static void Update(Dictionary<string, object> param)
         {
+            CheckRight("ALLOW_EDIT");
             AccessTokenDB token = new AccessTokenDB();
             token.SqlServer = EPayrollSession.SqlServerName;
             token.CompanyKey = LoginSession.Company;
@@ -101,6 +116,7 @@ namespace Lorrerex.eSolution.ePayroll.ReportFlex.Malaysia
         [WebMethod]
         public static void Delete(Dictionary<string, object> param)
         {
+            CheckRight("ALLOW_DELETE");
             AccessTokenDB token = new AccessTokenDB();
             token.SqlServer = EPayrollSession.SqlServerName;
             token.CompanyKey = LoginSession.Company;
