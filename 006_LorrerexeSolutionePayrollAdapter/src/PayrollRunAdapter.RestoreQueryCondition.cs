@@ -2,6 +2,7 @@ using System;
 
 using System.Collections.Generic;
 using System.Data;
+using System.Text.RegularExpressions;
 using System.Web;
 using Lorrerex.eSolution.Class;
 using Lorrerex.PayrollCore.Connection;
@@ -249,6 +250,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string TableName = (dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString())) ? dr["TableName"].ToString().Trim().ToUpper() : "";
                     string RelType = (dr["RelType"] != null && !string.IsNullOrEmpty(dr["RelType"].ToString())) ? dr["RelType"].ToString().Trim() : "";
                     if (RelType == "---") RelType = " ";
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
+                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        return "";
 
                     FieldValue = FieldValue.Replace("'", "''"); //Handle special character
 
@@ -410,6 +414,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string RelType = (dr["RelType"] != null && !string.IsNullOrEmpty(dr["RelType"].ToString())) ? dr["RelType"].ToString().Trim() : "";
                     string TableName = (dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString())) ? dr["TableName"].ToString().Trim().ToUpper() : "";
                     if (RelType == "---") RelType = " ";
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
+                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        return "";
 
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
@@ -155,6 +156,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     string RelType = (r["RelType"] != null && !String.IsNullOrEmpty(r["RelType"].ToString())) ? r["RelType"].ToString().Trim() : "";
                     if (RelType == "---")
                         RelType = " ";
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
+                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        return "";
                     FieldValue = FieldValue.Replace("'", "''");
 
                     //one
@@ -183,7 +187,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -209,7 +213,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -235,7 +239,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -260,7 +264,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -321,10 +325,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     string TableName = (r["TableName"] != null && !String.IsNullOrEmpty(r["TableName"].ToString())) ? r["TableName"].ToString().Trim().ToUpper() : "";
                     if (RelType == "---")
                         RelType = " ";
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
+                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        return "";
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {
                         FieldValue = "NULL";
-                        // emit IS NULL, not a comparison with a quoted date literal
+                        // emit IS NULL (its quotes are taken off at the end), not a comparison with a quoted date literal
                         FieldType = string.Empty;
                         OperateFlag = OperateFlag == "=" ? "IS" : "IS NOT";
                     }
@@ -359,7 +366,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
@@ -385,7 +392,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sWhere = sWhere + " and " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -411,7 +418,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                             }
                         }
                     }
@@ -436,11 +443,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                                sWhere = sWhere + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                             }
                         }
                     }
                 }
+                sWhere = sWhere.Replace("IS 'NULL'", "IS NULL").Replace("IS NOT 'NULL'", "IS NOT NULL");
                 return sWhere.Substring(0, 4) + "(" + sWhere.Substring(5, sWhere.Length - 5) + ")";
             }
         }
