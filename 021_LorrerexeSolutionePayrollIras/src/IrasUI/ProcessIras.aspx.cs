@@ -423,9 +423,9 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     else if (rblist1.SelectedValue == "1")
                     {
-                        // EMP_NO is placed inside quotes in a DataTable filter expression, so an
-                        // employee number containing a quote changes the expression.
-                        var dr = dtP.Select("EMP_NO='" + item.sEmployeeList + "'");
+                        // EMP_NO is placed inside quotes in a DataTable filter expression, its own
+                        // quotes doubled.
+                        var dr = dtP.Select("EMP_NO='" + item.sEmployeeList.Replace("'", "''") + "'");
 
                         if (dr != null && dr.Length > 0)
                         {
@@ -456,7 +456,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
 
                     else if (rblist1.SelectedValue == "2")
                     {
-                        var dr = dtP.Select("EMP_NO='" + item.sEmployeeList + "'");
+                        var dr = dtP.Select("EMP_NO='" + item.sEmployeeList.Replace("'", "''") + "'");
 
                         if (dr != null && dr.Length > 0)
                         {
