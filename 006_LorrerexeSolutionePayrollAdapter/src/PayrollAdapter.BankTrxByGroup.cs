@@ -13,6 +13,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public bool OpenBankTrxTablebyGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
             if (itemPayroll.GB1.Trim() == "COSTCENTER") itemPayroll.GB1 = "COST_CENTRE";
+            if (!new[] { "DEPARTMENT", "COST_CENTRE", "CATEGORY", "COMPANY" }.Contains(itemPayroll.GB1.Trim())) itemPayroll.GB1 = "";
             string sSQL = Query1(itemPayroll);
             sSQL += ReportEngine.UQuery();
             sSQL += ReportEngine.XQuery();
@@ -242,6 +243,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         public bool OpenBankTrxTablebyGB1JEFF(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
             if (itemPayroll.GB1.Trim() == "COSTCENTER") itemPayroll.GB1 = "COST_CENTRE";
+            if (!new[] { "DEPARTMENT", "COST_CENTRE", "CATEGORY", "COMPANY" }.Contains(itemPayroll.GB1.Trim())) itemPayroll.GB1 = "";
             string sSQL = Query1(itemPayroll);
             sSQL += ReportEngine.UQuery();
             sSQL += ReportEngine.XQuery();

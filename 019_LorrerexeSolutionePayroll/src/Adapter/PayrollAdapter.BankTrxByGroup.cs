@@ -158,6 +158,7 @@ namespace  Lorrerex.eSolution.ePayroll.Adapter
         public bool OpenBankTrxTablebyGB1(ref DbConnect DbConn, bool bWithTrans, PayrollProfileItem itemPayroll, string sTableName)
         {
             if (itemPayroll.GB1.Trim() == "COSTCENTER") itemPayroll.GB1 = "COST_CENTRE";
+            if (!new[] { "DEPARTMENT", "COST_CENTRE", "CATEGORY", "COMPANY" }.Contains(itemPayroll.GB1.Trim())) itemPayroll.GB1 = "";
 
             string sql = Query1(itemPayroll);
 
