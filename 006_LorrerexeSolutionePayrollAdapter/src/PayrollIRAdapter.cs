@@ -432,7 +432,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             NYEAR = !string.IsNullOrEmpty(STRYEAR) ? Convert.ToInt32(STRYEAR) : DateTime.Now.Year;
 
-            LIST_OF_EMPLOYEES = "'" + STREMP + "'";
+            LIST_OF_EMPLOYEES = "'" + EscapeSqlList(STREMP) + "'";
             IS_IR21 = bIsIR21;
             COUNTRY = StrCountry;
             CALCULATEMAIN_TABLE = new DataTable();
@@ -449,7 +449,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (String.IsNullOrEmpty(STRALLQUERY))
             {
-                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + STREMP_ADJ + "')";
+                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(STREMP_ADJ) + "')";
             }
             else
             {
@@ -519,7 +519,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             NYEAR = !string.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : DateTime.Now.Year;
 
-            LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             IS_IR21 = bIsIR21;
             COUNTRY = sCountry;
             CALCULATEMAIN_TABLE = new DataTable();
@@ -531,7 +531,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -2120,7 +2120,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -2360,7 +2360,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         {
             CURRENTCYCLE = !string.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !string.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : DateTime.Now.Year;
-            LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             IS_IR21 = bIsIR21;
             COUNTRY = sCountry;
             CALCULATEMAIN_TABLE = new DataTable();
@@ -2380,7 +2380,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -2492,7 +2492,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                _EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {

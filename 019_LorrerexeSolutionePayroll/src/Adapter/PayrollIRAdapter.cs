@@ -466,7 +466,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.CURRENTCYCLE = !String.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !String.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : System.DateTime.Now.Year;
 
-            this.LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            this.LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             this.IS_IR21 = bIsIR21;
             this.COUNTRY = sCountry;
 
@@ -488,7 +488,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -541,7 +541,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.CURRENTCYCLE = !String.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !String.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : System.DateTime.Now.Year;
 
-            this.LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            this.LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             this.IS_IR21 = bIsIR21;
             this.COUNTRY = sCountry;
 
@@ -556,7 +556,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -2348,7 +2348,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         
              if (String.IsNullOrEmpty(sAllQuery))
             {
-                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
              else
              {
@@ -2383,7 +2383,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             this.CURRENTCYCLE = !String.IsNullOrEmpty(sCycle) ? sCycle : "E";
             NYEAR = !String.IsNullOrEmpty(sYear) ? Convert.ToInt32(sYear) : System.DateTime.Now.Year;
 
-            this.LIST_OF_EMPLOYEES = "'" + sListEmployees + "'";
+            this.LIST_OF_EMPLOYEES = "'" + EscapeSqlList(sListEmployees) + "'";
             this.IS_IR21 = bIsIR21;
             this.COUNTRY = sCountry;
 
@@ -2406,7 +2406,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
@@ -2569,7 +2569,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             if (String.IsNullOrEmpty(sAllQuery))
             {
-                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + sIR8A_Adj_EmpList + "')";
+                this._EMPLOYEE_FILTER = " AND EMPLOYEE.EMP_NO IN (" + LIST_OF_EMPLOYEES + ") AND EMPLOYEE.EMP_NO NOT IN('" + EscapeSqlList(sIR8A_Adj_EmpList) + "')";
             }
             else
             {
