@@ -1,5 +1,6 @@
 #region name spaces
 using System;
+using System.Collections.Generic;
 using System.Web.UI;
 using System.Data;
 using System.Data.SqlClient;
@@ -18,13 +19,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         {
             string SQL = @"SELECT EMPLOYEE.EMP_NO FROM EMPLOYEE,EMPMISC WHERE EMPLOYEE.EMP_NO<>'' 
  AND EMPLOYEE.EMP_NO = EMPMISC.EMP_NO AND(EMPMISC.IR21 = '0' OR EMPMISC.IR21 IS NULL OR EMPMISC.IR21 = '')
- AND EMPLOYEE.COMPANY_CODE='" + CompanyCode + @"'" + QueryAll + "";
+ AND EMPLOYEE.COMPANY_CODE=" + dbconn.ParamSyntax + "CompanyCode" + QueryAll + "";
 
             DataTable dt = new DataTable();
 
             try
             {
-                dbconn.FillTable(SQL, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(SQL, dbconn.dbTrans, ref dt, new Dictionary<string, object> { { dbconn.ParamSyntax + "CompanyCode", CompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -40,12 +41,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         public DataTable GetIras2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
             DataTable dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
-            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim()).ToArray());
-            string sSql = @"SELECT EMP_NO,EMP_NAME,ISDIRTY FROM IR8A2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE = '" + item.sCompanyCode + "'";
+            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
+            string sSql = @"SELECT EMP_NO,EMP_NAME,ISDIRTY FROM IR8A2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE = " + dbconn.ParamSyntax + "CompanyCode";
             dtEmpIDs = new DataTable();
             try
             {
-                dbconn.FillTable(sSql, dbconn.dbTrans, ref dtEmpIDs);
+                dbconn.FillTable(sSql, dbconn.dbTrans, ref dtEmpIDs, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -61,12 +62,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         public DataTable GetFund2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
             DataTable dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
-            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim()).ToArray());
-            string sSql = @"SELECT EMP_NO FROM IRFUND2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE='" + item.sCompanyCode + "'";
+            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
+            string sSql = @"SELECT EMP_NO FROM IRFUND2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE=" + dbconn.ParamSyntax + "CompanyCode";
             dtEmpIDs = new DataTable();
             try
             {
-                dbconn.FillTable(sSql, dbconn.dbTrans, ref dtEmpIDs);
+                dbconn.FillTable(sSql, dbconn.dbTrans, ref dtEmpIDs, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -82,12 +83,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         public void DeleteAllIras2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
             DataTable dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
-            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim()).ToArray());
-            string sSql = @"DELETE FROM IR8A2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE='" + item.sCompanyCode + "'";
+            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
+            string sSql = @"DELETE FROM IR8A2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE=" + dbconn.ParamSyntax + "CompanyCode";
             dtEmpIDs = new DataTable();
             try
             {
-                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans);
+                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -102,12 +103,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         public void DeleteAllFund2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
             DataTable dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
-            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim()).ToArray());
-            string sSql = @"DELETE FROM IRFUND2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE='" + item.sCompanyCode + "'";
+            string EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
+            string sSql = @"DELETE FROM IRFUND2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN ('" + EmpIDs + "') AND COMPANYCODE=" + dbconn.ParamSyntax + "CompanyCode";
             dtEmpIDs = new DataTable();
             try
             {
-                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans);
+                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -121,11 +122,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
 
         public void DeleteByEmpNoIras2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
-            string sSql = @"DELETE FROM IR8A2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + item.sEmpNo + "') AND COMPANYCODE='" + item.sCompanyCode + "'";
+            string sSql = @"DELETE FROM IR8A2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN (" + dbconn.ParamSyntax + "EmpNo) AND COMPANYCODE=" + dbconn.ParamSyntax + "CompanyCode";
             DataTable dtEmpIDs = new DataTable();
             try
             {
-                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans);
+                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "EmpNo", item.sEmpNo }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -138,11 +139,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         }
         public void DeleteByEmpNoFund2022Data(CommonClass item, ref DbUtil.DbConnect dbconn)
         {
-            string sSql = @"DELETE FROM IRFUND2022 WHERE IRYEAR= '" + item.sYear + "' AND EMP_NO IN ('" + item.sEmpNo + "') AND COMPANYCODE='" + item.sCompanyCode + "'";
+            string sSql = @"DELETE FROM IRFUND2022 WHERE IRYEAR= " + dbconn.ParamSyntax + "Year AND EMP_NO IN (" + dbconn.ParamSyntax + "EmpNo) AND COMPANYCODE=" + dbconn.ParamSyntax + "CompanyCode";
             DataTable dtEmpIDs = new DataTable();
             try
             {
-                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans);
+                dbconn.ExecuteNonQuery(sSql, dbconn.dbTrans, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear }, { dbconn.ParamSyntax + "EmpNo", item.sEmpNo }, { dbconn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -160,15 +161,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             sSQL = @"SELECT EMP_NO,PERIOD,COMPANY FROM EMPSERV WHERE EMP_NO IN( 
  SELECT EMP_NO FROM EMPSERV 
  WHERE  
- PERIOD >= '" + item.sFromPeriod + @"'
+ PERIOD >= " + DbConn.ParamSyntax + @"FromPeriod
  AND ISNULL(COMPANY,'')<>''  
  AND COMPANY <> 'NONE'  
  GROUP BY EMP_NO  
  HAVING COUNT(DISTINCT COMPANY)>1)  
- AND COMPANY = '" + item.sCompanyCode + @"'  
- AND PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'  
+ AND COMPANY = " + DbConn.ParamSyntax + @"CompanyCode  
+ AND PERIOD BETWEEN " + DbConn.ParamSyntax + @"FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod  
  GROUP BY EMP_NO,COMPANY,PERIOD ORDER BY EMP_NO,PERIOD";
-            bResult = DbConn.FillTable(sSQL, false, ref dt);
+            bResult = DbConn.FillTable(sSQL, false, ref dt, new Dictionary<string, object> { { DbConn.ParamSyntax + "FromPeriod", item.sFromPeriod }, { DbConn.ParamSyntax + "ToPeriod", item.sToPeriod }, { DbConn.ParamSyntax + "CompanyCode", item.sCompanyCode } });
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -185,7 +186,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             else
             {
                 dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
-                 EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim()).ToArray());
+                 EmpIDs = string.Join("','", dtEmpIDs.AsEnumerable().Select(x => x.Field<string>("EMP_NO").ToString().Trim().Replace("'", "''")).ToArray());
             }
             string SQL = @" DECLARE @TEMP AS TABLE 
  ( 
@@ -201,12 +202,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  WHERE NOT EXISTS(SELECT EMP_NO 
                    FROM   IR8A2022 P 
                    WHERE  P.EMP_NO = D.EMP_NO 
-                   AND IRYEAR = '" + item.sYear + @"')";
+                   AND IRYEAR = " + dbconn.ParamSyntax + @"Year)";
             DataTable dt = new DataTable();
 
             try
             {
-                dbconn.FillTable(SQL, dbconn.dbTrans, ref dt);
+                dbconn.FillTable(SQL, dbconn.dbTrans, ref dt, new Dictionary<string, object> { { dbconn.ParamSyntax + "Year", item.sYear } });
                 if (!string.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -225,6 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             dtSplitFund = new DataTable();
             DbConn.dbDataSet.Tables.Clear();
             string sCompany = item.sCompanyCode;
+            Dictionary<string, object> dicCompany = new Dictionary<string, object> { { DbConn.ParamSyntax + "CompanyCode", item.sCompanyCode } };
             string bonupToPeriod = "";
             string bonusPeriodNext = "";
             string bonusFromPeriod = "";
@@ -244,11 +246,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             if (PayrollSession.IsMcoVersion == "1")
             {
                 if (Convert.ToInt32(item.sYear) < 2017)
-                    sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+                    sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "CompanyCode";
                 else
                     sSQL += "AND CO_REG = '" + item.sRCBNo + "'";
             }
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param");
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", dicCompany);
             if (!bResult)
             {
                 return DbConn.ErrMsg;
@@ -294,7 +296,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             sSQL = @"SELECT EMP_NO,EMP_NAME,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)GROSSWAGE
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','RESTDAY','ALLOW')
@@ -302,7 +304,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GROSSWAGE,
  " + sNullConvert + @"((ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BONUS
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + bonusFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -310,7 +312,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))+
  (ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BONUS 
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO " + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO " + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) 
  AND P.PERIOD BETWEEN '" + bonupToPeriod + "' AND '" + bonusPeriodNext + "' " +
  "AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME') " +
@@ -319,7 +321,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)))BONUS, 
  ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0) NSP
  FROM P_HTRX P 
- WHERE P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -327,7 +329,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)NSP,
  ISNULL((SELECT " + sNullConvert + @"(ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)) DIRECTORFEE
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -335,7 +337,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)DIRECTORFEE,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)COMMISSIONAMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -343,7 +345,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMMISSIONAMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)PENSIONAMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -351,7 +353,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))PENSIONAMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)TRANSAMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -359,7 +361,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))TRANSAMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)ENTERAMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -367,7 +369,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))ENTERAMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)OTHERAMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -375,7 +377,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERAMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)GRATUITY_AMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -383,7 +385,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GRATUITY_AMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)NOTICEPAY_AMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -391,7 +393,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))NOTICEPAY_AMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)COMPENSATION_AMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -399,7 +401,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMPENSATION_AMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)EX_GRATIA_AMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -407,7 +409,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))EX_GRATIA_AMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)OTHERS_AMT
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -415,7 +417,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERS_AMT,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BENEFIT_IN_KIND
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW')
@@ -423,7 +425,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BENEFIT_IN_KIND,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @")),0)LIPD
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -431,7 +433,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))LIPD,
  " + sNullConvert + @"(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @")),0)OTHER_FUND
  FROM P_HTRX P 
- WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+ WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
  AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
@@ -446,7 +448,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             {
                 sSQL = sSQL.Replace("P.AMT_EE", "P.CV_AMT_EE");
             }
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME");
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME", dicCompany);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -566,7 +568,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         AND PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"' 
         AND EMPCODE IN ( '" + item.sEmployeeList + @"') 
         AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion == true ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion == true ? " AND COMPANY = " + DbConn.ParamSyntax + "CompanyCode" : "") + @"
  SELECT EMPCODE      AS EMP_NO, 
         Max(( CASE 
                 WHEN ROWNUMBER = 1 THEN PAYCODE 
@@ -590,7 +592,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
          GROUP  BY EMPCODE, 
                    PAYCODE)AS TBL 
  GROUP  BY EMPCODE";
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate");
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate", dicCompany);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -631,13 +633,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion == true ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion == true ? " AND COMPANY = " + DbConn.ParamSyntax + "CompanyCode" : "") + @"
         WHERE  
         EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') 
         AND  EMPLOYEE.EMP_NO NOT IN ('" + sEmpNoIR8A + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicCompany);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -837,12 +839,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion == true ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion == true ? " AND COMPANY = " + DbConn.ParamSyntax + "CompanyCode" : "") + @"
         WHERE  
         EMPLOYEE.EMP_NO IN ('" + sEmpNoIR8A + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicCompany);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
