@@ -423,6 +423,64 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The voluntary contribution report of an employee whose number holds an apostrophe lists the employee's
+        // year-to-date row.
+        [Fact]
+        public void VoluntaryReportListsAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''NEIL1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''NEIL1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''NEIL1', 'Mary O''Neil')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CPFOWWAGE, NSPDAILY, NSPRATE) VALUES ('O''NEIL1', '208703', 1000, 10, 20)");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            // Library (DateFormat) reads appSettings, which Mono's web configuration cannot map without a host.
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            try
+            {
+                DataTable report = new PayrollIRAdapter().GetVoluntaryReport(false, "", "D", "SINGAPORE", "O'NEIL1", "", "2087", "", "E", false);
+
+                Assert.Equal("O'NEIL1", Assert.Single(report.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+            }
+            finally
+            {
+                configSystem.SetValue(null, webConfig);
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // The IRAS processing page lists the processed employees of a company whose code holds an apostrophe.
+        [Fact]
+        public void ProcessedEmployeesOfACompanyWithAnApostropheInTheCodeAreListed()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            Assert.True(db.TransBegin(), db.ErrMsg);
+            try
+            {
+                foreach (string statement in new[] { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('PIC1', 'Tan Ah Kow', 'O''HARA')",
+                    "INSERT INTO EMPMISC (EMP_NO, IR21) VALUES ('PIC1', '0')",
+                    "INSERT INTO IR8A2022 (EMP_NO, EMP_NAME, ISDIRTY, IRYEAR, COMPANYCODE) VALUES ('PIC1', 'Tan Ah Kow', '0', '2087', 'O''HARA')" })
+                    Assert.True(db.ExecuteNonQuery(statement, true), db.ErrMsg);
+                var item = new CommonClass { sSubQuery = "", sCompanyCode = "O'HARA", sYear = "2087" };
+
+                DataTable table = new Lorrerex.eSolution.ePayroll.Adapters.Iras.Process.ProcessIrasAdapter().GetIras2022Data(item, ref db);
+
+                Assert.Equal("PIC1", Assert.Single(table.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+            }
+            finally
+            {
+                db.TransRollback();
+                db.CloseConnection();
+            }
+        }
+
         // Two income rows of one employee merge into one even where an amount of one of them is empty.
         [Fact]
         public void MergeOfAnEmployeesIncomeRowsCountsAnEmptyAmountAsZero()
