@@ -481,6 +481,41 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Processing the income of an employee whose number holds an apostrophe gives the employee's income row.
+        [Fact]
+        public void ProcessingTheIncomeOfAnEmployeeWithAnApostropheInTheNumberGivesTheEmployeesRow()
+        {
+            string[] cleanup = { "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''NEIL2'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''NEIL2', 'John O''Neil')");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/ProcessIras.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                var item = new CommonClass { sEmployeeList = "O'NEIL2", sCompanyCode = "DEMO", sYear = "2088", iIrasYear = 2089, sFromPeriod = "208801", sToPeriod = "208812", sCountryName = "SINGAPORE", sCycle = "E", sBatchIndicator = "O" };
+                DataTable income = null, funds = null;
+
+                new Lorrerex.eSolution.ePayroll.Adapters.Iras.Process.ProcessIrasAdapter().ProcessPayrollData(db, false, item, new DataTable(), ref income, ref funds);
+
+                Assert.Equal("O'NEIL2", Assert.Single(income.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+            }
+            finally
+            {
+                db.CloseConnection();
+                configSystem.SetValue(null, webConfig);
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // Two income rows of one employee merge into one even where an amount of one of them is empty.
         [Fact]
         public void MergeOfAnEmployeesIncomeRowsCountsAnEmptyAmountAsZero()

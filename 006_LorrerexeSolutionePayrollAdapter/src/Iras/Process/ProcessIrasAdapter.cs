@@ -182,7 +182,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             string EmpIDs = "";
             DataTable dtEmpIDs = new DataTable();
             if (item.sSubQuery == null || item.sSubQuery.ToString() == string.Empty)
-                EmpIDs = item.sEmployeeList;
+                EmpIDs = string.Join("','", (item.sEmployeeList ?? "").Split(new[] { "','" }, StringSplitOptions.None).Select(x => x.Replace("'", "''")).ToArray());
             else
             {
                 dtEmpIDs = GetEmpNoByQueryAll(item.sSubQuery, item.sCompanyCode, dbconn);
@@ -226,7 +226,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             dtSplitFund = new DataTable();
             DbConn.dbDataSet.Tables.Clear();
             string sCompany = item.sCompanyCode;
-            Dictionary<string, object> dicCompany = new Dictionary<string, object> { { DbConn.ParamSyntax + "CompanyCode", item.sCompanyCode } };
+            Dictionary<string, object> dicParam = new Dictionary<string, object> { { DbConn.ParamSyntax + "CompanyCode", item.sCompanyCode }, { DbConn.ParamSyntax + "Year", item.sYear }, { DbConn.ParamSyntax + "RCBNo", item.sRCBNo }, { DbConn.ParamSyntax + "FromPeriod", item.sFromPeriod }, { DbConn.ParamSyntax + "ToPeriod", item.sToPeriod }, { DbConn.ParamSyntax + "EmpNo", item.sEmployeeList } };
             string bonupToPeriod = "";
             string bonusPeriodNext = "";
             string bonusFromPeriod = "";
@@ -242,15 +242,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             string sNullConvert = "";
             string NSP = "NSP";
 
-            sSQL = " SELECT  TOP 1 [PAID_1997_1998],AUTO_COMPUTE_RESIDENCE,[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,METHOD, COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,TELNO AS TEL,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,NSP1,NSP2,COPY_COMPANY_ADDRESS  FROM IR8APARA  WHERE [YEAR]='" + item.sYear + "'";
+            sSQL = " SELECT  TOP 1 [PAID_1997_1998],AUTO_COMPUTE_RESIDENCE,[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,METHOD, COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,TELNO AS TEL,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,NSP1,NSP2,COPY_COMPANY_ADDRESS  FROM IR8APARA  WHERE [YEAR]=" + DbConn.ParamSyntax + "Year";
             if (PayrollSession.IsMcoVersion == "1")
             {
                 if (Convert.ToInt32(item.sYear) < 2017)
                     sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "CompanyCode";
                 else
-                    sSQL += "AND CO_REG = '" + item.sRCBNo + "'";
+                    sSQL += "AND CO_REG = " + DbConn.ParamSyntax + "RCBNo";
             }
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", dicCompany);
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", dicParam);
             if (!bResult)
             {
                 return DbConn.ErrMsg;
@@ -289,6 +289,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             {
                 bonupToPeriod = bonusPeriodNext.Substring(0, 4) + "01";
             }
+            dicParam.Add(DbConn.ParamSyntax + "BonusFromPeriod", bonusFromPeriod);
+            dicParam.Add(DbConn.ParamSyntax + "BonusToPeriod", bonupToPeriod);
+            dicParam.Add(DbConn.ParamSyntax + "BonusPeriodNext", bonusPeriodNext);
             if (item.NSP_CODE1 != string.Empty) NSP = NSP + "','" + item.NSP_CODE1;
             if (item.NSP_CODE2 != string.Empty) NSP = NSP + "','" + item.NSP_CODE2;
             #endregion
@@ -298,7 +301,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','RESTDAY','ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeGrossWage + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GROSSWAGE,
@@ -306,7 +309,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + bonusFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "BonusFromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeBonus + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))+
@@ -314,7 +317,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO " + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) 
- AND P.PERIOD BETWEEN '" + bonupToPeriod + "' AND '" + bonusPeriodNext + "' " +
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "BonusToPeriod AND " + DbConn.ParamSyntax + "BonusPeriodNext " +
  "AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME') " +
  "AND P.PAYCODE " +
  "LIKE '" + bonus1997 + @"'
@@ -323,7 +326,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + NSP + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)NSP,
@@ -331,7 +334,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeDirectorFees + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)DIRECTORFEE,
@@ -339,7 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeGrossCommision + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMMISSIONAMT,
@@ -347,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodePension + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))PENSIONAMT,
@@ -355,7 +358,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeTransPort + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))TRANSAMT,
@@ -363,7 +366,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCOdeEntertainment + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))ENTERAMT,
@@ -371,7 +374,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeOther + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERAMT,
@@ -379,7 +382,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeGratuity + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GRATUITY_AMT,
@@ -387,7 +390,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeNoticePay + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))NOTICEPAY_AMT,
@@ -395,7 +398,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeCompensation + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMPENSATION_AMT,
@@ -403,7 +406,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeExGratia + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))EX_GRATIA_AMT,
@@ -411,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeOtherLumpSum + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERS_AMT,
@@ -419,7 +422,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeBenefitInKind + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BENEFIT_IN_KIND,
@@ -427,7 +430,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sLifeInsuranceDeduction + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))LIPD,
@@ -435,20 +438,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO" + (item.IsMcoVersion == true ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "CompanyCode)" : "") + @"
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
  AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
  AND P.PAYCODE IN ('" + item.sPayCodeOtherFundContribution + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHER_FUND";
             sSQL += @"
  FROM EMPLOYEE
- WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"')
+ WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN (" + DbConn.ParamSyntax + @"EmpNo)
  GROUP BY EMP_NO,EMP_NAME
  ORDER BY EMP_NO";
             if (PayrollSession.sMultiCurrency == "MULTI")
             {
                 sSQL = sSQL.Replace("P.AMT_EE", "P.CV_AMT_EE");
             }
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME", dicCompany);
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME", dicParam);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -475,7 +478,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 {
                     for (int i = 0; i < dtMain.Rows.Count; i++)
                     {
-                        DataRow[] drMCO = dtMCO.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                        DataRow[] drMCO = dtMCO.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "'");
                         if (drMCO.Length > 0)
                         {
                             bIr21 = true;
@@ -497,7 +500,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                                 {
                                     if (dtIr_MCO != null && dtIr_MCO.Rows.Count > 0)
                                     {
-                                        DataRow[] drr = dtIr_MCO.Select("EMP_NO='" + drMain["EMP_NO"].ToString() + "'");
+                                        DataRow[] drr = dtIr_MCO.Select("EMP_NO='" + drMain["EMP_NO"].ToString().Replace("'", "''") + "'");
                                         if (drr.Length > 0)
                                         {
                                             drMain["CPFEE"] = drr[0]["CPFEE"];
@@ -520,7 +523,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                     dtSub = a_IR.GenerateIRAS(bWithTrans, item.sCountryName, item.sEmployeeList, item.sIR8A_Adj_EmpList, item.sYear, "", item.sCycle, false, item.sRCBNo, "", item.sBatchIndicator, false, true);
                     foreach (DataRow dr in dtMain.Rows)
                     {
-                        if (bIr21 && dtMCO.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'").Length > 0) continue;
+                        if (bIr21 && dtMCO.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim().Replace("'", "''") + "'").Length > 0) continue;
                         dr["CPFEE"] = 0;
                         dr["VOLEMPER"] = 0;
                         dr["VOLEMPEE"] = 0;
@@ -529,7 +532,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dr["FUND2"] = 0;
                         if (dtSub != null && dtSub.Rows.Count > 0)
                         {
-                            DataRow[] drr = dtSub.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                            DataRow[] drr = dtSub.Select("EMP_NO='" + dr["EMP_NO"].ToString().Replace("'", "''") + "'");
                             if (drr.Length > 0)
                             {
                                 dr["CPFEE"] = drr[0]["CPFEE"];
@@ -565,8 +568,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
  WHERE  ( P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL ) 
         AND PAYCODE IN ( 'MOSQ', 'CDAC', 'SINDA', 'EUCF', 'COMC' ) 
         AND TRANSTYPE = 'ALLOW' 
-        AND PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"' 
-        AND EMPCODE IN ( '" + item.sEmployeeList + @"') 
+        AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod 
+        AND EMPCODE IN ( " + DbConn.ParamSyntax + @"EmpNo) 
         AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL) 
 " + (item.IsMcoVersion == true ? " AND COMPANY = " + DbConn.ParamSyntax + "CompanyCode" : "") + @"
  SELECT EMPCODE      AS EMP_NO, 
@@ -592,7 +595,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
          GROUP  BY EMPCODE, 
                    PAYCODE)AS TBL 
  GROUP  BY EMPCODE";
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate", dicCompany);
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate", dicParam);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -604,7 +607,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
             {
                 for (int i = 0; i < dtDonate.Rows.Count; i++)
                 {
-                    sEmpNoIR8A = sEmpNoIR8A + dtDonate.Rows[i]["EMP_NO"].ToString().Trim() + "','";
+                    sEmpNoIR8A = sEmpNoIR8A + dtDonate.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "','";
                 }
                 if (sEmpNoIR8A != string.Empty) sEmpNoIR8A = sEmpNoIR8A.Substring(0, sEmpNoIR8A.Length - 3);
             }
@@ -629,17 +632,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         ON 
         EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
 " + (item.IsMcoVersion == true ? " AND COMPANY = " + DbConn.ParamSyntax + "CompanyCode" : "") + @"
         WHERE  
-        EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') 
+        EMPLOYEE.EMP_NO IN (" + DbConn.ParamSyntax + @"EmpNo) 
         AND  EMPLOYEE.EMP_NO NOT IN ('" + sEmpNoIR8A + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicCompany);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicParam);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -654,7 +657,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 {
                     fFUnd1 = 0;
                     fFUnd2 = 0;
-                    DataRow[] dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+                    DataRow[] dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='MOSQ'");
                     if (dr3d.Length > 0)
                     {
                         double dAmt = 0;
@@ -755,7 +758,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtSplitFund.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='CDAC'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -773,7 +776,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtSplitFund.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='SINDA'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -791,7 +794,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtSplitFund.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='EUCF'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -809,7 +812,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtSplitFund.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='COMC'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -835,7 +838,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         ON 
         EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + "FromPeriod AND " + DbConn.ParamSyntax + @"ToPeriod
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
@@ -844,7 +847,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
         EMPLOYEE.EMP_NO IN ('" + sEmpNoIR8A + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicCompany);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR3d, dicParam);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
@@ -871,7 +874,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 {
                     fFUnd1 = 0;
                     fFUnd2 = 0;
-                    DataRow[] dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+                    DataRow[] dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='MOSQ'");
                     if (dr3d.Length > 0)
                     {
                         double dAmt = 0;
@@ -970,7 +973,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtDeduct.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='CDAC'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -986,7 +989,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtDeduct.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='SINDA'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -1002,7 +1005,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtDeduct.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='EUCF'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -1018,7 +1021,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                         dtDeduct.Rows.Add(dr1);
                     }
                     fFUnd1 = 0;
-                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+                    dr3d = dt_IR3d.Select("EMPCODE='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PAYCODE='COMC'");
                     if (dr3d.Length > 0)
                     {
                         foreach (DataRow dr in dr3d)
@@ -1049,7 +1052,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 dr1_2DonateS = null;
                 if (dtDeduct != null && dtDeduct.Rows.Count > 0)
                 {
-                    dr1_2DonateS = dtDeduct.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                    dr1_2DonateS = dtDeduct.Select("EMP_NO='" + dr["EMP_NO"].ToString().Replace("'", "''") + "'");
                     foreach (DataRow d in dr1_2DonateS)
                     {
                         empno = d["EMP_NO"].ToString().Trim();
