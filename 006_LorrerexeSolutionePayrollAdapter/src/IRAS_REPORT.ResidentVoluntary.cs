@@ -34,9 +34,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  ISNULL(FURNITURE_RENT,0)FURNITURE_RENT,
  ISNULL(FURNITURE_VALUE,0)FURNITURE_VALUE,
  ISNULL(AV_RENT_EMPLOYEE,0)AV_RENT_EMPLOYEE,REC_ID,OVERWRITE FROM IRDX8A 
- WHERE BATCH_IND ='" + BatchInd + "' AND  [YEAR] = '" + sYear + "' AND EMPCODE IN ('" + EmpList + "') AND EMPCODE NOT IN ('" + Ir8AAdj + "')\r\n AND COMPANYCODE='" + CompanyCode + "'";
+ WHERE BATCH_IND =" + dbconn.ParamSyntax + "BATCH AND  [YEAR] = " + dbconn.ParamSyntax + "YEAR AND EMPCODE IN ('" + EscapeSqlLiteralList(EmpList) + "') AND EMPCODE NOT IN ('" + EscapeSqlLiteralList(Ir8AAdj) + "')\r\n AND COMPANYCODE=" + dbconn.ParamSyntax + "COMPANY";
 
-            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dtEmp);
+            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dtEmp, new Dictionary<string, object> { { dbconn.ParamSyntax + "BATCH", BatchInd ?? "" }, { dbconn.ParamSyntax + "YEAR", sYear ?? "" }, { dbconn.ParamSyntax + "COMPANY", CompanyCode ?? "" } });
             if (!bResult)
             {
                 sErrMsg = dbconn.ErrMsg;
@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 DataRow drM = dtMain.Rows[i];
                 CalcDay = CommonAdapter.CalendarDays(sYear);
-                DataRow[] drEmp = dtEmp.Select("EMPCODE='" + drM["EMP_NO"].ToString().Trim() + "'");
+                DataRow[] drEmp = dtEmp.Select("EMPCODE='" + EscapeSqlLiteral(drM["EMP_NO"].ToString().Trim()) + "'");
                 if (drEmp.Length > 0)
                 {
                     for (int u = 0; u < drEmp.Length; u++)

@@ -317,6 +317,34 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The residence value of an employee whose number holds an apostrophe is computed like any other's.
+        [Fact]
+        public void ResidenceValueIsComputedForAnEmployeeNumberWithAnApostrophe()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IR''RV2'",
+                    "INSERT INTO IRDX8A (EMPCODE, [YEAR], REC_ID, BATCH_IND, COMPANYCODE, VALUE_OF_FURNITURE, NO_OF_DAY, NO_OF_EMP_SHARE, FURNITURE_INDICATOR, AV_RENT_EMPLOYEE, RESIDENCE_VALUE, OVERWRITE) " +
+                    "VALUES ('IR''RV2', '2087', '1', 'O', 'IRCO', 1000, 365, 1, 'F', 0, 0, 'A')");
+                var main = new DataTable();
+                main.Columns.Add("EMP_NO");
+                main.Rows.Add("IR'RV2");
+                var report = new IRAS_REPORT();
+                object ok = typeof(IRAS_REPORT).GetMethod("GetResidentValue", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(report, new object[] { db, false, main, "2087", "IR'RV2", "", "O", true, "IRCO" });
+
+                Assert.True((bool)ok, report.ErrMsg);
+                Assert.Equal(1500d, Convert.ToDouble(Read("SELECT RESIDENCE_VALUE FROM IRDX8A WHERE EMPCODE = 'IR''RV2'").Rows[0]["RESIDENCE_VALUE"]));
+            }
+            finally
+            {
+                Run(db, "DELETE FROM IRDX8A WHERE EMPCODE = 'IR''RV2'");
+                db.CloseConnection();
+            }
+        }
+
         [Fact]
         public void MultiCompanyEmployeesOfASecondCompanyReachTheSharedTable()
         {

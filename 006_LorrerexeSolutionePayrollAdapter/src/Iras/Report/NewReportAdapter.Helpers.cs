@@ -171,10 +171,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  ISNULL(FURNITURE_RENT,0)FURNITURE_RENT,
  ISNULL(FURNITURE_VALUE,0)FURNITURE_VALUE,
  ISNULL(AV_RENT_EMPLOYEE,0)AV_RENT_EMPLOYEE,REC_ID,OVERWRITE FROM IRDX8A 
- WHERE BATCH_IND ='" + BatchInd + @"' " + HaveRevisionQuery(BatchInd, Revision) + " AND  [YEAR] = '" + sYear + @"' AND EMPCODE IN ('" + EmpList + @"') AND EMPCODE NOT IN ('" + Ir8AAdj + @"')
- AND COMPANYCODE='" + CompanyCode + "'";
+ WHERE BATCH_IND =" + dbconn.ParamSyntax + @"BATCH " + HaveRevisionQuery(BatchInd, Revision) + " AND  [YEAR] = " + dbconn.ParamSyntax + @"YEAR AND EMPCODE IN ('" + SqlTextList(EmpList) + @"') AND EMPCODE NOT IN ('" + SqlTextList(Ir8AAdj) + @"')
+ AND COMPANYCODE=" + dbconn.ParamSyntax + "COMPANY";
 
-            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dtIReXA);
+            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dtIReXA, new Dictionary<string, object> { { dbconn.ParamSyntax + "BATCH", BatchInd ?? "" }, { dbconn.ParamSyntax + "YEAR", sYear ?? "" }, { dbconn.ParamSyntax + "COMPANY", CompanyCode ?? "" } });
             if (!bResult)
             {
                 sErrMsg = dbconn.ErrMsg;
@@ -186,7 +186,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             {
                 DataRow dr = dtMain.Rows[i];
                 iNoOfDays = CommonAdapter.CalendarDays(sYear);
-                DataRow[] drIReXA = dtIReXA.Select("EMPCODE='" + dr["EMP_NO"].ToString().Trim() + "'");
+                DataRow[] drIReXA = dtIReXA.Select("EMPCODE='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
 
                 if (drIReXA.Length != 0)
                 {

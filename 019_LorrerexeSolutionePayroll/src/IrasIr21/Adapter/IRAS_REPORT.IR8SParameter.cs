@@ -470,10 +470,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 "ISNULL(FURNITURE_RENT,0)FURNITURE_RENT,\r\n " +
                 "ISNULL(FURNITURE_VALUE,0)FURNITURE_VALUE,\r\n " +
                 "ISNULL(AV_RENT_EMPLOYEE,0)AV_RENT_EMPLOYEE,REC_ID,OVERWRITE FROM IRDX8A \r\n " +
-                "WHERE BATCH_IND ='" + BatchInd + "' AND  [YEAR] = '" + sYear + "' AND EMPCODE IN ('" + EmpList + "') AND EMPCODE NOT IN ('" + Ir8AAdj + "')\r\n " +
-                "AND COMPANYCODE='" + CompanyCode + "'";
+                "WHERE BATCH_IND =" + dbconn.ParamSyntax + "BATCH AND  [YEAR] = " + dbconn.ParamSyntax + "YEAR AND EMPCODE IN ('" + EscapeSqlValueList(EmpList) + "') AND EMPCODE NOT IN ('" + EscapeSqlValueList(Ir8AAdj) + "')\r\n " +
+                "AND COMPANYCODE=" + dbconn.ParamSyntax + "COMPANY";
 
-            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt_Value);
+            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt_Value, new Dictionary<string, object> { { dbconn.ParamSyntax + "BATCH", BatchInd ?? "" }, { dbconn.ParamSyntax + "YEAR", sYear ?? "" }, { dbconn.ParamSyntax + "COMPANY", CompanyCode ?? "" } });
             if (!bResult)
             {
                 sErrMsg = dbconn.ErrMsg;
@@ -489,7 +489,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 DateTime FYear = Convert.ToDateTime("01/01/" + sYear);
                 DateTime TYear = Convert.ToDateTime("31/12/" + sYear);
                 noOfDays = CommonAdapter.CalendarDays(sYear);
-                DataRow[] Ir8aRow = dt_Value.Select("EMPCODE='" + drMain["EMP_NO"].ToString().Trim() + "'");
+                DataRow[] Ir8aRow = dt_Value.Select("EMPCODE='" + EscapeSqlValue(drMain["EMP_NO"].ToString().Trim()) + "'");
                 if (Ir8aRow.Length == 0)
                 {
 
