@@ -25,8 +25,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
      SELECT ISNULL(LEN_OF_SVS_YRS, 0)LEN_OF_SVS_YRS, ISNULL(LEN_OF_SVS_MTH, 0)LEN_OF_SVS_MTH, 
  	EMPSERV.COMPANY,EMPSERV.EMP_NO,PERIOD, 
      ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PERIOD DESC) AS RN 
-     FROM EMPSERV WHERE PERIOD >= '" + item.sYear + @"01' AND PERIOD <= '" + item.sYear + @"12' AND EMP_NO IN('" + item.sEmployeeList + @"') 
- ), CTE2 AS ( SELECT *, ROW_NUMBER() OVER(PARTITION BY EMP_NO, COMPANYCODE ORDER BY PAY_EFFECTIVE_DATE DESC,CAREERID DESC) AS ROWNUM  FROM EMP_PROS  WHERE PAY_EFFECTIVE_DATE <= '" + item.sYear + @"-12-31' AND EMP_NO IN ('" + item.sEmployeeList + @"') )
+     FROM EMPSERV WHERE PERIOD >= " + DbConn.ParamSyntax + @"YEAR + '01' AND PERIOD <= " + DbConn.ParamSyntax + @"YEAR + '12' AND EMP_NO IN('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 
+ ), CTE2 AS ( SELECT *, ROW_NUMBER() OVER(PARTITION BY EMP_NO, COMPANYCODE ORDER BY PAY_EFFECTIVE_DATE DESC,CAREERID DESC) AS ROWNUM  FROM EMP_PROS  WHERE PAY_EFFECTIVE_DATE <= " + DbConn.ParamSyntax + @"YEAR + '-12-31' AND EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') )
  SELECT CTE.PERIOD,EMPLOYEE.EMP_NO,EMP_NAME,NEW_IC,INCOME_TAX_AC_NO,PR_APPROVE_DATE,EMP_PASS_AC_NO,FUND_AC_NO,PASSPORT_NO,DOB,HIRED_DATE, 
  TERMINATION_DATE,LAST_PAYMENT_DATE,MARITAL_STATUS,SEX, 
  ADDR1,ADDR2,ADDR3,POSTAL_CODE,CTE.LEN_OF_SVS_YRS,CTE.LEN_OF_SVS_MTH, 
@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  FROM CTE,EMPLOYEE, CTE2 
  WHERE RN = 1 AND CTE.EMP_NO = EMPLOYEE.EMP_NO AND ROWNUM = 1 AND CTE2.EMP_NO = EMPLOYEE.EMP_NO
  AND CTE2.COMPANYCODE = CTE.COMPANY ";
-            bResult = DbConn.OpenTable(sSQL, true, "dt_EmpInfo");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_EmpInfo", new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" } });
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -216,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow[] foundRows;
 
                 // Use the Select method to find all rows matching the filter.
-                foundRows = dtIR8.Select("EMP_NO='" + rowList["EMP_NO"].ToString() + "'");
+                foundRows = dtIR8.Select("EMP_NO='" + EscapeSqlLiteral(rowList["EMP_NO"].ToString()) + "'");
                 if (foundRows.Length > 0)
                 {
                     rowList["DIRECTORFEE"] = foundRows[0]["DIRECTORFEE"];
@@ -328,7 +328,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 foundRows = null;
 
-                foundRows = dtDeduc.Select("EMP_NO='" + rowList["EMP_NO"].ToString() + "'");
+                foundRows = dtDeduc.Select("EMP_NO='" + EscapeSqlLiteral(rowList["EMP_NO"].ToString()) + "'");
                 if (foundRows.Length > 0)
                 {
                     rowList["FUND1"] = foundRows[0]["FUND1"];
@@ -345,7 +345,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  	ON A.Country = IA.EmpAddressCountry 	
  	INNER JOIN IRAS_NAT_2007 AS INAT	
  	ON INAT.COUNTRY = IA.IrasCountry	
- 	WHERE EMP_NO IN ('" + item.sEmployeeList + @"') 	
+ 	WHERE EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 	
  	  AND ISDEFAULT = 'T' 	
  	 AND INAT.IRAS_NAT_CODE <> '300' 	";
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_AddressIRAS");
@@ -359,7 +359,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 foreach (DataRow drRow in dtEmpInfo.Rows)
                 {
-                    DataRow[] drSearchRow = tbAddress.Select("EMP_NO='" + drRow["EMP_NO"].ToString() + "'");
+                    DataRow[] drSearchRow = tbAddress.Select("EMP_NO='" + EscapeSqlLiteral(drRow["EMP_NO"].ToString()) + "'");
                     if (drSearchRow.Length > 0)
                     {
                         drRow["ADDR1"] = drSearchRow[0]["ADDRESS1"].ToString().Trim();
@@ -413,7 +413,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         DataRow[] foundRows;
 
                         // Use the Select method to find all rows matching the filter.
-                        foundRows = dtEmpInfo.Select("EMP_NO='" + rowList["EMP_NO"].ToString().Trim() + "'");
+                        foundRows = dtEmpInfo.Select("EMP_NO='" + EscapeSqlLiteral(rowList["EMP_NO"].ToString().Trim()) + "'");
                         if (foundRows.Length > 0)
                         {
                             for (int ix = 0; ix < foundRows.Length; ix++)

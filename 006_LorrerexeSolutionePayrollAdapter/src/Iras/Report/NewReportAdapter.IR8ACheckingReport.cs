@@ -17,10 +17,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
      SELECT ISNULL(LEN_OF_SVS_YRS, 0)LEN_OF_SVS_YRS, ISNULL(LEN_OF_SVS_MTH, 0)LEN_OF_SVS_MTH, 
  	EMPSERV.COMPANY,EMPSERV.EMP_NO,PERIOD, 
      ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PERIOD DESC) AS RN 
-     FROM EMPSERV WHERE PERIOD >= '" + item.sYear + "01' AND PERIOD <= '" + item.sYear + "12' AND EMP_NO IN('" + item.sEmployeeList + "') " +
+     FROM EMPSERV WHERE PERIOD >= " + DbConn.ParamSyntax + "YEAR + '01' AND PERIOD <= " + DbConn.ParamSyntax + "YEAR + '12' AND EMP_NO IN('" + SqlTextList(item.sEmployeeList) + "') " +
  @" ), CTE2 AS ( SELECT *, ROW_NUMBER() OVER(PARTITION BY EMP_NO, COMPANYCODE ORDER BY PAY_EFFECTIVE_DATE DESC,CAREERID DESC) AS ROWNUM " +
  @" FROM EMP_PROS " + //Revision Id = 8195090,2021/11/15
- @" WHERE PAY_EFFECTIVE_DATE <= '" + item.sYear + "-12-31' AND EMP_NO IN ('" + item.sEmployeeList + "') " +
+ @" WHERE PAY_EFFECTIVE_DATE <= " + DbConn.ParamSyntax + "YEAR + '-12-31' AND EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') " +
  @")
  SELECT CTE.PERIOD,EMPLOYEE.EMP_NO,EMP_NAME,NEW_IC,INCOME_TAX_AC_NO,PR_APPROVE_DATE,EMP_PASS_AC_NO,FUND_AC_NO,PASSPORT_NO,DOB,HIRED_DATE, 
  TERMINATION_DATE,LAST_PAYMENT_DATE,MARITAL_STATUS,SEX, 
@@ -45,7 +45,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  WHERE RN = 1 AND CTE.EMP_NO = EMPLOYEE.EMP_NO AND ROWNUM = 1 AND CTE2.EMP_NO = EMPLOYEE.EMP_NO
  AND CTE2.COMPANYCODE = CTE.COMPANY ";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_EmpInfo");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_EmpInfo", new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" } });
 
             if (!bResult)
             {
@@ -204,7 +204,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
             foreach (DataRow dr in dt.Rows)
             {
-                DataRow[] dr1_PI30 = dt_IR8E_INCOME.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                DataRow[] dr1_PI30 = dt_IR8E_INCOME.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString()) + "'");
                 if (dr1_PI30.Length > 0)
                 {
                     dr["DIRECTORFEE"] = dr1_PI30[0]["DIRECTORFEE"];
@@ -263,7 +263,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 }
 
                 dr1_PI30 = null;
-                dr1_PI30 = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                dr1_PI30 = dt_Deduct.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString()) + "'");
                 if (dr1_PI30.Length > 0)
                 {
                     dr["FUND1"] = dr1_PI30[0]["FUND1"];
@@ -280,7 +280,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  	 ON A.Country = IA.EmpAddressCountry 	
  	 INNER JOIN IRAS_NAT_2007 AS INAT	
  	 ON INAT.COUNTRY = IA.IrasCountry	
- 	 WHERE EMP_NO IN ('" + item.sEmployeeList + "') 	" +
+ 	 WHERE EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') 	" +
   @"  AND ISDEFAULT = 'T' 	
  	 AND INAT.IRAS_NAT_CODE <> '300' 	";
 
@@ -299,7 +299,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DataRow[] drow = dtAddress.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                    DataRow[] drow = dtAddress.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString()) + "'");
                     if (drow.Length > 0)
                     {
                         dr["ADDR1"] = drow[0]["ADDRESS1"].ToString().Trim();
@@ -349,7 +349,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
                     if (Convert.ToDouble(dr["GRATUITY_AMT"]) + Convert.ToDouble(dr["NOTICEPAY_AMT"]) + Convert.ToDouble(dr["EX_GRATIA_AMT"]) + Convert.ToDouble(dr["OTHERS_AMT"]) + Convert.ToDouble(dr["COMMISSIONAMT"]) + Convert.ToDouble(dr["EREXCESSVOL"]) + Convert.ToDouble(dr["PENSIONAMT"]) + Convert.ToDouble(dr["TRANSAMT"]) + Convert.ToDouble(dr["ENTERAMT"]) + Convert.ToDouble(dr["OTHERAMT"]) + Convert.ToDouble(dr["ACCRUED_2"]) + Convert.ToDouble(dr["FUND_PAID_EMPLOYER"]) + Convert.ToDouble(dr["AG"]) + Convert.ToDouble(dr["GROSSWAGE"]) + Convert.ToDouble(dr["BONUS"]) + Convert.ToDouble(dr["PROFIT"]) + Convert.ToDouble(dr["EXEMPT_INCOME"]) + Convert.ToDouble(dr["DIRECTORFEE"]) == 0)
                     {
-                        DataRow[] _dr = dt.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+                        DataRow[] _dr = dt.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
                         if (_dr.Length > 0)
                         {
                             for (int i = 0; i < _dr.Length; i++)
