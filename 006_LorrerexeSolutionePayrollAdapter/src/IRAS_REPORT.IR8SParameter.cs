@@ -27,8 +27,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataTable dt_EmpCode = new DataTable();
             string strLYEmployee = string.Empty;
             string strLYEmployeeNlist = string.Empty;
-            sSQL = " SELECT DISTINCT EMPCODE FROM IR8S,EMPLOYEE WHERE EMPCODE IN ('" + item.Ir8sEmployee + "') AND IR8S.EMPCODE = EMPLOYEE.EMP_NO AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND IR8S.REC_ID = '" + item.sBatchIndicator + "'";
-            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_EmpNo");
+            Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" },
+                { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" },
+                { DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" }, { DbConn.ParamSyntax + "PERIODS", GetPeriodString(item.sYear) } };
+            sSQL = " SELECT DISTINCT EMPCODE FROM IR8S,EMPLOYEE WHERE EMPCODE IN ('" + EscapeSqlLiteralList(item.Ir8sEmployee) + "') AND IR8S.EMPCODE = EMPLOYEE.EMP_NO AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD AND IR8S.REC_ID = " + DbConn.ParamSyntax + "BATCH";
+            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_EmpNo", param);
             if (bResult == false)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -74,9 +77,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
     IR.REFUND_ER_DATE
  FROM
     EMPLOYEE
-    LEFT JOIN (SELECT * FROM IRREFUND WHERE [YEAR1]='" + item.sYear + @"' AND REC_ID='" + item.sBatchIndicator + @"')IR ON EMPLOYEE.EMP_NO = IR.EMPCODE
+    LEFT JOIN (SELECT * FROM IRREFUND WHERE [YEAR1]=" + DbConn.ParamSyntax + @"YEAR AND REC_ID=" + DbConn.ParamSyntax + @"BATCH)IR ON EMPLOYEE.EMP_NO = IR.EMPCODE
  WHERE
-    EMPLOYEE.EMP_NO IN ('" + item.Ir8sEmployee + @"')
+    EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.Ir8sEmployee) + @"')
  ORDER BY
     EMPLOYEE.EMP_NO
  INSERT INTO @RowCountTemp SELECT DISTINCT EMP_NO FROM @Temp
@@ -94,9 +97,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  IF (@RowCount <> 3)
  BEGIN
     DELETE FROM @Temp WHERE EMP_NO = @EMP_NO
-    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + @"','','','','','',NULL,NULL,NULL,NULL,NULL)
-    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + @"','','','','','',NULL,NULL,NULL,NULL,NULL)
-    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + @"','','','','','',NULL,NULL,NULL,NULL,NULL)
+    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + @"YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)
+    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + @"YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)
+    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + @"YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)
  END
  FETCH NEXT FROM MyCursor
  INTO @EMP_NO
@@ -105,7 +108,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  DEALLOCATE MyCursor
  SELECT * FROM @Temp ORDER BY EMP_NO";
                 DataTable dtR1 = new DataTable();
-                bResult = DbConn.FillTable(sSQL, true, ref dtR1);
+                bResult = DbConn.FillTable(sSQL, true, ref dtR1, param);
                 if (bResult == false)
                 {
                     sErrMsg = DbConn.ErrMsg;
@@ -115,8 +118,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DbConn.dbDataSet.Tables.Add(dtR1);
                 DataTable dt_PR = new DataTable();
                 sSQL = "SELECT DISTINCT EMPLOYEE.EMP_NO FROM IRDX8A,EMPLOYEE WHERE IRDX8A.EMPCODE = EMPLOYEE.EMP_NO AND"
-                    + "[YEAR] = '" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "' AND IRDX8A.COMPANYCODE = EMPLOYEE.COMPANY_CODE AND IRDX8A.BATCH_IND = '" + item.sBatchIndicator + "' AND IRDX8A.ID_TYPE ='T' GROUP BY EMPLOYEE.EMP_NO";
-                bResult = DbConn.FillTable(sSQL, true, ref dt_PR);
+                    + "[YEAR] = " + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND IRDX8A.COMPANYCODE = EMPLOYEE.COMPANY_CODE AND IRDX8A.BATCH_IND = " + DbConn.ParamSyntax + "BATCH AND IRDX8A.ID_TYPE ='T' GROUP BY EMPLOYEE.EMP_NO";
+                bResult = DbConn.FillTable(sSQL, true, ref dt_PR, param);
                 if (bResult == false)
                 {
                     sErrMsg = DbConn.ErrMsg;
@@ -142,7 +145,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     foreach (DataRow dr in dtCPF.Rows)
                     {
                         bool hasCasual = false;
-                        DataRow[] drMain = dt_PR.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                        DataRow[] drMain = dt_PR.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
                         if (drMain != null && drMain.Length > 0)
                         {
                             hasCasual = true;
@@ -227,7 +230,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         if (remRow)
                         {
-                            DataRow foundRow = dt_EmpCode.Select("EMPCODE = '" + dr["EMP_NO"].ToString() + "'").FirstOrDefault();
+                            DataRow foundRow = dt_EmpCode.Select("EMPCODE = '" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'").FirstOrDefault();
                             if (foundRow != null)
                                 RemovedRows.Add(foundRow);
                             RemovedRowsWCPF.Add(dr);
@@ -239,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             {
                                 for (int k = 0; k < dt_EmpCode.Rows.Count; k++)
                                 {
-                                    rsEmpNo = dt_EmpCode.Select("EMPCODE='" + dr["EMP_NO"].ToString().Trim() + "'");
+                                    rsEmpNo = dt_EmpCode.Select("EMPCODE='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
                                     if (rsEmpNo != null && rsEmpNo.Length != 0)
                                     {
                                         break;
@@ -314,14 +317,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 //Get IR8S Main Information
                 sSQL = @"
  SELECT EMP_NO,NEW_IC,PASSPORT_NO,EMPLOYER_CPF_REF,EMP_NAME,DOB,PR_APPROVE_DATE,FUND_LEVY,
-    CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + @"' THEN HIRED_DATE ELSE NULL END HIRED_DATE,
+    CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))=" + DbConn.ParamSyntax + @"YEAR THEN HIRED_DATE ELSE NULL END HIRED_DATE,
     CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear.ToString() + @" THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE,
     CASE
         WHEN SUBSTRING(NEW_IC,1,1)  = 'S' THEN 'NRIC'
         WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'
         ELSE 'FIN' END IC,
- ISNULL((SELECT ISNULL(PR_CONT_STATUS,'')  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  EMPLOYEE.EMP_NO  
- AND REC_ID = '"+ item.sBatchIndicator +@"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"'),'') PR_STATUS,";
+ ISNULL((SELECT ISNULL(PR_CONT_STATUS,'')  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  EMPLOYEE.EMP_NO  
+ AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH),'') PR_STATUS,";
                 if (item.IsESubmission)
                 {
                     sSQL = sSQL + @"
@@ -330,15 +333,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE 
  ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE,
 SEX GENDER,EMP_PASS_AC_NO,
-(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = '" + item.sYear + @"12')= CODE.CODE)OCCUPATION,";
+(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = " + DbConn.ParamSyntax + @"YEAR + '12')= CODE.CODE)OCCUPATION,";
                 }
 
                 sSQL = sSQL + @"
- (SELECT DISTINCT RENOUNCEMENT_SPR FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]='" + item.sYear + @"' AND REC_ID = 'O' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')RENOUNCEMENT_SPR, 
- (SELECT DISTINCT ID_TYPE FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]='" + item.sYear + @"' AND REC_ID = 'O' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')ID_TYPE ,
+ (SELECT DISTINCT RENOUNCEMENT_SPR FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + @"YEAR AND REC_ID = 'O' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)RENOUNCEMENT_SPR, 
+ (SELECT DISTINCT ID_TYPE FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + @"YEAR AND REC_ID = 'O' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)ID_TYPE ,
 RTRIM(EMPLOYEE.E_PASS) E_PASS FROM EMPLOYEE
- WHERE EMPLOYEE.EMP_NO IN ('" + empstring + "')"; 
-                bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_MAIN");
+ WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(empstring) + "')"; 
+                bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_MAIN", param);
                 if (bResult == false)
                 {
                     sErrMsg = DbConn.ErrMsg;
@@ -350,7 +353,7 @@ RTRIM(EMPLOYEE.E_PASS) E_PASS FROM EMPLOYEE
                     for (int i = 0; i < DbConn.dbDataSet.Tables["dt_IR8S_MAIN"].Rows.Count; i++)
                     {
                         DataRow dr = DbConn.dbDataSet.Tables["dt_IR8S_MAIN"].Rows[i];
-                        DataRow[] rs = dtCPF.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                        DataRow[] rs = dtCPF.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
                         if (rs == null || rs.Length == 0)
                         {
                             DataRow newRow = dtCPF.NewRow();
@@ -447,14 +450,14 @@ RTRIM(EMPLOYEE.E_PASS) E_PASS FROM EMPLOYEE
  ABS(COALESCE((SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("IR8S.AWCPFEMPEE", PayrollSession.IsEncrypt) + @" )),0))CPFAEE
  FROM IR8S,EMPLOYEE
  WHERE IR8S.EMPCODE<> '' AND EMPLOYEE.EMP_NO=IR8S.EMPCODE
- AND IR8S.EMPCODE IN('" + strLYEmployee + @"')
- AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"' AND IR8S.REC_ID = '" + item.sBatchIndicator + @"'
+ AND IR8S.EMPCODE IN('" + EscapeSqlLiteralList(strLYEmployee) + @"')
+ AND IR8S.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD AND IR8S.REC_ID = " + DbConn.ParamSyntax + @"BATCH
  GROUP BY IR8S.PERIOD,IR8S.EMPCODE
  ) 
- AS TB1 RIGHT JOIN SPLIT('" + GetPeriodString(item.sYear) + @"',',') AS S
+ AS TB1 RIGHT JOIN SPLIT(" + DbConn.ParamSyntax + @"PERIODS,',') AS S
  ON TB1.PERIOD = S.VAL
  ORDER BY EMPCODE,PERIODN ";
-                        bResult = DbConn.OpenTable(sSQL, true, "dt_Modify8S");
+                        bResult = DbConn.OpenTable(sSQL, true, "dt_Modify8S", param);
                         if (bResult == false)
                         {
                             sErrMsg = DbConn.ErrMsg;
@@ -478,8 +481,8 @@ RTRIM(EMPLOYEE.E_PASS) E_PASS FROM EMPLOYEE
                     }
                     //Get Parameter Information            
                     sSQL = @" SELECT INCOME_TAX,AUTHORISED_PERSON,DESIGNATION,TELNO  FROM IR8APARA 
- WHERE [YEAR]='" + item.sYear + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? @"' AND COMPANY_CODE='" + item.sCompanyCode + @"'" : @"' AND CO_REG = '" + item.sRCBNo + @"'") : @"'");
-                    bResult = DbConn.OpenTable(sSQL, true, "dt_Param");
+ WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "");
+                    bResult = DbConn.OpenTable(sSQL, true, "dt_Param", param);
                     if (bResult == false)
                     {
                         sErrMsg = DbConn.ErrMsg;
@@ -491,16 +494,16 @@ RTRIM(EMPLOYEE.E_PASS) E_PASS FROM EMPLOYEE
                         if (item.IsESubmission)
                         {
                             sSQL = @"SELECT E.EMP_NO,
- (SELECT OVERSEA_FROM  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"' AND EMPCODE = E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')OVERSEA_FROM,
- (SELECT OVERSEA_TO  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')OVERSEA_TO,
- ISNULL((SELECT OVERSEA_CONT_EE  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"'),0)OVERSEA_CONT_EE,
- (SELECT OVERSEA_CONTRIBUTE  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')OVERSEA_CONTRIBUTE,
- (SELECT PR_CONT_STATUS  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')PR_CONT_STATUS,
- (SELECT IS_CAPPING  FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')IS_CAPPING,
- (SELECT RENOUNCEMENT_SPR FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + @"' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + @"')RENOUNCEMENT_SPR
+ (SELECT OVERSEA_FROM  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR AND EMPCODE = E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)OVERSEA_FROM,
+ (SELECT OVERSEA_TO  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)OVERSEA_TO,
+ ISNULL((SELECT OVERSEA_CONT_EE  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH),0)OVERSEA_CONT_EE,
+ (SELECT OVERSEA_CONTRIBUTE  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)OVERSEA_CONTRIBUTE,
+ (SELECT PR_CONT_STATUS  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)PR_CONT_STATUS,
+ (SELECT IS_CAPPING  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)IS_CAPPING,
+ (SELECT RENOUNCEMENT_SPR FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + @"BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + @"BATCH)RENOUNCEMENT_SPR
  FROM EMPLOYEE E 
- WHERE E.EMP_NO IN ('" + empstring + "') ORDER BY EMP_NO";
-                            bResult = DbConn.OpenTable(sSQL, true, "dt_additional_rec");
+ WHERE E.EMP_NO IN ('" + EscapeSqlLiteralList(empstring) + "') ORDER BY EMP_NO";
+                            bResult = DbConn.OpenTable(sSQL, true, "dt_additional_rec", param);
                             if (bResult == false)
                             {
                                 sErrMsg = DbConn.ErrMsg;
