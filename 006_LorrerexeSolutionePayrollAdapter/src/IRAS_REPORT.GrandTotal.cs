@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lorrerex.DbUtil;
@@ -14,6 +15,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			DataTable dtIR8A = new DataTable();
 			DataTable dtIR8AAdj = new DataTable();
 			sCompanyCode = item.sCompanyCode;
+			Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" },
+				{ DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" } };
 
 			int iDecimal = 0;
 			if (item.bIsRound == false)
@@ -31,13 +34,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			sSQL = @"SELECT 
  IRYEAR, EMPCODE, TYPE, BATCH_IND, ISSINDA, ISCDAC, ISMOSQ, ISEUCF, ISCOMC, PAIDCPF, ID, COMPANYCODE,
- ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE AND REC_ID = BATCH_IND AND COMPANYCODE = '" + item.sCompanyCode + @"'),0)ACCRUED_2,
+ ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE AND REC_ID = BATCH_IND AND COMPANYCODE = " + DbConn.ParamSyntax + @"COMPANY),0)ACCRUED_2,
  " + sEncryptionColumns + @"
- FROM IR8A_ADJ WHERE EMPCODE IN('" + item.sEmployeeList + "') AND IRYEAR='" + item.sYear + "'";
+ FROM IR8A_ADJ WHERE EMPCODE IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND IRYEAR=" + DbConn.ParamSyntax + "YEAR";
 			if (PayrollSession.IsMcoVersion == "1")
-				sSQL = sSQL + " AND COMPANYCODE = '" + item.sCompanyCode + "'";
+				sSQL = sSQL + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY";
 
-			bResult = DbConn.OpenTable(sSQL, true, "dt_IR8A_ADJ");
+			bResult = DbConn.OpenTable(sSQL, true, "dt_IR8A_ADJ", param);
 			if (bResult == false)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -112,110 +115,110 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  SELECT (
  SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") GROSSWAGE
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeGrossWage + @"'))GROSSWAGE,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") BONUS
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeBonus + @"'))BONUS,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") DIRECTORFEE
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeDirectorFees + @"'))DIRECTORFEE,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") COMMISSIONAMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeGrossCommision + @"'))COMMISSIONAMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") PENSIONAMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodePension + @"'))PENSIONAMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") TRANSAMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeTransPort + @"'))TRANSAMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") ENTERAMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCOdeEntertainment + @"'))ENTERAMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") OTHERAMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeOther + @"'))OTHERAMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") GRATUITY_AMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeGratuity + @"'))GRATUITY_AMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") COMPENSATION_AMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeCompensation + @"'))COMPENSATION_AMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") NOTICEPAY_AMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeNoticePay + @"'))NOTICEPAY_AMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") EX_GRATIA_AMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeExGratia + @"'))EX_GRATIA_AMT,
  (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + iDecimal + @") OTHERS_AMT
  FROM P_HTRX P 
- WHERE P.EMPCODE IN ('" + item.sEmployeeList + @"')
- AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + @"')
+ WHERE P.EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')
+ AND P.EMPCODE NOT IN ('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + @"')
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+ AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeOtherLumpSum + @"'))OTHERS_AMT) AS TEMP_TOTAL";
 
-				bResult = DbConn.OpenTable(sSQL, true, "dt_IRAS_GRANDTOTAL");
+				bResult = DbConn.OpenTable(sSQL, true, "dt_IRAS_GRANDTOTAL", param);
 				if (bResult == false)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -243,8 +246,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 					sSQL = @"
  SELECT ISNULL(SUM(A.RV),0)RV FROM (SELECT RESIDENCE_VALUE RV 
- FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE IN('" + item.sEmployeeList + "') AND EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A ";
-					bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_RV");
+ FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND EMPCODE NOT IN('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + "'))A ";
+					bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_RV", param);
 					if (bResult == false)
 					{
 						sErrMsg = DbConn.ErrMsg;
@@ -254,28 +257,28 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					{
 						sSQL = @"
  SELECT ISNULL(SUM(A.AG),0) AG FROM (SELECT  
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL)TAL FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND I.[YEAR]='" + item.sYear + @"'),0)+ 
- ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='G-1' AND I.[YEAR]='" + item.sYear + @"'),0)AG 
- FROM EMPLOYEE LEFT JOIN (SELECT * FROM IR8AREC WHERE [YEAR]='" + item.sYear + @"')I ON EMPLOYEE.EMP_NO = I.EMPCODE 
- WHERE EMPLOYEE.EMP_NO IN('" + item.sEmployeeList + "') AND I.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "') GROUP BY EMPLOYEE.EMP_NO,I.EMPCODE, I.[YEAR], REC_ID)A ";
-						bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_AG");
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL)TAL FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)+ 
+ ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='G-1' AND I.[YEAR]=" + DbConn.ParamSyntax + @"YEAR),0)AG 
+ FROM EMPLOYEE LEFT JOIN (SELECT * FROM IR8AREC WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR)I ON EMPLOYEE.EMP_NO = I.EMPCODE 
+ WHERE EMPLOYEE.EMP_NO IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND I.EMPCODE NOT IN('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + "') GROUP BY EMPLOYEE.EMP_NO,I.EMPCODE, I.[YEAR], REC_ID)A ";
+						bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_AG", param);
 						if (bResult == false)
 						{
 							sErrMsg = DbConn.ErrMsg;
@@ -295,9 +298,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  ISNULL(I.SERVANT,0) +
  ISNULL(I.DRIVER,0) +
  ISNULL(I.UPKEEP,0) H_K 
- FROM EMPLOYEE LEFT JOIN (SELECT * FROM IRDX8A WHERE [YEAR]='" + item.sYear + @"')I ON EMPLOYEE.EMP_NO = I.EMPCODE 
- WHERE EMPLOYEE.EMP_NO IN('" + item.sEmployeeList + "') AND I.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A";
-							bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_KH");
+ FROM EMPLOYEE LEFT JOIN (SELECT * FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + @"YEAR)I ON EMPLOYEE.EMP_NO = I.EMPCODE 
+ WHERE EMPLOYEE.EMP_NO IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND I.EMPCODE NOT IN('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + "'))A";
+							bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_KH", param);
 							if (bResult == false)
 							{
 								sErrMsg = DbConn.ErrMsg;
@@ -322,8 +325,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  ISNULL(VEHICLE_COST,0) +
  ISNULL(CAR_BENEFIT1,0) +
  ISNULL(OTHER_BENEFIT1,0) OTHER
- FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE IN('" + item.sEmployeeList + "') AND EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A ";
-								bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_3_4");
+ FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND EMPCODE NOT IN('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + "'))A ";
+								bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_3_4", param);
 								if (bResult == false)
 								{
 									sErrMsg = DbConn.ErrMsg;
@@ -363,11 +366,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 									sSQL = @"
  SELECT ROUND(ABS(ISNULL(SUM(AMT_EE),0))," + strFundDecimal + @") FUND FROM P_HTRX,EMPLOYEE WHERE PAYCODE IN ('CDAC','MOSQ','EUCF','SINDA')
- AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND COMPANY = '" + item.sCompanyCode + @"' AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL)
- AND EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.EMPCODE IN('" + item.sEmployeeList + @"') 
- AND P_HTRX.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "')";
+ AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD AND COMPANY = " + DbConn.ParamSyntax + @"COMPANY AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL)
+ AND EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.EMPCODE IN('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 
+ AND P_HTRX.EMPCODE NOT IN('" + EscapeSqlLiteralList(item.sIR8A_Adj_EmpList) + "')";
 
-									bResult = DbConn.OpenTable(sSQL, true, "dt_FundAll");
+									bResult = DbConn.OpenTable(sSQL, true, "dt_FundAll", param);
 									if (bResult == false)
 									{
 										sErrMsg = DbConn.ErrMsg;
@@ -377,9 +380,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 									{
 										itemGT.dFundAll += Convert.ToDecimal(DbConn.dbDataSet.Tables["dt_FundAll"].Rows[0]["FUND"]);
 
-										sSQL = @"SELECT ROUND(COALESCE(SUM(FUND_PAID_EMPLOYER),0)," + iDecimal.ToString() + @")ER_OUTSIDE_SG, ROUND(COALESCE(SUM(OVERSEA_CONT_EE),0)," + iDecimal.ToString() + @")EE_OVERSEA_CON, ROUND(COALESCE(SUM(DIRECTOR_FEE),0)," + iDecimal.ToString() + @")DIRECTORFEE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE IN('" + item.sEmployeeList + "')";
+										sSQL = @"SELECT ROUND(COALESCE(SUM(FUND_PAID_EMPLOYER),0)," + iDecimal.ToString() + @")ER_OUTSIDE_SG, ROUND(COALESCE(SUM(OVERSEA_CONT_EE),0)," + iDecimal.ToString() + @")EE_OVERSEA_CON, ROUND(COALESCE(SUM(DIRECTOR_FEE),0)," + iDecimal.ToString() + @")DIRECTORFEE FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "')";
 
-										bResult = DbConn.OpenTable(sSQL, true, "dt_Oversea_OutsideSingapore");
+										bResult = DbConn.OpenTable(sSQL, true, "dt_Oversea_OutsideSingapore", param);
 										if (bResult == false)
 										{
 											sErrMsg = DbConn.ErrMsg;
@@ -399,9 +402,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  SELECT EMPCODE EMP_NO,ROUND(ISNULL((OTHER_CPFEE),0)," + iDecimal.ToString() + @")OTHER_CPFEE,
  ROUND(ISNULL((OTHER_CPFER),0)," + iDecimal.ToString() + @")OTHER_CPFER,
  ROUND(ISNULL((VARIANCE_ER),0)," + iDecimal.ToString() + @")VARIANCE_ER
- FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE IN ('" + item.sEmployeeList + "')";
+ FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')";
 
-										bResult = DbConn.OpenTable(sSQL, true, "dt_Additional");
+										bResult = DbConn.OpenTable(sSQL, true, "dt_Additional", param);
 
 										if (bResult == false)
 										{
@@ -413,14 +416,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 											dtIR8AAdj = DbConn.dbDataSet.Tables["dt_Additional"];
 
 											sSQL = @" SELECT EMP_NO, 
-												(SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO " +
-												 "AND REC_ID='" + item.sBatchIndicator + "')" +
+												(SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO " +
+												 "AND REC_ID=" + DbConn.ParamSyntax + "BATCH)" +
 												 "ER_REFUND, " +
-												"(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO " +
-												 "AND REC_ID='" + item.sBatchIndicator + "')" +
+												"(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO " +
+												 "AND REC_ID=" + DbConn.ParamSyntax + "BATCH)" +
 												 "EE_REFUND " +
-												 "FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' AND EMP_NO IN ('" + item.Ir8sEmployee + "')";
-											bResult = DbConn.OpenTable(sSQL, true, "dt_RefundGt");
+												 "FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' AND EMP_NO IN ('" + EscapeSqlLiteralList(item.Ir8sEmployee) + "')";
+											bResult = DbConn.OpenTable(sSQL, true, "dt_RefundGt", param);
 
 											if (bResult == false)
 											{
@@ -436,7 +439,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 													decimal dCPFE = 0;
 													DataRow[] drIR = null;
 
-													item.sEmployeeList = " AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')";
+													item.sEmployeeList = " AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')";
 													dtIRAdj = objPayroll.GenerateIRAS(true, item.sCountryName, "", "", item.sYear, item.sEmployeeList, item.sCycle, false, item.sRCBNo, "", item.sBatchIndicator, false, false);
 													DbConn.dbDataSet.Tables.Add(dtIRAdj);
 													if ((dtIRAdj != null) && dtIRAdj.Rows.Count > 0)
@@ -450,7 +453,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 															if ((dtIR8A != null) && dtIR8A.Rows.Count > 0)
 															{
-																drIR = dtIR8A.Select("EMPCODE='" + drr["EMP_NO"].ToString() + "'");
+																drIR = dtIR8A.Select("EMPCODE='" + EscapeSqlLiteral(drr["EMP_NO"].ToString()) + "'");
 															}
 
 															dCPFE = CommonAdapter.RoundNumber(dCPFE, 2);

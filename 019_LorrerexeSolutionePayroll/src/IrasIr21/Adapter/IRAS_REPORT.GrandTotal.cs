@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.eSolution.ePayroll.Adapter;
 using Lorrerex.eSolution.ePayroll.Class;
@@ -19,6 +20,8 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             DataTable dtIR8S = new DataTable();
             DataTable dtIR8A_ADJ = new DataTable();
             sCompanyCode = item.sCompanyCode;
+            Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" },
+                { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" } };
             int Decimal = 0;
             if (!item.bIsRound)
                 Decimal = 2;
@@ -26,12 +29,12 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             string _ReplacementValue = string.Empty;
             string _ReplacementValueFund = string.Empty;
 
-            sSQL = "SELECT * FROM IR8A_ADJ WHERE EMPCODE IN('" + item.sEmployeeList + "') AND IRYEAR='"+item.sYear+"'";
+            sSQL = "SELECT * FROM IR8A_ADJ WHERE EMPCODE IN('" + EscapeSqlValueList(item.sEmployeeList) + "') AND IRYEAR=" + DbConn.ParamSyntax + "YEAR";
 
             if (EPayrollSession.IsMcoVersion == "1")
-                sSQL = sSQL + " AND COMPANYCODE = '" + item.sCompanyCode + "'";
+                sSQL = sSQL + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8A_ADJ");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8A_ADJ", param);
 
             if (!bResult)
             {
@@ -120,111 +123,111 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     "SELECT (\r\n" +
                     "                        SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") GROSSWAGE\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeGrossWage + "'))GROSSWAGE,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") BONUS\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeBonus + "'))BONUS,\r\n" +
                     "                          (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") DIRECTORFEE\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeDirectorFees + "'))DIRECTORFEE,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") COMMISSIONAMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeGrossCommision + "'))COMMISSIONAMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") PENSIONAMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodePension + "'))PENSIONAMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") TRANSAMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeTransPort + "'))TRANSAMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") ENTERAMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCOdeEntertainment + "'))ENTERAMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") OTHERAMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeOther + "'))OTHERAMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") GRATUITY_AMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeGratuity + "'))GRATUITY_AMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") COMPENSATION_AMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeCompensation + "'))COMPENSATION_AMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") NOTICEPAY_AMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeNoticePay + "'))NOTICEPAY_AMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") EX_GRATIA_AMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeExGratia + "'))EX_GRATIA_AMT,\r\n" +
                     "                        (SELECT ROUND(ISNULL(SUM(P.AMT_EE),0)," + Decimal + ") OTHERS_AMT\r\n" +
                     "                        FROM P_HTRX P \r\n" +
-                    "                        WHERE P.EMPCODE IN ('" + item.sEmployeeList + "')\r\n" +
-                    "                        AND P.EMPCODE NOT IN ('" + item.sIR8A_Adj_EmpList + "')\r\n" +
+                    "                        WHERE P.EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
+                    "                        AND P.EMPCODE NOT IN ('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')\r\n" +
                     "                        AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-                    "                        AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                    "                        AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                     "                        AND P.TRANSTYPE IN('ALLOW')\r\n" +
                     "                        AND P.PAYCODE IN ('" + item.sPayCodeOtherLumpSum + "'))OTHERS_AMT" +
                     ") AS TEMP_TOTAL";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_IRAS_GRANDTOTAL");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_IRAS_GRANDTOTAL", param);
 
             if (!bResult)
             {
@@ -252,9 +255,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             }
 
             sSQL = "\r\n SELECT ISNULL(SUM(A.RV),0)RV FROM (SELECT RESIDENCE_VALUE RV \r\n"
-                    + " FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE IN('" + item.sEmployeeList + "') AND EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A ";
+                    + " FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlValueList(item.sEmployeeList) + "') AND EMPCODE NOT IN('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "'))A ";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_RV");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_RV", param);
 
             if (!bResult)
             {
@@ -263,29 +266,29 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             }
 
             sSQL = "\r\n SELECT ISNULL(SUM(A.AG),0) AG FROM (SELECT  \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL)TAL FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND I.[YEAR]='" + item.sYear + "'),0)+ \r\n"
-                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='G-1' AND I.[YEAR]='" + item.sYear + "'),0)AG \r\n"
-                    + " FROM EMPLOYEE LEFT JOIN (SELECT * FROM IR8AREC WHERE [YEAR]='" + item.sYear + "')I ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n"
-                    + " WHERE EMPLOYEE.EMP_NO IN('" + item.sEmployeeList + "') AND I.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "') GROUP BY EMPLOYEE.EMP_NO,I.EMPCODE, I.[YEAR], REC_ID)A ";
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='A-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='B-2' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-2' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='C-3' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-2' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-3' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-4' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='D-5' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-2' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-3' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-4' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL)TAL FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='E-5' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='F-2' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)+ \r\n"
+                    + " ISNULL((SELECT SUM(TOTAL) FROM IR8AREC WHERE EMPCODE=I.EMPCODE AND REC_ID='O' AND CODE='G-1' AND I.[YEAR]=" + DbConn.ParamSyntax + "YEAR),0)AG \r\n"
+                    + " FROM EMPLOYEE LEFT JOIN (SELECT * FROM IR8AREC WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR)I ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n"
+                    + " WHERE EMPLOYEE.EMP_NO IN('" + EscapeSqlValueList(item.sEmployeeList) + "') AND I.EMPCODE NOT IN('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "') GROUP BY EMPLOYEE.EMP_NO,I.EMPCODE, I.[YEAR], REC_ID)A ";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_AG");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_AG", param);
 
             if (!bResult)
             {
@@ -304,10 +307,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     + " ISNULL(I.SERVANT,0) +\r\n"
                     + " ISNULL(I.DRIVER,0) +\r\n"
                     + " ISNULL(I.UPKEEP,0) H_K \r\n"
-                    + " FROM EMPLOYEE LEFT JOIN (SELECT * FROM IRDX8A WHERE [YEAR]='" + item.sYear + "')I ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n"
-                    + " WHERE EMPLOYEE.EMP_NO IN('" + item.sEmployeeList + "') AND I.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A";
+                    + " FROM EMPLOYEE LEFT JOIN (SELECT * FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR)I ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n"
+                    + " WHERE EMPLOYEE.EMP_NO IN('" + EscapeSqlValueList(item.sEmployeeList) + "') AND I.EMPCODE NOT IN('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "'))A";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_KH");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_KH", param);
 
             if (!bResult)
             {
@@ -331,9 +334,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     + " ISNULL(VEHICLE_COST,0) +\r\n"
                     + " ISNULL(CAR_BENEFIT1,0) +\r\n"
                     + " ISNULL(OTHER_BENEFIT1,0) OTHER\r\n"
-                    + " FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE IN('" + item.sEmployeeList + "') AND EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "'))A ";
+                    + " FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlValueList(item.sEmployeeList) + "') AND EMPCODE NOT IN('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "'))A ";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_3_4");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_ValueInKind_3_4", param);
 
             if (!bResult)
             {
@@ -380,11 +383,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             }
 
             sSQL = "\r\n SELECT ROUND(ABS(ISNULL(SUM(AMT_EE),0))," + _round + ") FUND FROM P_HTRX,EMPLOYEE WHERE PAYCODE IN ('CDAC','MOSQ','EUCF','SINDA')\r\n"
-                + " AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND COMPANY = '" + item.sCompanyCode + "' AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL)\r\n"
-                + " AND EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.EMPCODE IN('" + item.sEmployeeList + "') \r\n"
-                + " AND P_HTRX.EMPCODE NOT IN('" + item.sIR8A_Adj_EmpList + "')";
+                + " AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD AND COMPANY = " + DbConn.ParamSyntax + "COMPANY AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL)\r\n"
+                + " AND EMPLOYEE.EMP_NO = P_HTRX.EMPCODE AND P_HTRX.EMPCODE IN('" + EscapeSqlValueList(item.sEmployeeList) + "') \r\n"
+                + " AND P_HTRX.EMPCODE NOT IN('" + EscapeSqlValueList(item.sIR8A_Adj_EmpList) + "')";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_FundAll");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_FundAll", param);
 
             if (!bResult)
             {
@@ -394,9 +397,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
             itemGT.dFundAll += System.Convert.ToDecimal(DbConn.dbDataSet.Tables["dt_FundAll"].Rows[0]["FUND"]);
 
-            sSQL = "SELECT ROUND(COALESCE(SUM(FUND_PAID_EMPLOYER),0)," + Decimal + ")ER_OUTSIDE_SG, ROUND(COALESCE(SUM(OVERSEA_CONT_EE),0)," + Decimal + ")EE_OVERSEA_CON, ROUND(COALESCE(SUM(DIRECTOR_FEE),0)," + Decimal + ")DIRECTORFEE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'AND EMPCODE IN('" + item.sEmployeeList + "')";
+            sSQL = "SELECT ROUND(COALESCE(SUM(FUND_PAID_EMPLOYER),0)," + Decimal + ")ER_OUTSIDE_SG, ROUND(COALESCE(SUM(OVERSEA_CONT_EE),0)," + Decimal + ")EE_OVERSEA_CON, ROUND(COALESCE(SUM(DIRECTOR_FEE),0)," + Decimal + ")DIRECTORFEE FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN('" + EscapeSqlValueList(item.sEmployeeList) + "')";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_Oversea_OutsideSingapore");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_Oversea_OutsideSingapore", param);
 
             if (!bResult)
             {
@@ -415,9 +418,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             sSQL = "\r\n SELECT EMPCODE EMP_NO,ROUND(ISNULL((OTHER_CPFEE),0)," + Decimal + ")OTHER_CPFEE,\r\n"
            + " ROUND(ISNULL((OTHER_CPFER),0)," + Decimal + ")OTHER_CPFER,\r\n"
            + " ROUND(ISNULL((VARIANCE_ER),0)," + Decimal + ")VARIANCE_ER\r\n"
-           + " FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE IN ('" + item.sEmployeeList + "')";
+           + " FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_Additional");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_Additional", param);
 
             if (!bResult)
             {
@@ -427,10 +430,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
             DataTable dtAdd = DbConn.dbDataSet.Tables["dt_Additional"];
 
-            sSQL = " SELECT EMP_NO, (SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO)ER_REFUND, (SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO)EE_REFUND"
-                    + " FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' AND EMP_NO IN ('" + item.sEmployeeList + "')";
+            sSQL = " SELECT EMP_NO, (SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO)ER_REFUND, (SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO)EE_REFUND"
+                    + " FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' AND EMP_NO IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_RefundGt");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_RefundGt", param);
 
             DataTable dtRefund = DbConn.dbDataSet.Tables["dt_RefundGt"];
 
@@ -447,7 +450,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
                 DataRow[] dtRow = null;
 
-                item.sEmployeeList = " AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')";
+                item.sEmployeeList = " AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')";
 
                 dtIR8S = IRAdapter.GenerateIRAS(true, item.sCountryName, "", "", item.sYear, item.sEmployeeList, item.sCycle, false, item.sRCBNo);
 
@@ -468,7 +471,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
                         if (dtIR8A_ADJ != null && dtIR8A_ADJ.Rows.Count > 0)
                         {
-                            dtRow = dtIR8A_ADJ.Select("EMPCODE='" + tDr["EMP_NO"].ToString() + "'");
+                            dtRow = dtIR8A_ADJ.Select("EMPCODE='" + EscapeSqlValue(tDr["EMP_NO"].ToString()) + "'");
                         }
 
                         CPFEE = CommonAdapter.RoundNumber(CPFEE, 2);
