@@ -19,8 +19,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             string TotalEmpWX8S = string.Empty;
 
 
-            sSQL = " SELECT DISTINCT EMPCODE FROM IR8S,EMPLOYEE WHERE EMPCODE IN ('" + item.sEmployeeList + "') AND IR8S.EMPCODE = EMPLOYEE.EMP_NO AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'";
-            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_EmpNo");
+            Dictionary<string, object> sqlParam = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" },
+                { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" },
+                { DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" }, { DbConn.ParamSyntax + "PERIODS", GetPeriodString(item.sYear) } };
+            sSQL = " SELECT DISTINCT EMPCODE FROM IR8S,EMPLOYEE WHERE EMPCODE IN ('" + EscapeSqlValueList(item.sEmployeeList) + "') AND IR8S.EMPCODE = EMPLOYEE.EMP_NO AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD";
+            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_EmpNo", sqlParam);
 
 
             if (!bResult)
@@ -98,7 +101,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                         {
                             for (int k = 0; k < dt_IR8S_EmpNo.Rows.Count; k++)
                             {
-                                dr = dt_IR8S_EmpNo.Select("EMPCODE='" + drRow["EMP_NO"].ToString().Trim() + "'");
+                                dr = dt_IR8S_EmpNo.Select("EMPCODE='" + EscapeSqlValue(drRow["EMP_NO"].ToString().Trim()) + "'");
 
                                 if (dr != null && dr.Length > 0)
                                     break;
@@ -151,9 +154,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
 
             if (Empfinal == string.Empty)
                 return true;
-            sSQL = "\r\n SELECT EMP_NO,NEW_IC,PASSPORT_NO,EMPLOYER_CPF_REF,EMP_NAME,DOB,PR_APPROVE_DATE,FUND_LEVY,\r\n    CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n    CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear + " THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE,\r\n    CASE\r\n        WHEN SUBSTRING(NEW_IC,1,1)  = 'S' THEN 'NRIC'\r\n        WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'\r\n        ELSE 'FIN' END IC,\r\n " +
-           "ISNULL((SELECT ISNULL(PR_CONT_STATUS,'')  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  EMPLOYEE.EMP_NO  \r\n " +
-           "AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "'),'') PR_STATUS,";
+            sSQL = "\r\n SELECT EMP_NO,NEW_IC,PASSPORT_NO,EMPLOYER_CPF_REF,EMP_NAME,DOB,PR_APPROVE_DATE,FUND_LEVY,\r\n    CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))=" + DbConn.ParamSyntax + "YEAR THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n    CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear + " THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE,\r\n    CASE\r\n        WHEN SUBSTRING(NEW_IC,1,1)  = 'S' THEN 'NRIC'\r\n        WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'\r\n        ELSE 'FIN' END IC,\r\n " +
+           "ISNULL((SELECT ISNULL(PR_CONT_STATUS,'')  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  EMPLOYEE.EMP_NO  \r\n " +
+           "AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH),'') PR_STATUS,";
             if (item.IsESubmission)
             {
                 sSQL = sSQL + "\r\n (SELECT CODE FROM IR8ACODE WHERE \r\n" +
@@ -161,16 +164,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
               " WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE \r\n" +
               " ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE,\r\n" +
           "SEX GENDER,EMP_PASS_AC_NO,\r\n" +
-          "(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = '" + item.sYear + "12')= CODE.CODE)OCCUPATION,";
+          "(SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMPSERV.EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = " + DbConn.ParamSyntax + "YEAR + '12')= CODE.CODE)OCCUPATION,";
             }
-            sSQL = sSQL + "\r\n (SELECT DISTINCT RENOUNCEMENT_SPR FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')RENOUNCEMENT_SPR, \r\n " +
-              "(SELECT DISTINCT ID_TYPE FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')ID_TYPE \r\n " +
+            sSQL = sSQL + "\r\n (SELECT DISTINCT RENOUNCEMENT_SPR FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)RENOUNCEMENT_SPR, \r\n " +
+              "(SELECT DISTINCT ID_TYPE FROM IRDX8A WHERE EMPCODE = EMPLOYEE.EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)ID_TYPE \r\n " +
                   ",RTRIM(EMPLOYEE.E_PASS) E_PASS \r\n " +
               "FROM EMPLOYEE\r\n " +
-              "WHERE EMPLOYEE.EMP_NO IN ('" + Empfinal + "')";
+              "WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlValueList(Empfinal) + "')";
 
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_MAIN");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_IR8S_MAIN", sqlParam);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -181,7 +184,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             {
                 DataRow dr8A = DbConn.dbDataSet.Tables["dt_IR8S_MAIN"].Rows[i];
 
-                DataRow[] dr = dtCPF.Select("EMP_NO='" + dr8A["EMP_NO"].ToString() + "'");
+                DataRow[] dr = dtCPF.Select("EMP_NO='" + EscapeSqlValue(dr8A["EMP_NO"].ToString()) + "'");
 
                 if (dr == null || dr.Length == 0)
                 {
@@ -293,14 +296,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                  " ABS(COALESCE((SUM(" + Query.Decrypt("IR8S.AWCPFEMPEE", EPayrollSession.IsEncrypt) + " )),0))CPFAEE\r\n" +
                  " FROM IR8S,EMPLOYEE\r\n" +
                  " WHERE IR8S.EMPCODE<> '' AND EMPLOYEE.EMP_NO=IR8S.EMPCODE\r\n" +
-                 " AND IR8S.EMPCODE IN('" + EmpWith8S + "')\r\n" +
-                 " AND IR8S.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+                 " AND IR8S.EMPCODE IN('" + EscapeSqlValueList(EmpWith8S) + "')\r\n" +
+                 " AND IR8S.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                  " GROUP BY IR8S.PERIOD,IR8S.EMPCODE\r\n" +
                  " ) \r\n" +
-                 " AS TB1 RIGHT JOIN SPLIT('" + GetPeriodString(item.sYear) + "',',') AS S\r\n" +
+                 " AS TB1 RIGHT JOIN SPLIT(" + DbConn.ParamSyntax + "PERIODS,',') AS S\r\n" +
                  " ON TB1.PERIOD = S.VAL\r\n" +
                  " ORDER BY EMPCODE,PERIODN ";
-                bResult = DbConn.OpenTable(sSQL, true, "dt_Modify8S");
+                bResult = DbConn.OpenTable(sSQL, true, "dt_Modify8S", sqlParam);
                 if (!bResult)
                 {
                     sErrMsg = DbConn.ErrMsg;
@@ -360,9 +363,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 "    IR.REFUND_ER_DATE\r\n" +
                 " FROM\r\n" +
                 "    EMPLOYEE\r\n" +
-                "    LEFT JOIN (SELECT * FROM IRREFUND WHERE [YEAR1]='" + item.sYear + "')IR ON EMPLOYEE.EMP_NO = IR.EMPCODE\r\n" +
+                "    LEFT JOIN (SELECT * FROM IRREFUND WHERE [YEAR1]=" + DbConn.ParamSyntax + "YEAR)IR ON EMPLOYEE.EMP_NO = IR.EMPCODE\r\n" +
                 " WHERE\r\n" +
-                "    EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')\r\n" +
+                "    EMPLOYEE.EMP_NO IN ('" + EscapeSqlValueList(item.sEmployeeList) + "')\r\n" +
                 " ORDER BY\r\n" +
                 "    EMPLOYEE.EMP_NO\r\n" +
                 " INSERT INTO @RowCountTemp SELECT DISTINCT EMP_NO FROM @Temp\r\n" +
@@ -380,9 +383,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 " IF (@RowCount <> 3)\r\n" +
                 " BEGIN\r\n" +
                 "    DELETE FROM @Temp WHERE EMP_NO = @EMP_NO\r\n" +
-                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + "','','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
-                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + "','','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
-                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO,'" + item.sYear + "','','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
+                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + "YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
+                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + "YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
+                "    INSERT INTO @Temp VALUES (@EMP_NO,@EMP_NO," + DbConn.ParamSyntax + "YEAR,'','','','','',NULL,NULL,NULL,NULL,NULL)\r\n" +
                 " END\r\n" +
                 " FETCH NEXT FROM MyCursor\r\n" +
                 " INTO @EMP_NO\r\n" +
@@ -391,16 +394,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 " DEALLOCATE MyCursor\r\n" +
                 " SELECT * FROM @Temp ORDER BY EMP_NO";
 
-            bResult = DbConn.OpenTable(sSQL, true, "dt_Refund");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_Refund", sqlParam);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
                 return bResult;
             }
 
-            sSQL = " SELECT INCOME_TAX,AUTHORISED_PERSON,DESIGNATION,TELNO  FROM IR8APARA  WHERE [YEAR]='" + item.sYear + "'" +
-                (EPayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "");
-            bResult = DbConn.OpenTable(sSQL, true, "dt_Param");
+            sSQL = " SELECT INCOME_TAX,AUTHORISED_PERSON,DESIGNATION,TELNO  FROM IR8APARA  WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR" +
+                (EPayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "");
+            bResult = DbConn.OpenTable(sSQL, true, "dt_Param", sqlParam);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -410,16 +413,16 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             if (item.IsESubmission)
             {
                 sSQL = "SELECT E.EMP_NO,\r\n" +
-                 " (SELECT OVERSEA_FROM  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')OVERSEA_FROM,\r\n" +
-                 " (SELECT OVERSEA_TO  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')OVERSEA_TO,\r\n" +
-                 " ISNULL((SELECT OVERSEA_CONT_EE  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "'),0)OVERSEA_CONT_EE,\r\n" +
-                 " (SELECT OVERSEA_CONTRIBUTE  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')OVERSEA_CONTRIBUTE,\r\n" +
-                 " (SELECT PR_CONT_STATUS  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')PR_CONT_STATUS,\r\n" +
-                 " (SELECT IS_CAPPING  FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')IS_CAPPING,\r\n" +
-                 " (SELECT RENOUNCEMENT_SPR FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'  AND EMPCODE =  E.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "' AND COMPANYCODE = COMPANY_CODE AND BATCH_IND ='" + item.sBatchIndicator + "')RENOUNCEMENT_SPR\r\n" +
+                 " (SELECT OVERSEA_FROM  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)OVERSEA_FROM,\r\n" +
+                 " (SELECT OVERSEA_TO  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)OVERSEA_TO,\r\n" +
+                 " ISNULL((SELECT OVERSEA_CONT_EE  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH),0)OVERSEA_CONT_EE,\r\n" +
+                 " (SELECT OVERSEA_CONTRIBUTE  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)OVERSEA_CONTRIBUTE,\r\n" +
+                 " (SELECT PR_CONT_STATUS  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)PR_CONT_STATUS,\r\n" +
+                 " (SELECT IS_CAPPING  FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)IS_CAPPING,\r\n" +
+                 " (SELECT RENOUNCEMENT_SPR FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR  AND EMPCODE =  E.EMP_NO  AND REC_ID = " + DbConn.ParamSyntax + "BATCH AND COMPANYCODE = COMPANY_CODE AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH)RENOUNCEMENT_SPR\r\n" +
                 " FROM EMPLOYEE E \r\n" +
-                " WHERE E.EMP_NO IN ('" + Empfinal + "') ORDER BY EMP_NO";
-                bResult = DbConn.OpenTable(sSQL, true, "dt_additional_rec");
+                " WHERE E.EMP_NO IN ('" + EscapeSqlValueList(Empfinal) + "') ORDER BY EMP_NO";
+                bResult = DbConn.OpenTable(sSQL, true, "dt_additional_rec", sqlParam);
 
                 if (!bResult)
                 {
