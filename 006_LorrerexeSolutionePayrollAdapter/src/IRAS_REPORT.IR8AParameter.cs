@@ -15,6 +15,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		public bool GetIR8AParameter(ref DbConnect DbConn, bool bWithTrans, CommonClass item, ref TotalCount cout, ref String ZerorizeList, ref String CheckList8A)
 		{
 			sCompanyCode = item.sCompanyCode;
+			Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" },
+				{ DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" },
+				{ DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" } };
 
 			string strPAID = "";
 			String StrCommP = ""; 
@@ -54,15 +57,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				sSQL = "SELECT EMP_NO,PERIOD,COMPANY,NEWHIRE_CREATION_DATE,RESIGN_CREATION_DATE FROM EMPSERV WHERE EMP_NO IN( " +
 					   " SELECT EMP_NO FROM EMPSERV " +
 					   " WHERE " +
-					   " PERIOD >= '" + item.sFromPeriod + "'" +
+					   " PERIOD >= " + DbConn.ParamSyntax + "FROMPERIOD" +
 					   " AND ISNULL(COMPANY,'')<>''" +
 					   " AND COMPANY <> 'NONE'" +
 					   " GROUP BY EMP_NO" +
 					   " HAVING COUNT(DISTINCT COMPANY)>1)" +
-					   " AND COMPANY = '" + item.sCompanyCode + "'" +
-					   " AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'" +
+					   " AND COMPANY = " + DbConn.ParamSyntax + "COMPANY" +
+					   " AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD" +
 					   " GROUP BY EMP_NO,COMPANY,PERIOD,NEWHIRE_CREATION_DATE,RESIGN_CREATION_DATE ORDER BY EMP_NO,PERIOD";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_pEmpserv);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_pEmpserv, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -70,8 +73,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				}
 			}
 			
-			sSQL = "SELECT * FROM EMPMERGE WHERE COMPANYCODE = '" + item.sCompanyCode + "' AND [" + "YEAR" + "]='" + item.sYear + "'";
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Merge");
+			sSQL = "SELECT * FROM EMPMERGE WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY AND [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Merge", param);
 			DataTable dt_Merge = DbConn.dbDataSet.Tables["dt_Merge"];
 			if (!bResult)
 			{
@@ -104,34 +107,34 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				" (" + Query.Decrypt("VALUEINKIND", PayrollSession.IsEncrypt) + ")" + "AG,\r\n" +
 				stroundking + "(ISNULL((" + Query.Decrypt("PROFIT_BEFORE_2003", PayrollSession.IsEncrypt) + "),0))PROFIT_BEFORE_2003,\r\n" +
 				stroundking + "(ISNULL((" + Query.Decrypt("PROFIT_AFTER_2003", PayrollSession.IsEncrypt) + "),0))PROFIT_AFTER_2003,\r\n" +
-				" (SELECT S45 FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')S45,\r\n" +
+				" (SELECT S45 FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)S45,\r\n" +
 				" ISNULL((SELECT " + Query.Decrypt("DIRECTOR_FEE", PayrollSession.IsEncrypt) + 
-				" DIRECTOR_FEE FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)DIRECTOR_FEE,\r\n" +
-				" (SELECT DIRECTOR_APPROVAL FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')DIRECTOR_APPROVAL,\r\n" +
-				" (SELECT OVERSEA_FROM FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')OVERSEA_FROM,\r\n" +
-				" (SELECT FUND_DESC FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')FUND_DESC,\r\n" +
-				" (SELECT REMARK FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')REMARK,\r\n" +
-				" ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)ACCRUED_2,\r\n" +
-				" ISNULL((SELECT ACCRUED_1 FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)ACCRUED_1,\r\n" +
-				" (SELECT DETAIL_SHARE FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "')DETAIL_SHARE,\r\n" +
-				" ISNULL((SELECT FUND_PAID_EMPLOYER FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)FUND_PAID_EMPLOYER,\r\n" +
-				" ISNULL((SELECT AV_RENT_EMPLOYER FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)AV_RENT_EMPLOYER,\r\n" +
-				" ISNULL((SELECT AV_RENT_EMPLOYEE FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode + "'),0)AV_RENT_EMPLOYEE,\r\n" +
+				" DIRECTOR_FEE FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)DIRECTOR_FEE,\r\n" +
+				" (SELECT DIRECTOR_APPROVAL FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)DIRECTOR_APPROVAL,\r\n" +
+				" (SELECT OVERSEA_FROM FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)OVERSEA_FROM,\r\n" +
+				" (SELECT FUND_DESC FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)FUND_DESC,\r\n" +
+				" (SELECT REMARK FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)REMARK,\r\n" +
+				" ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)ACCRUED_2,\r\n" +
+				" ISNULL((SELECT ACCRUED_1 FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)ACCRUED_1,\r\n" +
+				" (SELECT DETAIL_SHARE FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)DETAIL_SHARE,\r\n" +
+				" ISNULL((SELECT FUND_PAID_EMPLOYER FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)FUND_PAID_EMPLOYER,\r\n" +
+				" ISNULL((SELECT AV_RENT_EMPLOYER FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)AV_RENT_EMPLOYER,\r\n" +
+				" ISNULL((SELECT AV_RENT_EMPLOYEE FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)AV_RENT_EMPLOYEE,\r\n" +
 				" ISNULL((SELECT  " + Query.Decrypt("EXEMPT_INCOME", PayrollSession.IsEncrypt) + 
-				" EXEMPT_INCOME FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE" +
-				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = '" + item.sCompanyCode+ "'),0)EXEMPT_INCOME,\r\n" +
+				" EXEMPT_INCOME FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE" +
+				" " + " AND REC_ID = BATCH_IND" + " " + " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)EXEMPT_INCOME,\r\n" +
 				strOttype + "(ISNULL(" + Query.Decrypt("MOSQ", PayrollSession.IsEncrypt) + ",0))FUND2,\r\n" +
 				strOttype + "(ISNULL((" + Query.Decrypt("FUNDAMT", PayrollSession.IsEncrypt) + "),0))FUND1,";
 			if (item.IsESubmission)
@@ -144,12 +147,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			}
 
 			sSQL = sSQL + "\r\n ''OVERSEA_FROM,\r\n ''LUMPSUM_DESC1,\r\n ''LUMPSUM_DESC2,\r\n ''FUND_DESC,\r\n ''REMARK,\r\n ''DETAIL_SHARE,\r\n ''TAX_REMARK,\r\n ''RETRENCH_APPROVED,\r\n ''ID_NOS,\r\n ''EXEMPT_IND,\r\n ''OVERSEAPOSTING\r\n FROM IR8A_ADJ WHERE EMPCODE IN (" + 
-				"'" + item.sEmployeeList + "') AND IRYEAR='" + item.sYear + "' \r\n AND BATCH_IND='" + item.sBatchIndicator + "'\r\n AND [TYPE]='C'";
+				"'" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND IRYEAR=" + DbConn.ParamSyntax + "YEAR \r\n AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH\r\n AND [TYPE]='C'";
 			if (PayrollSession.IsMcoVersion == "1")
-				sSQL += " AND COMPANYCODE = '" + item.sCompanyCode + "'";
+				sSQL += " AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY";
 			if (item.IsLoadQuery == false)
 			{
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8A_ADJ");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8A_ADJ", param);
 
 				if (!bResult)
 				{
@@ -201,15 +204,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						" SELECT  TOP 1 " +
 						"[PAID_1997_1998],AUTO_COMPUTE_RESIDENCE,[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,METHOD, COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,TELNO AS TEL,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,NSP1,NSP2,COPY_COMPANY_ADDRESS " +
 						" FROM IR8APARA " +
-						" WHERE [" + "YEAR" + "]='" + item.sYear + "'";
+						" WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 			if (PayrollSession.IsMcoVersion == "1")
 			{
 				if (Convert.ToInt32(item.sYear) < 2017)
-					sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+					sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 				else
-					sSQL += "AND CO_REG = '" + item.sRCBNo + "'";
+					sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 			}
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -280,25 +283,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					" CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T') " +
 					" THEN 'CPF' ELSE 'DPF' END FUNDCHECK," +
 
-					 "(SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [" + "YEAR" + "]='" + item.sYear + "'";
+					 "(SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 
 				if (PayrollSession.IsMcoVersion == "1")
 				{
 					if (Convert.ToInt32(item.sYear) < 2017)
-						sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+						sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 					else
-						sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+						sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 				}
 
 				sSQL += ")[COMMISSION_FROM],\r\n" +
-					 "(SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [" + "YEAR" + "]='" + item.sYear + "'";
+					 "(SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 				
 				if (PayrollSession.IsMcoVersion == "1")
 				{
 					if (Convert.ToInt32(item.sYear) < 2017)
-						sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+						sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 					else
-						sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+						sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 				}
 
 				sSQL += ")[COMMISSION_TO],\r\n" +
@@ -313,20 +316,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						"+EMPLOYEE.CITIZEN_CODE \r\n WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '" + 
 						"+EMPLOYEE.CITIZEN_CODE \r\n ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, \r\n" +
 						" SEX GENDER,EMP_PASS_AC_NO,\r\n" +
-						" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [" + @"YEAR" + "]='" + item.sYear + "'";
+						" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [" + @"YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 					if (PayrollSession.IsMcoVersion == "1")
 					{
 						if (Convert.ToInt32(item.sYear) < 2017)
-							sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+							sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 						else
-							sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+							sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 					}
 					sSQL = sSQL + ")COMM_PAYMENT,";
 					sSQL += "(SELECT EMPLOYEE.HIRED_DATE) FROMDATE,(SELECT EMPLOYEE.TERMINATION_DATE) TODATE,";
 					sSQL = sSQL + "\r\n" +
-						" (SELECT ID_NOS FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO" +
-						" " + " AND REC_ID = '" + item.sBatchIndicator + "'" + " " + " AND BATCH_IND='" + item.sBatchIndicator + "'" + " " + 
-						" AND COMPANYCODE='" + item.sCompanyCode + "')ID_NOS, \r\n" +
+						" (SELECT ID_NOS FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMPLOYEE.EMP_NO" +
+						" " + " AND REC_ID = " + DbConn.ParamSyntax + "BATCH" + " " + " AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + " " + 
+						" AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)ID_NOS, \r\n" +
 						" CASE BANK_ID \r\n" +
 						" WHEN '7047' THEN 'C' \r\n" +
 						" WHEN '7065' THEN 'D' \r\n" +
@@ -410,7 +413,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						      " ''OCCUPATION_CODE,''OCCUPATION\r\n" +
 						      " ,RTRIM(E_PASS)E_PASS, '' ER_ADDR1,'' ER_ADDR2,'' ER_ADDR3,'' ER_POSTAL,'' ER_NAME\r\n" +
 						      " FROM EMPLOYEE,COMPANIES C\r\n" +
-						      " WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')\r\n" +
+						      " WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')\r\n" +
 						      " AND COMPANY_CODE = C.CompanyCode " +
 						      " ORDER BY EMP_NO";
 			}
@@ -434,25 +437,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					" CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T') " +
 					" THEN 'CPF' ELSE 'DPF' END FUNDCHECK," +
 
-					 "(SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [" + "YEAR" + "]='" + item.sYear + "'";
+					 "(SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 
 				if (PayrollSession.IsMcoVersion == "1")
 				{
 					if (Convert.ToInt32(item.sYear) < 2017)
-						sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+						sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 					else
-						sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+						sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 				}
 
 				sSQL += ")[COMMISSION_FROM],\r\n" +
-					 "(SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [" + "YEAR" + "]='" + item.sYear + "'";
+					 "(SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 
 				if (PayrollSession.IsMcoVersion == "1")
 				{
 					if (Convert.ToInt32(item.sYear) < 2017)
-						sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+						sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 					else
-						sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+						sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 				}
 
 				sSQL += ")[COMMISSION_TO],\r\n" +
@@ -467,20 +470,20 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						"+EMPLOYEE.CITIZEN_CODE \r\n WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '" +
 						"+EMPLOYEE.CITIZEN_CODE \r\n ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, \r\n" +
 						" SEX GENDER,EMP_PASS_AC_NO,\r\n" +
-						" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [" + @"YEAR" + "]='" + item.sYear + "'";
+						" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [" + @"YEAR" + "]=" + DbConn.ParamSyntax + "YEAR";
 					if (PayrollSession.IsMcoVersion == "1")
 					{
 						if (Convert.ToInt32(item.sYear) < 2017)
-							sSQL += " AND COMPANY_CODE='" + item.sCompanyCode + "'";
+							sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY";
 						else
-							sSQL += " AND CO_REG = '" + item.sRCBNo + "'";
+							sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
 					}
 					sSQL = sSQL + ")COMM_PAYMENT,";
 					sSQL += "(SELECT EMPLOYEE.HIRED_DATE) FROMDATE,(SELECT EMPLOYEE.TERMINATION_DATE) TODATE,";
 					sSQL = sSQL + "\r\n" +
-						" (SELECT ID_NOS FROM IRDX8A WHERE [" + "YEAR" + "]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO" +
-						" " + " AND REC_ID = '" + item.sBatchIndicator + "'" + " " + " AND BATCH_IND='" + item.sBatchIndicator + "'" +
-						" AND COMPANYCODE='" + item.sCompanyCode + "')ID_NOS, \r\n" +
+						" (SELECT ID_NOS FROM IRDX8A WHERE [" + "YEAR" + "]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMPLOYEE.EMP_NO" +
+						" " + " AND REC_ID = " + DbConn.ParamSyntax + "BATCH" + " " + " AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" +
+						" AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)ID_NOS, \r\n" +
 						" CASE BANK_ID \r\n" +
 						" WHEN '7047' THEN 'C' \r\n" +
 						" WHEN '7065' THEN 'D' \r\n" +
@@ -564,13 +567,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							  " ''OCCUPATION_CODE,''OCCUPATION\r\n" +
 							  " ,RTRIM(E_PASS)E_PASS, '' ER_ADDR1,'' ER_ADDR2,'' ER_ADDR3,'' ER_POSTAL,'' ER_NAME\r\n" +
 							  " FROM EMPLOYEE,COMPANIES C\r\n" +
-							  " WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')\r\n" +
+							  " WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')\r\n" +
 							  " AND COMPANY_CODE = C.CompanyCode " +
 							  " ORDER BY EMP_NO";
 			}
 			#endregion
 
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_MAIN");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_MAIN", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -585,7 +588,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dt_IR8EMAIN_P.Rows)
 					{
-						DataRow[] drEmpServ = dt_Oneemp.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drEmpServ = dt_Oneemp.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drEmpServ.Count() > 0)
 						{
 							for (int i = drEmpServ.Length - 1; i >= 0; i--)
@@ -632,7 +635,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dt_Oneemp.Rows)
 					{
-						DataRow[] drEmpServ = dt_IR8EMAIN_P.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drEmpServ = dt_IR8EMAIN_P.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drEmpServ.Count() > 0)
 						{
 							drEmpServ[0]["OCCUPATION"] = dr["OCCUPATION"];
@@ -650,7 +653,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dtMcoall.Rows)
 					{
-						DataRow[] drEmpServ = dt_IR8EMAIN_P.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drEmpServ = dt_IR8EMAIN_P.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drEmpServ.Count() > 0)
 						{
 							drEmpServ[0]["OCCUPATION"] = dr["OCCUPATION"];
@@ -679,7 +682,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				foreach (DataRow drHiredRow in dt_IR8EMP_HIRED.Rows)
 				{
-					DataRow[] drFilterRow = dt_IR8EMAIN_P.Select("EMP_NO = '" + drHiredRow["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drFilterRow = dt_IR8EMAIN_P.Select("EMP_NO = '" + EscapeSqlLiteral(drHiredRow["EMP_NO"].ToString().Trim()) + "'");
 					if (drFilterRow != null && drFilterRow.Length > 0)
 					{
 						if (drHiredRow["HIRED_DATE"].ToString() != String.Empty && Convert.ToDateTime(drHiredRow["HIRED_DATE"]).Year == Convert.ToInt32(item.sYear))
@@ -717,8 +720,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			// Copy Employer Address from Company Profile - Copy Company Address & Postal Code when the field is empty
 			if (strAddCopyAddres == true)
 			{
-				sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + item.sCompanyCode + "' ";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_Addressbook);
+				sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY ";
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_Addressbook, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -730,7 +733,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				DataTable dtCasual = new DataTable();
 				sSQL = "SELECT LUMP_EE_ER FROM CasualAllowance";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtCasual);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtCasual, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -754,12 +757,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				ON A.Country = IA.EmpAddressCountry 		
 				INNER JOIN IRAS_NAT_2007 AS INAT		
 				ON INAT.COUNTRY = IA.IrasCountry		
-				WHERE EMP_NO IN ('" + item.sEmployeeList + @"') 		
+				WHERE EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 		
 				  AND ISDEFAULT = 'T' 		
 				 AND INAT.IRAS_NAT_CODE <> '300' 	";
 
 
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_AddressIRAS");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_AddressIRAS", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -773,7 +776,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dt_IR8EMAIN_P.Rows)
 					{
-						DataRow[] drFilterRow = dt_AddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drFilterRow = dt_AddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
                         if (drFilterRow == null || drFilterRow.Length == 0)
 						{
 							DataRow dRow = dt_AddressIRAS.NewRow();
@@ -857,7 +860,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 						#region ADDRESS
 
-						DataRow[] drAddress = dt_AddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAddress = dt_AddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 
 						if (drAddress.Length > 0)
 						{
@@ -944,7 +947,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						}
 
 						#region ADDRESS
-						DataRow[] drfilter1 = dt_AddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drfilter1 = dt_AddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						if (drfilter1.Length > 0)
 						{
 							dr["ADDR1"] = drfilter1[0]["ADDRESS1"].ToString().Trim();
@@ -970,25 +973,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)GROSSWAGE
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','RESTDAY','ALLOW')
 				AND P.PAYCODE IN ('" + item.sPayCodeGrossWage + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GROSSWAGE,
 			" + strIncomeRound + @"((ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BONUS
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + strCommFP + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN '" + strCommFP + @"' AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeBonus + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))+
 				(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BONUS 
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO 
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
                 AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) 
                 AND P.PERIOD BETWEEN '" + StrNSP + @"' AND '" + bonspToperidod + @"' 
                 AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME') 
@@ -997,158 +1000,158 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0) NSP
 				FROM P_HTRX P 
                 WHERE P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + CommissionFunc + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)NSP,
 			ISNULL((SELECT " + strIncomeRound + "(ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)) DIRECTORFEE
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeDirectorFees + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)DIRECTORFEE,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)COMMISSIONAMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeGrossCommision + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMMISSIONAMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)PENSIONAMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodePension + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))PENSIONAMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)TRANSAMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeTransPort + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))TRANSAMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)ENTERAMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCOdeEntertainment + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))ENTERAMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)OTHERAMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeOther + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERAMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)GRATUITY_AMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeGratuity + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GRATUITY_AMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)NOTICEPAY_AMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeNoticePay + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))NOTICEPAY_AMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)COMPENSATION_AMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeCompensation + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMPENSATION_AMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)EX_GRATIA_AMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeExGratia + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))EX_GRATIA_AMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)OTHERS_AMT
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeOtherLumpSum + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERS_AMT,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @"),0)BENEFIT_IN_KIND
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW')
 				AND P.PAYCODE IN ('" + item.sPayCodeBenefitInKind + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BENEFIT_IN_KIND,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @")),0)LIPD
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sLifeInsuranceDeduction + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))LIPD,
 			" + strIncomeRound + @"(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + @")),0)OTHER_FUND
 				FROM P_HTRX P 
 				WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
-				" + (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + @"')" : "") + @"
+				" + (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + @"COMPANY)" : "") + @"
 				AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
-				AND P.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+				AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
 				AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')
 				AND P.PAYCODE IN ('" + item.sPayCodeOtherFundContribution + @"')
 				AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHER_FUND,
 			I.S45, 
 			CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''
 			THEN (SELECT  TOP 1 DIRECTOR_APPROVAL
-			FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			  ((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "")
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "")
 			  + @")
 			ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,
-			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED"+ "] FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED"+ "] FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")[BONUS_APPROVAL],
 			CASE WHEN ISNULL(I.INCOME_TAX,'')= ''
 			THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END
-			FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")
 			WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES'
 			WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX,
@@ -1156,10 +1159,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			THEN ISNULL(I.INC_BORNE_ER,0) ELSE '' END INC_BORNE_ER, 
 			CASE WHEN ISNULL(INCOME_TAX,'') ='H'
 			THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@") = 'T' 
 			THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,
 			I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,
@@ -1197,28 +1200,28 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				sSQL = sSQL + @"
 			,CASE WHEN ISNULL(I.INCOME_TAX,'') = '' 
 			THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END
-                  FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+                  FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 				((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				 @" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				 @" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@") 
 			ELSE I.INCOME_TAX END 
 			INCOME_TAX_TAX,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 				((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 				@") = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
 			}
 			sSQL = sSQL + @"
 			 FROM EMPLOYEE
 			 LEFT JOIN (SELECT *
-			 FROM IRDX8A WHERE [" + "YEAR" + @"]='" + item.sYear + @"' "+
+			 FROM IRDX8A WHERE [" + "YEAR" + @"]=" + DbConn.ParamSyntax + @"YEAR "+
 			 " AND IRDX8A.REC_ID != 'P' " +
-			 " AND BATCH_IND='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + @"')I"+ 
+			 " AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH AND COMPANYCODE=" + DbConn.ParamSyntax + @"COMPANY)I"+ 
 			 " ON EMPLOYEE.EMP_NO = I.EMPCODE" + 
 			 @"
-			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') AND EMP_NO NOT IN ('" + EmpListIR8AAdjustment + @"')
+			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') AND EMP_NO NOT IN ('" + EscapeSqlLiteralList(EmpListIR8AAdjustment) + @"')
 			 GROUP BY EMP_NO,EMP_NAME,I.S45,I.DIRECTOR_APPROVAL,I.INCOME_TAX,I.INC_BORNE_ER,I.INC_BORNE_EE,I.OVERSEA_FROM,I.LUMPSUM_DESC1,
 			 I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,I.DETAIL_SHARE,I.TAX_REMARK,I.RETRENCH_APPROVED,RETRENCH_APPR_DATE,I.ID_NOS,I.OVERSEAPOSTING,I.ID_TYPE,EXEMPT_IND ORDER BY EMP_NO";
 	
@@ -1235,23 +1238,23 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			I.S45, 
 			CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''
 			THEN (SELECT  TOP 1 DIRECTOR_APPROVAL
-			FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			  ((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "")
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "")
 			  + @")
 			ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,
-			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED" + @"] FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED" + @"] FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")[BONUS_APPROVAL],
 			CASE WHEN ISNULL(I.INCOME_TAX,'')= ''
 			THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END
-			FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")
 			WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES'
 			WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX,
@@ -1259,10 +1262,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			THEN ISNULL(I.INC_BORNE_ER,0) ELSE '' END INC_BORNE_ER, 
 			CASE WHEN ISNULL(INCOME_TAX,'') ='H'
 			THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@") = 'T' 
 			THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,
 			I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,
@@ -1301,31 +1304,31 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					sSQL = sSQL + @"
 			,CASE WHEN ISNULL(I.INCOME_TAX,'') = '' 
 			THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END
-                  FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+                  FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 						((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-						@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-						@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+						@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+						@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 					@") 
 			ELSE I.INCOME_TAX END 
 			INCOME_TAX_TAX,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 						((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-						@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-						@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+						@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+						@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 						@") = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
 				}
 				sSQL = sSQL + @"
 			 FROM EMPLOYEE " +
 		        " INNER JOIN IR8A2022 AS IR ON EMPLOYEE.EMP_NO = IR.EMP_NO "+
-		        " AND IR.COMPANYCODE = '" + item.sCompanyCode + @"'" +
+		        " AND IR.COMPANYCODE = " + DbConn.ParamSyntax + @"COMPANY" +
 		        @" LEFT JOIN (SELECT *
-			 FROM IRDX8A WHERE [" + "YEAR" + @"]='" + item.sYear + @"' " +
+			 FROM IRDX8A WHERE [" + "YEAR" + @"]=" + DbConn.ParamSyntax + @"YEAR " +
 				" AND IRDX8A.REC_ID != 'P' " +
-				" AND BATCH_IND='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + @"')I" +
+				" AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH AND COMPANYCODE=" + DbConn.ParamSyntax + @"COMPANY)I" +
 				" ON EMPLOYEE.EMP_NO = I.EMPCODE" +
 				@"
-			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') AND EMPLOYEE.EMP_NO NOT IN ('" + EmpListIR8AAdjustment + @"')
-		        AND IR.IRYEAR='" + item.sYear + @"'	 GROUP BY EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,I.S45,I.DIRECTOR_APPROVAL,I.INCOME_TAX,I.INC_BORNE_ER,I.INC_BORNE_EE,I.OVERSEA_FROM,I.LUMPSUM_DESC1,
+			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') AND EMPLOYEE.EMP_NO NOT IN ('" + EscapeSqlLiteralList(EmpListIR8AAdjustment) + @"')
+		        AND IR.IRYEAR=" + DbConn.ParamSyntax + @"YEAR	 GROUP BY EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,I.S45,I.DIRECTOR_APPROVAL,I.INCOME_TAX,I.INC_BORNE_ER,I.INC_BORNE_EE,I.OVERSEA_FROM,I.LUMPSUM_DESC1,
 			 GROSSWAGE,BONUS,NSP,DIRECTORFEE,COMMISSIONAMT,PENSIONAMT, TRANSAMT,ENTERAMT,OTHERAMT,GRATUITY_AMT,NOTICEPAY_AMT,COMPENSATION_AMT,EX_GRATIA_AMT,OTHERS_AMT,BENEFIT_IN_KIND,LIPD,OTHER_FUND,CPFEE,VOLEMPER,VOLEMPEE,
 			 I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,I.DETAIL_SHARE,I.TAX_REMARK,I.RETRENCH_APPROVED,RETRENCH_APPR_DATE,I.ID_NOS,I.OVERSEAPOSTING,I.ID_TYPE,EXEMPT_IND ORDER BY EMP_NO";
 
@@ -1338,7 +1341,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			DataTable dt_Income_Main = new DataTable();
 
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -1374,12 +1377,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			dt_IR8E_INCOME.Columns.Add(dcExemptAmount);
 			dt_IR8E_INCOME.Columns.Add(dcProfit);
 			sSQL = @" 
-			SELECT EMP_NO, (SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = '" + item.sYear + @"'
-			AND EMPCODE = EMP_NO AND REC_ID='" + item.sBatchIndicator + @"')ER_REFUND, 
-			(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = '" + item.sYear + @"' 
-			AND EMPCODE = EMP_NO AND REC_ID='" + item.sBatchIndicator + @"')EE_REFUND FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' " + item.sSubQuery;
+			SELECT EMP_NO, (SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + @"YEAR
+			AND EMPCODE = EMP_NO AND REC_ID=" + DbConn.ParamSyntax + @"BATCH)ER_REFUND, 
+			(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + @"YEAR 
+			AND EMPCODE = EMP_NO AND REC_ID=" + DbConn.ParamSyntax + @"BATCH)EE_REFUND FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' " + item.sSubQuery;
 
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Refund");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Refund", param);
 			DataTable dt_Refund = DbConn.dbDataSet.Tables["dt_Refund"];
 			if (!bResult)
 			{
@@ -1394,10 +1397,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			DataTable dt_IR8S = new DataTable();
 
-			sSQL = " SELECT DISTINCT RTRIM(EMPCODE)EMPCODE FROM IR8S,EMPLOYEE WHERE PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "' AND EMPLOYEE.EMP_NO <> '' " +
-					"AND EMPLOYEE.EMP_NO=IR8S.EMPCODE" + item.sSubQuery + " AND IR8S.REC_ID = '" + item.sBatchIndicator + "'";
+			sSQL = " SELECT DISTINCT RTRIM(EMPCODE)EMPCODE FROM IR8S,EMPLOYEE WHERE PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD AND EMPLOYEE.EMP_NO <> '' " +
+					"AND EMPLOYEE.EMP_NO=IR8S.EMPCODE" + item.sSubQuery + " AND IR8S.REC_ID = " + DbConn.ParamSyntax + "BATCH";
 
-			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR8S);
+			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_IR8S, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -1469,7 +1472,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					string id_TypeAdj = dr["ID_TYPE"].ToString().Trim();
 					if (dt_CPFCPF != null && dt_CPFCPF.Rows.Count > 0)
 					{
-						drfilter1 = dt_CPFCPF.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						drfilter1 = dt_CPFCPF.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						if (drfilter1.Length > 0)
 						{
 							decMohHalfEE = Convert.ToDecimal(drfilter1[0]["CPFEE"]);
@@ -1511,7 +1514,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							/*important for mco cpf*/
 							if (item.IsUseProcessedData == "1" && dt_pEmpserv != null && dt_pEmpserv.Rows.Count > 0)
 							{
-								DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+								DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 								if (pdrchkEmp.Length > 0)
 								{
 									item.FromPeriod_MCO = pdrchkEmp[0]["PERIOD"].ToString();
@@ -1533,7 +1536,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							{
 								if (dt_IR8S != null && dt_IR8S.Rows.Count > 0)
 								{
-									DataRow[] RowRefund2 = dt_IR8S.Select("EMPCODE='" + dr["EMP_NO"].ToString().Trim() + "'");
+									DataRow[] RowRefund2 = dt_IR8S.Select("EMPCODE='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 									if (RowRefund2 == null || RowRefund2.Length == 0)
 										CheckList8A = CheckList8A + "Cpf Excess/Short -       " + dr["EMP_NO"].ToString().Trim() + "                  " + dr["EMP_NAME"].ToString().Trim() + "\r\n";
 
@@ -1557,7 +1560,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					for (int k = 0; k < dt_IR8EMAIN_P.Rows.Count; k++)
 					{
-						DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim()) + "'");
 						if (pdrchkEmp.Length > 0)
 						{
 							item.FromPeriod_MCO = pdrchkEmp[0]["PERIOD"].ToString();
@@ -1573,8 +1576,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							if (strPeriodEMP != string.Empty)
 								strPeriodEMP = strPeriodEMP.Substring(0, strPeriodEMP.Length - 3);
 							string strEmployeeCPFNo = string.Empty;
-							sSQL = @" SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF	FROM COMPANIES WHERE COMPANYCODE = '" + item.sCompany_MCO + "'";
-							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref strEmployeeCPFNo);
+							sSQL = @" SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF	FROM COMPANIES WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANYMCO";
+							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref strEmployeeCPFNo, new Dictionary<string, object> { { DbConn.ParamSyntax + "COMPANYMCO", item.sCompany_MCO ?? "" } });
 							if (!bResult)
 							{
 								sErrMsg = DbConn.ErrMsg;
@@ -1586,7 +1589,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 								decimal decMohHalfEE1 = 0.0M;
 								dt_Income_Main = pIRAdapter.GenerateIRAS(true, item, false, strPeriodEMP, false);
 								DataRow[] drfilter3;
-								DataRow[] drfilter2 = dt_IR8E_INCOME.Select("EMP_NO='" + dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim() + "'");
+								DataRow[] drfilter2 = dt_IR8E_INCOME.Select("EMP_NO='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim()) + "'");
 								if (drfilter2 != null && drfilter2.Length > 0)
 								{
 									if (drfilter2 != null && drfilter2.Length > 0)
@@ -1596,7 +1599,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 											string id_TypeAdj = drfilter2[i]["ID_TYPE"].ToString().Trim();
 											if (dt_Income_Main != null && dt_Income_Main.Rows.Count > 0)
 											{
-												drfilter3 = dt_Income_Main.Select("EMP_NO='" + drfilter2[i]["EMP_NO"].ToString() + "'");
+												drfilter3 = dt_Income_Main.Select("EMP_NO='" + EscapeSqlLiteral(drfilter2[i]["EMP_NO"].ToString()) + "'");
 												if (drfilter3.Length > 0)
 												{
 													decMohHalfEE1 = Convert.ToDecimal(drfilter3[0]["CPFEE"]);
@@ -1626,7 +1629,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 											}
 											else
 											{
-												drfilter3 = dt_CPFCPF.Select("EMP_NO='" + drfilter2[i]["EMP_NO"].ToString() + "'");
+												drfilter3 = dt_CPFCPF.Select("EMP_NO='" + EscapeSqlLiteral(drfilter2[i]["EMP_NO"].ToString()) + "'");
 												if (drfilter3.Length > 0)
 												{
 													if (item.ToPeriod_MCO != item.sToPeriod)
@@ -1662,7 +1665,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					for (int k = 0; k < dt_IR8EMAIN_P.Rows.Count; k++)
 					{
-						DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] pdrchkEmp = dt_pEmpserv.Select("EMP_NO='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[k]["EMP_NO"].ToString().Trim()) + "'");
 						if (pdrchkEmp.Length > 0)
 						{
 							item.FromPeriod_MCO = pdrchkEmp[0]["PERIOD"].ToString();
@@ -1678,8 +1681,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							if (strPeriodEMP != string.Empty)
 								strPeriodEMP = strPeriodEMP.Substring(0, strPeriodEMP.Length - 3);
 							string strEmployeeCPFNo = string.Empty;
-							sSQL = @" SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF	FROM COMPANIES WHERE COMPANYCODE = '" + item.sCompany_MCO + "'";
-							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref strEmployeeCPFNo);
+							sSQL = @" SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF	FROM COMPANIES WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANYMCO";
+							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref strEmployeeCPFNo, new Dictionary<string, object> { { DbConn.ParamSyntax + "COMPANYMCO", item.sCompany_MCO ?? "" } });
 							if (!bResult)
 							{
 								sErrMsg = DbConn.ErrMsg;
@@ -1724,10 +1727,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
  WHERE  ( P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL ) 
         AND PAYCODE IN ( 'MOSQ', 'CDAC', 'SINDA', 'EUCF', 'COMC' ) 
         AND TRANSTYPE = 'ALLOW' 
-        AND PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"' 
-        AND EMPCODE IN ( '" + item.sEmployeeList + @"') 
+        AND PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD 
+        AND EMPCODE IN ( '" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 
         AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + @"COMPANY" : "") + @"
  SELECT EMPCODE      AS EMP_NO, 
         Max(( CASE 
                 WHEN ROWNUMBER = 1 THEN PAYCODE 
@@ -1752,7 +1755,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                    PAYCODE)AS TBL 
  GROUP  BY EMPCODE";
 
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate", param);
 
 				if (!bResult)
 				{
@@ -1770,9 +1773,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						strMultiEmpCode = strMultiEmpCode.Substring(0, strMultiEmpCode.Length - 3);
 				}
 				DataTable dt_ContF;
-				sSQL = "SELECT EMP_NO, CODE2_AMT AS FUND2, CODE1_AMT AS FUND1 FROM CONTR_FUND WHERE CATEGORY = 'MOSQ' AND [" + "YEAR" + "] ='" + item.sYear + "' AND ADJUST = 'T'";
+				sSQL = "SELECT EMP_NO, CODE2_AMT AS FUND2, CODE1_AMT AS FUND1 FROM CONTR_FUND WHERE CATEGORY = 'MOSQ' AND [" + "YEAR" + "] =" + DbConn.ParamSyntax + "YEAR AND ADJUST = 'T'";
 				dt_ContF = new DataTable();
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_ContF);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_ContF, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1786,7 +1789,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
        FUND1  DECIMAL(10,2), 
        FUND2  DECIMAL(10,2) 
    ); SELECT * FROM  @FINAL";
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1803,17 +1806,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         ON 
         EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + @"COMPANY" : "") + @"
         WHERE  
-        EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') 
-        AND  EMPLOYEE.EMP_NO NOT IN ('" + strMultiEmpCode + @"') 
+        EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') 
+        AND  EMPLOYEE.EMP_NO NOT IN ('" + EscapeSqlLiteralList(strMultiEmpCode) + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDM);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDM, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1832,7 +1835,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						dbFun1 = 0;
 						dbFun2 = 0;
 						//Mos
-						DataRow[] dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+						DataRow[] dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='MOSQ'");
 						if (dr.Length > 0)
 						{
 							double dbAmt = 0;
@@ -1938,7 +1941,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						}
 
 						dbFun1 = 0;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='CDAC'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -1954,7 +1957,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct.Rows.Add(dRow);
 						}
 						dbFun1 = 0;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='SINDA'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -1970,7 +1973,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct.Rows.Add(dRow);
 						}
 						dbFun1 = 0; ;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='EUCF'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -1986,7 +1989,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct.Rows.Add(dRow);
 						}
 						dbFun1 = 0; ;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='COMC'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -2012,16 +2015,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
         ON 
         EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + @"'" : "") + @"
+" + (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + @"COMPANY" : "") + @"
         WHERE  
-        EMPLOYEE.EMP_NO IN ('" + strMultiEmpCode + @"') 
+        EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(strMultiEmpCode) + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDM);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDM, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2037,7 +2040,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
        FUND2  DECIMAL(10,2) 
    ); SELECT * FROM  @FINAL";
 				DataTable dt_Deduct_F1;
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct_Fund1");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct_Fund1", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2056,7 +2059,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						dbFun1 = 0;
 						dbFun2 = 0;
 						//Mos
-						DataRow[] dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+						DataRow[] dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='MOSQ'");
 						if (dr.Length > 0)
 						{
 							double dbAmt = 0;
@@ -2161,7 +2164,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						}
 
 						dbFun1 = 0;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='CDAC'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -2177,7 +2180,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct_F1.Rows.Add(dRow);
 						}
 						dbFun1 = 0;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='SINDA'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -2193,7 +2196,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct_F1.Rows.Add(dRow);
 						}
 						dbFun1 = 0; ;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='EUCF'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -2209,7 +2212,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							dt_Deduct_F1.Rows.Add(dRow);
 						}
 						dbFun1 = 0; ;
-						dr = dtDM.Select("EMPCODE='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+						dr = dtDM.Select("EMPCODE='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='COMC'");
 						if (dr.Length > 0)
 						{
 							foreach (DataRow r in dr)
@@ -2233,7 +2236,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					{
 						if (dt_Deduct != null && dt_Deduct.Rows.Count > 0)
 						{
-							DataRow[] rsr = dt_Deduct.Select("EMP_NO= '" + dr["EMP_NO"].ToString().Trim() + "' AND FUND='MOSQ'");
+							DataRow[] rsr = dt_Deduct.Select("EMP_NO= '" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "' AND FUND='MOSQ'");
 							if (rsr != null && rsr.Length > 0)
 							{
 								rsr[0]["FUND1"] = dr["FUND1"];
@@ -2242,7 +2245,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						}
 						if (dt_Deduct_F1 != null && dt_Deduct_F1.Rows.Count > 0)
 						{
-							DataRow[] rsr = dt_Deduct_F1.Select("EMP_NO= '" + dr["EMP_NO"].ToString().Trim() + "' AND FUND='MOSQ'");
+							DataRow[] rsr = dt_Deduct_F1.Select("EMP_NO= '" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "' AND FUND='MOSQ'");
 							if (rsr != null && rsr.Length > 0)
 							{
 								rsr[0]["FUND1"] = dr["FUND1"];
@@ -2266,7 +2269,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					RowFund = null;
 					if (dt_Deduct_F1 != null && dt_Deduct_F1.Rows.Count > 0)
 					{
-						RowFund = dt_Deduct_F1.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						RowFund = dt_Deduct_F1.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						foreach (DataRow rr in RowFund)
 						{
 							strComb = rr["EMP_NO"].ToString().Trim();
@@ -2314,9 +2317,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			if (item.IsUseProcessedData == "1")
 			{
-				sSQL = @"SELECT * FROM IRFUND2022 WHERE IRYEAR='" + item.sYear +
-					@"' AND EMP_NO IN ( '" + item.sEmployeeList + @"') AND COMPANYCODE ='" + item.sCompanyCode + "'";
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct");
+				sSQL = @"SELECT * FROM IRFUND2022 WHERE IRYEAR=" + DbConn.ParamSyntax +
+					@"YEAR AND EMP_NO IN ( '" + EscapeSqlLiteralList(item.sEmployeeList) + @"') AND COMPANYCODE =" + DbConn.ParamSyntax + "COMPANY";
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2338,7 +2341,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 				if (dbOtherFund != 0.0M)
 				{
-					DataRow[] drFunddetail = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drFunddetail = dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 
 					if (drFunddetail == null || drFunddetail.Length == 0)
 					{
@@ -2353,7 +2356,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				
 				if (dt_Deduct != null && dt_Deduct.Rows.Count > 0)
 				{
-					dr_other = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+					dr_other = dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 
 					if (dr_other != null && dr_other.Length > 0)
 					{
@@ -2408,7 +2411,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			for (int i = 0; i < dt_IR8EMAIN_P.Rows.Count; i++)
 			{
-				if (dt_Deduct.Select("EMP_NO='" + dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim() + "'").Length == 0)
+				if (dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim()) + "'").Length == 0)
 				{
 					DataRow dRow = dt_Deduct.NewRow();
 					dRow["EMP_NO"] = dt_IR8EMAIN_P.Rows[i]["EMP_NO"].ToString().Trim();
@@ -2426,7 +2429,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
                     if (dt_Deduct != null && dt_Deduct.Rows.Count > 0)
 					{
-						dr_other = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						dr_other = dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						if (dr_other != null && dr_other.Length > 0)
 						{
 							dr_other[0]["FUND1"] = item.bIsFundRound ? Math.Ceiling(Convert.ToDecimal(dr["FUND1"])) : dr["FUND1"];
@@ -2443,25 +2446,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			sSQL = @"SELECT EMP_NO,
 			CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''
 			THEN (SELECT  TOP 1 DIRECTOR_APPROVAL
-			FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")
 			ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,
-			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED"+"] FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			(SELECT  TOP 1 [" + "1998_BONUS_DECLARED"+"] FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 			((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-				@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-				@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+				@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+				@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 			@")[BONUS_APPROVAL],";
 			if (item.IsESubmission)
 			{
 				sSQL = sSQL + @"
 			ISNULL(I.INCOME_TAX,'')INCOME_TAX_TAX,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 							((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-								@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-								@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+								@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+								@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 							@") = 'T' THEN 'F' ELSE 'N' END [25_PARA],";
 			}
 			else
@@ -2469,10 +2472,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				sSQL = sSQL + @"
 			CASE WHEN ISNULL(I.INCOME_TAX,'')= '' 
 			THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END 
-                  FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+                  FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 							((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-								@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-								@" AND CO_REG = '" + item.sRCBNo + @"'" : "") +
+								@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+								@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 							@") 
 			WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES' 
 			WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX, ";
@@ -2482,10 +2485,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			THEN ISNULL(I.INC_BORNE_ER,0) ELSE '' END INC_BORNE_ER, 
 			CASE WHEN ISNULL(INCOME_TAX,'') ='H'
 			THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,
-			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= '" + item.sYear + @"'" +
+			CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR" +
 						((PayrollSession.IsMcoVersion == "1") ? (Convert.ToInt32(item.sYear) < 2017) ? 
-							@" AND COMPANY_CODE='" + item.sCompanyCode + @"'" :
-							@" AND CO_REG = '" + item.sRCBNo+ @"'" : "") +
+							@" AND COMPANY_CODE=" + DbConn.ParamSyntax + @"COMPANY" :
+							@" AND CO_REG = " + DbConn.ParamSyntax + @"RCB" : "") +
 					@") = 'T' 
 			THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,
 			I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,
@@ -2500,16 +2503,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			END OVERSEAPOSTING
 			 FROM EMPLOYEE
 			 LEFT JOIN (SELECT *
-			 FROM IRDX8A WHERE [" + "YEAR" + @"]='" + item.sYear + @"' " +
+			 FROM IRDX8A WHERE [" + "YEAR" + @"]=" + DbConn.ParamSyntax + @"YEAR " +
 			" AND IRDX8A.REC_ID != 'P' " +
-			" AND BATCH_IND='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')I" +
+			" AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)I" +
 			" ON EMPLOYEE.EMP_NO = I.EMPCODE" +
 			@"
-			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + EmpListIR8AAdjustment + @"')
+			 WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(EmpListIR8AAdjustment) + @"')
 			 ORDER BY EMP_NO";
 
 			DataTable dtDummy = new DataTable();
-			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDummy);
+			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDummy, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -2521,7 +2524,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				for (int i1 = 0; i1 < dt_IR8A.Rows.Count; i1++)
 				{
-					DataRow[] drfilter1 = dtDummy.Select("EMP_NO = '" + dt_IR8A.Rows[i1]["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drfilter1 = dtDummy.Select("EMP_NO = '" + EscapeSqlLiteral(dt_IR8A.Rows[i1]["EMP_NO"].ToString().Trim()) + "'");
 					if (drfilter1 != null)
 					{
 						dt_IR8A.Rows[i1]["DIRECTOR_APPROVAL"] = drfilter1[0]["DIRECTOR_APPROVAL"];
@@ -2565,11 +2568,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			if (item.IsESubmission)
 			{
 				#region
-				sSQL = @"SELECT RTRIM(EMPCODE)EMP_NO, [1998_BONUS_DECLARED] BONUS_APPROVAL FROM IRDX8A WHERE [" + "YEAR" + @"]='" + item.sYear + @"'
-				AND EMPCODE IN ('" + item.sEmployeeList + @"') AND REC_ID = '" + item.sBatchIndicator +@"' AND BATCH_IND='"+item.sBatchIndicator+@"'
-				AND COMPANYCODE='" + item.sCompanyCode + @"'";
+				sSQL = @"SELECT RTRIM(EMPCODE)EMP_NO, [1998_BONUS_DECLARED] BONUS_APPROVAL FROM IRDX8A WHERE [" + "YEAR" + @"]=" + DbConn.ParamSyntax + @"YEAR
+				AND EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') AND REC_ID = " + DbConn.ParamSyntax +@"BATCH AND BATCH_IND="+ DbConn.ParamSyntax +@"BATCH
+				AND COMPANYCODE=" + DbConn.ParamSyntax + @"COMPANY";
 				DataTable dt_Original = new DataTable();
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_Original);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt_Original, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2580,7 +2583,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					for (int i = 0; i < dt_Original.Rows.Count; i++)
 					{
-						DataRow[] da = dt_IR8E_INCOME.Select("EMP_NO='" + dt_Original.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] da = dt_IR8E_INCOME.Select("EMP_NO='" + EscapeSqlLiteral(dt_Original.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 						if (da != null & da.Length > 0)
 						{
 							if (dt_Original.Rows[i]["BONUS_APPROVAL"].ToString() == string.Empty)
@@ -2598,6 +2601,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 			if (item.BatchIndicatorFrom8AAmendment != string.Empty)
 				strReportType = item.BatchIndicatorFrom8AAmendment;
+			param[DbConn.ParamSyntax + "REPORTTYPE"] = strReportType;
 
 			if (item.bAutoComputeResidentValue)
 			{
@@ -2662,25 +2666,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			SUM(SERVANT)SERVANT,
 			SUM(DRIVER)DRIVER,
 			SUM(UPKEEP)UPKEEP,
-			EMPCODE EMP_NO FROM IRDX8A WHERE [" + "YEAR" + @"]= '" + item.sYear + @"' " +
-			" AND BATCH_IND ='" + strReportType + "'" + " AND COMPANYCODE='" + item.sCompanyCode + @"' GROUP BY EMPCODE)I 
+			EMPCODE EMP_NO FROM IRDX8A WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR " +
+			" AND BATCH_IND =" + DbConn.ParamSyntax + "REPORTTYPE" + " AND COMPANYCODE=" + DbConn.ParamSyntax + @"COMPANY GROUP BY EMPCODE)I 
 			ON EMPLOYEE.EMP_NO = I.EMP_NO 
-			WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"') AND EMPLOYEE.EMP_NO NOT IN ('" + EmpListIR8AAdjustment + @"')";
+			WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"') AND EMPLOYEE.EMP_NO NOT IN ('" + EscapeSqlLiteralList(EmpListIR8AAdjustment) + @"')";
 
 			DataTable dt_valueinkind = new DataTable();
 
-			bResult = DbConn.FillTable(sSQL, true, ref dt_valueinkind);
+			bResult = DbConn.FillTable(sSQL, true, ref dt_valueinkind, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
 				return bResult;
 			}
-			sSQL = " SELECT EMPCODE EMP_NO FROM IRDX8A,EMPLOYEE WHERE [" + "YEAR" + @"]= '" + item.sYear + @"' " +
-				" AND BATCH_IND ='" + strReportType + @"' AND IRDX8A.COMPANYCODE='" + item.sCompanyCode + @"'
-			   AND EMPLOYEE.EMP_NO = IRDX8A.EMPCODE AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"')";
+			sSQL = " SELECT EMPCODE EMP_NO FROM IRDX8A,EMPLOYEE WHERE [" + "YEAR" + @"]= " + DbConn.ParamSyntax + @"YEAR " +
+				" AND BATCH_IND =" + DbConn.ParamSyntax + @"REPORTTYPE AND IRDX8A.COMPANYCODE=" + DbConn.ParamSyntax + @"COMPANY
+			   AND EMPLOYEE.EMP_NO = IRDX8A.EMPCODE AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + @"')";
 
 			DataTable dtAppendix = new DataTable("dtAppendix");
-			bResult = DbConn.FillTable(sSQL, true, ref dtAppendix);
+			bResult = DbConn.FillTable(sSQL, true, ref dtAppendix, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -2707,7 +2711,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					ResidentValue = 0;
 					AGTotal = 0;
-					drfilter = dt_valueinkind.Select("EMP_NO='" + dt_valueinkind.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+					drfilter = dt_valueinkind.Select("EMP_NO='" + EscapeSqlLiteral(dt_valueinkind.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 
 					if (drfilter.Length > 0)
 					{
@@ -2838,7 +2842,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 				if (dt2_ValueInKind != null && dt2_ValueInKind.Rows.Count > 0)
 				{
-					drfilter = dt2_ValueInKind.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+					drfilter = dt2_ValueInKind.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 					if (drfilter.Length > 0)
 					{
 						dr["AG"] = Convert.ToDouble(drfilter[0]["AG"]) + Convert.ToDouble(dr["BENEFIT_IN_KIND"]);
@@ -2847,7 +2851,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 				if (dt2_medicalcover != null && dt2_medicalcover.Rows.Count > 0)
 				{
-					drfilter = dt2_medicalcover.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+					drfilter = dt2_medicalcover.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 					if (drfilter.Length > 0)
 					{
 						dr["AG"] = Convert.ToDouble(drfilter[0]["BENEFIT_IN_KIND"]) + Convert.ToDouble(dr["AG"]);
@@ -2859,7 +2863,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					DataRow[] drRefund = null;
 
-					drRefund = dt_Refund.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					drRefund = dt_Refund.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (drRefund.Length > 0)
 					{
 						if (Convert.ToDouble(dr["EREXCESSVOL"]) > 0)
@@ -2878,7 +2882,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				//END - Refund
 				if (dt_IR8A != null && dt_IR8A.Rows.Count > 0)
 				{
-					DataRow[] drIR8A = dt_IR8A.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drIR8A = dt_IR8A.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (drIR8A != null && drIR8A.Length > 0)
 					{
 						dr["EREXCESSVOL"] = drIR8A[0]["EREXCESSVOL"];
@@ -2888,7 +2892,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				if (strReportType == "A" && dt_valueinkind != null && dt_valueinkind.Rows.Count > 0)
 				{
 					DataRow[] drIR8AApp = null;
-					drIR8AApp = dt_valueinkind.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					drIR8AApp = dt_valueinkind.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (drIR8AApp.Length > 0)
 					{
 						if (dr["EXEMPT_INCOME"].ToString() == string.Empty) dr["EXEMPT_INCOME"] = 0;
@@ -2913,7 +2917,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 					if (dr["EMP_NO"].ToString().Trim() == string.Empty && dr["EMP_NO2"].ToString().Trim() != string.Empty)
 					{
-						drSecondRow = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
 							drSecondRow[0]["HIRED_DATE"] = dr["HIRED_DATE"];
@@ -2922,10 +2926,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					else
 					{
 
-						drSecondRow = dt_IR8E_INCOME.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = dt_IR8E_INCOME.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
-							drFirstRow = dt_IR8E_INCOME.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+							drFirstRow = dt_IR8E_INCOME.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 							if (drFirstRow.Length > 0)
 							{
 								SumDataRowGross(drSecondRow, drFirstRow);
@@ -2935,7 +2939,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						drSecondRow = null;
 						drFirstRow = null;
 
-						drSecondRow = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
 							RemoveDataRow(DbConn.dbDataSet.Tables["dt_IR8E_MAIN"], drSecondRow);
@@ -2943,7 +2947,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						drSecondRow = null;
 						drFirstRow = null;
 
-						drSecondRow = dt_Refund.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = dt_Refund.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
 							RemoveDataRow(dt_Refund, drSecondRow);
@@ -2951,7 +2955,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						drSecondRow = null;
 						drFirstRow = null;
 
-						drSecondRow = dt_CPFCPF.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = dt_CPFCPF.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
 							RemoveDataRow(dt_CPFCPF, drSecondRow);
@@ -2961,7 +2965,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 						if (dt2_ValueInKind != null && dt2_ValueInKind.Rows.Count > 0)
 						{
-							drSecondRow = dt2_ValueInKind.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+							drSecondRow = dt2_ValueInKind.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 							if (drSecondRow.Length > 0)
 							{
 								RemoveDataRow(dt2_ValueInKind, drSecondRow);
@@ -2972,7 +2976,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 						if (dt_Fund != null && dt_Fund.Rows.Count > 0)
 						{
-							drSecondRow = dt_Fund.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+							drSecondRow = dt_Fund.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 							if (drSecondRow.Length > 0)
 							{
 								RemoveDataRow(dt_Fund, drSecondRow);
@@ -2981,10 +2985,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							drFirstRow = null;
 						}
 
-						drSecondRow = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+						drSecondRow = dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 						if (drSecondRow.Length > 0)
 						{
-							drFirstRow = dt_Deduct.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+							drFirstRow = dt_Deduct.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 							if (drFirstRow.Length > 0)
 							{
 								SumDataDeduction(drSecondRow, drFirstRow);
@@ -3287,7 +3291,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				#region
 				if (dt_IR8EMAIN_P != null && dt_IR8EMAIN_P.Rows.Count > 0)
 				{
-					DataRow[] drfilter1 = dt_IR8EMAIN_P.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+					DataRow[] drfilter1 = dt_IR8EMAIN_P.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 					if (drfilter1.Length > 0)
 					{
 						dr["FUNDCHECK"] = drfilter1[0]["FUNDCHECK"];
@@ -3346,9 +3350,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 					Shared.EmpInfoAdapter cEmpInfo = new Shared.EmpInfoAdapter();
 
-					sSQL = "SELECT HIRED_DATE,ORI_HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = '" + dr["EMP_NO"] + "'";
+					sSQL = "SELECT HIRED_DATE,ORI_HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = " + DbConn.ParamSyntax + "EMPNO";
 
-					bResult = DbConn.FillTable(sSQL, true, ref dtHired);
+					bResult = DbConn.FillTable(sSQL, true, ref dtHired, new Dictionary<string, object> { { DbConn.ParamSyntax + "EMPNO", dr["EMP_NO"].ToString() } });
 					if (!bResult)
 					{
 						sErrMsg = DbConn.ErrMsg;
@@ -3432,7 +3436,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				if (dtAppendix != null && dtAppendix.Rows.Count > 0)
 				{
-					DataRow[] drfilter4 = dtAppendix.Select("EMP_NO='" + DRC["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drfilter4 = dtAppendix.Select("EMP_NO='" + EscapeSqlLiteral(DRC["EMP_NO"].ToString().Trim()) + "'");
 					if (drfilter4 != null && drfilter4.Length > 0)
 					{
 						continue;
@@ -3494,7 +3498,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 				if (RM == 0)
 				{
-					DataRow[] DRCK = DT.Select("EMP_NO='" + DRC["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] DRCK = DT.Select("EMP_NO='" + EscapeSqlLiteral(DRC["EMP_NO"].ToString().Trim()) + "'");
 					if (DRCK.Length > 0)
 					{
 						for (int i = 0; i < DRCK.Length; i++)
@@ -3504,7 +3508,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					}
 					if (item.IsMcoVersion)
 					{
-						DataRow[] drCPF = dt_CPFCPF.Select("EMP_NO='" + DRC["EMP_NO"].ToString() + "'");
+						DataRow[] drCPF = dt_CPFCPF.Select("EMP_NO='" + EscapeSqlLiteral(DRC["EMP_NO"].ToString()) + "'");
 						if (drCPF.Length > 0)
 						{
 							drCPF[0]["CPFEE"] = 0;
@@ -3536,7 +3540,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				sSQL = "SELECT EMP_NO FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> '' " + item.sWquery;
 				DataTable dtEmpno = new DataTable();
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtEmpno);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtEmpno, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -3547,7 +3551,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 					foreach (DataRow dr in dtEmpno.Rows)
 					{
-						DataRow[] drtemp = DT.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drtemp = DT.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drtemp.Length > 0)
 						{
 							for (int k = 0; k < drtemp.Length; k++)
@@ -3568,7 +3572,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 					foreach (DataRow dr in dtEmpno.Rows)
 					{
-						DataRow[] drtemp = dt_IR8E_INCOME.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drtemp = dt_IR8E_INCOME.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drtemp.Length > 0)
 						{
 							for (int k = 0; k < drtemp.Length; k++)

@@ -17,6 +17,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 		public bool GetIR8AParameter(ref DbConnect DbConn, bool bWithTrans, CommonClass item, ref TotalCount cout, ref string ZerorizeList, ref string CheckList8A)
 		{
 			sCompanyCode = item.sCompanyCode;
+			Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" },
+				{ DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" },
+				{ DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" } };
 			string bonusFromPeriodFixedMonth = "";
 			string bonusFromPeriod = "";
 			string bonusToPeriod = "";
@@ -48,22 +51,22 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			sSQL = "SELECT EMP_NO,PERIOD,COMPANY,NEWHIRE_CREATION_DATE,RESIGN_CREATION_DATE FROM EMPSERV WHERE EMP_NO IN( \r\n" +
 				   " SELECT EMP_NO FROM EMPSERV \r\n" +
 				   " WHERE  \r\n" +
-				   " PERIOD >= '" + item.sFromPeriod + "'\r\n" +
+				   " PERIOD >= " + DbConn.ParamSyntax + "FROMPERIOD\r\n" +
 				   " AND ISNULL(COMPANY,'')<>''  \r\n" +
 				   " AND COMPANY <> 'NONE'  \r\n" +
 				   " GROUP BY EMP_NO  \r\n" +
 				   " HAVING COUNT(DISTINCT COMPANY)>1)  \r\n" +
-				   " AND COMPANY = '" + item.sCompanyCode + "'  \r\n" +
-				   " AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'  \r\n" +
+				   " AND COMPANY = " + DbConn.ParamSyntax + "COMPANY  \r\n" +
+				   " AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD  \r\n" +
 				   " GROUP BY EMP_NO,COMPANY,PERIOD,NEWHIRE_CREATION_DATE,RESIGN_CREATION_DATE ORDER BY EMP_NO,PERIOD";
-			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtMCO_MCO);
+			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtMCO_MCO, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
 				return bResult;
 			}
-			sSQL = "SELECT * FROM EMPMERGE WHERE COMPANYCODE = '" + item.sCompanyCode + "' AND [YEAR]='" + item.sYear + "'";
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Merge");
+			sSQL = "SELECT * FROM EMPMERGE WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY AND [YEAR]=" + DbConn.ParamSyntax + "YEAR";
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Merge", param);
 			DataTable dtMerge = DbConn.dbDataSet.Tables["dt_Merge"];
 			if (!bResult)
 			{
@@ -90,45 +93,45 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			" (" + Query.Decrypt("VALUEINKIND", PayrollSession.IsEncrypt) + ")AG,\r\n" +
 			" " + GetRoundNumber + "(ISNULL((" + Query.Decrypt("PROFIT_BEFORE_2003", PayrollSession.IsEncrypt) + "),0))PROFIT_BEFORE_2003,\r\n" +
 			" " + GetRoundNumber + "(ISNULL((" + Query.Decrypt("PROFIT_AFTER_2003", PayrollSession.IsEncrypt) + "),0))PROFIT_AFTER_2003,\r\n" +
-			" (SELECT S45 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" (SELECT S45 FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')S45,\r\n" +
-			" ISNULL((SELECT " + Query.Decrypt("DIRECTOR_FEE", PayrollSession.IsEncrypt) + " DIRECTOR_FEE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)S45,\r\n" +
+			" ISNULL((SELECT " + Query.Decrypt("DIRECTOR_FEE", PayrollSession.IsEncrypt) + " DIRECTOR_FEE FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)DIRECTOR_FEE,\r\n" +
-			" (SELECT DIRECTOR_APPROVAL FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)DIRECTOR_FEE,\r\n" +
+			" (SELECT DIRECTOR_APPROVAL FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')DIRECTOR_APPROVAL,\r\n" +
-			" (SELECT OVERSEA_FROM FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)DIRECTOR_APPROVAL,\r\n" +
+			" (SELECT OVERSEA_FROM FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')OVERSEA_FROM,\r\n" +
-			" (SELECT FUND_DESC FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)OVERSEA_FROM,\r\n" +
+			" (SELECT FUND_DESC FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')FUND_DESC,\r\n" +
-			" (SELECT REMARK FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)FUND_DESC,\r\n" +
+			" (SELECT REMARK FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')REMARK,\r\n" +
-			" ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)REMARK,\r\n" +
+			" ISNULL((SELECT ACCRUED_2 FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)ACCRUED_2,\r\n" +
-			" ISNULL((SELECT ACCRUED_1 FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)ACCRUED_2,\r\n" +
+			" ISNULL((SELECT ACCRUED_1 FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)ACCRUED_1,\r\n" +
-			" (SELECT DETAIL_SHARE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)ACCRUED_1,\r\n" +
+			" (SELECT DETAIL_SHARE FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "')DETAIL_SHARE,\r\n" +
-			" ISNULL((SELECT FUND_PAID_EMPLOYER FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY)DETAIL_SHARE,\r\n" +
+			" ISNULL((SELECT FUND_PAID_EMPLOYER FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)FUND_PAID_EMPLOYER,\r\n" +
-			" ISNULL((SELECT AV_RENT_EMPLOYER FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)FUND_PAID_EMPLOYER,\r\n" +
+			" ISNULL((SELECT AV_RENT_EMPLOYER FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)AV_RENT_EMPLOYER,\r\n" +
-			" ISNULL((SELECT AV_RENT_EMPLOYEE FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)AV_RENT_EMPLOYER,\r\n" +
+			" ISNULL((SELECT AV_RENT_EMPLOYEE FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)AV_RENT_EMPLOYEE,\r\n" +
-			" ISNULL((SELECT  " + Query.Decrypt("EXEMPT_INCOME", PayrollSession.IsEncrypt) + " EXEMPT_INCOME FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = IR8A_ADJ.EMPCODE " +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)AV_RENT_EMPLOYEE,\r\n" +
+			" ISNULL((SELECT  " + Query.Decrypt("EXEMPT_INCOME", PayrollSession.IsEncrypt) + " EXEMPT_INCOME FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = IR8A_ADJ.EMPCODE " +
 			" AND REC_ID = '1' AND IRDX8A.BATCH_IND = IR8A_ADJ.BATCH_IND " +
-			" AND COMPANYCODE = '" + item.sCompanyCode + "'),0)EXEMPT_INCOME,\r\n" +
+			" AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY),0)EXEMPT_INCOME,\r\n" +
 			" " + sFloorCeiling + "(ISNULL(" + Query.Decrypt("MOSQ", PayrollSession.IsEncrypt) + ",0))FUND2,\r\n" +
 			" " + sFloorCeiling + "(ISNULL((" + Query.Decrypt("FUNDAMT", PayrollSession.IsEncrypt) + "),0))FUND1,";
 
@@ -152,13 +155,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			" ''ID_NOS,\r\n" +
 			" ''EXEMPT_IND, \r\n" +
 			" ''OVERSEAPOSTING\r\n" +
-			" FROM IR8A_ADJ WHERE EMPCODE IN ('" + item.sEmployeeList + "') AND IRYEAR='" + item.sYear + "' \r\n" +
-			" AND BATCH_IND='" + item.sBatchIndicator + "'\r\n " + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "\r\n" +
-			" AND [TYPE]='C' AND COMPANYCODE = '" + item.sCompanyCode + "'";
+			" FROM IR8A_ADJ WHERE EMPCODE IN ('" + SqlTextList(item.sEmployeeList) + "') AND IRYEAR=" + DbConn.ParamSyntax + "YEAR \r\n" +
+			" AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH\r\n " + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "\r\n" +
+			" AND [TYPE]='C' AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY";
 
 			if (!item.IsLoadQuery)
 			{
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8A_ADJ");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8A_ADJ", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -211,9 +214,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			+ "COMM_PERIOD1,METHOD, COMM_PERIOD2"
 			+ ",1998_BONUS_DECLARED,AUTHORISED_PERSON,TELNO AS TEL,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,NSP1,NSP2,COPY_COMPANY_ADDRESS,EMAIL_ADDR "
 			+ " FROM IR8APARA "
-			+ " WHERE [YEAR]='" + item.sYear + "'"
-			+ "AND CO_REG = '" + item.sRCBNo + "'";
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param");
+			+ " WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR"
+			+ " AND CO_REG = " + DbConn.ParamSyntax + "RCB";
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -266,8 +269,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				+ " WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'\r\n"
 				+ " ELSE 'FIN' END IC,\r\n"
 				+ " CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T')  THEN 'CPF' ELSE 'DPF' END FUNDCHECK,\r\n"
-				+ " (SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_FROM],\r\n"
-				+ " (SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_TO],\r\n"
+				+ " (SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[COMMISSION_FROM],\r\n"
+				+ " (SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[COMMISSION_TO],\r\n"
 				+ " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS,\r\n"
 				+ " (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE,\r\n"
 				+ " RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE,";
@@ -279,10 +282,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					" WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE \r\n" +
 					" ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, \r\n" +
 					" SEX GENDER,EMP_PASS_AC_NO,\r\n" +
-					" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')COMM_PAYMENT,";
+					" (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)COMM_PAYMENT,";
 					sSQL += "(SELECT EMPLOYEE.HIRED_DATE) FROMDATE,(SELECT EMPLOYEE.TERMINATION_DATE) TODATE,";
-					sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO " +
-						 " AND REC_ID = '1' AND BATCH_IND='" + item.sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + item.sCompanyCode + "')ID_NOS, \r\n ";
+					sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMPLOYEE.EMP_NO " +
+						 " AND REC_ID = '1' AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)ID_NOS, \r\n ";
 					sSQL += "\r\n CASE BANK_ID \r\n" +
 							" WHEN '7047' THEN 'C' \r\n" +
 							" WHEN '7065' THEN 'D' \r\n" +
@@ -330,7 +333,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				"\r\n ''OCCUPATION_CODE,''OCCUPATION\r\n" +
 						" ,RTRIM(E_PASS)E_PASS, '' ER_ADDR1,'' ER_ADDR2,'' ER_ADDR3,'' ER_POSTAL,'' ER_NAME\r\n" +
 						" FROM EMPLOYEE,COMPANIES C\r\n" +
-						" WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')\r\n" +
+						" WHERE EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "')\r\n" +
 						" AND COMPANY_CODE = C.CompanyCode \r\n" +
 						" ORDER BY EMP_NO";
 			}
@@ -344,8 +347,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					   " WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'\r\n" +
 					   " ELSE 'FIN' END IC,\r\n" +
 					   " CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T')  THEN 'CPF' ELSE 'DPF' END FUNDCHECK,\r\n" +
-					   " (SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_FROM],\r\n" +
-					   " (SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_TO],\r\n" +
+					   " (SELECT  TOP 1 COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[COMMISSION_FROM],\r\n" +
+					   " (SELECT  TOP 1 COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[COMMISSION_TO],\r\n" +
 						 " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS,\r\n" +
 						   " (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE,\r\n" +
 						   " RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE,";
@@ -358,11 +361,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				  " WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE \r\n" +
 				  " ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, \r\n" +
 				  " SEX GENDER,EMP_PASS_AC_NO,\r\n" +
-				  " (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')COMM_PAYMENT,";
+				  " (SELECT  TOP 1 COMM_PAYMENT FROM IR8APARA WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)COMM_PAYMENT,";
 					sSQL += "(SELECT EMPLOYEE.HIRED_DATE) FROMDATE,(SELECT EMPLOYEE.TERMINATION_DATE) TODATE,";
 
-					sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO " +
-					 " AND REC_ID = '1' AND BATCH_IND='" + item.sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + item.sCompanyCode + "')ID_NOS, \r\n ";
+					sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMPLOYEE.EMP_NO " +
+					 " AND REC_ID = '1' AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)ID_NOS, \r\n ";
 
 					sSQL += "\r\n CASE BANK_ID \r\n" +
 					" WHEN '7047' THEN 'C' \r\n" +
@@ -445,11 +448,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				"\r\n ''OCCUPATION_CODE,''OCCUPATION\r\n" +
 							" ,RTRIM(E_PASS)E_PASS, '' ER_ADDR1,'' ER_ADDR2,'' ER_ADDR3,'' ER_POSTAL,'' ER_NAME\r\n" +
 							" FROM EMPLOYEE,COMPANIES C\r\n" +
-							" WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')\r\n" +
+							" WHERE EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "')\r\n" +
 							" AND COMPANY_CODE = C.CompanyCode \r\n" +
 							" ORDER BY EMP_NO";
 			}
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_MAIN");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_MAIN", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -462,7 +465,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				foreach (DataRow row in dtIr8Emain.Rows)
 				{
-					DataRow[] hireddate = dt2Donate.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] hireddate = dt2Donate.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (hireddate.Count() > 0)
 					{
 						for (int i = hireddate.Length - 1; i >= 0; i--)
@@ -504,7 +507,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					foreach (DataRow row in empProsLatestCodesForMcoAll.Rows)
 					{
-						DataRow[] select = dtIr8Emain.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] select = dtIr8Emain.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 						if (select.Count() > 0)
 						{
 							select[0]["OCCUPATION"] = row["OCCUPATION"];
@@ -530,7 +533,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				foreach (DataRow row in DataTableIrasHiredDate.Rows)
 				{
-					DataRow[] select = dtIr8Emain.Select("EMP_NO = '" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] select = dtIr8Emain.Select("EMP_NO = '" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (select != null && select.Length > 0)
 					{
 						if (row["HIRED_DATE"].ToString() != string.Empty && Convert.ToDateTime(row["HIRED_DATE"]).Year == Convert.ToInt32(item.sYear))
@@ -561,8 +564,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 			if (UseCompanyAddress)
 			{
-				sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + item.sCompanyCode + "' ";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref DataTableUSE_COMPANY_ADDRESS);
+				sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY ";
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref DataTableUSE_COMPANY_ADDRESS, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -574,7 +577,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				DataTable casualAllowed = new DataTable();
 				sSQL = "SELECT LUMP_EE_ER FROM CasualAllowance";
 
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref casualAllowed);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref casualAllowed, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -595,11 +598,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				ON A.Country = IA.EmpAddressCountry 	
 				INNER JOIN IRAS_NAT_2007 AS INAT	
 				ON INAT.COUNTRY = IA.IrasCountry	
-				WHERE EMP_NO IN ('" + item.sEmployeeList + @"') 	
+				WHERE EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + @"') 	
 				 AND ISDEFAULT = 'T' 	
 				AND INAT.IRAS_NAT_CODE <> '300' 	";
 
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_AddressIRAS");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_AddressIRAS", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -614,7 +617,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					foreach (DataRow row in dtIr8Emain.Rows)
 					{
-						DataRow[] select = dtAddressIRAS.Select("EMP_NO='" + row["EMP_NO"].ToString() + "'");
+						DataRow[] select = dtAddressIRAS.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString()) + "'");
 						if (select == null || select.Length == 0)
 						{
 							DataRow newdr = dtAddressIRAS.NewRow();
@@ -703,7 +706,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 								dr["FROMDATE"] = Convert.ToDateTime((Convert.ToInt16(item.sYear)) + "-01-01");
 
 						}
-						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString()) + "'");
 						if (drAdd.Length > 0)
 						{
 							int indexAdd = 0;
@@ -772,7 +775,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 								}
 							}
 						}
-						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString()) + "'");
 						if (drAdd.Length > 0)
 						{
 							dr["ADDR1"] = drAdd[0]["ADDRESS1"].ToString().Trim();
@@ -799,25 +802,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)GROSSWAGE\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('WAGES','SHIFT','OVERTIME','RESTDAY','ALLOW')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeGrossWage + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GROSSWAGE,\r\n" +
 				   " " + strconvert + "((ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)BONUS\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + bonusToPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN '" + bonusToPeriod + "' AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeBonus + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))+\r\n" +
 				   " (ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)BONUS \r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO \r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) \r\n" +
 				   " AND P.PERIOD BETWEEN '" + sCpfYear + "' AND '" + bonusFromPeriod + "' \r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME') \r\n" +
@@ -826,146 +829,146 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				   " ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0) NSP\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + strnsp + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)NSP,\r\n" +
 				   " ISNULL((SELECT " + strconvert + "(ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)) DIRECTORFEE\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeDirectorFees + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0)DIRECTORFEE,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)COMMISSIONAMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeGrossCommision + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMMISSIONAMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)PENSIONAMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodePension + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))PENSIONAMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)TRANSAMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeTransPort + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))TRANSAMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)ENTERAMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCOdeEntertainment + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))ENTERAMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)OTHERAMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeOther + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERAMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)GRATUITY_AMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeGratuity + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))GRATUITY_AMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)NOTICEPAY_AMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeNoticePay + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))NOTICEPAY_AMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)COMPENSATION_AMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeCompensation + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))COMPENSATION_AMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)EX_GRATIA_AMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeExGratia + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))EX_GRATIA_AMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)OTHERS_AMT\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeOtherLumpSum + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHERS_AMT,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + "),0)BENEFIT_IN_KIND\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeBenefitInKind + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BENEFIT_IN_KIND,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + ")),0)LIPD\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sLifeInsuranceDeduction + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))LIPD,\r\n" +
 				   " " + strconvert + "(ISNULL((SELECT ISNULL(SUM(ABS(" + Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + ")),0)OTHER_FUND\r\n" +
 				   " FROM P_HTRX P \r\n" +
 				   " WHERE  P.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-				   (item.IsMcoVersion ? " AND (P.COMPANY = '" + item.sCompanyCode + "')" : string.Empty) + "\r\n" +
+				   (item.IsMcoVersion ? " AND (P.COMPANY = " + DbConn.ParamSyntax + "COMPANY)" : string.Empty) + "\r\n" +
 				   " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)\r\n" +
-				   " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+				   " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 				   " AND P.TRANSTYPE IN('ALLOW','SHIFT','RESTDAY','OVERTIME')\r\n" +
 				   " AND P.PAYCODE IN ('" + item.sPayCodeOtherFundContribution + "')\r\n" +
 				   " AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))OTHER_FUND,\r\n" +
 				   " I.S45, \r\n" +
 				   " CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''\r\n" +
-				   " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")\r\n" +
+				   " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ")\r\n" +
 				   " ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,\r\n" +
-				   " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")[BONUS_APPROVAL],\r\n" +
+				   " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ")[BONUS_APPROVAL],\r\n" +
 				   " CASE WHEN ISNULL(I.INCOME_TAX,'')= ''\r\n";
 
-			sSQL += " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")\r\n"
+			sSQL += " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ")\r\n"
 			+ " WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES'\r\n"
 			+ " WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX,\r\n" +
 			" CASE WHEN ISNULL(I.INCOME_TAX,'')='P'\r\n" +
@@ -973,7 +976,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			" CASE WHEN ISNULL(INCOME_TAX,'') ='H'\r\n" +
 			" THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,\r\n";
 
-			sSQL += " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ") = 'T' \r\n"
+			sSQL += " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ") = 'T' \r\n"
 			+ " THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,\r\n" +
 			" I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,\r\n" +
 			" I.REMARK,\r\n" +
@@ -1010,19 +1013,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				sSQL +=
 				  "\r\n ,CASE WHEN ISNULL(I.INCOME_TAX,'') = '' \r\n" +
-				  " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ") \r\n" +
+				  " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ") \r\n" +
 				  " ELSE I.INCOME_TAX END \r\n" +
 				  " INCOME_TAX_TAX,\r\n" +
-				  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ") = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
+				  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY" : " AND CO_REG = " + DbConn.ParamSyntax + "RCB") : "") + ") = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
 			}
 			sSQL +=
 			   "\r\n FROM EMPLOYEE\r\n" +
 				   " LEFT JOIN (SELECT *\r\n " +
-				   " FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' " +
+				   " FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR " +
 				   " AND IRDX8A.REC_ID != 'P' " +
-				   " AND BATCH_IND='" + item.sBatchIndicator + "' AND COMPANYCODE='" + item.sCompanyCode + "')I" +
+				   " AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)I" +
 				   " ON EMPLOYEE.EMP_NO = I.EMPCODE\r\n" +
-				   " WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "') AND EMP_NO NOT IN ('" + sEMPLIST + "')\r\n" +
+				   " WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') AND EMP_NO NOT IN ('" + SqlTextList(sEMPLIST) + "')\r\n" +
 				   " GROUP BY EMP_NO,EMP_NAME,I.S45,I.DIRECTOR_APPROVAL,I.INCOME_TAX,I.INC_BORNE_ER,I.INC_BORNE_EE,I.OVERSEA_FROM,I.LUMPSUM_DESC1,\r\n" +
 		  " I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,I.DETAIL_SHARE,I.TAX_REMARK,I.RETRENCH_APPROVED,RETRENCH_APPR_DATE,I.ID_NOS,I.OVERSEAPOSTING,I.ID_TYPE,EXEMPT_IND,I.RECORD_INDICATOR ORDER BY EMP_NO";
 
@@ -1037,18 +1040,18 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				sSQL = "SELECT EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,GROSSWAGE,BONUS,NSP,DIRECTORFEE,COMMISSIONAMT,PENSIONAMT, TRANSAMT,ENTERAMT,OTHERAMT,GRATUITY_AMT,NOTICEPAY_AMT,COMPENSATION_AMT,EX_GRATIA_AMT,OTHERS_AMT,BENEFIT_IN_KIND,LIPD,OTHER_FUND,CPFEE,VOLEMPER,VOLEMPEE, \r\n" +
 				   " I.S45, \r\n" +
 				   " CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''\r\n" +
-				   " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')\r\n" +
+				   " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)\r\n" +
 				   " ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,\r\n" +
-				   " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[BONUS_APPROVAL],\r\n" +
+				   " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[BONUS_APPROVAL],\r\n" +
 				   " CASE WHEN ISNULL(I.INCOME_TAX,'')= ''\r\n" +
-				   " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')\r\n" +
+				   " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)\r\n" +
 				   " WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES'\r\n" +
 				   " WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX,\r\n" +
 				   " CASE WHEN ISNULL(I.INCOME_TAX,'')='P'\r\n" +
 				   " THEN ISNULL(I.INC_BORNE_ER,0) ELSE '' END INC_BORNE_ER, \r\n" +
 				   " CASE WHEN ISNULL(INCOME_TAX,'') ='H'\r\n" +
 				   " THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,\r\n" +
-				   " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') = 'T' \r\n" +
+				   " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) = 'T' \r\n" +
 				   " THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,\r\n" +
 				   " I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,\r\n" +
 				   " I.REMARK,\r\n" +
@@ -1086,22 +1089,22 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					sSQL +=
 					  "\r\n ,CASE WHEN ISNULL(I.INCOME_TAX,'') = '' \r\n" +
-					  " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') \r\n" +
+					  " THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX <> 'T' THEN I.INCOME_TAX ELSE 'F' END FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) \r\n" +
 					  " ELSE I.INCOME_TAX END \r\n" +
 					  " INCOME_TAX_TAX,\r\n" +
-					  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
+					  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) = 'T' THEN 'F' ELSE 'N' END [25_PARA]";
 				}
 				sSQL +=
 				 "\r\n FROM EMPLOYEE " +
 					 " INNER JOIN IR8A2022 AS IR ON EMPLOYEE.EMP_NO = IR.EMP_NO " +
-					 " AND IR.COMPANYCODE = '" + item.sCompanyCode + "'\r\n" +
+					 " AND IR.COMPANYCODE = " + DbConn.ParamSyntax + "COMPANY\r\n" +
 					 " LEFT JOIN (SELECT *\r\n " +
-					 " FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' " +
+					 " FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR " +
 					 " AND IRDX8A.REC_ID = '1' " +
-					 " AND BATCH_IND='" + item.sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + item.sCompanyCode + "')I" +
+					 " AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)I" +
 					 " ON EMPLOYEE.EMP_NO = I.EMPCODE\r\n" +
-					 " WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "') AND EMPLOYEE.EMP_NO NOT IN ('" + sEMPLIST + "')\r\n" +
-					 " AND IR.IRYEAR='" + item.sYear + "'\r\n" +
+					 " WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') AND EMPLOYEE.EMP_NO NOT IN ('" + SqlTextList(sEMPLIST) + "')\r\n" +
+					 " AND IR.IRYEAR=" + DbConn.ParamSyntax + "YEAR\r\n" +
 					 " GROUP BY EMPLOYEE.EMP_NO,EMPLOYEE.EMP_NAME,I.S45,I.DIRECTOR_APPROVAL,I.INCOME_TAX,I.INC_BORNE_ER,I.INC_BORNE_EE,I.OVERSEA_FROM,I.LUMPSUM_DESC1,\r\n" +
 							" GROSSWAGE,BONUS,NSP,DIRECTORFEE,COMMISSIONAMT,PENSIONAMT, TRANSAMT,ENTERAMT,OTHERAMT,GRATUITY_AMT,NOTICEPAY_AMT,COMPENSATION_AMT,EX_GRATIA_AMT,OTHERS_AMT,BENEFIT_IN_KIND,LIPD,OTHER_FUND,CPFEE,VOLEMPER,VOLEMPEE,IR.VARIANCE_ER,\r\n" +
 					 " I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,I.DETAIL_SHARE,I.TAX_REMARK,I.RETRENCH_APPROVED,RETRENCH_APPR_DATE,I.ID_NOS,I.OVERSEAPOSTING,I.ID_TYPE,EXEMPT_IND,I.RECORD_INDICATOR ORDER BY EMP_NO";
@@ -1113,7 +1116,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			#endregion
 
 			DataTable dtIr8Eincome = new DataTable();
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_IR8E_INCOME", param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -1149,11 +1152,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			dtTable.Columns.Add(pROFIT);
 
 			sSQL = " SELECT EMP_NO, " +
-				   "(SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO AND REC_ID='" + item.sBatchIndicator + "')ER_REFUND, " +
-				   "(SELECT ISNULL(SUM(EE_INT),0) FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO AND REC_ID='" + item.sBatchIndicator + "')EE_INT, " +
-				   "(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = '" + item.sYear + "' AND EMPCODE = EMP_NO AND REC_ID='" + item.sBatchIndicator + "')EE_REFUND " +
+				   "(SELECT ISNULL(SUM(ER_REFUND),0)FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO AND REC_ID=" + DbConn.ParamSyntax + "BATCH)ER_REFUND, " +
+				   "(SELECT ISNULL(SUM(EE_INT),0) FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO AND REC_ID=" + DbConn.ParamSyntax + "BATCH)EE_INT, " +
+				   "(SELECT ISNULL(SUM(EE_REFUND),0) FROM IRREFUND WHERE YEAR1 = " + DbConn.ParamSyntax + "YEAR AND EMPCODE = EMP_NO AND REC_ID=" + DbConn.ParamSyntax + "BATCH)EE_REFUND " +
 				   "FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <>'' " + item.sSubQuery;
-			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Refund");
+			bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Refund", param);
 			DataTable dtRefund = DbConn.dbDataSet.Tables["dt_Refund"];
 			if (!bResult)
 			{
@@ -1233,7 +1236,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						decimal sPayrollVarianceEr = Convert.ToDecimal(row["PAYROLL_VARIANCE_ER"].ToString().Trim());
 						if (dtCPF_CPF != null && dtCPF_CPF.Rows.Count > 0)
 						{
-							DataRow[] EmpCPF_VolEE = dtCPF_CPF.Select("EMP_NO='" + row["EMP_NO"] + "'");
+							DataRow[] EmpCPF_VolEE = dtCPF_CPF.Select("EMP_NO='" + SqlText(row["EMP_NO"]) + "'");
 							if (EmpCPF_VolEE.Length != 0)
 							{
 								dclon = Convert.ToDecimal(EmpCPF_VolEE[0]["CPFEE"]);
@@ -1286,7 +1289,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 								if (item.IsUseProcessedData == "1" && dtMCO_MCO != null && dtMCO_MCO.Rows.Count > 0)
 								{
-									DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+									DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 									if (SELECT.Length != 0)
 									{
 										item.FromPeriod_MCO = SELECT[0]["PERIOD"].ToString();
@@ -1314,7 +1317,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						string sRecordIndicator = row["RECORD_INDICATOR"].ToString().Trim();
 						if (dtCPF_CPF != null && dtCPF_CPF.Rows.Count > 0)
 						{
-							DataRow[] EmpCPF_VolEE = dtCPF_CPF.Select("EMP_NO='" + row["EMP_NO"] + "'");
+							DataRow[] EmpCPF_VolEE = dtCPF_CPF.Select("EMP_NO='" + SqlText(row["EMP_NO"]) + "'");
 							if (EmpCPF_VolEE.Length != 0)
 							{
 								dclon = Convert.ToDecimal(EmpCPF_VolEE[0]["CPFEE"]);
@@ -1373,7 +1376,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 					for (int i = 0; i < dtIr8Emain.Rows.Count; i++)
 					{
-						DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 						if (SELECT.Length != 0)
 						{
 							item.FromPeriod_MCO = SELECT[0]["PERIOD"].ToString();
@@ -1394,9 +1397,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							string sEmployerCPFRef = string.Empty;
 
 							sSQL = " SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF\t" +
-								  "FROM COMPANIES WHERE COMPANYCODE = '" + item.sCompany_MCO + "'";
+								  "FROM COMPANIES WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANYMCO";
 
-							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref sEmployerCPFRef);
+							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref sEmployerCPFRef, new Dictionary<string, object> { { DbConn.ParamSyntax + "COMPANYMCO", item.sCompany_MCO ?? "" } });
 							if (!bResult)
 							{
 								sErrMsg = DbConn.ErrMsg;
@@ -1411,7 +1414,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 								DataTable dtMcoCpf = objPayrollIR.GenerateIRAS(true, item, false, EmpList_MCO, false);
 
-								DataRow[] CPF_EE = dtTable.Select("EMP_NO='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+								DataRow[] CPF_EE = dtTable.Select("EMP_NO='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 								if (CPF_EE != null && CPF_EE.Length != 0)
 								{
 									if (CPF_EE != null && CPF_EE.Length != 0)
@@ -1421,7 +1424,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 											string sIdType = CPF_EE[j]["ID_TYPE"].ToString().Trim();
 											if (dtMcoCpf != null && dtMcoCpf.Rows.Count > 0)
 											{
-												DataRow[] EmpMCO_MCO = dtMcoCpf.Select("EMP_NO='" + CPF_EE[j]["EMP_NO"] + "'");
+												DataRow[] EmpMCO_MCO = dtMcoCpf.Select("EMP_NO='" + SqlText(CPF_EE[j]["EMP_NO"]) + "'");
 												if (EmpMCO_MCO.Length != 0)
 												{
 													dclonMCO = Convert.ToDecimal(EmpMCO_MCO[0]["CPFEE"]);
@@ -1453,7 +1456,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 											}
 											else
 											{
-												DataRow[] EmpMCO_MCO = dtCPF_CPF.Select("EMP_NO='" + CPF_EE[j]["EMP_NO"] + "'");
+												DataRow[] EmpMCO_MCO = dtCPF_CPF.Select("EMP_NO='" + SqlText(CPF_EE[j]["EMP_NO"]) + "'");
 												if (EmpMCO_MCO.Length != 0)
 												{
 
@@ -1491,7 +1494,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					for (int i = 0; i < dtIr8Emain.Rows.Count; i++)
 					{
-						DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] SELECT = dtMCO_MCO.Select("EMP_NO='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 						if (SELECT.Length != 0)
 						{
 							item.FromPeriod_MCO = SELECT[0]["PERIOD"].ToString();
@@ -1511,9 +1514,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							string sEmployerCPFRef = string.Empty;
 
 							sSQL = " SELECT RTRIM(REGISTRATIONNUMBER) AS EMPLOYER_CPF_REF\t" +
-								  "FROM COMPANIES WHERE COMPANYCODE = '" + item.sCompany_MCO + "'";
+								  "FROM COMPANIES WHERE COMPANYCODE = " + DbConn.ParamSyntax + "COMPANYMCO";
 
-							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref sEmployerCPFRef);
+							bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref sEmployerCPFRef, new Dictionary<string, object> { { DbConn.ParamSyntax + "COMPANYMCO", item.sCompany_MCO ?? "" } });
 							if (!bResult)
 							{
 								sErrMsg = DbConn.ErrMsg;
@@ -1551,10 +1554,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                  WHERE  ( P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL ) 
                         AND PAYCODE IN ( 'MOSQ', 'CDAC', 'SINDA', 'EUCF', 'COMC' ) 
                         AND TRANSTYPE = 'ALLOW' 
-                        AND PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + @"' 
-                        AND EMPCODE IN ( '" + item.sEmployeeList + @"') 
+                        AND PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD 
+                        AND EMPCODE IN ( '" + SqlTextList(item.sEmployeeList) + @"') 
                         AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + "'" : "") + @"
+" + (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + "COMPANY" : "") + @"
                  SELECT EMPCODE      AS EMP_NO, 
                         Max(( CASE 
                                 WHEN ROWNUMBER = 1 THEN PAYCODE 
@@ -1579,7 +1582,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                                    PAYCODE)AS TBL 
                  GROUP  BY EMPCODE";
 
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_2Donate", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1597,8 +1600,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				DataTable dtContriFund = new DataTable();
 				sSQL = "SELECT EMP_NO, CODE2_AMT AS FUND2, CODE1_AMT AS FUND1 " +
-					   "FROM CONTR_FUND WHERE CATEGORY = 'MOSQ' AND [YEAR] ='" + item.sYear + "' AND ADJUST = 'T'";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtContriFund);
+					   "FROM CONTR_FUND WHERE CATEGORY = 'MOSQ' AND [YEAR] =" + DbConn.ParamSyntax + "YEAR AND ADJUST = 'T'";
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtContriFund, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1613,7 +1616,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                        FUND1  DECIMAL(10,2), 
                        FUND2  DECIMAL(10,2) 
                    ); SELECT * FROM  @FINAL";
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1628,19 +1631,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					   "        ON \r\n" +
 					   "        EMPLOYEE.EMP_NO = P_HTRX.EMPCODE \r\n" +
 					   "        AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
-					   "        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n" +
+					   "        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
 					   "        AND P_HTRX.TRANSTYPE IN('ALLOW') \r\n" +
 					   "        AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') \r\n" +
 					   "        AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
-						 (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + "'" : "") +
+						 (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + "COMPANY" : "") +
 					  @"
         WHERE  
-        EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "') \r\n" +
-		"        AND  EMPLOYEE.EMP_NO NOT IN ('" + sEMPLIST1 + "') \r\n" +
+        EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') \r\n" +
+		"        AND  EMPLOYEE.EMP_NO NOT IN ('" + SqlTextList(sEMPLIST1) + "') \r\n" +
 					   "        GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD \r\n" +
 					   "        ORDER BY PERIOD,P_HTRX.EMPCODE ";
 
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDonate);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtDonate, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1657,7 +1660,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					{
 						AMT1 = 0;
 						AMT2 = 0;
-						DataRow[] CListData = dtDonate.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+						DataRow[] CListData = dtDonate.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='MOSQ'");
 						if (CListData.Length != 0)
 						{
 							double amt = 0;
@@ -1740,7 +1743,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 
 						AMT1 = 0;
-						CListData = dtDonate.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+						CListData = dtDonate.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='CDAC'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -1755,7 +1758,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							dtTrans.Rows.Add(dr);
 						}
 						AMT1 = 0;
-						CListData = dtDonate.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+						CListData = dtDonate.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='SINDA'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -1771,7 +1774,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 
 						AMT1 = 0;
-						CListData = dtDonate.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+						CListData = dtDonate.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='EUCF'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -1787,7 +1790,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 
 						AMT1 = 0;
-						CListData = dtDonate.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+						CListData = dtDonate.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='COMC'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -1812,16 +1815,16 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
         ON 
         EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-        AND P_HTRX.PERIOD BETWEEN '" + item.sFromPeriod + @"' AND '" + item.sToPeriod + @"'
+        AND P_HTRX.PERIOD BETWEEN " + DbConn.ParamSyntax + @"FROMPERIOD AND " + DbConn.ParamSyntax + @"TOPERIOD
         AND P_HTRX.TRANSTYPE IN('ALLOW') 
         AND P_HTRX.PAYCODE IN ('MOSQ','CDAC','SINDA','EUCF','COMC') 
         AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-" + (item.IsMcoVersion ? " AND COMPANY = '" + item.sCompanyCode + "'" : "") + @"
+" + (item.IsMcoVersion ? " AND COMPANY = " + DbConn.ParamSyntax + "COMPANY" : "") + @"
         WHERE  
-        EMPLOYEE.EMP_NO IN ('" + sEMPLIST1 + @"') 
+        EMPLOYEE.EMP_NO IN ('" + SqlTextList(sEMPLIST1) + @"') 
         GROUP BY P_HTRX.PAYCODE,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO ,P_HTRX.PERIOD 
         ORDER BY PERIOD,P_HTRX.EMPCODE ";
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref PayData);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref PayData, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1837,7 +1840,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                        FUND1  DECIMAL(10,2), 
                        FUND2  DECIMAL(10,2) 
                    ); SELECT * FROM  @FINAL";
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct_Fund1");
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct_Fund1", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -1856,7 +1859,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					{
 						Amt1 = 0;
 						Amt2 = 0;
-						DataRow[] CListData = PayData.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='MOSQ'");
+						DataRow[] CListData = PayData.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='MOSQ'");
 						if (CListData.Length != 0)
 						{
 							double amt = 0;
@@ -1942,7 +1945,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 
 						Amt1 = 0;
-						CListData = PayData.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='CDAC'");
+						CListData = PayData.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='CDAC'");
 						if (CListData.Length != 0)
 						{
 
@@ -1958,7 +1961,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							dtAdjust.Rows.Add(dr);
 						}
 						Amt1 = 0;
-						CListData = PayData.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='SINDA'");
+						CListData = PayData.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='SINDA'");
 						if (CListData.Length != 0)
 						{
 
@@ -1975,7 +1978,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							dtAdjust.Rows.Add(dr);
 						}
 						Amt1 = 0;
-						CListData = PayData.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='EUCF'");
+						CListData = PayData.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='EUCF'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -1991,7 +1994,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							dtAdjust.Rows.Add(dr);
 						}
 						Amt1 = 0;
-						CListData = PayData.Select("EMPCODE='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "' AND PAYCODE='COMC'");
+						CListData = PayData.Select("EMPCODE='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PAYCODE='COMC'");
 						if (CListData.Length != 0)
 						{
 							foreach (DataRow row in CListData)
@@ -2014,7 +2017,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					{
 						if (dtTrans != null && dtTrans.Rows.Count > 0)
 						{
-							DataRow[] TransData = dtTrans.Select("EMP_NO= '" + row["EMP_NO"].ToString().Trim() + "' AND FUND='MOSQ'");
+							DataRow[] TransData = dtTrans.Select("EMP_NO= '" + SqlText(row["EMP_NO"].ToString().Trim()) + "' AND FUND='MOSQ'");
 							if (TransData != null && TransData.Length != 0)
 							{
 								TransData[0]["FUND1"] = row["FUND1"];
@@ -2023,7 +2026,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 						if (dtAdjust != null && dtAdjust.Rows.Count > 0)
 						{
-							DataRow[] TransData = dtAdjust.Select("EMP_NO= '" + row["EMP_NO"].ToString().Trim() + "' AND FUND='MOSQ'");
+							DataRow[] TransData = dtAdjust.Select("EMP_NO= '" + SqlText(row["EMP_NO"].ToString().Trim()) + "' AND FUND='MOSQ'");
 							if (TransData != null && TransData.Length != 0)
 							{
 								TransData[0]["FUND1"] = row["FUND1"];
@@ -2041,7 +2044,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					DataRow[] dtr = null;
 					if (dtAdjust != null && dtAdjust.Rows.Count > 0)
 					{
-						dtr = dtAdjust.Select("EMP_NO='" + drdt2["EMP_NO"] + "'");
+						dtr = dtAdjust.Select("EMP_NO='" + SqlText(drdt2["EMP_NO"]) + "'");
 						foreach (DataRow row in dtr)
 						{
 							list_employee = row["EMP_NO"].ToString().Trim();
@@ -2128,9 +2131,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				sSQL =
 			   $@"SELECT * FROM IRFUND2022 
-				   WHERE IRYEAR='{item.sYear}'
-							 AND EMP_NO IN ( '{item.sEmployeeList}') AND COMPANYCODE ='{item.sCompanyCode}'";
-				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct");
+				   WHERE IRYEAR={DbConn.ParamSyntax}YEAR
+							 AND EMP_NO IN ( '{SqlTextList(item.sEmployeeList)}') AND COMPANYCODE ={DbConn.ParamSyntax}COMPANY";
+				bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Deduct", param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2151,7 +2154,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				row["FUND2"] = 0;
 				if (convert != 0)
 				{
-					drFund = dtTrans.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					drFund = dtTrans.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (drFund == null || drFund.Length == 0)
 					{
 						DataRow drIrFund = dtTrans.NewRow();
@@ -2164,7 +2167,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtTrans != null && dtTrans.Rows.Count > 0)
 				{
-					drFund = dtTrans.Select("EMP_NO='" + row["EMP_NO"].ToString() + "'");
+					drFund = dtTrans.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString()) + "'");
 					if (drFund != null && drFund.Length != 0)
 					{
 						row["FUND1"] = drFund[0]["FUND1"];
@@ -2218,7 +2221,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 			for (int i = 0; i < dtIr8Emain.Rows.Count; i++)
 			{
-				if (dtTrans.Select("EMP_NO='" + dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim() + "'").Length == 0)
+				if (dtTrans.Select("EMP_NO='" + SqlText(dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim()) + "'").Length == 0)
 				{
 					DataRow dr = dtTrans.NewRow();
 					dr["EMP_NO"] = dtIr8Emain.Rows[i]["EMP_NO"].ToString().Trim();
@@ -2235,7 +2238,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					if (dtTrans != null && dtTrans.Rows.Count > 0)
 					{
-						drFund = dtTrans.Select("EMP_NO='" + row["EMP_NO"].ToString() + "'");
+						drFund = dtTrans.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString()) + "'");
 						if (drFund != null && drFund.Length != 0)
 						{
 							drFund[0]["FUND1"] = item.bIsFundRound ? Math.Ceiling(Convert.ToDecimal(row["FUND1"])) : row["FUND1"];
@@ -2253,19 +2256,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			sSQL =
 			  "SELECT EMP_NO,\r\n" +
 							  " CASE WHEN ISNULL(I.DIRECTOR_APPROVAL,'') = ''\r\n" +
-							  " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')\r\n" +
+							  " THEN (SELECT  TOP 1 DIRECTOR_APPROVAL FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)\r\n" +
 							  " ELSE ISNULL(I.DIRECTOR_APPROVAL,'') END DIRECTOR_APPROVAL,\r\n" +
-							  " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[BONUS_APPROVAL],";
+							  " (SELECT  TOP 1 [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB)[BONUS_APPROVAL],";
 			if (item.IsESubmission)
 			{
 				sSQL +=
 				   "\r\n ISNULL(I.INCOME_TAX,'')INCOME_TAX_TAX,\r\n" +
-				   " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') = 'T' THEN 'F' ELSE 'N' END [25_PARA],";
+				   " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) = 'T' THEN 'F' ELSE 'N' END [25_PARA],";
 			}
 			else
 			{
 				sSQL += "\r\n CASE WHEN ISNULL(I.INCOME_TAX,'')= '' \r\n" +
-					" THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') \r\n" +
+					" THEN (SELECT  TOP 1 CASE WHEN INCOME_TAX='T' THEN 'YES' ELSE 'NO' END FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) \r\n" +
 					" WHEN (ISNULL(I.INCOME_TAX,'') <> '' AND ISNULL(I.INCOME_TAX,'') <> 'N') THEN 'YES' \r\n" +
 					" WHEN ISNULL(INCOME_TAX,'') ='N' THEN 'NO' END INCOME_TAX, ";
 			}
@@ -2275,7 +2278,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					  " THEN ISNULL(I.INC_BORNE_ER,0) ELSE '' END INC_BORNE_ER, \r\n" +
 					  " CASE WHEN ISNULL(INCOME_TAX,'') ='H'\r\n" +
 					  " THEN ISNULL(I.INC_BORNE_EE,0) ELSE '' END INC_BORNE_EE,\r\n" +
-					  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= '" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "') = 'T' \r\n" +
+					  " CASE WHEN (SELECT  TOP 1 (INCOME_TAX) FROM IR8APARA WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND CO_REG = " + DbConn.ParamSyntax + "RCB) = 'T' \r\n" +
 					  " THEN 'YES' ELSE 'NO' END INCOME_TAX_PARA,\r\n" +
 					  " I.OVERSEA_FROM,I.LUMPSUM_DESC1,I.LUMPSUM_DESC2,I.FUND_DESC,I.REMARK,I.IS_MANDATORY,I.IS_CHARGED,\r\n" +
 					  " I.DETAIL_SHARE,\r\n" +
@@ -2289,14 +2292,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						" END OVERSEAPOSTING\r\n" +
 		" FROM EMPLOYEE\r\n" +
 		" LEFT JOIN (SELECT *\r\n" +
-		" FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' " +
+		" FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR " +
 		" AND IRDX8A.REC_ID = '1' " +
-		"  AND BATCH_IND='" + item.sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + ")I" +
+		"  AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + ")I" +
 		" ON EMPLOYEE.EMP_NO = I.EMPCODE\r\n" +
-		" WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + sEMPLIST + "')\r\n" +
+		" WHERE EMPLOYEE.EMP_NO <> '' AND EMPLOYEE.EMP_NO IN ('" + SqlTextList(sEMPLIST) + "')\r\n" +
 		" ORDER BY EMP_NO";
 			DataTable dtAdjustInfo = new DataTable();
-			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAdjustInfo);
+			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAdjustInfo, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -2306,7 +2309,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				for (int i = 0; i < dtTemp.Rows.Count; i++)
 				{
-					DataRow[] EMPA = dtAdjustInfo.Select("EMP_NO='" + dtTemp.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] EMPA = dtAdjustInfo.Select("EMP_NO='" + SqlText(dtTemp.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 					if (EMPA != null)
 					{
 						dtTemp.Rows[i]["DIRECTOR_APPROVAL"] = EMPA[0]["DIRECTOR_APPROVAL"];
@@ -2352,12 +2355,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			if (item.IsESubmission)
 			{
 				sSQL =
-				"SELECT RTRIM(EMPCODE)EMP_NO, [1998_BONUS_DECLARED] BONUS_APPROVAL FROM IRDX8A WHERE [YEAR]='" + item.sYear + "'\r\n" +
-				" AND EMPCODE IN ('" + item.sEmployeeList + "') AND REC_ID = '1' AND BATCH_IND='" + item.sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "\r\n" +
-				" AND COMPANYCODE='" + item.sCompanyCode + "'";
+				"SELECT RTRIM(EMPCODE)EMP_NO, [1998_BONUS_DECLARED] BONUS_APPROVAL FROM IRDX8A WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR\r\n" +
+				" AND EMPCODE IN ('" + SqlTextList(item.sEmployeeList) + "') AND REC_ID = '1' AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + "\r\n" +
+				" AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY";
 
 				DataTable dtBonus = new DataTable();
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtBonus);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtBonus, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -2367,7 +2370,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					for (int i = 0; i < dtBonus.Rows.Count; i++)
 					{
-						DataRow[] Ir8dRow = dtTable.Select("EMP_NO='" + dtBonus.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] Ir8dRow = dtTable.Select("EMP_NO='" + SqlText(dtBonus.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 						if (Ir8dRow != null && Ir8dRow.Length != 0)
 						{
 							if (dtBonus.Rows[i]["BONUS_APPROVAL"].ToString() == string.Empty)
@@ -2445,25 +2448,25 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					   " SUM(SERVANT)SERVANT,\r\n" +
 					   " SUM(DRIVER)DRIVER,\r\n" +
 					   " SUM(UPKEEP)UPKEEP,\r\n" +
-					   " EMPCODE EMP_NO FROM IRDX8A WHERE [YEAR]= '" + item.sYear + "' "
-					   + " AND BATCH_IND ='" + sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE='" + item.sCompanyCode + "'"
+					   " EMPCODE EMP_NO FROM IRDX8A WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR "
+					   + " AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY"
 					   + " GROUP BY EMPCODE)I \r\n ON EMPLOYEE.EMP_NO = I.EMP_NO \r\n"
-					   + " WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "') AND EMPLOYEE.EMP_NO NOT IN ('" + sEMPLIST + "')";
+					   + " WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "') AND EMPLOYEE.EMP_NO NOT IN ('" + SqlTextList(sEMPLIST) + "')";
 
 			DataTable dtTranEntertainOthersmile = new DataTable();
-			bResult = DbConn.FillTable(sSQL, true, ref dtTranEntertainOthersmile);
+			bResult = DbConn.FillTable(sSQL, true, ref dtTranEntertainOthersmile, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
 				return bResult;
 			}
 
-			sSQL = "SELECT EMPCODE EMP_NO FROM IRDX8A,EMPLOYEE WHERE [YEAR]= '" + item.sYear + "' " +
-				   " AND BATCH_IND ='" + sBatchIndicator + "'" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND IRDX8A.COMPANYCODE='" + item.sCompanyCode + "'\r\n" +
-				   " AND EMPLOYEE.EMP_NO = IRDX8A.EMPCODE AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')";
+			sSQL = "SELECT EMPCODE EMP_NO FROM IRDX8A,EMPLOYEE WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR " +
+				   " AND BATCH_IND =" + DbConn.ParamSyntax + "BATCH" + HaveRevisionQuery(item.sBatchIndicator, item.iRevision) + " AND IRDX8A.COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY\r\n" +
+				   " AND EMPLOYEE.EMP_NO = IRDX8A.EMPCODE AND EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "')";
 
 			DataTable dtAppendix1 = new DataTable("dtAppendix");
-			bResult = DbConn.FillTable(sSQL, true, ref dtAppendix1);
+			bResult = DbConn.FillTable(sSQL, true, ref dtAppendix1, param);
 			if (!bResult)
 			{
 				sErrMsg = DbConn.ErrMsg;
@@ -2487,7 +2490,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					d = 0;
 					e = 0;
-					DataRow[] dr = dtTranEntertainOthersmile.Select("EMP_NO='" + dtTranEntertainOthersmile.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] dr = dtTranEntertainOthersmile.Select("EMP_NO='" + SqlText(dtTranEntertainOthersmile.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
 					if (dr.Length != 0)
 					{
 						e = Convert.ToDouble(dr[0]["RV"]) + Convert.ToDouble(dr[0]["HA1"]) - Convert.ToDouble(dr[0]["HA2"]) + Convert.ToDouble(dr[0]["COH"]) + Convert.ToDouble(dr[0]["IP"]) +
@@ -2552,7 +2555,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtValueInKind != null && dtValueInKind.Rows.Count > 0)
 				{
-					DataRow[] valueInKind = dtValueInKind.Select("EMP_NO='" + row["EMP_NO"].ToString() + "'");
+					DataRow[] valueInKind = dtValueInKind.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString()) + "'");
 					if (valueInKind.Length != 0)
 					{
 						row["AG"] = Convert.ToDouble(valueInKind[0]["AG"]) + Convert.ToDouble(row["BENEFIT_IN_KIND"]);
@@ -2560,7 +2563,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtMedicalBenefits != null && dtMedicalBenefits.Rows.Count > 0)
 				{
-					DataRow[] medical = dtMedicalBenefits.Select("EMP_NO='" + row["EMP_NO"].ToString() + "'");
+					DataRow[] medical = dtMedicalBenefits.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString()) + "'");
 					if (medical.Length != 0)
 					{
 						row["AG"] = Convert.ToDouble(medical[0]["BENEFIT_IN_KIND"]) + Convert.ToDouble(row["BENEFIT_IN_KIND"]);
@@ -2568,7 +2571,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtRefund != null && dtRefund.Rows.Count > 0)
 				{
-					DataRow[] refund = dtRefund.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] refund = dtRefund.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (refund.Length != 0 && item.sBatchIndicator != "A")
 					{
 						if (Convert.ToDouble(row["EREXCESSVOL"]) > 0)
@@ -2579,7 +2582,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtTemp != null && dtTemp.Rows.Count > 0)
 				{
-					DataRow[] adjustment = dtTemp.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] adjustment = dtTemp.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (adjustment != null && adjustment.Length != 0)
 					{
 						row["EREXCESSVOL"] = adjustment[0]["EREXCESSVOL"];
@@ -2587,7 +2590,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (sBatchIndicator == "A" && dtTranEntertainOthersmile != null && dtTranEntertainOthersmile.Rows.Count > 0)
 				{
-					DataRow[] amendment = dtTranEntertainOthersmile.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] amendment = dtTranEntertainOthersmile.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (amendment.Length != 0)
 					{
 						if (row["EXEMPT_INCOME"].ToString() == string.Empty) row["EXEMPT_INCOME"] = 0;
@@ -2609,7 +2612,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					DataRow[] mergeTo = null;
 					if (merge["EMP_NO"].ToString().Trim() == string.Empty && merge["EMP_NO2"].ToString().Trim() != string.Empty)
 					{
-						mergeFrom = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
 							mergeFrom[0]["HIRED_DATE"] = merge["HIRED_DATE"];
@@ -2617,10 +2620,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					}
 					else
 					{
-						mergeFrom = dtTable.Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = dtTable.Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
-							mergeTo = dtTable.Select("EMP_NO='" + merge["EMP_NO"].ToString().Trim() + "'");
+							mergeTo = dtTable.Select("EMP_NO='" + SqlText(merge["EMP_NO"].ToString().Trim()) + "'");
 							if (mergeTo.Length != 0)
 							{
 								SumDataRowGross(mergeFrom, mergeTo);
@@ -2628,19 +2631,19 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 							RemoveDataRow(dtTable, mergeFrom);
 						}
 
-						mergeFrom = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
 							RemoveDataRow(DbConn.dbDataSet.Tables["dt_IR8E_MAIN"], mergeFrom);
 						}
 
-						mergeFrom = dtRefund.Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = dtRefund.Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
 							RemoveDataRow(dtRefund, mergeFrom);
 						}
 
-						mergeFrom = dtCPF_CPF.Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = dtCPF_CPF.Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
 							RemoveDataRow(dtCPF_CPF, mergeFrom);
@@ -2648,7 +2651,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 						if (dtValueInKind != null && dtValueInKind.Rows.Count > 0)
 						{
-							mergeFrom = dtValueInKind.Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+							mergeFrom = dtValueInKind.Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 							if (mergeFrom.Length != 0)
 							{
 								RemoveDataRow(dtValueInKind, mergeFrom);
@@ -2657,17 +2660,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 						if (dt2Donate != null && dt2Donate.Rows.Count > 0)
 						{
-							mergeFrom = dt2Donate.Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+							mergeFrom = dt2Donate.Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 							if (mergeFrom.Length != 0)
 							{
 								RemoveDataRow(dt2Donate, mergeFrom);
 							}
 						}
 
-						mergeFrom = DbConn.dbDataSet.Tables["dt_Deduct"].Select("EMP_NO='" + merge["EMP_NO2"].ToString().Trim() + "'");
+						mergeFrom = DbConn.dbDataSet.Tables["dt_Deduct"].Select("EMP_NO='" + SqlText(merge["EMP_NO2"].ToString().Trim()) + "'");
 						if (mergeFrom.Length != 0)
 						{
-							mergeTo = DbConn.dbDataSet.Tables["dt_Deduct"].Select("EMP_NO='" + merge["EMP_NO"].ToString().Trim() + "'");
+							mergeTo = DbConn.dbDataSet.Tables["dt_Deduct"].Select("EMP_NO='" + SqlText(merge["EMP_NO"].ToString().Trim()) + "'");
 							if (mergeTo.Length != 0)
 							{
 								SumDataDeduction(mergeFrom, mergeTo);
@@ -2972,7 +2975,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				string ToPeriodApp1 = item.sToPeriod;
 				if (DbConn.dbDataSet.Tables["dt_IR8E_MAIN"] != null && DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Rows.Count > 0)
 				{
-					DataRow[] EMP = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + row["EMP_NO"] + "'");
+					DataRow[] EMP = DbConn.dbDataSet.Tables["dt_IR8E_MAIN"].Select("EMP_NO='" + SqlText(row["EMP_NO"]) + "'");
 					if (EMP.Length != 0)
 					{
 						row["FUNDCHECK"] = EMP[0]["FUNDCHECK"];
@@ -3027,9 +3030,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 					DataTable dt = new DataTable();
 					Lorrerex.eSolution.ePayroll.Adapters.Shared.EmpInfoAdapter objM = new Lorrerex.eSolution.ePayroll.Adapters.Shared.EmpInfoAdapter();
 
-					sSQL = "SELECT HIRED_DATE,ORI_HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = '" + row["EMP_NO"] + "'";
+					sSQL = "SELECT HIRED_DATE,ORI_HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = " + DbConn.ParamSyntax + "EMPNO";
 
-					bResult = DbConn.FillTable(sSQL, true, ref dt);
+					bResult = DbConn.FillTable(sSQL, true, ref dt, new Dictionary<string, object> { { DbConn.ParamSyntax + "EMPNO", row["EMP_NO"].ToString() } });
 					if (!bResult)
 					{
 						sErrMsg = DbConn.ErrMsg;
@@ -3057,7 +3060,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				}
 				if (dtRefund != null && dtRefund.Rows.Count > 0)
 				{
-					DataRow[] selectEeint = dtRefund.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] selectEeint = dtRefund.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (selectEeint.Length != 0)
 					{
 						row["EE_INT"] = Convert.ToDouble(selectEeint[0]["EE_INT"]);
@@ -3094,7 +3097,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 				if (dtRefund != null && dtRefund.Rows.Count > 0)
 				{
-					DataRow[] selectEeint = dtRefund.Select("EMP_NO='" + row["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] selectEeint = dtRefund.Select("EMP_NO='" + SqlText(row["EMP_NO"].ToString().Trim()) + "'");
 					if (selectEeint.Length != 0)
 					{
 						row["EE_INT"] = Convert.ToDouble(selectEeint[0]["EE_INT"]);
@@ -3119,7 +3122,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 			{
 				if (dtAppendix1 != null && dtAppendix1.Rows.Count > 0)
 				{
-					DataRow[] dtAP = dtAppendix1.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] dtAP = dtAppendix1.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (dtAP != null && dtAP.Length != 0)
 					{
 						continue;
@@ -3154,7 +3157,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				double decTotal = Convert.ToDouble(dr["GRATUITY_AMT"]) + Convert.ToDouble(dr["COMPENSATION_AMT"]) + Convert.ToDouble(dr["NOTICEPAY_AMT"]) + Convert.ToDouble(dr["EX_GRATIA_AMT"]) + Convert.ToDouble(dr["OTHERS_AMT"]) + Convert.ToDouble(dr["COMMISSIONAMT"]) + Convert.ToDouble(dr["EREXCESSVOL"]) + Convert.ToDouble(dr["PENSIONAMT"]) + Convert.ToDouble(dr["TRANSAMT"]) + Convert.ToDouble(dr["ENTERAMT"]) + Convert.ToDouble(dr["OTHERAMT"]) + Convert.ToDouble(dr["ACCRUED_2"]) + Convert.ToDouble(dr["FUND_PAID_EMPLOYER"]) + Convert.ToDouble(dr["AG"]) + Convert.ToDouble(dr["GROSSWAGE"]) + Convert.ToDouble(dr["BONUS"]) + Convert.ToDouble(dr["PROFIT"]) + Convert.ToDouble(dr["EXEMPT_INCOME"]) + Convert.ToDouble(dr["DIRECTORFEE"]) + Convert.ToDouble(dr["EECONTRIBUTE"]) + Convert.ToDouble(dr["LIPD"]) + Convert.ToDouble(dr["FUND1"]) + Convert.ToDouble(dr["FUND2"]);
 				if (decTotal == 0)
 				{
-					DataRow[] dtr = Result.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] dtr = Result.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (dtr.Length != 0)
 					{
 						for (int i = 0; i < dtr.Length; i++)
@@ -3163,7 +3166,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 						}
 					}
 
-					var obj = dtCPF_CPF.Select("EMP_NO='" + dr["EMP_NO"] + "'");
+					var obj = dtCPF_CPF.Select("EMP_NO='" + SqlText(dr["EMP_NO"]) + "'");
 					if (obj.Length != 0)
 					{
 						obj[0]["CPFEE"] = 0;
@@ -3195,7 +3198,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				sSQL = "SELECT EMP_NO FROM EMPLOYEE WHERE EMPLOYEE.EMP_NO <> '' " + item.sWquery;
 				DataTable dtEmpDistinct = new DataTable();
 
-				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtEmpDistinct);
+				bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtEmpDistinct, param);
 				if (!bResult)
 				{
 					sErrMsg = DbConn.ErrMsg;
@@ -3205,7 +3208,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 				{
 					foreach (DataRow dr in dtEmpDistinct.Rows)
 					{
-						DataRow[] drSelect = Result.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drSelect = Result.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drSelect.Length != 0)
 						{
 							for (int i = 0; i < drSelect.Length; i++)
@@ -3227,7 +3230,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
 					foreach (DataRow dr in dtEmpDistinct.Rows)
 					{
-						DataRow[] select = dtTable.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] select = dtTable.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (select.Length != 0)
 						{
 							for (int i = 0; i < select.Length; i++)
