@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
@@ -27,7 +28,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
      ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC) AS RowNum 
  FROM 
      EMP_PROS 
- WHERE PAY_EFFECTIVE_DATE <= '" + item.sYear + @"-12-31' AND 
+ WHERE PAY_EFFECTIVE_DATE <= " + this.DbConn.ParamSyntax + @"YEAR + '-12-31' AND 
      EMP_NO IN('" + GetEmployeeNoSP() + "') AND COMPANYCODE='" + (item.sCompanyCode ?? string.Empty).Replace("'", "''") + @"'
  ) 
  SELECT DISTINCT EMP_NO
@@ -36,7 +37,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
  WHERE DEPARTMENT IN ('" + GetDepartmentSP() + "') AND COST_CENTRE IN ('" + GetCostCentreSP() + "') AND \r\n " +
  "RowNum = 1";
             }
-            bool bRes = this.DbConn.OpenTable(strQuery, ref empDT);
+            bool bRes = this.DbConn.OpenTable(strQuery, ref empDT, new Dictionary<string, object> { { this.DbConn.ParamSyntax + "YEAR", item.sYear ?? "" } });
             if (!bRes)
             {
                 this.MsgBoxPayroll(Page, EPayrollBasePage.MessageIcon.Error, this.DbConn.ErrMsg);

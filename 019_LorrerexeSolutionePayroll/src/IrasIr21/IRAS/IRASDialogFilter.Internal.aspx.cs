@@ -193,11 +193,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             Query =
                 "SELECT DISTINCT EMPLOYEE.DEPARTMENT_CODE,CODE.[Desc] FROM EMPLOYEE,CODE,IRAS_HIRED WHERE \r\n"
                 + " IRAS_HIRED.HIRED_DATE<= '" + item.dToDate.ToString("MM-dd-yyyy") + "'"
-                + "\r\n AND IRAS_HIRED.IRYEAR = '" + item.sYear + "'\r\n AND EMPLOYEE.EMP_NO <>''"
+                + "\r\n AND IRAS_HIRED.IRYEAR = " + DbConn.ParamSyntax + "YEAR\r\n AND EMPLOYEE.EMP_NO <>''"
                 + item.sXquery + item.sUquery
                 + "\r\n AND Code = DEPARTMENT_CODE AND CODE.CATEGORY='DEP' \r\n AND EMPLOYEE.EMP_NO = IRAS_HIRED.EMP_NO  ";
 
-            if (!DbConn.FillTable(Query, bWithTrans, ref dtHistryDept))
+            if (!DbConn.FillTable(Query, bWithTrans, ref dtHistryDept, new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" } }))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                 return;
@@ -285,11 +285,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.IRAS
             Query =
                 "SELECT DISTINCT EMPLOYEE.COST_CENTRE_CODE,CODE.[Desc] FROM EMPLOYEE,CODE,IRAS_HIRED WHERE \r\n"
                 + " IRAS_HIRED.HIRED_DATE<= '" + item.dToDate.ToString("MM-dd-yyyy") + "'"
-                + "\r\n AND IRAS_HIRED.IRYEAR = '" + item.sYear + "'\r\n AND EMPLOYEE.EMP_NO <>''"
+                + "\r\n AND IRAS_HIRED.IRYEAR = " + DbConn.ParamSyntax + "YEAR\r\n AND EMPLOYEE.EMP_NO <>''"
                 + item.sXquery + item.sUquery
                 + "\r\n AND Code = COST_CENTRE_CODE AND CODE.CATEGORY='CST' \r\n AND EMPLOYEE.EMP_NO = IRAS_HIRED.EMP_NO  ";
 
-            if (!DbConn.FillTable(Query, bWithTrans, ref dtHistryCST))
+            if (!DbConn.FillTable(Query, bWithTrans, ref dtHistryCST, new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" } }))
             {
                 MsgBoxPayroll(Page, MessageIcon.Error, DbConn.ErrMsg);
                 return;
