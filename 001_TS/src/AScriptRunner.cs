@@ -89,15 +89,9 @@ namespace TS
         [MethodImpl(MethodImplOptions.NoInlining)]
         private double EvaluateExpression(string expression, string caller)
         {
-            string source = string.Format("public static class Func{{ public static double func(){{ return {0};}}}}", expression);
-            CompilerResults results = this.CompileScript(source);
-            if (results.Errors.HasErrors)
-            {
-                throw new InvalidOperationException("Expression has a syntax error.");
-            }
-            Assembly compiledAssembly = results.CompiledAssembly;
-            MethodInfo method = compiledAssembly.GetType("Func").GetMethod("func");
-            return (double)method.Invoke(null, null);
+            // The formula, its pay codes replaced by their amounts, is arithmetic: it is computed as a
+            // data expression, never compiled, so its text cannot run code.
+            return Convert.ToDouble(new System.Data.DataTable().Compute(expression, ""));
         }
 
         private byte[] GetLegalIVKey(string sKey)

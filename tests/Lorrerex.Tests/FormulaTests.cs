@@ -14,6 +14,13 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void CheckExp_divides_a_whole_amount_without_dropping_the_fraction()
+        {
+            var ht = new Hashtable { { "CNS", 2000m } };
+            Assert.Equal(2000.0 / 12, new TS.AScriptRunner().CheckExp(ht, "CNS / 12"), 6);
+        }
+
+        [Fact]
         public void CheckExp_gives_zero_for_a_formula_that_does_not_compile()
         {
             Assert.Equal(0.0, new TS.AScriptRunner().CheckExp(new Hashtable(), "3000 *"));
