@@ -547,14 +547,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             #region Find Sum(HRD)
                             var iCount = 0;
+                            var findParams = new Dictionary<string, object> { { dbc.ParamSyntax + "Period", param["Period"] } };
                             var sSqlCommand1 = "SELECT EMP_CODE, ISNULL(SUM(HRD_WAGE), 0) AS HRD_WAGE, ISNULL(SUM(HRD), 0) AS HRD, DEPARTMENT_CODE FROM YTDEMPL inner join EMPLOYEE ON YTDEMPL.EMP_CODE = EMPLOYEE.EMP_NO " +
-                                "WHERE PERIOD = " + param["Period"].ToString() +
+                                "WHERE PERIOD = " + dbc.ParamSyntax + "Period" +
                                 " AND DEPARTMENT_CODE = '" + dtReport.Rows[x]["DEPT"].ToString().Trim().Replace("'", "''") + "'" +
-                                " AND EMPLOYEE.DEPARTMENT_CODE IN (" + param["Department"].ToString() + ")" +
+                                " AND EMPLOYEE.DEPARTMENT_CODE IN (" + BindCodeList(param["Department"].ToString(), "DEPT", findParams) + ")" +
                                 " AND NOT(EMPLOYEE.EMP_NO = '' " + param["WQuery2"].ToString() + ")" + param["Query"].ToString() +
                                 " GROUP BY EMP_CODE,DEPARTMENT_CODE";
 
-                            var bResult1 = dbc.OpenTable(sSqlCommand1, false, "FindCount");
+                            var bResult1 = dbc.OpenTable(sSqlCommand1, false, "FindCount", findParams);
 
                             if (!bResult1)
                             {
@@ -580,14 +581,15 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             #region Find Sum(HRD)
                             var iCount = 0;
+                            var findParams = new Dictionary<string, object> { { dbc.ParamSyntax + "Period", param["Period"] } };
                             var sSqlCommand1 = "SELECT EMP_CODE, ISNULL(SUM(HRD_WAGE), 0) AS HRD_WAGE, ISNULL(SUM(HRD), 0) AS HRD, COST_CENTRE_CODE FROM YTDEMPL inner join EMPLOYEE ON YTDEMPL.EMP_CODE = EMPLOYEE.EMP_NO " +
-                                "WHERE PERIOD = " + param["Period"].ToString() +
+                                "WHERE PERIOD = " + dbc.ParamSyntax + "Period" +
                                 " AND COST_CENTRE_CODE = '" + dtReport.Rows[x]["COST_CENTRE"].ToString().Trim().Replace("'", "''") + "'" +
-                                " AND  EMPLOYEE.COST_CENTRE_CODE IN (" + param["CostCentre"].ToString() + ")" +
+                                " AND  EMPLOYEE.COST_CENTRE_CODE IN (" + BindCodeList(param["CostCentre"].ToString(), "CST", findParams) + ")" +
                                 " AND NOT(EMPLOYEE.EMP_NO = '' " + param["WQuery2"].ToString() + ")" + param["Query"].ToString() +
                                 " GROUP BY EMP_CODE,COST_CENTRE_CODE";
 
-                            var bResult1 = dbc.OpenTable(sSqlCommand1, false, "FindCount");
+                            var bResult1 = dbc.OpenTable(sSqlCommand1, false, "FindCount", findParams);
 
                             if (!bResult1)
                             {
@@ -663,6 +665,23 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 throw;
             }
+        }
+        /// <summary>
+        /// Binds each code of a list given as SQL text ('A','B') as a parameter of sqlParams and
+        /// returns the parameter names, for an IN (...) of the statement.
+        /// </summary>
+        private string BindCodeList(string list, string prefix, Dictionary<string, object> sqlParams)
+        {
+            var names = new List<string>();
+            foreach (string part in list.Split(','))
+            {
+                string code = part.Trim();
+                if (code.Length >= 2 && code.StartsWith("'") && code.EndsWith("'"))
+                    code = code.Substring(1, code.Length - 2).Replace("''", "'");
+                names.Add(dbc.ParamSyntax + prefix + names.Count);
+                sqlParams.Add(names[names.Count - 1], code);
+            }
+            return string.Join(",", names);
         }
         /// <summary>
         /// GetIncomeTaxSummary
