@@ -39,7 +39,7 @@ FROM
     ) AS B ON dbo.EMPLOYEE.DEPARTMENT_CODE = B.DEPARTMENT_CODE
 WHERE
     ((A.HRD_WAGE <> 0) AND (A.HRD <> 0)) AND
-    EMPLOYEE.DEPARTMENT_CODE IN ({param["Department"].ToString()}) AND
+    EMPLOYEE.DEPARTMENT_CODE IN ({BenefitDAL.QuoteEmpList(param["Department"].ToString())}) AND
     dbo.EMPSERV.COMPANY = @COMPANYCODE
     AND NOT (EMPLOYEE.EMP_NO = '' {param["WQuery2"].ToString()})
     {param["Query"].ToString()}
@@ -76,7 +76,7 @@ FROM
     ) AS B ON dbo.EMPLOYEE.COST_CENTRE_CODE = B.Cost_Centre_Code
 WHERE
     ((A.HRD_WAGE <> 0) AND (A.HRD <> 0)) AND
-    EMPLOYEE.COST_CENTRE_CODE IN ({param["CostCentre"].ToString()}) AND
+    EMPLOYEE.COST_CENTRE_CODE IN ({BenefitDAL.QuoteEmpList(param["CostCentre"].ToString())}) AND
     dbo.EMPSERV.COMPANY = @COMPANYCODE
     AND NOT (EMPLOYEE.EMP_NO = '' {param["WQuery2"].ToString()})
     {param["Query"].ToString()}

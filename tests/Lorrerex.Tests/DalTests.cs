@@ -79,6 +79,25 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void HrdByDepartmentFindsADepartmentCodeWithAnApostrophe()
+        {
+            string dept = "O'" + profile.Substring(0, 6);
+            var p = new Dictionary<string, object> { { "@E", profile }, { "@D", dept } };
+            foreach (string s in new[] { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE) VALUES (@E, @E, @D)",
+                "INSERT INTO EMPSERV (EMP_NO, COMPANY, PERIOD) VALUES (@E, 'DEMO', '202601')",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, HRD_WAGE, HRD) VALUES (@E, '202601', 1000, 10)" })
+                Assert.True(db.ExecuteNonQuery(s, true, p), db.ErrMsg);
+            var param = new Dictionary<string, object>
+            {
+                { "SortBy", "DEPARTMENT_CODE" }, { "Department", "'" + dept + "'" }, { "Period", "202601" },
+                { "@COMPANYCODE", "DEMO" }, { "WQuery2", "" }, { "Query", "" },
+            };
+            DataTable dt = new HrdDAL().Get(db, param, "Report");
+            Assert.True(db.ErrMsg == "", db.ErrMsg);
+            Assert.Equal(1000, Convert.ToDouble(Assert.Single(dt.Rows.Cast<DataRow>())["HRDWages"]));
+        }
+
+        [Fact]
         public void SocsoEisReturnKeepsAnEmployeeWithoutEisOrWageRows()
         {
             // the return is read outside the test's transaction, so its rows are saved and removed around it
