@@ -248,7 +248,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Process
                 if (Convert.ToInt32(item.sYear) < 2017)
                     sSQL += " AND COMPANY_CODE=" + DbConn.ParamSyntax + "CompanyCode";
                 else
-                    sSQL += "AND CO_REG = " + DbConn.ParamSyntax + "RCBNo";
+                    sSQL += " AND CO_REG = " + DbConn.ParamSyntax + "RCBNo";
             }
             bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_Param", dicParam);
             if (!bResult)
