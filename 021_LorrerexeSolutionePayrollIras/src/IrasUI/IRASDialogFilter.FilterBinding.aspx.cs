@@ -602,7 +602,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 CheckBox cb = (CheckBox)gvDepartment.Rows[i].FindControl("chkSelectedDepartment");
                 if (cb.Checked) // IF CHECKBOX TICKED
                 {
-                    sDep = sDep + gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim() + "','";
+                    sDep = sDep + EscapeSqlValue(gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim()) + "','";
                     checked2 = true;
                 }
             }
@@ -610,7 +610,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 for (int i = 0; i < gvDepartment.Rows.Count; i++) ////depends on ticked checkbox
                 {
-                    sDep = sDep + gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim() + "','";
+                    sDep = sDep + EscapeSqlValue(gvDepartment.DataKeys[i]["DEPARTMENT_CODE"].ToString().Trim()) + "','";
                 }
 
                 sDep += "','";
@@ -629,7 +629,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
                 CheckBox cb = (CheckBox)gvCostCentre.Rows[i].FindControl("chkSelectedCostCentre");
                 if (cb.Checked) // IF CHECKBOX TICKED
                 {
-                    sCC = sCC + gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim() + "','";
+                    sCC = sCC + EscapeSqlValue(gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim()) + "','";
                     checked3 = true;
                 }
             }
@@ -638,7 +638,7 @@ namespace Lorrerex.eSolution.ePayroll.Iras.IrasUI
             {
                 for (int i = 0; i < gvCostCentre.Rows.Count; i++) ////depends on ticked checkbox
                 {
-                    sCC = sCC + gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim() + "','";
+                    sCC = sCC + EscapeSqlValue(gvCostCentre.DataKeys[i]["COST_CENTRE_CODE"].ToString().Trim()) + "','";
                 }
 
                 sCC += "','";
