@@ -1603,7 +1603,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 iFromIndex = ddlFrom.SelectedIndex;
                 for (int i = iFromIndex; i < ddlFrom.Items.Count; i++)
                 {
-                    sSQLSchemeCode = sSQLSchemeCode + " '" + ddlFrom.Items[i].Value.Trim() + "', ";
+                    sSQLSchemeCode = sSQLSchemeCode + " '" + ddlFrom.Items[i].Value.Trim().Replace("'", "''") + "', ";
                     if (ddlFrom.Items[i].Value.Trim() == ddlTo.SelectedValue.Trim())
                     {
                         break;
