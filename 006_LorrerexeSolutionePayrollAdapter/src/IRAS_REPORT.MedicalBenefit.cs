@@ -27,7 +27,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                          " FROM IRDX8A WHERE [YEAR]= '" + (item.sYear ?? "").Replace("'", "''") + "'  AND BATCH_IND ='" + (BatchInd ?? "").Replace("'", "''") + "'AND COMPANYCODE='" + (item.sCompanyCode ?? "").Replace("'", "''") + "'\r\n" +
                          " GROUP BY EMPCODE,ACCRUED_2,ACCRUED_1,REMARK,FUND_PAID_EMPLOYER,EXEMPT_INCOME,INC_BORNE_EE,INC_BORNE_ER,INCOME_TAX,BATCH_IND)I  \r\n" +
                          " ON EMPLOYEE.EMP_NO = I.EMP_NO  \r\n" +
-                         " WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')";
+                         " WHERE EMPLOYEE.EMP_NO <>'' AND EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')";
 
             dt = new DataTable();
             bResult = DbConn.FillTable(sSQL, true, ref dt);
@@ -51,12 +51,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (dtMco != null && dtMco.Rows.Count > 0) //If there are MCO empployees
                 {
-                    DataRow[] dr = dtMco.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'"); //check if user is an MCO employee
+                    DataRow[] dr = dtMco.Select("EMP_NO='" + EscapeSqlLiteral(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'"); //check if user is an MCO employee
                     if (dr.Length != 0)
                     {
                         for (int x = 0; x < dr.Length; x++)
                         {
-                            DataRow[] drSelect = dt.Select("MED_PERIOD='" + dr[x]["PERIOD"].ToString().Trim() + "' AND EMP_NO='" + dr[x]["EMP_NO"].ToString().Trim() + "'");
+                            DataRow[] drSelect = dt.Select("MED_PERIOD='" + dr[x]["PERIOD"].ToString().Trim() + "' AND EMP_NO='" + EscapeSqlLiteral(dr[x]["EMP_NO"].ToString().Trim()) + "'");
                             for (int a = 0; a < drSelect.Length; a++)
                             {
                                 DataRow dr1 = dtTemp.NewRow();
@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
                     else
                     {
-                        DataRow[] drSelect = dt.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                        DataRow[] drSelect = dt.Select("EMP_NO='" + EscapeSqlLiteral(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
                         if (drSelect.Length != 0)
                         {
                             for (int a = 0; a < drSelect.Length; a++)
@@ -85,7 +85,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 }
                 else
                 {
-                    DataRow[] drSelect = dt.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                    DataRow[] drSelect = dt.Select("EMP_NO='" + EscapeSqlLiteral(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
                     if (drSelect.Length != 0)
                     {
                         for (int a = 0; a < drSelect.Length; a++)
@@ -122,7 +122,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         "                AND CODE.CATEGORY = 'MED' \r\n" +
                         "                AND MEDICAL_DATE BETWEEN '" + item.dFromDate.ToString("MM-dd-yyyy") + "' AND '" + item.dToDate.ToString("MM-dd-yyyy") + "'\r\n" +
                         "                AND IRAS_MAPCODE <> '' \r\n" +
-                        "                AND EMPCODE IN ('" + item.sEmployeeList + "') \r\n" +
+                        "                AND EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "') \r\n" +
                         "         GROUP  BY EMPCODE, \r\n" +
                         "                   EMPLOYER_AMOUNT, \r\n" +
                         "                   MEDICAL_DATE, \r\n" +
@@ -148,7 +148,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     "     (SELECT[DESC] FROM CODE C WHERE C.CODE = EMPSERV.OCCUPATION AND C.CATEGORY = 'OCU') OCCUPATION,  \r\n" +
                     " \t EMPSERV.COMPANY,EMPSERV.EMP_NO,PERIOD,EMPSERV.OCCUPATION AS OCCUPATION_CODE,EMPSERV.DEPARTMENT AS DEPARTMENT_CODE,  \r\n" +
                     "     ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PERIOD DESC) AS RN \r\n" +
-                    "     FROM EMPSERV WHERE PERIOD >= '" + (item.sFromPeriod ?? "").Replace("'", "''") + "' AND PERIOD <= '" + (item.sToPeriod ?? "").Replace("'", "''") + "' AND EMP_NO IN ('" + item.sEmployeeList + "') \r\n" +
+                    "     FROM EMPSERV WHERE PERIOD >= '" + (item.sFromPeriod ?? "").Replace("'", "''") + "' AND PERIOD <= '" + (item.sToPeriod ?? "").Replace("'", "''") + "' AND EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "') \r\n" +
 
                     " ) \r\n" +
                     " SELECT EMP_NO,PERIOD,CTE.LEN_OF_SVS_YRS,CTE.LEN_OF_SVS_MTH, \r\n" +
@@ -174,7 +174,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     "                   FROM \r\n" +
                     "                    EMP_PROS \r\n" +
                     "                   WHERE PAY_EFFECTIVE_DATE <= '" + (item.sYear ?? "").Replace("'", "''") + "-12-31' AND \r\n" +
-                    "                   EMP_NO IN('" + item.sEmployeeList + "') AND COMPANYCODE='" + (item.sCompanyCode ?? "").Replace("'", "''") + "'\r\n" +
+                    "                   EMP_NO IN('" + EscapeSqlLiteralList(item.sEmployeeList) + "') AND COMPANYCODE='" + (item.sCompanyCode ?? "").Replace("'", "''") + "'\r\n" +
                     "                   ) \r\n" +
                     "                   SELECT \r\n" +
                     "                     PAY_EFFECTIVE_DATE, \r\n" +
@@ -210,7 +210,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 foreach (DataRow dt2 in dt.Rows)
                 {
-                    DataRow[] dr = rpt.Select("EMP_NO ='" + dt2["EMP_NO"].ToString().Trim() + "'");
+                    DataRow[] dr = rpt.Select("EMP_NO ='" + EscapeSqlLiteral(dt2["EMP_NO"].ToString().Trim()) + "'");
                     if (dr.Length != 0)
                     {
                         lst.Add(dt2);
