@@ -22,8 +22,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC) AS RowNum
                    FROM 
                     EMP_PROS 
-                   WHERE PAY_EFFECTIVE_DATE <= '" + item.sYear + @"-12-31' AND 
-                   EMP_NO IN('" + item.sEmployeeList + "') AND COMPANYCODE='" + item.sCompanyCode + @"'
+                   WHERE PAY_EFFECTIVE_DATE <= " + dbconn.ParamSyntax + @"YEAR + '-12-31' AND 
+                   EMP_NO IN('" + SqlTextList(item.sEmployeeList) + "') AND COMPANYCODE=" + dbconn.ParamSyntax + @"COMPANY
                    ) 
                    SELECT 
                      PAY_EFFECTIVE_DATE, 
@@ -36,7 +36,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      FilteredRecords 
                    order by EMP_NO,PAY_EFFECTIVE_DATE desc, CAREERID desc ";
 
-            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt);
+            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt, new Dictionary<string, object> { { dbconn.ParamSyntax + "YEAR", item.sYear ?? "" }, { dbconn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" } });
             if (!bResult)
             {
                 sErrMsg = dbconn.ErrMsg;
@@ -53,8 +53,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                            ROW_NUMBER() OVER(PARTITION BY EMP_NO ORDER BY PAY_EFFECTIVE_DATE DESC, CAREERID DESC) AS RowNum 
                        FROM 
                            EMP_PROS 
-                       WHERE PAY_EFFECTIVE_DATE <= '" + item.sYear + @"-12-31' AND 
-                           EMP_NO IN('" + item.sEmployeeList + @"')
+                       WHERE PAY_EFFECTIVE_DATE <= " + dbconn.ParamSyntax + @"YEAR + '-12-31' AND 
+                           EMP_NO IN('" + SqlTextList(item.sEmployeeList) + @"')
                     ) 
                    SELECT 
                         PAY_EFFECTIVE_DATE, 
@@ -70,7 +70,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     WHERE 
                         RowNum = 1 ORDER BY EMP_NO, PAY_EFFECTIVE_DATE DESC, CAREERID DESC;";
 
-            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt);
+            bResult = dbconn.FillTable(sSQL, bWithTrans, ref dt, new Dictionary<string, object> { { dbconn.ParamSyntax + "YEAR", item.sYear ?? "" } });
             if (!bResult)
             {
                 sErrMsg = dbconn.ErrMsg;
@@ -84,10 +84,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
         /// <returns></returns> 
         private bool GetStockOptionValue(DataTable dtGross, ref DbConnect DbConn, bool bWithTrans, CommonClass item)
         {
-            sSQL = @" SELECT EMP_NO, SHARE_TYPE,GROSS_SOG,DATE_SOG FROM  APPD8B WHERE [YEAR] = '" + item.sYear + @"' AND EMP_NO IN ('" + item.sEmployeeList + @"')
- AND SHARE_TYPE <> '' AND SHARE_TYPE IS NOT NULL  AND COMPANYCODE = '" + item.sCompanyCode + @"'";
+            sSQL = @" SELECT EMP_NO, SHARE_TYPE,GROSS_SOG,DATE_SOG FROM  APPD8B WHERE [YEAR] = " + DbConn.ParamSyntax + @"YEAR AND EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + @"')
+ AND SHARE_TYPE <> '' AND SHARE_TYPE IS NOT NULL  AND COMPANYCODE = " + DbConn.ParamSyntax + @"COMPANY";
 
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "tempStockOption");
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "tempStockOption", new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "COMPANY", item.sCompanyCode ?? "" } });
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -99,7 +99,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 foreach (DataRow dr in dtGross.Rows)
                 {
                     DataRow[] new_stock_row = null;
-                    new_stock_row = oldstock.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+                    new_stock_row = oldstock.Select("EMP_NO='" + SqlText(dr["EMP_NO"].ToString().Trim()) + "'");
                     if (new_stock_row.Length != 0)
                         CalcuateStock(new_stock_row, dr);
                 }
@@ -285,12 +285,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             {
                 if (dtMco != null && dtMco.Rows.Count > 0)
                 {
-                    DataRow[] drMcoList = dtMco.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                    DataRow[] drMcoList = dtMco.Select("EMP_NO='" + SqlText(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
                     if (drMcoList.Length != 0)
                     {
                         for (int j = 0; j < drMcoList.Length; j++)
                         {
-                            DataRow[] dr = dt.Select("MED_PERIOD='" + drMcoList[j]["PERIOD"].ToString().Trim() + "' AND EMP_NO='" + drMcoList[j]["EMP_NO"].ToString().Trim() + "'");
+                            DataRow[] dr = dt.Select("MED_PERIOD='" + drMcoList[j]["PERIOD"].ToString().Trim() + "' AND EMP_NO='" + SqlText(drMcoList[j]["EMP_NO"].ToString().Trim()) + "'");
                             for (int k = 0; k < dr.Length; k++)
                             {
                                 DataRow drmed = dtMedFund.NewRow();
@@ -303,7 +303,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     }
                     else
                     {
-                        DataRow[] dr = dt.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                        DataRow[] dr = dt.Select("EMP_NO='" + SqlText(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
                         if (dr.Length != 0)
                         {
                             for (int j = 0; j < dr.Length; j++)
@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 }
                 else
                 {
-                    DataRow[] dr = dt.Select("EMP_NO='" + dtMain.Rows[i]["EMP_NO"].ToString().Trim() + "'");
+                    DataRow[] dr = dt.Select("EMP_NO='" + SqlText(dtMain.Rows[i]["EMP_NO"].ToString().Trim()) + "'");
                     if (dr.Length != 0)
                     {
                         for (int j = 0; j < dr.Length; j++)
@@ -362,7 +362,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 AND CODE.CATEGORY = 'MED' 
                 AND MEDICAL_DATE BETWEEN '" + item.dFromDate.ToString("MM-dd-yyyy") + @"' AND '" + item.dToDate.ToString("MM-dd-yyyy") + @"'
                 AND IRAS_MAPCODE <> '' 
-                AND EMPCODE IN ('" + item.sEmployeeList + @"') 
+                AND EMPCODE IN ('" + SqlTextList(item.sEmployeeList) + @"') 
          GROUP  BY EMPCODE, 
                    EMPLOYER_AMOUNT, 
                    MEDICAL_DATE, 
