@@ -293,7 +293,7 @@ namespace Lorrerex.Tests
         }
 
         // The payroll token a login makes, without a login: its text settings empty, as a new token has them.
-        private static PayrollToken NewPayrollToken()
+        internal static PayrollToken NewPayrollToken()
         {
             var token = (PayrollToken)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(PayrollToken));
             foreach (var property in typeof(PayrollToken).GetProperties())

@@ -451,6 +451,134 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The IR8A grand total adds the adjustment row of an employee whose number holds an apostrophe. (Its run stops later
+        // on IR8AREC.REC_ID, which the stand-in's table lacks, as the test above does; the adjustment total comes first.)
+        [Fact]
+        public void GrandTotalAddsTheAdjustmentOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM IR8A_ADJ WHERE IRYEAR = '2085'" };
+            Run(db, cleanup);
+            Run(db, "INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, GROSSWAGE) VALUES ('IR''GT1', '2085', 'O', 'DEMO', 700)");
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            try
+            {
+                var selection = new CommonClass { sYear = "2085", sEmployeeList = "IR'GT1", sCompanyCode = "DEMO", sBatchIndicator = "O", sFromPeriod = "208501", sToPeriod = "208512" };
+                var total = new IRASGrandTotalItem();
+                var report = new IRAS_REPORT();
+
+                report.GetGrandTotal(ref db, false, selection, ref total);
+
+                Assert.Equal(700m, total.dGrossSalary);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+
+        // The IR8A checking report lists an employee whose number holds an apostrophe with the employee's gross wage.
+        [Fact]
+        public void CheckingReportListsAnEmployeeWithAnApostropheInTheNumber()
+        {
+            Assert.Equal(900d, CheckingReportGrossWage("IR'CK1", (IRAS_REPORT report, DbConnect db, CommonClass item) => report.GetIR8ACheckingReport(ref db, false, item) ? null : report.ErrMsg));
+        }
+
+        // The IR8A checking report of the newer report adapter, likewise.
+        [Fact]
+        public void NewCheckingReportListsAnEmployeeWithAnApostropheInTheNumber()
+        {
+            Assert.Equal(900d, CheckingReportGrossWage("IR'CK2", (NewReportAdapter report, DbConnect db, CommonClass item) => report.GetIR8ACheckingReport(ref db, false, item) ? null : report.ErrMsg));
+        }
+
+        // The IR8S of an employee whose number holds an apostrophe lists the employee's ordinary wage of the month.
+        [Fact]
+        public void Ir8sListsTheWageOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM IR8S WHERE EMPCODE = 'IR''8S1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'IR''8S1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('IR''8S1', 'Mary O''Neil', 'DEMO')",
+                "INSERT INTO IR8S (EMPCODE, REC_ID, PERIOD, CPFOWWAGE) VALUES ('IR''8S1', 'O', '208303', 1200)");
+            try
+            {
+                InIrasSession(db =>
+                {
+                    var item = new CommonClass { Ir8sEmployee = "IR'8S1", sEmployeeList = "IR'8S1", sCompanyCode = "DEMO", sYear = "2083", iIrasYear = 2084, sFromPeriod = "208301", sToPeriod = "208312", sCountryName = "SINGAPORE", sCycle = "E", sBatchIndicator = "O" };
+                    var report = new IRAS_REPORT();
+
+                    Assert.True(report.GetIR8SParameter(ref db, false, item), report.ErrMsg);
+
+                    Assert.Equal(1200d, Convert.ToDouble(Assert.Single(db.dbDataSet.Tables["dt_CPF"].Select("EMP_CODE = 'IR''8S1' AND PERIODN = '208303'"))["CPFOWAGE"]));
+                });
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // Runs a checking report for one employee with a 2084 adjustment row of gross wage 900 and gives the employee's gross wage in the report.
+        private static double CheckingReportGrossWage<TReport>(string empNo, Func<TReport, DbConnect, CommonClass, string> run) where TReport : new()
+        {
+            string[] cleanup = { "DELETE FROM IR8A_ADJ WHERE EMPCODE = @EMP", "DELETE FROM EMP_PROS WHERE EMP_NO = @EMP", "DELETE FROM EMPSERV WHERE EMP_NO = @EMP", "DELETE FROM EMPLOYEE WHERE EMP_NO = @EMP" };
+            var emp = new Dictionary<string, object> { { "@EMP", empNo } };
+            TestDatabase.Run(emp, cleanup);
+            TestDatabase.Run(emp, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES (@EMP, 'Mary O''Neil', 'DEMO')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY) VALUES (@EMP, '208406', 'DEMO')",
+                "INSERT INTO EMP_PROS (EMP_NO, COMPANYCODE, PAY_EFFECTIVE_DATE, CAREERID) VALUES (@EMP, 'DEMO', '2084-01-01', 1)",
+                "INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, [TYPE], GROSSWAGE) VALUES (@EMP, '2084', 'O', 'DEMO', 'C', 900)");
+            double grossWage = 0;
+            try
+            {
+                InIrasSession(db =>
+                {
+                    var item = new CommonClass { sEmployeeList = empNo, sCompanyCode = "DEMO", sYear = "2084", iIrasYear = 2085, sFromPeriod = "208401", sToPeriod = "208412", sCountryName = "SINGAPORE", sCycle = "E", sBatchIndicator = "O" };
+
+                    Assert.Null(run(new TReport(), db, item));
+
+                    grossWage = Convert.ToDouble(Assert.Single(db.dbDataSet.Tables["dt_EmpInfo"].Select("EMP_NO = '" + empNo.Replace("'", "''") + "'"))["GROSSWAGE"]);
+                });
+            }
+            finally
+            {
+                TestDatabase.Run(emp, cleanup);
+            }
+            return grossWage;
+        }
+
+        // Runs an IRAS report step with a connection of its own, in a request whose session holds the database and payroll
+        // tokens that the payroll IRAS adapter reads, and with the application settings its date formats read.
+        private static void InIrasSession(Action<DbConnect> run)
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            context.Session["PayrollToken"] = AdapterTests.NewPayrollToken();
+            HttpContext.Current = context;
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            try
+            {
+                run(db);
+            }
+            finally
+            {
+                db.CloseConnection();
+                configSystem.SetValue(null, webConfig);
+                HttpContext.Current = null;
+            }
+        }
+
         // The voluntary contribution report of an employee whose number holds an apostrophe lists the employee's
         // year-to-date row.
         [Fact]
