@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
             item.ISSUPP = true;
 
-            sSQL = @" SELECT [PAID_1997_1998],[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,COPY_COMPANY_ADDRESS   FROM IR8APARA  WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "'";
+            sSQL = @" SELECT [PAID_1997_1998],[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,COPY_COMPANY_ADDRESS   FROM IR8APARA  WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "'";
 
             bResult = DbConn.OpenTable(sSQL, true, "dt_Param");
             if (bResult == false)
@@ -59,7 +59,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             }
 
             //Get employer information
-            sSQL = " SELECT * FROM EMPMERGE WHERE COMPANYCODE = '" + item.sCompanyCode + "' AND [YEAR]='" + item.sYear + "'";
+            sSQL = " SELECT * FROM EMPMERGE WHERE COMPANYCODE = '" + SqlText(item.sCompanyCode) + "' AND [YEAR]='" + SqlText(item.sYear) + "'";
             
             bResult = DbConn.OpenTable(sSQL, true, "dt_Merge");
             DataTable dtMergeData = DbConn.dbDataSet.Tables["dt_Merge"]; //Get Multiple employer
@@ -81,8 +81,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                              WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'
                              ELSE 'FIN' END IC,
                              CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T')  THEN 'CPF' ELSE 'DPF' END FUNDCHECK,
-                            (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_FROM],\r\n" + @"
-                            (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_TO],\r\n" + @"
+                            (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')[COMMISSION_FROM],\r\n" + @"
+                            (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')[COMMISSION_TO],\r\n" + @"
                             (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS,\r\n" + @"
                             (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE,\r\n" + @"
                             RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE,\r\n" + @"
@@ -95,26 +95,26 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                                                   WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE 
                                                   ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, 
                     SEX GENDER,EMP_PASS_AC_NO,
-                    (SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')COMM_PAYMENT,";
+                    (SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')COMM_PAYMENT,";
                     if (item.ISSUPP)
                     {
-                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
+                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + SqlText(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
                         if (item.FORMAT.ToUpper() == "EINCOMEPAT")
-                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + SqlText(item.sYear) + "1231' END TODATE,";
                         else
                             sSQL += "\r\n CONVERT(DATETIME, '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "1231',203) TODATE,";
                     }
                     else
                     {
-                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + item.sYear + "0101'  END FROMDATE,";
+                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + SqlText(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + SqlText(item.sYear) + "0101'  END FROMDATE,";
                         if (item.FORMAT.ToUpper() == "EINCOMEPAT")
-                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + SqlText(item.sYear) + "1231' END TODATE,";
                         else
-                            sSQL += "\r\nCONVERT(DATETIME, '" + item.sYear + "1231',203) TODATE,";
+                            sSQL += "\r\nCONVERT(DATETIME, '" + SqlText(item.sYear) + "1231',203) TODATE,";
 
                     }
 
-                    sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '1'" +
+                    sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + SqlText(item.sYear) + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '1'" +
                              @") ID_NOS,
                      CASE BANK_ID 
                          WHEN '7047' THEN 'C' 
@@ -154,11 +154,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      END BANK_ID,";
                 }
                 sSQL += @" ''OCCUPATION_CODE,''OCCUPATION,
-                CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n " +
+                CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + SqlText(item.sYear) + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n " +
                  "CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear.ToString() + " THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE\r\n" +
                         @" , RTRIM(EMPLOYEE.E_PASS)E_PASS 
                  FROM EMPLOYEE,COMPANIES C
-                 WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"')
+                 WHERE EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + @"')
                  AND COMPANY_CODE = C.CompanyCode 
                  ORDER BY EMP_NO";
             }
@@ -174,8 +174,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                         ''FUNDCHECK,
                         (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS,
                         (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE,
-                        (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_FROM],\r\n" + @"
-                        (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')[COMMISSION_TO],\r\n" + @"
+                        (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')[COMMISSION_FROM],\r\n" + @"
+                        (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')[COMMISSION_TO],\r\n" + @"
                         RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE,\r\n" + @"
                         (SELECT RTRIM(BANKNAME) FROM BANKMASTER WHERE BANKMASTER.BANK_ID = EMPLOYEE.BANK_ID AND BANKMASTER.BANK_BRANCH = EMPLOYEE.BANK_BRANCH_CODE)BANK_NAME,";
                 if (item.IsESubmission)
@@ -186,26 +186,26 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                                                   WHEN EMPLOYEE.NATIONAL_CODE = 'PR' THEN  'SPR - '+EMPLOYEE.CITIZEN_CODE 
                                                   ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, 
                     SEX GENDER,EMP_PASS_AC_NO,
-                    (SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + item.sYear + "' AND CO_REG = '" + item.sRCBNo + "')COMM_PAYMENT,";
+                    (SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + SqlText(item.sYear) + "' AND CO_REG = '" + SqlText(item.sRCBNo) + "')COMM_PAYMENT,";
                     if (item.ISSUPP)
                     {
-                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
+                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + SqlText(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
                         if (item.FORMAT.ToUpper() == "EINCOMEPAT")
-                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + SqlText(item.sYear) + "1231' END TODATE,";
                         else
                             sSQL += "\r\n CONVERT(DATETIME, '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "1231',203) TODATE,";
                     }
                     else
                     {
-                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + item.sYear + "0101'  END FROMDATE,";
+                        sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + SqlText(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + SqlText(item.sYear) + "0101'  END FROMDATE,";
                         if (item.FORMAT.ToUpper() == "EINCOMEPAT")
-                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+                            sSQL += "\r\nCASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + SqlText(item.sYear) + "1231' END TODATE,";
                         else
-                            sSQL += "\r\nCONVERT(DATETIME, '" + item.sYear + "1231',203) TODATE,";
+                            sSQL += "\r\nCONVERT(DATETIME, '" + SqlText(item.sYear) + "1231',203) TODATE,";
                     }
 
-                    sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '1'" +
-                            @"  AND BATCH_IND ='" + item.sBatchIndicator + @"')ID_NOS,
+                    sSQL += "\r\n (SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + SqlText(item.sYear) + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '1'" +
+                            @"  AND BATCH_IND ='" + SqlText(item.sBatchIndicator) + @"')ID_NOS,
                      CASE BANK_ID 
                          WHEN '7047' THEN 'C' 
                          WHEN '7065' THEN 'D' 
@@ -244,11 +244,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      END BANK_ID,";
                 }
                 sSQL +=  @"''OCCUPATION_CODE,''OCCUPATION,
-                CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n " +
+                CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + SqlText(item.sYear) + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,\r\n " +
                  "CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear.ToString() + " THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE\r\n" +
                         @" , RTRIM(EMPLOYEE.E_PASS)E_PASS 
                  FROM EMPLOYEE,COMPANIES C
-                 WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + @"')
+                 WHERE EMPLOYEE.EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + @"')
                  AND COMPANY_CODE = C.CompanyCode 
                  ORDER BY EMP_NO";
             }
@@ -273,7 +273,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             {
                 foreach (DataRow drN in dtEMPLOYEE.Rows)
                 {
-                    DataRow[] drCOMPANY = dtEmpProsOcc.Select("EMP_NO='" + drN["EMP_NO"].ToString().Trim() + "'");
+                    DataRow[] drCOMPANY = dtEmpProsOcc.Select("EMP_NO='" + SqlText(drN["EMP_NO"].ToString().Trim()) + "'");
                     if (drCOMPANY.Count() > 0)
                     {
                         for (int i = 0; i < drCOMPANY.Count(); i++)
@@ -305,7 +305,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
             DataTable dtCompanyAddress = new DataTable();
             if (bCopyHomeAddressIfNoLocalAddressFlag)
             {
-                sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + item.sCompanyCode + "' ";
+                sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + SqlText(item.sCompanyCode) + "' ";
 
                 bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtCompanyAddress);
                 if (bResult == false)
@@ -323,7 +323,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 		ON A.Country = IA.EmpAddressCountry 
 		INNER JOIN IRAS_NAT_2007 AS INAT	
 		ON INAT.COUNTRY = IA.IrasCountry	
-		WHERE EMP_NO IN ('" + item.sEmployeeList + @"') 	
+		WHERE EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + @"') 	
 		  AND ISDEFAULT = 'T' 	
 		 AND INAT.IRAS_NAT_CODE <> '300' 	";
 
@@ -342,7 +342,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 {
                     foreach (DataRow drE in dtEMPLOYEE.Rows)
                     {
-                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + drE["EMP_NO"].ToString() + "'");
+                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + SqlText(drE["EMP_NO"].ToString()) + "'");
                         if (drAddress == null || drAddress.Length == 0)
                         {
                             DataRow drAddressNew = dtAddress.NewRow();
@@ -378,7 +378,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 {
                     foreach (DataRow drE in dtEMPLOYEE.Rows)
                     {
-                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + drE["EMP_NO"].ToString() + "'");
+                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + SqlText(drE["EMP_NO"].ToString()) + "'");
                         if (drAddress.Length != 0)
                         {
                             drE["ADDRESSTYPE"] = drAddress[0]["ADDRESSTYPE"];
@@ -414,7 +414,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                             }
                         }
 
-                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + drE["EMP_NO"].ToString() + "'");
+                        DataRow[] drAddress = dtAddress.Select("EMP_NO='" + SqlText(drE["EMP_NO"].ToString()) + "'");
                         if (drAddress.Length != 0)
                         {                        
                             drE["ADDR1"] = drAddress[0]["ADDRESS1"].ToString().Trim();
@@ -443,14 +443,14 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + BonusCommaPeriod + @"'
+ AND P.PERIOD BETWEEN '" + SqlText(item.sFromPeriod) + "' AND '" + BonusCommaPeriod + @"'
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeBonus + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BONUS, 
 
- (SELECT [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '"+item.sYear+"' AND CO_REG = '"+item.sRCBNo+@"')[BONUS_APPROVAL]
+ (SELECT [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '"+SqlText(item.sYear)+"' AND CO_REG = '"+SqlText(item.sRCBNo)+@"')[BONUS_APPROVAL]
  FROM EMPLOYEE
- WHERE EMP_NO IN ('" + item.sEmployeeList + "')";
+ WHERE EMP_NO IN ('" + SqlTextList(item.sEmployeeList) + "')";
 
             bResult = DbConn.OpenTable(sSQL, true, "dt_IR8E_INCOME_Supp");
             if (bResult == false)
@@ -468,10 +468,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      DataRow[] drOldEMP = null;
                      DataRow[] drNewEMP = null;
 
-                     drOldEMP = dtIncomeSupp.Select("EMP_NO='" + drMerge["EMP_NO2"].ToString().Trim() + "'");
+                     drOldEMP = dtIncomeSupp.Select("EMP_NO='" + SqlText(drMerge["EMP_NO2"].ToString().Trim()) + "'");
                      if (drOldEMP.Length != 0)
                      {
-                         drNewEMP = dtIncomeSupp.Select("EMP_NO='" + drMerge["EMP_NO"].ToString().Trim() + "'");
+                         drNewEMP = dtIncomeSupp.Select("EMP_NO='" + SqlText(drMerge["EMP_NO"].ToString().Trim()) + "'");
                          if (drNewEMP.Length != 0)
                          {
                              SumDataRowGrossSUPP(drOldEMP, drNewEMP);
@@ -482,7 +482,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                      
                     drOldEMP=null;
                     drNewEMP = null;
-                    drOldEMP = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"].Select("EMP_NO='" + drMerge["EMP_NO2"].ToString().Trim() + "'");
+                    drOldEMP = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"].Select("EMP_NO='" + SqlText(drMerge["EMP_NO2"].ToString().Trim()) + "'");
                     if (drOldEMP.Length != 0)
                     {
                         RemoveDataRowSUPP(DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"], drOldEMP);
@@ -501,7 +501,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                     {
                         drListRow.Add(drEMP);
                     
-                        DataRow[] drr = dtEmpSupp.Select("EMP_NO='" + drEMP["EMP_NO"].ToString().Trim() + "'");
+                        DataRow[] drr = dtEmpSupp.Select("EMP_NO='" + SqlText(drEMP["EMP_NO"].ToString().Trim()) + "'");
                         if (drr.Length != 0)
                         {
                             for (int i = 0; i < drr.Length; i++)
