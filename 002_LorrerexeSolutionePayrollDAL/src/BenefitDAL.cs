@@ -42,7 +42,7 @@ AND EMPLOYEE.EMP_NO in (" + QuoteEmpList(emplst[0].Value) + ")";
 
         }
 
-        internal static string QuoteEmpList(string value)
+        public static string QuoteEmpList(string value)
         {
             List<string> items = new List<string>();
             foreach (string part in (value ?? string.Empty).Split(','))

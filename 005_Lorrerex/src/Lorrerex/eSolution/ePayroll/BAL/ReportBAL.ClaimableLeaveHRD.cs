@@ -551,7 +551,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             var sSqlCommand1 = "SELECT EMP_CODE, ISNULL(SUM(HRD_WAGE), 0) AS HRD_WAGE, ISNULL(SUM(HRD), 0) AS HRD, DEPARTMENT_CODE FROM YTDEMPL inner join EMPLOYEE ON YTDEMPL.EMP_CODE = EMPLOYEE.EMP_NO " +
                                 "WHERE PERIOD = " + dbc.ParamSyntax + "Period" +
                                 " AND DEPARTMENT_CODE = '" + dtReport.Rows[x]["DEPT"].ToString().Trim().Replace("'", "''") + "'" +
-                                " AND EMPLOYEE.DEPARTMENT_CODE IN (" + BindCodeList(param["Department"].ToString(), "DEPT", findParams) + ")" +
+                                " AND EMPLOYEE.DEPARTMENT_CODE IN (" + BenefitDAL.QuoteEmpList(param["Department"].ToString()) + ")" +
                                 " AND NOT(EMPLOYEE.EMP_NO = '' " + param["WQuery2"].ToString() + ")" + param["Query"].ToString() +
                                 " GROUP BY EMP_CODE,DEPARTMENT_CODE";
 
@@ -585,7 +585,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             var sSqlCommand1 = "SELECT EMP_CODE, ISNULL(SUM(HRD_WAGE), 0) AS HRD_WAGE, ISNULL(SUM(HRD), 0) AS HRD, COST_CENTRE_CODE FROM YTDEMPL inner join EMPLOYEE ON YTDEMPL.EMP_CODE = EMPLOYEE.EMP_NO " +
                                 "WHERE PERIOD = " + dbc.ParamSyntax + "Period" +
                                 " AND COST_CENTRE_CODE = '" + dtReport.Rows[x]["COST_CENTRE"].ToString().Trim().Replace("'", "''") + "'" +
-                                " AND  EMPLOYEE.COST_CENTRE_CODE IN (" + BindCodeList(param["CostCentre"].ToString(), "CST", findParams) + ")" +
+                                " AND  EMPLOYEE.COST_CENTRE_CODE IN (" + BenefitDAL.QuoteEmpList(param["CostCentre"].ToString()) + ")" +
                                 " AND NOT(EMPLOYEE.EMP_NO = '' " + param["WQuery2"].ToString() + ")" + param["Query"].ToString() +
                                 " GROUP BY EMP_CODE,COST_CENTRE_CODE";
 
@@ -665,23 +665,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 throw;
             }
-        }
-        /// <summary>
-        /// Binds each code of a list given as SQL text ('A','B') as a parameter of sqlParams and
-        /// returns the parameter names, for an IN (...) of the statement.
-        /// </summary>
-        private string BindCodeList(string list, string prefix, Dictionary<string, object> sqlParams)
-        {
-            var names = new List<string>();
-            foreach (string part in list.Split(','))
-            {
-                string code = part.Trim();
-                if (code.Length >= 2 && code.StartsWith("'") && code.EndsWith("'"))
-                    code = code.Substring(1, code.Length - 2).Replace("''", "'");
-                names.Add(dbc.ParamSyntax + prefix + names.Count);
-                sqlParams.Add(names[names.Count - 1], code);
-            }
-            return string.Join(",", names);
         }
         /// <summary>
         /// GetIncomeTaxSummary
