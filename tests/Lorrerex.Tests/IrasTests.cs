@@ -456,30 +456,25 @@ namespace Lorrerex.Tests
         [Fact]
         public void GrandTotalAddsTheAdjustmentOfAnEmployeeWithAnApostropheInTheNumber()
         {
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
             string[] cleanup = { "DELETE FROM IR8A_ADJ WHERE IRYEAR = '2085'" };
-            Run(db, cleanup);
-            Run(db, "INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, GROSSWAGE) VALUES ('IR''GT1', '2085', 'O', 'DEMO', 700)");
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            HttpContext.Current = context;
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO IR8A_ADJ (EMPCODE, IRYEAR, BATCH_IND, COMPANYCODE, GROSSWAGE) VALUES ('IR''GT1', '2085', 'O', 'DEMO', 700)");
             try
             {
-                var selection = new CommonClass { sYear = "2085", sEmployeeList = "IR'GT1", sCompanyCode = "DEMO", sBatchIndicator = "O", sFromPeriod = "208501", sToPeriod = "208512" };
-                var total = new IRASGrandTotalItem();
-                var report = new IRAS_REPORT();
+                InIrasSession(db =>
+                {
+                    var selection = new CommonClass { sYear = "2085", sEmployeeList = "IR'GT1", sCompanyCode = "DEMO", sBatchIndicator = "O", sFromPeriod = "208501", sToPeriod = "208512" };
+                    var total = new IRASGrandTotalItem();
+                    var report = new IRAS_REPORT();
 
-                report.GetGrandTotal(ref db, false, selection, ref total);
+                    report.GetGrandTotal(ref db, false, selection, ref total);
 
-                Assert.Equal(700m, total.dGrossSalary);
+                    Assert.Equal(700m, total.dGrossSalary);
+                });
             }
             finally
             {
-                HttpContext.Current = null;
-                Run(db, cleanup);
-                db.CloseConnection();
+                TestDatabase.Run(cleanup);
             }
         }
 
@@ -588,25 +583,17 @@ namespace Lorrerex.Tests
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''NEIL1', 'Mary O''Neil')",
                 "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CPFOWWAGE, NSPDAILY, NSPRATE) VALUES ('O''NEIL1', '208703', 1000, 10, 20)");
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/IRASDialogFilter.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["DbToken"] = Token;
-            HttpContext.Current = context;
-            // Library (DateFormat) reads appSettings, which Mono's web configuration cannot map without a host.
-            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-            object webConfig = configSystem.GetValue(null);
-            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             try
             {
-                DataTable report = new PayrollIRAdapter().GetVoluntaryReport(false, "", "D", "SINGAPORE", "O'NEIL1", "", "2087", "", "E", false);
+                InIrasSession(db =>
+                {
+                    DataTable report = new PayrollIRAdapter().GetVoluntaryReport(false, "", "D", "SINGAPORE", "O'NEIL1", "", "2087", "", "E", false);
 
-                Assert.Equal("O'NEIL1", Assert.Single(report.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+                    Assert.Equal("O'NEIL1", Assert.Single(report.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+                });
             }
             finally
             {
-                configSystem.SetValue(null, webConfig);
-                HttpContext.Current = null;
                 TestDatabase.Run(cleanup);
             }
         }
@@ -644,30 +631,20 @@ namespace Lorrerex.Tests
             string[] cleanup = { "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''NEIL2'" };
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''NEIL2', 'John O''Neil')");
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/eIRAS/IrasUI/ProcessIras.aspx", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["DbToken"] = Token;
-            HttpContext.Current = context;
-            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-            object webConfig = configSystem.GetValue(null);
-            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-            var db = new DbConnect();
-            Assert.True(db.OpenConnection(Token), db.ErrMsg);
             try
             {
-                var item = new CommonClass { sEmployeeList = "O'NEIL2", sCompanyCode = "DEMO", sYear = "2088", iIrasYear = 2089, sFromPeriod = "208801", sToPeriod = "208812", sCountryName = "SINGAPORE", sCycle = "E", sBatchIndicator = "O" };
-                DataTable income = null, funds = null;
+                InIrasSession(db =>
+                {
+                    var item = new CommonClass { sEmployeeList = "O'NEIL2", sCompanyCode = "DEMO", sYear = "2088", iIrasYear = 2089, sFromPeriod = "208801", sToPeriod = "208812", sCountryName = "SINGAPORE", sCycle = "E", sBatchIndicator = "O" };
+                    DataTable income = null, funds = null;
 
-                new Lorrerex.eSolution.ePayroll.Adapters.Iras.Process.ProcessIrasAdapter().ProcessPayrollData(db, false, item, new DataTable(), ref income, ref funds);
+                    new Lorrerex.eSolution.ePayroll.Adapters.Iras.Process.ProcessIrasAdapter().ProcessPayrollData(db, false, item, new DataTable(), ref income, ref funds);
 
-                Assert.Equal("O'NEIL2", Assert.Single(income.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+                    Assert.Equal("O'NEIL2", Assert.Single(income.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+                });
             }
             finally
             {
-                db.CloseConnection();
-                configSystem.SetValue(null, webConfig);
-                HttpContext.Current = null;
                 TestDatabase.Run(cleanup);
             }
         }
