@@ -1804,7 +1804,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    DataRow[] drEmployee = dt.Select("EMP_NO='" + EMP_NO.Trim() + "'");
+                    DataRow[] drEmployee = dt.Select("EMP_NO='" + EMP_NO.Trim().Replace("'", "''") + "'");
                     if (drEmployee != null && (drEmployee.GetUpperBound(0) >= 0))
                     {
                         dbEmpeecpfvariance = drEmployee[0]["EMPEEVARIANCE"] != null && !String.IsNullOrEmpty(drEmployee[0]["EMPEEVARIANCE"].ToString()) && lib.isNumeric(drEmployee[0]["EMPEEVARIANCE"].ToString(), NumberStyles.Float) ? Convert.ToDouble(drEmployee[0]["EMPEEVARIANCE"].ToString()) : 0;
@@ -1864,7 +1864,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    DataRow[] drEmployee = dt.Select("EMP_NO='" + EMP_NO.Trim() + "'");
+                    DataRow[] drEmployee = dt.Select("EMP_NO='" + EMP_NO.Trim().Replace("'", "''") + "'");
                     if (drEmployee != null && (drEmployee.GetUpperBound(0) >= 0))
                     {
                         dbEmpeecpfvariance = drEmployee[0]["EMPEEVARIANCE"] != null && !String.IsNullOrEmpty(drEmployee[0]["EMPEEVARIANCE"].ToString()) && lib.isNumeric(drEmployee[0]["EMPEEVARIANCE"].ToString(), NumberStyles.Float) ? Convert.ToDouble(drEmployee[0]["EMPEEVARIANCE"].ToString()) : 0;
@@ -2446,7 +2446,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
 
                                 DataRow[] foundRows;
-                                foundRows = empvolTable.Select("EMP_NO = '" + dr["EMP_NO"].ToString().Trim() + "' AND PERIOD = '" + dr["PERIOD"].ToString().Trim() + "'");
+                                foundRows = empvolTable.Select("EMP_NO = '" + dr["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PERIOD = '" + dr["PERIOD"].ToString().Trim() + "'");
                                 if (foundRows != null && foundRows.Count() > 0)
                                 {
                                     dr["EE_VOLNTRY_FUND"] = foundRows[0]["EE_VOL"];
