@@ -419,7 +419,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                     else
                                     {
                                         int iCount = 1;
-                                        string sPhFilePath = "../Upload/MassTranfer/" + ((FileUpload)(gvPayroll.Rows[iCounter].Cells[1].FindControl("txtPHFileName"))).FileName;
+                                        string sPhFilePath = "../Upload/MassTranfer/" + sName;
                                         string Path1 = Server.MapPath(sPhFilePath);
                                         // The user id is appended to the saved name, and a counter
                                         // is added while a file with that name exists. For
@@ -1550,7 +1550,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                         else
                                         {
                                             int iCount = 1;
-                                            string sPhFilePath = "../Upload/MassTranfer/" + this.GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/" + ((FileUpload)(gvEmployee.Rows[iCounter].Cells[1].FindControl("txtPHFileName"))).FileName;
+                                            string sPhFilePath = "../Upload/MassTranfer/" + this.GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/" + sName;
                                             string Path1 = Server.MapPath(sPhFilePath);
                                             // The saved name gets both the user id and the company
                                             // key, and a counter is added on a clash. For example,

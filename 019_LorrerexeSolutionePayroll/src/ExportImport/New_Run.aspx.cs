@@ -1913,7 +1913,7 @@ namespace Lorrerex.eSolution.ePayroll.ExportImport
                                     }
 
                                     totalphead = 1; //Count file to upload
-                                    string stPHFileName2 = "../Upload/MassTranfer/" + GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/" + ((FileUpload)gvPHeader.Rows[i].Cells[1].FindControl("txtPHFileName")).FileName;
+                                    string stPHFileName2 = "../Upload/MassTranfer/" + GetAccessToken().CompanyKey + "/" + EPayrollSession.sUserId + "/" + stPHFileName;
                                     string stPHFilePath = Server.MapPath(stPHFileName2);
                                     // The stored name gets the user id and company key appended. A
                                     // clash adds a counter starting at 1, for example
