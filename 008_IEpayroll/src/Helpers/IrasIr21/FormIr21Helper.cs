@@ -15,6 +15,7 @@ namespace IEpayroll.Helpers.IrasIr21
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
             List<IFormIr21Model> listModelTemp = new List<IFormIr21Model>();
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -27,6 +28,7 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":PERIOD", itemModel.sYear + DateTime.Now.ToString("MM"));
                             sql =
                             @"SELECT EMPCODE, DATE_ARRIVAL, DATE_DEPARTURE, 
                             CASE REASON_INDICATOR WHEN 'A' THEN '1' WHEN 'I' THEN '5' WHEN 'R' THEN '6' WHEN 'O' THEN '4' ELSE REASON_INDICATOR END REASON_INDICATOR,
@@ -38,14 +40,14 @@ namespace IEpayroll.Helpers.IrasIr21
                             REASONPARTIALLYBORNE, SPOUSEINCOMEINDICATOR, 
                             REASON_FOR_PAYMENT, OTHER_REASON_FOR_PAYMENT, 
                             BASIS_OF_ARRIVING_AT_PAYMENT, OTHER_BASIS_OF_ARRIVING_AT_PAYMENT, 
-                            (SELECT LEN_OF_SVS_YRS FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = '" + itemModel.sYear + DateTime.Now.ToString("MM") + @"') LEN_OF_SVS_YRS,
-                            (SELECT NEW_SALARY FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = '" + itemModel.sYear + DateTime.Now.ToString("MM") + @"') NEW_SALARY 
+                            (SELECT LEN_OF_SVS_YRS FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = :PERIOD) LEN_OF_SVS_YRS,
+                            (SELECT NEW_SALARY FROM EMPSERV WHERE EMPSERV.EMP_NO = FORMIR21.EMPCODE AND EMPSERV.[PERIOD] = :PERIOD) NEW_SALARY 
                             FROM FORMIR21 WHERE EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"')";
                             break;
                         }
                 }
 
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
                 var listData = dataTable.ToList<Models.IrasIr21.DB.FormIr21Model>().Cast<IFormIr21Model>().ToList();
                 listModelTemp = listData.ToList();
             }
