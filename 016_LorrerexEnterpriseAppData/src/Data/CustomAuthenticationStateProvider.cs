@@ -30,7 +30,7 @@ namespace Lorrerex.Enterprise.AppData.Data
             Token = _appData.Token;
 
 
-            if (string.IsNullOrEmpty(Token)) claimsIdentity = new ClaimsIdentity();
+            if (string.IsNullOrEmpty(Token) || IsTokenExpired(Token)) claimsIdentity = new ClaimsIdentity();
             else
             {
 

@@ -57,7 +57,7 @@ namespace Lorrerex.Enterprise.AppData.Data
 
             var Token = string.Empty;
             var tstoken = await _localStorageService.GetItemAsync<string>("accessToken");
-            if (string.IsNullOrEmpty(tstoken)) return await Task.FromResult(new AuthenticationState(claimsPrincipal));
+            if (string.IsNullOrEmpty(tstoken) || IsTokenExpired(tstoken)) return await Task.FromResult(new AuthenticationState(claimsPrincipal));
 
             
             return  await Task.FromResult(new AuthenticationState(new ClaimsPrincipal(GetClaimsIdentity(new USER_PROFILE_LOGIN() { USERID = "User", PERIOD = "Period", Cycle = "Cycle" } ))));
