@@ -113,7 +113,6 @@ namespace Lorrerex.Solution.PaySlip.Web.Base.m {
         private void DoAction(string action, string sortBy = null) {
             switch (action) {
                 case "view":
-                    txtPassword.Text = txtPassword.Text.Replace("'", "''");
                     PaySlipToken.YearMonthCycle = ddlPeriod.SelectedValue.Trim();
                     ProcessPaySlip();
                     if (PaySlipToken.Authenticated == "OK" && (PaySlipToken.TwoFA == "1" || PaySlipToken.TwoFA == "2" || PaySlipToken.TwoFA == "3")) {
