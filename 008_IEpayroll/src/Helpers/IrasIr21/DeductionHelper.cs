@@ -1,6 +1,7 @@
 using IEpayroll.Interface.IrasIr21.Models;
 using IEpayroll.Models.IrasIr21.DB;
 using System;
+using System.Collections.Generic;
 
 namespace IEpayroll.Helpers.IrasIr21
 {
@@ -10,6 +11,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -22,13 +24,18 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":FROMPERIOD", itemModel.sFromPeriod ?? string.Empty);
+                            parameters.Add(":TOPERIOD", itemModel.sToPeriod ?? string.Empty);
+                            parameters.Add(":YEAR", itemModel.sYear ?? string.Empty);
+                            parameters.Add(":FROMLASTPERIOD", itemModel.sFromLastPeriod ?? string.Empty);
+                            parameters.Add(":TOLASTPERIOD", itemModel.sToLastPeriod ?? string.Empty);
                             sql =
                             @"SELECT P_HTRX.EMPCODE, '1' PERIOD_TYPE, SUM(ISNULL(P_HTRX.AMT_EE,0)) NCPFWAGE 
                              FROM P_HTRX 
                              LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE = ALLOWNCE.ALLOW_CODE 
                              WHERE P_HTRX.TRANSTYPE = 'ALLOW' 
-                             AND P_HTRX.PERIOD BETWEEN '" + itemModel.sFromPeriod + @"' AND '" + itemModel.sToPeriod + @"' 
-                             AND ALLOWNCE.[YEAR] = '" + itemModel.sYear + @"' 
+                             AND P_HTRX.PERIOD BETWEEN :FROMPERIOD AND :TOPERIOD 
+                             AND ALLOWNCE.[YEAR] = :YEAR 
                              AND ALLOWNCE.IS_ANL='T'  
                              AND P_HTRX.EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND ALLOWNCE.IS_FUND IN ('O', 'A') 
@@ -39,7 +46,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              FROM P_HTRX 
                              LEFT OUTER JOIN ALLOWNCE ON P_HTRX.PAYCODE=ALLOWNCE.ALLOW_CODE 
                              WHERE P_HTRX.TRANSTYPE='ALLOW' 
-                             AND P_HTRX.PERIOD BETWEEN '" + itemModel.sFromLastPeriod + @"' AND '" + itemModel.sToLastPeriod + @"' 
+                             AND P_HTRX.PERIOD BETWEEN :FROMLASTPERIOD AND :TOLASTPERIOD 
                              AND ALLOWNCE.[YEAR] = '" + itemModel.iLastYear.ToString() + @"' 
                              AND ALLOWNCE.IS_ANL= 'T' 
                              AND P_HTRX.EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
@@ -49,7 +56,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             break;
                         }
                 }
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
             }
             catch (Exception ex)
             {
@@ -62,6 +69,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -74,12 +82,15 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":FROMPERIOD", itemModel.sFromPeriod ?? string.Empty);
+                            parameters.Add(":FROMLASTPERIOD", itemModel.sFromLastPeriod ?? string.Empty);
+                            parameters.Add(":TOPERIOD", itemModel.sToPeriod ?? string.Empty);
                             sql =
                             @"SELECT EMPCODE, PERIOD_TYPE, 
                             SUM(ISNULL(SUMOFCPFEMPEE,0)) SUMOFCPFEMPEE FROM ( 
-                             SELECT EMPCODE, CASE WHEN P_HTRX.PERIOD < '" + itemModel.sFromPeriod + @"' THEN '2' ELSE '1' END PERIOD_TYPE, SUM(ISNULL(AMT_EE, 0)) SUMOFCPFEMPEE 
+                             SELECT EMPCODE, CASE WHEN P_HTRX.PERIOD < :FROMPERIOD THEN '2' ELSE '1' END PERIOD_TYPE, SUM(ISNULL(AMT_EE, 0)) SUMOFCPFEMPEE 
                              FROM P_HTRX 
-                             WHERE PERIOD >= '" + itemModel.sFromLastPeriod + @"' AND PERIOD <= '" + itemModel.sToPeriod + @"' 
+                             WHERE PERIOD >= :FROMLASTPERIOD AND PERIOD <= :TOPERIOD 
                              AND PAYCODE = 'CPFEMP' 
                              AND EMPCODE IN('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              AND TRIAL_RUN <> 'T' 
@@ -89,7 +100,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             break;
                         }
                 }
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
             }
             catch (Exception ex)
             {
@@ -102,6 +113,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -114,14 +126,17 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":FROMPERIOD", itemModel.sFromPeriod ?? string.Empty);
+                            parameters.Add(":FROMLASTPERIOD", itemModel.sFromLastPeriod ?? string.Empty);
+                            parameters.Add(":TOPERIOD", itemModel.sToPeriod ?? string.Empty);
                             sql =
                             @"SELECT EMPCODE, PERIOD_TYPE,
                             SUM(ISNULL(VOLEMPEE,0)) VOLEMPEE FROM ( 
                              SELECT EMP_CODE EMPCODE, 
-                             CASE WHEN PERIOD < '" + itemModel.sFromPeriod + @"' THEN '2' ELSE '1' END PERIOD_TYPE, 
+                             CASE WHEN PERIOD < :FROMPERIOD THEN '2' ELSE '1' END PERIOD_TYPE, 
                              ABS(COALESCE(SUM(YTDEMPL.NSPDAILY), 0)) AS VOLEMPEE 
                              FROM YTDEMPL 
-                             WHERE PERIOD >= '" + itemModel.sFromLastPeriod + @"' AND PERIOD <= '" + itemModel.sToPeriod + @"' 
+                             WHERE PERIOD >= :FROMLASTPERIOD AND PERIOD <= :TOPERIOD 
                              AND EMP_CODE IN('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
                              GROUP BY EMP_CODE, PERIOD 
                              ) A 
@@ -129,7 +144,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             break;
                         }
                 }
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
             }
             catch (Exception ex)
             {
@@ -142,6 +157,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -154,11 +170,12 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":YEAR", itemModel.sYear ?? string.Empty);
                             sql =
                             @"SELECT EMPCODE, '1' PERIOD_TYPE, COALESCE(SUM(EE_REFUND),0) EE_REFUND 
                              FROM IRREFUND 
                              WHERE EMPCODE IN ('" + CommonItemHelper.EscapeList(itemModel.sEmployeeList) + @"') 
-                             AND YEAR1 = '" + itemModel.sYear + @"' 
+                             AND YEAR1 = :YEAR 
                              GROUP BY EMPCODE 
                              UNION 
                              SELECT EMPCODE, '2' PERIOD_TYPE, COALESCE(SUM(EE_REFUND), 0) EE_REFUND 
@@ -169,7 +186,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             break;
                         }
                 }
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
             }
             catch (Exception ex)
             {
@@ -182,6 +199,7 @@ namespace IEpayroll.Helpers.IrasIr21
         {
             System.Data.DataTable dataTable = new System.Data.DataTable();
             string sql = string.Empty;
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
 
             try
             {
@@ -194,10 +212,13 @@ namespace IEpayroll.Helpers.IrasIr21
                         }
                     case Lorrerex.DB.Helpers.Repository.RepositoryType.ADVANTAGE:
                         {
+                            parameters.Add(":FROMPERIOD", itemModel.sFromPeriod ?? string.Empty);
+                            parameters.Add(":FROMLASTPERIOD", itemModel.sFromLastPeriod ?? string.Empty);
+                            parameters.Add(":TOPERIOD", itemModel.sToPeriod ?? string.Empty);
                             sql =
                             @"SELECT EMPCODE, PERIOD_TYPE, " + itemModel.IsCeiling + @"(SUM(ISNULL(FUND1,0))) FUND1, " + itemModel.IsCeiling + @"(SUM(ISNULL(FUND2,0))) FUND2 FROM ( 
                              SELECT EMPCODE, PERIOD, PAYCODE, 
-                             CASE WHEN P_HTRX.PERIOD < '" + itemModel.sFromPeriod + @"' THEN '2' ELSE '1' END PERIOD_TYPE, 
+                             CASE WHEN P_HTRX.PERIOD < :FROMPERIOD THEN '2' ELSE '1' END PERIOD_TYPE, 
                              ISNULL(CASE 
                              WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(AMT_EE)) >= 26 THEN(SUM(ABS(AMT_EE)) - 17.50) 
                              WHEN P_HTRX.PAYCODE = 'MOSQ' AND SUM(ABS(AMT_EE)) >= 24 THEN(SUM(ABS(AMT_EE)) - 16) 
@@ -220,7 +241,7 @@ namespace IEpayroll.Helpers.IrasIr21
                              ELSE 0 END, 0) FUND2 
                              FROM P_HTRX 
                              WHERE(P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) 
-                             AND P_HTRX.PERIOD >= '"+ itemModel.sFromLastPeriod + @"' AND P_HTRX.PERIOD <= '"+ itemModel.sToPeriod +@"' 
+                             AND P_HTRX.PERIOD >= :FROMLASTPERIOD AND P_HTRX.PERIOD <= :TOPERIOD 
                              AND P_HTRX.TRANSTYPE IN('ALLOW') 
                              AND P_HTRX.PAYCODE IN('MOSQ', 'CDAC', 'SINDA', 'EUCF', 'COMC') 
                              AND P_HTRX.EMPCODE IN('"+ CommonItemHelper.EscapeList(itemModel.sEmployeeList) +@"') 
@@ -230,7 +251,7 @@ namespace IEpayroll.Helpers.IrasIr21
                             break;
                         }
                 }
-                dataTable = idbms.OpenTable(sql);
+                dataTable = idbms.OpenTable(sql, null, parameters);
             }
             catch (Exception ex)
             {
