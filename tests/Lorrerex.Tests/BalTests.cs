@@ -277,6 +277,32 @@ namespace Lorrerex.Tests
             }
         }
         /// <summary>
+        /// A saved query's condition on a DATE field (the query expert stores its value as yyyy-MM-dd) selects the
+        /// employee hired that day.
+        /// </summary>
+        [Fact]
+        public void SavedQueryOnADateFieldSelectsTheEmployeeHiredThatDay()
+        {
+            string id = "QB" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            int report = 900000000 + new Random().Next(1000000);
+            var keys = new System.Collections.Generic.Dictionary<string, object> { { "@E", id }, { "@R", report.ToString() } };
+            string[] cleanup = { "DELETE FROM REPORTDETAIL WHERE REPORTID = @R", "DELETE FROM EMPLOYEE WHERE EMP_NO = @E" };
+            try
+            {
+                TestDatabase.Run(keys, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE) VALUES (@E, @E, '2020-01-06', 'DEMO')",
+                    "INSERT INTO REPORTDETAIL (REPORTID, FIELDID, LEFTFLAG, TABLENAME, COLUMNNAME, OPERATEFLAG, FIELDTYPE, FIELDVALUE, RIGHTFLAG, RELTYPE) VALUES (@R, '1', '', 'EMPLOYEE', 'HIRED_DATE', '=', 'DATE', '2020-01-06', '', '---')");
+                bool isUseEmpServ = false;
+
+                string condition = new ReportDetailBAL().QueryBuilder(new ReportCodeM { REPORTID = report }, ref isUseEmpServ, Token("ADMIN"));
+
+                Assert.Single(TestDatabase.Read("SELECT EMP_NO FROM EMPLOYEE WHERE EMP_NO = @E" + condition, keys).Rows);
+            }
+            finally
+            {
+                TestDatabase.Run(keys, cleanup);
+            }
+        }
+        /// <summary>
         /// With no exchange rate defined for the period, an amount in another currency is converted at 1, not 0.
         /// </summary>
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.ePayroll.BO;
@@ -109,6 +110,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         sReltype = " ";
                     }
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
+                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
                     {
@@ -158,9 +162,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    sResult = sResult + FIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) ";
+                                    sResult = sResult + FIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else
-                                    sResult = sResult + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    sResult = sResult + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
 
                         }
@@ -197,9 +201,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    sResult = sResult + FIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    sResult = sResult + FIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    sResult = sResult + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    sResult = sResult + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -237,7 +241,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
                                     sResult = sResult + NOFIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    sResult = sResult + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    sResult = sResult + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -273,9 +277,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    sResult = sResult + NOFIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt)  + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    sResult = sResult + NOFIRSTNORMAL + sLeftFlag + " " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt)  + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    sResult = sResult + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    sResult = sResult + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -1027,6 +1031,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         sReltype = " ";
                     }
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give (IS / IS NOT stand for = / <> before NULL); any other text fails the query.
+                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|\s*IS( NOT)?\s*|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        throw new Exception("Invalid Query.");
 
                     if (sFieldValue.ToUpper() != "NULL" && !string.IsNullOrEmpty(sFieldValue) && sFieldValue != "''")
                         sFieldValue = sFieldValue.Replace("'", "''");
@@ -1077,11 +1084,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
-                                    query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) ";
+                                    query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -1124,11 +1131,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
-                                    query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -1170,12 +1177,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
-                                    query = query + NOFIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + NOFIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
 
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -1217,11 +1224,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
                                     query = query + NOFIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -1313,6 +1320,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         sReltype = " ";
                     }
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
+                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
                     {
@@ -1370,11 +1380,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
                                     query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -1416,11 +1426,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
                                     query = query + FIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -1467,7 +1477,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                     query = query + NOFIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
 
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -1509,11 +1519,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else if (sTableName.ToUpper().Trim() == "EMPLOYMT")
                                     query = query + NOFIRSTNORMALMT + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -2184,6 +2194,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         sReltype = " ";
                     }
+                    // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
+                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                        throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
                     {
@@ -2233,9 +2246,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
@@ -2272,9 +2285,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + FIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " AND " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -2312,7 +2325,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
                                     query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " " + sReltype + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " " + sReltype + " ";
                             }
                         }
                     }
@@ -2348,9 +2361,9 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             else
                             {
                                 if (sTableName.ToUpper().Trim() == "EMPSERV")
-                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ) " + sReltype + " ";
+                                    query = query + NOFIRSTNORMAL + sLeftFlag + "  " + DecryptColumn(sTableName + "." + sColumnName, sTableName, dbconn.IsEncrypt) + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ) " + sReltype + " ";
                                 else
-                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " " + sFieldValue + " " + sRightFlag + " ";
+                                    query = query + " " + sLeftFlag + " " + sTableName + "." + sColumnName + " " + sOperator + " '" + sFieldValue + "' " + sRightFlag + " ";
                             }
                         }
                     }
