@@ -16,12 +16,15 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetColumnValue(string period,string cycle,string colName,List<string> conditions,string groupBy, DbConnect dbConn)
         {
             DataTable dtColumn = new DataTable();
-            string sql = "SELECT DISTINCT " + colName + " FROM P_HTRX WHERE PERIOD = '" + period + "' AND CYCLE IN ('"+ cycle + "') \r\n ";
+            param = new Dictionary<string, object>{
+                    {dbConn.ParamSyntax + "PERIOD", period }
+                    };
+            string sql = "SELECT DISTINCT " + colName + " FROM P_HTRX WHERE PERIOD = @PERIOD AND CYCLE IN (" + BuildInListParameters(param, "CYCLE", cycle, dbConn) + ") \r\n ";
             if (conditions != null) { foreach (string condition in conditions) { sql = sql + condition + " \r\n "; } }
             if (!string.IsNullOrEmpty(groupBy)) sql = sql + "GROUP BY " + groupBy + " ";
             try
             {
-                dbConn.FillTable(sql, false, ref dtColumn);
+                dbConn.FillTable(sql, false, ref dtColumn, param);
             }
             catch (Exception ex) { throw ex; }
             return dtColumn;
@@ -348,6 +351,10 @@ namespace Lorrerex.eSolution.ePayroll.DAL
         public DataTable GetGROSS_CPFER_SDL(string EmpCode, string Period, string Cycle, DbConnect dbconn)
         {
             DataTable tbl = new DataTable();
+            param = new Dictionary<string, object>{
+                    {dbconn.ParamSyntax + "PERIOD", Period.Trim() },
+                    {dbconn.ParamSyntax + "EMPCODE", EmpCode.Trim() }
+                    };
             string sql = "select EMPCODE,CYCLE,SUM(AMOUNT) AMOUNT FROM \r\n" +
                         "( select EMPCODE, "+
                         "\r\n CASE WHEN PAYCODE= 'GROSS_WAGE' THEN ISNULL(AMT_EE, 0) "+
@@ -355,13 +362,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         "\r\n WHEN PAYCODE = 'SDF' THEN ISNULL(AMT_ER, 0) " +
                         "\r\n ELSE 0 "+
                         "\r\n END As AMOUNT, CYCLE " +
-                        "\r\n from P_HTRX where Period= @PERIOD and EMPCODE= @EMPCODE and Cycle in ('" + Cycle.Trim() + "') AND PAYCODE in('GROSS_WAGE','CPFEMP','SDF') " +
+                        "\r\n from P_HTRX where Period= @PERIOD and EMPCODE= @EMPCODE and Cycle in (" + BuildInListParameters(param, "CYCLE", Cycle.Trim(), dbconn) + ") AND PAYCODE in('GROSS_WAGE','CPFEMP','SDF') " +
                         "\r\n )TEMP GROUP BY EMPCODE,CYCLE ";
-
-            param = new Dictionary<string, object>{
-                    {dbconn.ParamSyntax + "PERIOD", Period.Trim() },
-                    {dbconn.ParamSyntax + "EMPCODE", EmpCode.Trim() }
-                    };
 
             try {
                 dbconn.FillTable(sql, dbconn.dbTrans, tbl, param);
