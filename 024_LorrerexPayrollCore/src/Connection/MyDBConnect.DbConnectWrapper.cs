@@ -187,13 +187,13 @@ namespace Lorrerex.PayrollCore.Connection
             }
             else
             {
-                // With encryption off, writes come back wrapped in single quotes, so callers
-                // splice the value straight into SQL text and any quote inside it is not escaped
-                // here.
+                // With encryption off, writes come back wrapped in single quotes with any quote
+                // inside doubled, as Query.Encrypt_Audit does, so callers splice the value
+                // straight into SQL text.
                 if (IsSelect)
                 { return column; }
                 else
-                { return "'" + column + "'"; }
+                { return "'" + column.Replace("'", "''") + "'"; }
             }
         }
 
