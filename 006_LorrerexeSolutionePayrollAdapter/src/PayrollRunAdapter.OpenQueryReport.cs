@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
+using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
@@ -94,6 +95,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
 
                 RelType = RelType == "---" ? " " : RelType;
+                // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no report.
+                if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    return false;
 
                 if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "")
                     FieldValue = drv["FieldValue"] != null && !string.IsNullOrEmpty(drv["FieldValue"].ToString()) ? Convert.ToDateTime(drv["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
@@ -152,7 +156,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                         }
                     }
                 }
@@ -206,7 +210,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                            sSQL = sSQL + " where " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
                 }
@@ -254,7 +258,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " " + RelType + " ";
+                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " " + RelType + " ";
                         }
                     }
 
@@ -307,7 +311,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         }
                         else
                         {
-                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " " + FieldValue + " " + RightFlag + " ";
+                            sSQL = sSQL + " " + LeftFlag + " " + TableName + "." + ColumnName + " " + OperateFlag + " '" + FieldValue + "' " + RightFlag + " ";
                         }
                     }
                 }

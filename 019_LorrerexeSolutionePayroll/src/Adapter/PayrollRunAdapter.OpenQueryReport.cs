@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using System.Web;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.Class;
@@ -72,6 +73,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                      string tablename = dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString()) ? dr["TableName"].ToString().Trim() : "EMPLOYEE";
 
                      reltype = reltype == "---" ? " " : reltype;
+                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no report.
+                     if (!Regex.IsMatch(doubleleft + "|" + tablename + "|" + columnname + "|" + operateflag + "|" + doubleright + "|" + reltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                         return false;
 
                      if (fieldtype == "DATETIME" && fieldvalue != "NULL" && fieldvalue != "")
                          fieldvalue = dr["FieldValue"] != null && !string.IsNullOrEmpty(dr["FieldValue"].ToString()) ? Convert.ToDateTime(dr["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
@@ -116,7 +120,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                      value = fieldvalue;
                                  }
                                  else
-                                     reportSQL += " AND " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                     reportSQL += " AND " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                              }
                          }
                          else //bit
@@ -124,7 +128,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                              if (operateflag == "Like")
                                  reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " ";
                              else
-                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " ";
+                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " ";
                          }
                      }
 
@@ -159,11 +163,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                      opflag = operateflag;
                                      value = fieldvalue;
                                      if (index == 0)
-                                         reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
-                                     else reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                         reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
+                                     else reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                                  }
                                  else
-                                     reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                     reportSQL += " WHERE " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                              }
                          }
                          else //bit
@@ -171,7 +175,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                              if (operateflag == "Like")
                                  reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " " + reltype + " ";
                              else
-                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                 reportSQL += " where " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                          }
                      }
 
@@ -202,9 +206,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                  {
                                      opflag = operateflag;
                                      value = fieldvalue;
-                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                                  }
-                                 else reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                 else reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                              }
                          }
                          else //bit
@@ -212,7 +216,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                              if (operateflag == "Like")
                                  reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " " + reltype + " ";
                              else
-                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                          }
                      }
 
@@ -245,10 +249,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                  {
                                      opflag = operateflag;
                                      value = fieldvalue;
-                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                                  }
                                  else
-                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " " + reltype + " ";
+                                     reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " " + reltype + " ";
                              }
                          }
                          else //bit
@@ -256,7 +260,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                              if (operateflag == "Like")
                                  reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '%" + fieldvalue + "%' " + doubleright + " ";
                              else
-                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " " + fieldvalue + " " + doubleright + " ";
+                                 reportSQL += " " + doubleleft + " " + tablename + "." + columnname + " " + operateflag + " '" + fieldvalue + "' " + doubleright + " ";
                          }
                      }
                  }
