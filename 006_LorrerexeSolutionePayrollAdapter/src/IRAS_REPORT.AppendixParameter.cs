@@ -26,8 +26,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             }
 
             System.Data.DataTable dtStaff = new System.Data.DataTable();
+            Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" },
+                { DbConn.ParamSyntax + "COMPANY", sCompanyCode ?? "" }, { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" },
+                { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" } };
 
-            sSQL = "SELECT HIRED_DATE,TERMINATION_DATE,EMP_NO FROM EMPLOYEE WHERE EMP_NO IN ('" + item.AppendixEmployee + "')";
+            sSQL = "SELECT HIRED_DATE,TERMINATION_DATE,EMP_NO FROM EMPLOYEE WHERE EMP_NO IN ('" + EscapeSqlLiteralList(item.AppendixEmployee) + "')";
 
             bResult = (DbConn.FillTable(sSQL, bWithTrans, ref dtStaff));
             if (!bResult)
@@ -42,21 +45,21 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (sCompanyCode != "ALL")
                     sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL " +
-                            "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.RegistrationNumber='" + item.sRCBNo + "' AND C.CompanyCode = '" + sCompanyCode + "' " +
+                            "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND C.RegistrationNumber=" + DbConn.ParamSyntax + "RCB AND C.CompanyCode = " + DbConn.ParamSyntax + "COMPANY " +
                             "AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE AND I.CO_REG = C.RegistrationNumber";
                 else
                     sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL " +
-                            "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.RegistrationNumber='" + item.sRCBNo + "' " +
+                            "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND C.RegistrationNumber=" + DbConn.ParamSyntax + "RCB " +
                             "AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE AND I.CO_REG = C.RegistrationNumber";
             }
             else
             {
                 sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL " +
-                        "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.COMPANYCODE='" + sCompanyCode + "' " +
+                        "FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND C.COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY " +
                         "AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE" + (item.IsMcoVersion ? " AND I.COMPANY_CODE = C.CompanyCode" : "");
             }
 
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAuth);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAuth, param);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -83,15 +86,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sSQL = " SELECT P.EMPCODE EMP_NO, ISNULL(" + sFloor + "(SUM(" +
                 BO.Query.Decrypt("P.AMT_EE", PayrollSession.IsEncrypt) + ")),0)BENEFIT_IN_KIND,A.BFIELD \r\n" +
                 " FROM P_HTRX P,ALLOWNCE A WHERE  P.EMPCODE" +
-                " IN ('" + item.AppendixEmployee + "') \r\n" +
+                " IN ('" + EscapeSqlLiteralList(item.AppendixEmployee) + "') \r\n" +
                 " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) \r\n" +
-                " AND P.PERIOD BETWEEN '" + item.sFromPeriod +
-                "' AND '" + item.sToPeriod + "'\r\n" +
+                " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD" +
+                " AND " + DbConn.ParamSyntax + "TOPERIOD\r\n" +
                 " AND P.TRANSTYPE IN('ALLOW') \r\n" +
                 " AND P.PAYCODE IN ('" + item.sPayCodeBenefitInKind + "') \r\n" +
                 " AND P.PAYCODE = A.ALLOW_CODE \r\n" +
-                " AND P.COMPANY = '" + item.sCompanyCode + "'\r\n" +
-                " AND A.[YEAR]='" + item.sYear + "' GROUP BY EMPCODE,A.BFIELD ORDER BY EMP_NO";
+                " AND P.COMPANY = " + DbConn.ParamSyntax + "COMPANY\r\n" +
+                " AND A.[YEAR]=" + DbConn.ParamSyntax + "YEAR GROUP BY EMPCODE,A.BFIELD ORDER BY EMP_NO";
 
             // Multi Currency
             if (PayrollSession.sMultiCurrency == "MULTI")
@@ -99,7 +102,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sSQL = sSQL.Replace("P.AMT_EE", "P.CV_AMT_EE");
             }
 
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtBenefitInKind);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtBenefitInKind, param);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -110,9 +113,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 for (int i = 0; i < dtBenefitInKind.Rows.Count; i++)
                 {
-                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtBenefitInKind.Rows[i]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "'\r\n" +
-                        " AND COMPANYCODE='" + item.sCompanyCode + "'";
-                    bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount);
+                    param[DbConn.ParamSyntax + "EMP_NO"] = dtBenefitInKind.Rows[i]["EMP_NO"].ToString().Trim();
+                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = " + DbConn.ParamSyntax + "EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH\r\n" +
+                        " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY";
+                    bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount, param);
                     if (!bResult)
                     {
                         sErrMsg = DbConn.ErrMsg;
@@ -138,8 +142,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 for (int i = 0; i < dtMedicalOut.Rows.Count; i++)
                 {
-                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtMedicalOut.Rows[i]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "'";
-                    bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount);
+                    param[DbConn.ParamSyntax + "EMP_NO"] = dtMedicalOut.Rows[i]["EMP_NO"].ToString().Trim();
+                    sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = " + DbConn.ParamSyntax + "EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH";
+                    bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount, param);
                     if (!bResult)
                     {
                         sErrMsg = DbConn.ErrMsg;
@@ -166,7 +171,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             sSQL = "SELECT  EMPLOYEE.EMP_NO,REC_ID,RECORD_INDICATOR,ID_TYPE,RTRIM(EMPLOYEE.E_PASS)E_PASS, \r\n" +
             " EMPLOYEE.EMP_NAME,EMPLOYEE.NEW_IC,EMPLOYEE.PASSPORT_NO,EMPLOYEE.EMP_PASS_AC_NO,\r\n" +
             " I.ADDR1,I.ADDR2,I.ADDR3,POSTAL,OCCP_FROM,OCCP_TO,NO_OF_DAY,NO_OF_EMP_SHARE,\r\n" +
-            " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = '" + item.sYear + "12')= CODE.CODE)OCCUPATION,\r\n" +
+            " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = " + DbConn.ParamSyntax + "YEAR + '12')= CODE.CODE)OCCUPATION,\r\n" +
 
             " I.OCCP_FROM,I.OCCP_TO,\r\n" +
             " ISNULL(FURNITURE_RENT,0)FURNITURE_RENT,\r\n" +
@@ -216,12 +221,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             " OTHER_CPFER,OTHER_CPFEE,COST_OF_HOME,INTEREST_PAYMENT,LIFE_INSURANCE,FREE_HOLIDAY, \r\n" +
             " EDUCATIOANL_EXPENSE,NON_MONETORY_AWARD,CLUD_FEE,ASSET_GAIN,VEHICLE_COST,CAR_BENEFIT1, \r\n" +
             " OTHER_BENEFIT1,TOTAL_BENEFIT,PUBLICUTILITIES,TEL,PAGER,SUITCASE,GOLFBAG,CAMERA, \r\n" +
-            " SERVANT,DRIVER,UPKEEP,EMPCODE FROM IRDX8A WHERE [YEAR]= '" + item.sYear +
-            "' AND COMPANYCODE='" + item.sCompanyCode + "')I \r\n" +
+            " SERVANT,DRIVER,UPKEEP,EMPCODE FROM IRDX8A WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR" +
+            " AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)I \r\n" +
             " ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n" +
-            " WHERE EMPLOYEE.EMP_NO IN ('" + item.AppendixEmployee + "') AND BATCH_IND='" +
-            item.sBatchIndicator + "'";
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_APPENDIX8A");
+            " WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.AppendixEmployee) + "') AND BATCH_IND=" +
+            DbConn.ParamSyntax + "BATCH";
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_APPENDIX8A", param);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -233,7 +238,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 DataRow[] dr = null;
                 foreach (DataRow drBen in dtBenefitInKind.Rows)
                 {
-                    dr = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + drBen["EMP_NO"].ToString() + "'");
+                    dr = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + EscapeSqlLiteral(drBen["EMP_NO"].ToString()) + "'");
 
                     if (dr.Length > 0)
                     {
@@ -289,7 +294,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     foreach (DataRow drMed in dtOutMedical.Rows)
                     {
-                        dr = dtApp.Select("EMP_NO='" + drMed["EMP_NO"].ToString() + "'");
+                        dr = dtApp.Select("EMP_NO='" + EscapeSqlLiteral(drMed["EMP_NO"].ToString()) + "'");
 
                         if (dr.Length > 0)
                         {
@@ -398,7 +403,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (dtApp.Rows[i]["DIRECTOR_FEE"].ToString().Trim() == string.Empty) dtApp.Rows[i]["DIRECTOR_FEE"] = 0;
                     if (Convert.ToDouble(dtApp.Rows[i]["AG"]) == 0)
                     {
-                        DataRow[] dr2 = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + dtApp.Rows[i]["EMP_NO"].ToString() + "' AND REC_ID='" + dtApp.Rows[i]["REC_ID"].ToString() + "'");
+                        DataRow[] dr2 = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + EscapeSqlLiteral(dtApp.Rows[i]["EMP_NO"].ToString()) + "' AND REC_ID='" + EscapeSqlLiteral(dtApp.Rows[i]["REC_ID"].ToString()) + "'");
                         if (dr2.Length > 0)
                             dr2[0].Delete();
                     }

@@ -518,6 +518,34 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The appendix 8A (IRAS_REPORT.GetAppendixParameter) of an employee whose number holds an apostrophe lists the
+        // employee's stored benefits.
+        [Fact]
+        public void AppendixListsTheBenefitsOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM IRDX8A WHERE EMPCODE = 'IR''AP1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'IR''AP1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('IR''AP1', 'Mary O''Neil', 'DEMO')",
+                "INSERT INTO IRDX8A (EMPCODE, [YEAR], REC_ID, BATCH_IND, COMPANYCODE, DRIVER) VALUES ('IR''AP1', '2086', 'O', 'O', 'DEMO', 300)");
+            try
+            {
+                InIrasSession(db =>
+                {
+                    var item = new CommonClass { AppendixEmployee = "IR'AP1", sEmployeeList = "IR'AP1", sCompanyCode = "DEMO", sYear = "2086", sFromPeriod = "208601", sToPeriod = "208612", sBatchIndicator = "O" };
+                    var report = new IRAS_REPORT();
+                    string msg = "";
+
+                    Assert.True(report.GetAppendixParameter(ref db, false, item, ref msg), report.ErrMsg);
+
+                    Assert.Equal(300d, Convert.ToDouble(Assert.Single(db.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO = 'IR''AP1'"))["DRIVER"]));
+                });
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // Runs a checking report for one employee with a 2084 adjustment row of gross wage 900 and gives the employee's gross wage in the report.
         private static double CheckingReportGrossWage<TReport>(string empNo, Func<TReport, DbConnect, CommonClass, string> run) where TReport : new()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using System.Windows.Forms;
@@ -24,7 +25,10 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             }
 
             DataTable dt = new DataTable();
-            sSQL = "SELECT HIRED_DATE,TERMINATION_DATE,EMP_NO FROM EMPLOYEE WHERE EMP_NO IN ('" + item.AppendixEmployee + "')";
+            Dictionary<string, object> param = new Dictionary<string, object> { { DbConn.ParamSyntax + "YEAR", item.sYear ?? "" }, { DbConn.ParamSyntax + "RCB", item.sRCBNo ?? "" },
+                { DbConn.ParamSyntax + "COMPANY", sCompanyCode ?? "" }, { DbConn.ParamSyntax + "FROMPERIOD", item.sFromPeriod ?? "" }, { DbConn.ParamSyntax + "TOPERIOD", item.sToPeriod ?? "" },
+                { DbConn.ParamSyntax + "BATCH", item.sBatchIndicator ?? "" } };
+            sSQL = "SELECT HIRED_DATE,TERMINATION_DATE,EMP_NO FROM EMPLOYEE WHERE EMP_NO IN ('" + EscapeSqlValueList(item.AppendixEmployee) + "')";
             bResult = DbConn.FillTable(sSQL, bWithTrans, ref dt);
             if (!bResult)
             {
@@ -35,13 +39,13 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             DataTable dtCompany = new DataTable("dt_Authorized");
             if (item.IsMcoVersion && (Convert.ToInt32(item.sYear) >= 2017))
             {
-                sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.RegistrationNumber='" + item.sRCBNo + "' AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE AND I.CO_REG = C.RegistrationNumber";
+                sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND C.RegistrationNumber=" + DbConn.ParamSyntax + "RCB AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE AND I.CO_REG = C.RegistrationNumber";
             }
             else
             {
-                sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]='" + item.sYear + "' AND C.COMPANYCODE='" + sCompanyCode + "' AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE";
+                sSQL = " SELECT TOP 1 I.AUTHORISED_PERSON,I.AUTO_COMPUTE_RESIDENCE,IS_OVERWRITE_HLP,I.DESIGNATION,A.Address1,A.Address2,RTRIM(A.Address3)Address3,RTRIM(A.Postal)Postal,RTRIM(C.CompanyName)CompanyName,RTRIM(I.TELNO)TEL FROM IR8APARA I,ADDRESSES A,Companies C WHERE [YEAR]=" + DbConn.ParamSyntax + "YEAR AND C.COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY AND ADDRESSTYPE='C' AND C.CompanyCode = A.COMPANYCODE";
             }
-            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtCompany);
+            bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtCompany, param);
             if (!bResult) { sErrMsg = DbConn.ErrMsg; return bResult; }
             if (!DbConn.dbDataSet.Tables.Contains("dt_Authorized"))
             {
@@ -56,14 +60,14 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             {
                 //Get Appendix 1 record for non monetary.
                 sSQL = " SELECT P.EMPCODE EMP_NO, ISNULL(SUM(" + Query.Decrypt("P.AMT_EE", EPayrollSession.IsEncrypt) + "),0)BENEFIT_IN_KIND,A.BFIELD \r\n"
-                    + " FROM P_HTRX P,ALLOWNCE A WHERE  P.EMPCODE  IN ('" + item.AppendixEmployee + "') \r\n"
+                    + " FROM P_HTRX P,ALLOWNCE A WHERE  P.EMPCODE  IN ('" + EscapeSqlValueList(item.AppendixEmployee) + "') \r\n"
                     + " AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL) \r\n"
-                    + " AND P.PERIOD BETWEEN '" + item.sFromPeriod + "' AND '" + item.sToPeriod + "'\r\n"
+                    + " AND P.PERIOD BETWEEN " + DbConn.ParamSyntax + "FROMPERIOD AND " + DbConn.ParamSyntax + "TOPERIOD\r\n"
                     + " AND P.TRANSTYPE IN('ALLOW') \r\n"
                     + " AND P.PAYCODE IN ('" + item.sPayCodeBenefitInKind + "') \r\n"
                     + " AND P.PAYCODE = A.ALLOW_CODE \r\n"
-                    + " AND A.[YEAR]='" + item.sYear + "' GROUP BY EMPCODE,A.BFIELD ORDER BY EMP_NO";
-                bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtPayNonMontary);
+                    + " AND A.[YEAR]=" + DbConn.ParamSyntax + "YEAR GROUP BY EMPCODE,A.BFIELD ORDER BY EMP_NO";
+                bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtPayNonMontary, param);
                 if (!bResult)
                 {
                     sErrMsg = DbConn.ErrMsg;
@@ -76,8 +80,9 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     for (int i = 0; i < dtPayNonMontary.Rows.Count; i++)
                     {
                         //check record already exist or not.
-                        sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = '" + dtPayNonMontary.Rows[i]["EMP_NO"].ToString().Trim() + "' AND [YEAR]='" + item.sYear + "' AND REC_ID = '" + item.sBatchIndicator + "'";
-                        bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount);
+                        param[DbConn.ParamSyntax + "EMP_NO"] = dtPayNonMontary.Rows[i]["EMP_NO"].ToString().Trim();
+                        sSQL = "SELECT COUNT(*) FROM IRDX8A WHERE EMPCODE = " + DbConn.ParamSyntax + "EMP_NO AND [YEAR]=" + DbConn.ParamSyntax + "YEAR AND REC_ID = " + DbConn.ParamSyntax + "BATCH";
+                        bResult = DbConn.ExecuteScalar(sSQL, bWithTrans, ref iCount, param);
                         if (!bResult)
                         {
                             sErrMsg = DbConn.ErrMsg;
@@ -101,7 +106,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             sSQL = "SELECT  EMPLOYEE.EMP_NO,REC_ID,RECORD_INDICATOR,ID_TYPE,RTRIM(EMPLOYEE.E_PASS)E_PASS, \r\n"
             + " EMPLOYEE.EMP_NAME,EMPLOYEE.NEW_IC,EMPLOYEE.PASSPORT_NO,EMPLOYEE.EMP_PASS_AC_NO,\r\n"
             + " I.ADDR1,I.ADDR2,I.ADDR3,POSTAL,OCCP_FROM,OCCP_TO,NO_OF_DAY,NO_OF_EMP_SHARE,\r\n"
-            + " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = '" + item.sYear + "12')= CODE.CODE)OCCUPATION,\r\n"
+            + " (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='OCU' AND (SELECT OCCUPATION FROM EMPSERV WHERE EMP_NO = EMPLOYEE.EMP_NO AND PERIOD = " + DbConn.ParamSyntax + "YEAR + '12')= CODE.CODE)OCCUPATION,\r\n"
             + " I.OCCP_FROM,I.OCCP_TO,\r\n"
             + " ISNULL(FURNITURE_RENT,0)FURNITURE_RENT,\r\n"
             + " ISNULL(FURNITURE_VALUE,0)FURNITURE_VALUE,\r\n"
@@ -150,11 +155,11 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             + " OTHER_CPFER,OTHER_CPFEE,COST_OF_HOME,INTEREST_PAYMENT,LIFE_INSURANCE,FREE_HOLIDAY, \r\n"
             + " EDUCATIOANL_EXPENSE,NON_MONETORY_AWARD,CLUD_FEE,ASSET_GAIN,VEHICLE_COST,CAR_BENEFIT1, \r\n"
             + " OTHER_BENEFIT1,TOTAL_BENEFIT,PUBLICUTILITIES,TEL,PAGER,SUITCASE,GOLFBAG,CAMERA, \r\n"
-            + " SERVANT,DRIVER,UPKEEP,EMPCODE FROM IRDX8A WHERE [YEAR]= '" + item.sYear + "' AND COMPANYCODE='" + item.sCompanyCode + "')I \r\n"
+            + " SERVANT,DRIVER,UPKEEP,EMPCODE FROM IRDX8A WHERE [YEAR]= " + DbConn.ParamSyntax + "YEAR AND COMPANYCODE=" + DbConn.ParamSyntax + "COMPANY)I \r\n"
             + " ON EMPLOYEE.EMP_NO = I.EMPCODE \r\n"
-            + " WHERE EMPLOYEE.EMP_NO IN ('" + item.AppendixEmployee + "') AND BATCH_IND='" + item.sBatchIndicator + "'";
+            + " WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlValueList(item.AppendixEmployee) + "') AND BATCH_IND=" + DbConn.ParamSyntax + "BATCH";
 
-            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_APPENDIX8A");
+            bResult = DbConn.OpenTable(sSQL, bWithTrans, "dt_APPENDIX8A", param);
             if (!bResult)
             {
                 sErrMsg = DbConn.ErrMsg;
@@ -164,7 +169,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             DataRow[] drw = null;
             foreach (DataRow dr in dtPayNonMontary.Rows)
             {
-                drw = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+                drw = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + EscapeSqlValue(dr["EMP_NO"].ToString()) + "'");
                 if (drw.Length != 0)
                 {
                     #region Calculation based on BFIELD value.
@@ -274,7 +279,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                 if (Convert.ToDouble(dtEx.Rows[i]["AG"]) == 0)
                 {
                     //remove the from the appendix because its all value is zero.
-                    drw = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + dtEx.Rows[i]["EMP_NO"].ToString() + "'");
+                    drw = DbConn.dbDataSet.Tables["dt_APPENDIX8A"].Select("EMP_NO='" + EscapeSqlValue(dtEx.Rows[i]["EMP_NO"].ToString()) + "'");
                     if (drw.Length != 0) drw[0].Delete();
                 }
             }
