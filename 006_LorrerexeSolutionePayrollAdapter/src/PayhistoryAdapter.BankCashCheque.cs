@@ -134,7 +134,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     {
                         fielValue = row[itemPayhis.fieldname].ToString().Trim();
                         empID =
-                            @"SELECT DISTINCT EMP_NO FROM EMPSERV WHERE PERIOD='" + row["PERIOD"].ToString().Trim() + @"'
+                            @"SELECT DISTINCT EMP_NO FROM EMPSERV WHERE PERIOD=" + DbConn.ParamSyntax + @"PERIOD
  " + XQuery.Replace("EMPLOYEE.DEPARTMENT_CODE", "EMPSERV.DEPARTMENT")
             .Replace("EMPLOYEE.COST_CENTRE_CODE", "EMPSERV.COST_CENTRE")
             .Replace("EMPLOYEE.COMPANY_CODE", "EMPSERV.COMPANY")
@@ -143,34 +143,35 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     }
 
                     string PERIOD = row["PERIOD"].ToString().Trim();
-                    string CYCLE = itemPayhis.Cycle;
+                    string CYCLE = EscapeSqlList(itemPayhis.Cycle);
+                    Dictionary<string, object> parameters = new Dictionary<string, object> { { DbConn.ParamSyntax + "PERIOD", PERIOD }, { DbConn.ParamSyntax + "FIELDVALUE", fielValue } };
 
                     string BankAmtQuery = String.Empty;
                     if (itemPayhis.Printby == "E")
                         BankAmtQuery = @"SELECT BANKTRX.EMP_NO,(CASE WHEN SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @")<0 THEN 0 ELSE  SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") END ) BANKAMT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") ORIBANKAMT FROM BANKTRX INNER JOIN EMPSERV ON EMPSERV.EMP_NO=BANKTRX.EMP_NO AND EMPSERV.PERIOD = BANKTRX.PERIOD 
  INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO=EMPSERV.EMP_NO 
- WHERE BANKTRX.PERIOD = '" + PERIOD + @"' AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND BANKTRX.EMP_NO = '" + fielValue + @"'
+ WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD AND CYCLE IN ('" + CYCLE + @"') AND BANKTRX.EMP_NO = " + DbConn.ParamSyntax + @"FIELDVALUE
  " + XQuery + UQuery + @"
   AND BANKTRX.BANK_ID NOT IN ( 'CHEQ', 'CASH') GROUP BY BANKTRX.EMP_NO ";
                     else if (itemPayhis.Printby == "D")
                         BankAmtQuery = @"SELECT E.DEPARTMENT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") BANKAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.DEPARTMENT = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.DEPARTMENT = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID NOT IN ('CHEQ', 'CASH') GROUP BY E.DEPARTMENT";
                     else if (itemPayhis.Printby == "C")
                         BankAmtQuery = @"SELECT E.COST_CENTRE, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") BANKAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COST_CENTRE = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COST_CENTRE = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID NOT IN ('CHEQ', 'CASH') GROUP BY E.COST_CENTRE";
                     else if (itemPayhis.Printby == "Y")
                         BankAmtQuery = @"SELECT E.COMPANY, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") BANKAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COMPANY = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COMPANY = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID NOT IN ('CHEQ', 'CASH') GROUP BY E.COMPANY";
 
@@ -178,28 +179,28 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (itemPayhis.Printby == "E")
                         CashAmtQuery = @"SELECT BANKTRX.EMP_NO,(CASE WHEN SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @")<0 THEN 0 ELSE  SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") END ) CASHAMT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") ORICASHAMT FROM BANKTRX INNER JOIN EMPSERV ON EMPSERV.EMP_NO=BANKTRX.EMP_NO AND EMPSERV.PERIOD = BANKTRX.PERIOD 
  INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO=EMPSERV.EMP_NO 
- WHERE BANKTRX.PERIOD = '" + PERIOD + @"' AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND BANKTRX.EMP_NO = '" + fielValue + @"'
+ WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD AND CYCLE IN ('" + CYCLE + @"') AND BANKTRX.EMP_NO = " + DbConn.ParamSyntax + @"FIELDVALUE
  " + XQuery + UQuery + @"
   AND BANKTRX.BANK_ID = 'CASH' GROUP BY BANKTRX.EMP_NO ";
                     else if (itemPayhis.Printby == "D")
                         CashAmtQuery = @"SELECT E.DEPARTMENT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CASHAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.DEPARTMENT = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.DEPARTMENT = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CASH' GROUP BY E.DEPARTMENT";
                     else if (itemPayhis.Printby == "C")
                         CashAmtQuery = @"SELECT E.COST_CENTRE, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CASHAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COST_CENTRE = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COST_CENTRE = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CASH' GROUP BY E.COST_CENTRE";
                     else if (itemPayhis.Printby == "Y")
                         CashAmtQuery = @"SELECT E.COMPANY, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CASHAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COMPANY = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COMPANY = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CASH' GROUP BY E.COMPANY";
 
@@ -207,37 +208,37 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (itemPayhis.Printby == "E")
                         CheqAmtQuery = @"SELECT BANKTRX.EMP_NO,(CASE WHEN SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @")<0 THEN 0 ELSE  SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") END ) CHEQAMT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") ORICHEQAMT FROM BANKTRX INNER JOIN EMPSERV ON EMPSERV.EMP_NO=BANKTRX.EMP_NO AND EMPSERV.PERIOD = BANKTRX.PERIOD 
  INNER JOIN EMPLOYEE ON EMPLOYEE.EMP_NO=EMPSERV.EMP_NO 
- WHERE BANKTRX.PERIOD = '" + PERIOD + @"' AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND BANKTRX.EMP_NO = '" + fielValue + @"'
+ WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD AND CYCLE IN ('" + CYCLE + @"') AND BANKTRX.EMP_NO = " + DbConn.ParamSyntax + @"FIELDVALUE
  " + XQuery + UQuery + @"
   AND BANKTRX.BANK_ID = 'CHEQ' GROUP BY BANKTRX.EMP_NO ";
                     else if (itemPayhis.Printby == "D")
                         CheqAmtQuery = @"SELECT E.DEPARTMENT, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CHEQAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.DEPARTMENT = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.DEPARTMENT = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CHEQ' GROUP BY E.DEPARTMENT";
                     else if (itemPayhis.Printby == "C")
                         CheqAmtQuery = @"SELECT E.COST_CENTRE, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CHEQAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COST_CENTRE = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COST_CENTRE = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CHEQ' GROUP BY E.COST_CENTRE";
                     else if (itemPayhis.Printby == "Y")
                         CheqAmtQuery = @"SELECT E.COMPANY, SUM(" + Lorrerex.eSolution.ePayroll.BO.Query.Decrypt("TRAN_AMT", PayrollSession.IsEncrypt) + @") CHEQAMT FROM BANKTRX 
  INNER JOIN EMPSERV E ON E.EMP_NO = BANKTRX.EMP_NO
- AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = '" + PERIOD + @"'
- AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND E.COMPANY = '" + fielValue + @"'
+ AND E.PERIOD = BANKTRX.PERIOD WHERE BANKTRX.PERIOD = " + DbConn.ParamSyntax + @"PERIOD
+ AND CYCLE IN ('" + CYCLE + @"') AND E.COMPANY = " + DbConn.ParamSyntax + @"FIELDVALUE
  AND E.EMP_NO IN( " + empID + @" )
  AND BANK_ID = 'CHEQ' GROUP BY E.COMPANY";
 
                     string WorkDayQuery = string.Empty;
                     if (itemPayhis.Printby == "E")
-                        WorkDayQuery = @"SELECT EMPCODE, SUM(FREQUENCY) WORKINGDAY FROM P_HTRX WHERE PERIOD = " + PERIOD + @" AND CYCLE IN ('" + itemPayhis.Cycle + @"') AND EMPCODE = '" + fielValue + @"' AND PAYCODE = 'BASIC' GROUP BY EMPCODE ";
+                        WorkDayQuery = @"SELECT EMPCODE, SUM(FREQUENCY) WORKINGDAY FROM P_HTRX WHERE PERIOD = " + DbConn.ParamSyntax + @"PERIOD AND CYCLE IN ('" + CYCLE + @"') AND EMPCODE = " + DbConn.ParamSyntax + @"FIELDVALUE AND PAYCODE = 'BASIC' GROUP BY EMPCODE ";
 
                     DataTable dt = new DataTable();
-                    DbConn.FillTable(BankAmtQuery, false, ref dt);
+                    DbConn.FillTable(BankAmtQuery, false, ref dt, parameters);
 
                     DataRow YTDRow = null, YTDNewRow = null;
                     if (isYTDIncluded)
@@ -284,7 +285,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (PayrollSession.sMultiCurrency.ToLower() == "multi")
                         CashAmtQuery = CashAmtQuery.Replace("TRAN_AMT", "BANK_AMT");
 
-                    DbConn.FillTable(CashAmtQuery, false, ref dt);
+                    DbConn.FillTable(CashAmtQuery, false, ref dt, parameters);
                     if (dt != null)
                     {
                         if (dt.Rows.Count > 0)
@@ -326,7 +327,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (PayrollSession.sMultiCurrency.ToLower() == "multi")
                         CheqAmtQuery = CheqAmtQuery.Replace("TRAN_AMT", "BANK_AMT");
 
-                    DbConn.FillTable(CheqAmtQuery, false, ref dt);
+                    DbConn.FillTable(CheqAmtQuery, false, ref dt, parameters);
 
                     if (dt != null)
                     {
@@ -368,7 +369,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (itemPayhis.Printby == "E")
                     {
                         dt = new DataTable();
-                        DbConn.FillTable(WorkDayQuery, false, ref dt);
+                        DbConn.FillTable(WorkDayQuery, false, ref dt, parameters);
 
                         if (dt != null)
                         {

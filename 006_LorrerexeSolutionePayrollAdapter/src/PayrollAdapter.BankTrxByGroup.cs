@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string MY_GB1 = dr["GB1"].ToString().Trim();
                     if (MY_BANK_ID == "CASH" || MY_BANK_ID == "CHEQ")
                     {
-                        DataRow[] drr = dtCash.Select("NAME='" + MY_BANK_ID + "' and GB1='" + MY_GB1 + "'");
+                        DataRow[] drr = dtCash.Select("NAME='" + MY_BANK_ID + "' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         if (drr.Length == 0)
                         {
                             DataRow drc = dtCash.NewRow();
@@ -111,7 +111,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     if (MY_BANK_ID != "CASH" && MY_BANK_ID != "CHEQ" && ConvertBankID(MY_BANK_ID)) //その他の場合には
                     {
-                        DataRow[] dr1 = dtCash.Select("GB1='" + MY_GB1 + "' and NAME='BANK'");
+                        DataRow[] dr1 = dtCash.Select("GB1='" + EscapeSqlValue(MY_GB1) + "' and NAME='BANK'");
                         if (dr1.Length == 0)
                         {
                             DataRow dr5 = dtCash.NewRow();
@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     if (MY_BANK_ID != "CASH" && MY_BANK_ID != "CHEQ" && !ConvertBankID(MY_BANK_ID)) //その他の場合には
                     {
-                        DataRow[] dr3 = dtCash.Select("GB1='" + MY_GB1 + "' and NAME='OTHER'");
+                        DataRow[] dr3 = dtCash.Select("GB1='" + EscapeSqlValue(MY_GB1) + "' and NAME='OTHER'");
                         if (dr3.Length == 0)
                         {
                             DataRow dr10 = dtCash.NewRow();
@@ -291,7 +291,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     int CHKDUP = 0;
                     if (ConvertBankID(MY_BANK_ID))
                     {
-                        DataRow[] oddddd = DbConn.dbDataSet.Tables["CASHTABLE"].Select("EMP_NO='" + MY_EMP_NO + "' and GB1='" + MY_GB1 + "'");
+                        DataRow[] oddddd = DbConn.dbDataSet.Tables["CASHTABLE"].Select("EMP_NO='" + EscapeSqlValue(MY_EMP_NO) + "' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         if (oddddd.Length > 0 && j > 0 && DbConn.dbDataSet.Tables["CASHTABLE"].Rows[j - 1]["EMP_NO"].ToString().Trim() == MY_EMP_NO)
                         {
                             CHKDUP++;
@@ -300,7 +300,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (MY_BANK_ID == "CASH" || MY_BANK_ID == "CHEQ")
                     {
                         DataRow[] drr = null;
-                        DataRow[] drMyBalance = dtCash.Select("EMP_NO ='" + MY_EMP_NO + "' and NAME='" + MY_BANK_ID + "' and GB1='" + MY_GB1 + "'");
+                        DataRow[] drMyBalance = dtCash.Select("EMP_NO ='" + EscapeSqlValue(MY_EMP_NO) + "' and NAME='" + MY_BANK_ID + "' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         if (drMyBalance.Length > 0)
                         {
                             balance = decimal.Parse(drMyBalance[0]["AMOUNT"].ToString()) + MY_AMOUNT;
@@ -310,9 +310,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             balance = 0;
                         }
                         if (balance < 0)
-                            drr = dtCash.Select("NAME='OTHER' and GB1='" + MY_GB1 + "'");
+                            drr = dtCash.Select("NAME='OTHER' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         else
-                            drr = dtCash.Select("NAME='" + MY_BANK_ID + "' and GB1='" + MY_GB1 + "'");
+                            drr = dtCash.Select("NAME='" + MY_BANK_ID + "' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
 
                         if (drr.Length == 0)
                         {
@@ -389,7 +389,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 decimal amount;
                                 amount = 0;
                                 int count = 0;
-                                drr = dtCash.Select("NAME='OTHER' and GB1='" + MY_GB1 + "'");
+                                drr = dtCash.Select("NAME='OTHER' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                                 amount = decimal.Parse(dr1["AMOUNT"].ToString());
                                 count = Convert.ToInt32(dr1["COUNT"].ToString());
                                 dr1["AMOUNT"] = 0;
@@ -404,7 +404,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     if (MY_BANK_ID != "CASH" && MY_BANK_ID != "CHEQ" && ConvertBankID(MY_BANK_ID)) //その他の場合には
                     {
                         DataRow[] dr1 = null;
-                        DataRow[] drBankBalance = dtCash.Select("EMP_NO ='" + MY_EMP_NO + "' and NAME='BANK' and GB1='" + MY_GB1 + "'");
+                        DataRow[] drBankBalance = dtCash.Select("EMP_NO ='" + EscapeSqlValue(MY_EMP_NO) + "' and NAME='BANK' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         if (drBankBalance.Length > 0)
                         {
                             balance = decimal.Parse(drBankBalance[0]["AMOUNT"].ToString()) + MY_AMOUNT;
@@ -414,9 +414,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             balance = 0;
                         }
                         if (balance < 0)
-                            dr1 = dtCash.Select("NAME='OTHER' and GB1='" + MY_GB1 + "'");
+                            dr1 = dtCash.Select("NAME='OTHER' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
                         else
-                            dr1 = dtCash.Select("NAME='BANK' and GB1='" + MY_GB1 + "'");
+                            dr1 = dtCash.Select("NAME='BANK' and GB1='" + EscapeSqlValue(MY_GB1) + "'");
 
                         if (dr1.Length == 0)
                         {
@@ -495,7 +495,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                     if (MY_BANK_ID != "CASH" && MY_BANK_ID != "CHEQ" && !ConvertBankID(MY_BANK_ID)) //その他の場合には
                     {
-                        DataRow[] dr3 = dtCash.Select("GB1='" + MY_GB1 + "' and NAME='OTHER'");
+                        DataRow[] dr3 = dtCash.Select("GB1='" + EscapeSqlValue(MY_GB1) + "' and NAME='OTHER'");
                         if (dr3.Length == 0)
                         {
                             DataRow dr10 = dtCash.NewRow();

@@ -1059,6 +1059,65 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Grouped payment summary (OpenBankTrxTablebyGB1JEFF) of an employee whose number holds an apostrophe, paid in cash.
+        [Fact]
+        public void PaymentSummaryByGroupCountsTheCashOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM BANKTRX WHERE EMP_NO = 'JF''4'", "DELETE FROM EMPSERV WHERE EMP_NO = 'JF''4'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'JF''4'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('JF''4', 'Pay O''Neil')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, CATEGORY) VALUES ('JF''4', '202403', 'JFC')",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, BANK_AC_NO, TRAN_AMT) VALUES ('JF''4', '202403', 'E', 'CASH', '', 200)");
+            EPayrollSessionWith(NewPayrollToken());
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayrollProfileItem { Period = "202403", Cycle = "E", GB1 = "CATEGORY", GB2 = "", EmpNoFrom = "JF'4", EmpNoTo = "JF'4", DepFromTo = "" };
+                var adapter = new PayrollAdapter();
+                Assert.True(adapter.OpenBankTrxTablebyGB1JEFF(ref conn, false, item, "PAYTABLE"), adapter.ErrMsg + conn.ErrMsg);
+                DataTable pay = conn.dbDataSet.Tables["PAYTABLE"];
+                conn.CloseConnection();
+                Assert.Equal(200m, (decimal)pay.Select("GB1 LIKE 'JFC%' AND NAME = 'CASH'").First()["AMOUNT"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        // The pay history's bank, cash and cheque columns by employee (PayhistoryAdapter.LoadEmpBankCashCheqAmt) give the bank
+        // transfer of an employee whose number holds an apostrophe.
+        [Fact]
+        public void PayHistoryBankAmountOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM BANKTRX WHERE EMP_NO = 'O''BC1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'O''BC1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''BC1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''BC1', 'Bank O''Neil')",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD) VALUES ('O''BC1', '202403')",
+                "INSERT INTO BANKTRX (EMP_NO, PERIOD, CYCLE, BANK_ID, TRAN_AMT) VALUES ('O''BC1', '202403', 'E', '7339', 800)");
+            PayrollSessionWith(NewPayrollToken());
+            try
+            {
+                var conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var results = new DataTable();
+                results.Columns.Add("EMPCODE");
+                results.Columns.Add("PERIOD");
+                results.Columns.Add("TOTAL", typeof(double));
+                results.Rows.Add("O'BC1", "202403", 800d);
+                new PayhistoryAdapter().LoadEmpBankCashCheqAmt(ref conn, new PayhisProfileItem { Printby = "E", fieldname = "EMPCODE", Cycle = "E" }, ref results, "", "", false);
+                conn.CloseConnection();
+                Assert.Equal(800d, (double)results.Rows[0]["BANK AMOUNT"]);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // Indonesian payroll report without grouping (OpenTrxTableByFilter): the employee's only earning row (basic)
         // already holds his loan when his JKN share comes.
         [Fact]

@@ -220,7 +220,7 @@ namespace  Lorrerex.eSolution.ePayroll.Adapter
 
                     if (bankid == "CASH" || bankid == "CHEQ")
                     {
-                        DataRow[] rows = dt.Select("NAME='" + bankid + "' and GB1='" + GB1 + "'");
+                        DataRow[] rows = dt.Select("NAME='" + bankid + "' and GB1='" + EscapeSqlLiteral(GB1) + "'");
 
                         if (rows.Length == 0)
                         {
@@ -279,7 +279,7 @@ namespace  Lorrerex.eSolution.ePayroll.Adapter
 
                     if (bankid != "CASH" && bankid != "CHEQ" && ConvertBankID(bankid))
                     {
-                        DataRow[] rows = dt.Select("GB1='" + GB1 + "' and NAME='BANK'");
+                        DataRow[] rows = dt.Select("GB1='" + EscapeSqlLiteral(GB1) + "' and NAME='BANK'");
 
                         if (rows.Length == 0)
                         {
@@ -333,7 +333,7 @@ namespace  Lorrerex.eSolution.ePayroll.Adapter
 
                     if (bankid != "CASH" && bankid != "CHEQ" && !ConvertBankID(bankid))
                     {
-                        DataRow[] rows = dt.Select("GB1='" + GB1 + "' and NAME='OTHER'");
+                        DataRow[] rows = dt.Select("GB1='" + EscapeSqlLiteral(GB1) + "' and NAME='OTHER'");
 
                         if (rows.Length == 0)
                         {
