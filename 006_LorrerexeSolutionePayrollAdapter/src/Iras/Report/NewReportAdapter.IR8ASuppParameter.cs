@@ -443,7 +443,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
  FROM P_HTRX P 
  WHERE  P.EMPCODE = EMPLOYEE.EMP_NO
  AND (P.TRIAL_RUN <> 'T' OR P.TRIAL_RUN IS NULL)
- AND P.PERIOD BETWEEN '" + SqlText(item.sFromPeriod) + "' AND '" + BonusCommaPeriod + @"'
+ AND P.PERIOD BETWEEN '" + SqlText(item.sFromPeriod) + "' AND '" + SqlText(BonusCommaPeriod) + @"'
  AND P.TRANSTYPE IN('ALLOW')
  AND P.PAYCODE IN ('" + item.sPayCodeBonus + @"')
  AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BONUS, 
