@@ -36,7 +36,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		
 			  sSQL = " SELECT [PAID_1997_1998],[1997_BONUS_DECLARED],BONUS_PERIOD,COMM_PAYMENT,COMM_PERIOD1,COMM_PERIOD2,1998_BONUS_DECLARED,AUTHORISED_PERSON,DESIGNATION,BONUS_PERIOD_NEXT,BONUS_PAID_1999,COPY_COMPANY_ADDRESS "
 			       + " FROM IR8APARA "
-			       + " WHERE [YEAR]='" +item.sYear +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "");
+			       + " WHERE [YEAR]='" +EscapeSqlLiteral(item.sYear) +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "");
 		   
 		   bResult = DbConn.OpenTable(sSQL, true, "dt_Param");
 		   if (!bResult)
@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			
 
 		
-		sSQL="SELECT * FROM EMPMERGE WHERE COMPANYCODE = '"+ item.sCompanyCode+ "' AND [YEAR]='"+ item.sYear + "'";
+		sSQL="SELECT * FROM EMPMERGE WHERE COMPANYCODE = '"+ EscapeSqlLiteral(item.sCompanyCode)+ "' AND [YEAR]='"+ EscapeSqlLiteral(item.sYear) + "'";
 		
 		bResult = DbConn.OpenTable(sSQL,true,"dt_Merge");
 		DataTable dtMerge = DbConn.dbDataSet.Tables["dt_Merge"];
@@ -83,8 +83,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 						"\r\n WHEN SUBSTRING(NEW_IC,1,1)  = 'T' THEN 'NRIC'" +
 						"\r\n ELSE 'FIN' END IC," +
 		"\r\n CASE WHEN (SUBSTRING(NEW_IC,1,1)  = 'S' OR SUBSTRING(NEW_IC,1,1)  = 'T')  THEN 'CPF' ELSE 'DPF' END FUNDCHECK," +
-					"\r\n (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" +item.sYear +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") +  ")[COMMISSION_FROM]," +
-					"\r\n (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" +item.sYear +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") +  ")[COMMISSION_TO]," +
+					"\r\n (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" +EscapeSqlLiteral(item.sYear) +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") +  ")[COMMISSION_FROM]," +
+					"\r\n (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" +EscapeSqlLiteral(item.sYear) +"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") +  ")[COMMISSION_TO]," +
 		            "\r\n (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS," + 
 								"\r\n (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE," + 
 								"\r\n RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE," +
@@ -106,15 +106,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		"\r\n " +
 		"ELSE EMPLOYEE.NATIONAL_CODE END)IRAS_NAL_CODE, "+
 		"\r\n " + "SEX GENDER,EMP_PASS_AC_NO," + "\r\n " +
-	"(SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" +item.sYear+"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")" +  "COMM_PAYMENT,";
+	"(SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" +EscapeSqlLiteral(item.sYear)+"'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") + ")" +  "COMM_PAYMENT,";
 				if(item.ISSUPP == true)
 				{
 					sSQL = sSQL + "\r\n" +
-		"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
+		"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + EscapeSqlLiteral(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
 		
 					if(item.FORMAT.ToUpper() == "EINCOMEPAT")
 					sSQL=sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "1231' END TODATE,";
 					else
 					sSQL = sSQL + "\r\n" +
 					" CONVERT(DATETIME, '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "1231',203) TODATE,";
@@ -122,17 +122,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				else
 				{
 					sSQL =sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + item.sYear + "0101'  END FROMDATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + EscapeSqlLiteral(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "0101'  END FROMDATE,";
 		
 					if(item.FORMAT.ToUpper() == "EINCOMEPAT")
 						sSQL =sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "1231' END TODATE,";
 					else
 										sSQL += "\r\n" +
-					"CONVERT(DATETIME, '" + item.sYear + "1231',203) TODATE,";
+					"CONVERT(DATETIME, '" + EscapeSqlLiteral(item.sYear) + "1231',203) TODATE,";
 				}
 		sSQL = sSQL + "\r\n " +
-		"(SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "')ID_NOS, "+
+		"(SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + EscapeSqlLiteral(item.sYear) + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '" + EscapeSqlLiteral(item.sBatchIndicator) + "')ID_NOS, "+
 		"\r\n "+
 		"CASE BANK_ID " +
 		"\r\n "+
@@ -174,10 +174,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				}
 		sSQL = sSQL +
                             "\r\n ''OCCUPATION_CODE,''OCCUPATION," +
-                            "\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE," +
+                            "\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + EscapeSqlLiteral(item.sYear) + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE," +
                             "\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<" + item.iIrasYear.ToString() + " THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE\r\n , RTRIM(EMPLOYEE.E_PASS)E_PASS " +
                             "\r\n FROM EMPLOYEE,COMPANIES C" +
-                            "\r\n WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList + "')" +
+                            "\r\n WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "')" +
                             "\r\n AND COMPANY_CODE = C.CompanyCode " +
                             "\r\n ORDER BY EMP_NO";
 
@@ -195,8 +195,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 "\r\n ''FUNDCHECK,"+
 "\r\n (SELECT RTRIM([DESC]) FROM CODE WHERE CATEGORY='MAS' AND EMPLOYEE.MARITAL_STATUS= CODE.CODE)MARITAL_STATUS,"+
 "\r\n (SELECT DISTINCT RTRIM([DESC]) FROM CODE WHERE CATEGORY='NAT' AND EMPLOYEE.NATIONAL_CODE= CODE.CODE)NATIONAL_CODE,"+
-"\r\n (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")[COMMISSION_FROM]," +
-"\r\n (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")[COMMISSION_TO]," +
+"\r\n (SELECT COMM_PERIOD1 FROM IR8APARA WHERE [YEAR]='" + EscapeSqlLiteral(item.sYear) + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") + ")[COMMISSION_FROM]," +
+"\r\n (SELECT COMM_PERIOD2 FROM IR8APARA WHERE [YEAR]='" + EscapeSqlLiteral(item.sYear) + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") + ")[COMMISSION_TO]," +
 "\r\n RTRIM(ADDR1)ADDR1,RTRIM(ADDR2)ADDR2,RTRIM(ADDR3)ADDR3,RTRIM(POSTAL_CODE)POSTAL_CODE," +
 "\r\n (SELECT RTRIM(BANKNAME) FROM BANKMASTER WHERE BANKMASTER.BANK_ID = EMPLOYEE.BANK_ID AND BANKMASTER.BANK_BRANCH = EMPLOYEE.BANK_BRANCH_CODE)BANK_NAME,";
 				if(item.IsESubmission)
@@ -217,15 +217,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		"\r\n " +
 		"SEX GENDER,EMP_PASS_AC_NO,"+
         "\r\n " +
-		"(SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "") + ")" + "COMM_PAYMENT,";
+		"(SELECT COMM_PAYMENT FROM IR8APARA WHERE [YEAR]='" + EscapeSqlLiteral(item.sYear) + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "") + ")" + "COMM_PAYMENT,";
 				if(item.ISSUPP == true)
 				{
 					sSQL = sSQL + "\r\n" +
-		"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
+		"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + EscapeSqlLiteral(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "0101'  END FROMDATE,";
 		
 					if(item.FORMAT.ToUpper() == "EINCOMEPAT")
 					sSQL=sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "1231' END TODATE,";
 					else
 					sSQL = sSQL + "\r\n" +
 					" CONVERT(DATETIME, '" + (Convert.ToInt16(item.sYear) - 1).ToString() + "1231',203) TODATE,";
@@ -233,17 +233,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				else
 				{
 					sSQL =sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + item.sYear + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + item.sYear + "0101'  END FROMDATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))= '" + EscapeSqlLiteral(item.sYear) + "' THEN EMPLOYEE.HIRED_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "0101'  END FROMDATE,";
 		
 					if(item.FORMAT.ToUpper() == "EINCOMEPAT")
 						sSQL =sSQL + "\r\n" +
-					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + item.sYear + "1231' END TODATE,";
+					"CASE WHEN (SELECT YEAR(EMPLOYEE.LAST_PAYMENT_DATE))<" + item.iIrasYear.ToString() + " THEN EMPLOYEE.LAST_PAYMENT_DATE ELSE '" + EscapeSqlLiteral(item.sYear) + "1231' END TODATE,";
 					else
 										sSQL += "\r\n" +
-					"CONVERT(DATETIME, '" + item.sYear + "1231',203) TODATE,";
+					"CONVERT(DATETIME, '" + EscapeSqlLiteral(item.sYear) + "1231',203) TODATE,";
 				}
 		sSQL = sSQL + "\r\n " +
-		"(SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + item.sYear + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '" + item.sBatchIndicator + "'  AND BATCH_IND ='"+item.sBatchIndicator + "')ID_NOS, "+
+		"(SELECT ID_NOS FROM IRDX8A WHERE [YEAR]='" + EscapeSqlLiteral(item.sYear) + "' AND EMPCODE = EMPLOYEE.EMP_NO  AND REC_ID = '" + EscapeSqlLiteral(item.sBatchIndicator) + "'  AND BATCH_IND ='"+EscapeSqlLiteral(item.sBatchIndicator) + "')ID_NOS, "+
 		"\r\n "+
 		"CASE BANK_ID " +
 		"\r\n "+
@@ -286,11 +286,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             
 							sSQL = sSQL +
 						"\r\n ''OCCUPATION_CODE,''OCCUPATION,"+
-						"\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + item.sYear + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,"+
+						"\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.HIRED_DATE))='" + EscapeSqlLiteral(item.sYear) + "' THEN HIRED_DATE ELSE NULL END HIRED_DATE,"+
 						"\r\n CASE WHEN (SELECT YEAR(EMPLOYEE.TERMINATION_DATE))<"+ item.iIrasYear.ToString()  +" THEN TERMINATION_DATE ELSE NULL END TERMINATION_DATE" + 
 											"\r\n , RTRIM(EMPLOYEE.E_PASS)E_PASS " +
 						"\r\n FROM EMPLOYEE,COMPANIES C"+
-						"\r\n WHERE EMPLOYEE.EMP_NO IN ('" + item.sEmployeeList+"')"+
+						"\r\n WHERE EMPLOYEE.EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList)+"')"+
 						"\r\n AND COMPANY_CODE = C.CompanyCode "+
 		
 						"\r\n ORDER BY EMP_NO";
@@ -318,7 +318,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				foreach (DataRow dr in dtMandatory.Rows)
 				{
-					DataRow[] drr = dtEmpPros.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drr = dtEmpPros.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (drr.Count() > 0)
 					{
 						for (int i = 0; i < drr.Count(); i++)
@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			{
 				foreach (DataRow dr in dtEmpPros.Rows)
 				{
-					DataRow[] drr = dtMandatory.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+					DataRow[] drr = dtMandatory.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 					if (drr.Count() > 0)
 					{
 						drr[0]["OCCUPATION"] = dr["OCCUPATION"];
@@ -364,7 +364,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		
 		if(IsCopyAddress)
 		{
-			sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + item.sCompanyCode + "' ";
+			sSQL = "SELECT * FROM ADDRESSES WHERE ADDRESSTYPE = 'C' AND COMPANYCODE = '" + EscapeSqlLiteral(item.sCompanyCode) + "' ";
 			
 			bResult = DbConn.FillTable(sSQL, bWithTrans, ref dtAddr);
 
@@ -384,7 +384,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 			"\r\n \t ON A.Country = IA.EmpAddressCountry "+
 			"\r\n \t INNER JOIN IRAS_NAT_2007 AS INAT"+
 			"\r\n \t ON INAT.COUNTRY = IA.IrasCountry"+
-			"\r\n \t WHERE EMP_NO IN ('" + item.sEmployeeList +"') "+
+			"\r\n \t WHERE EMP_NO IN ('" + EscapeSqlLiteralList(item.sEmployeeList) +"') "+
 			"\r\n \t  AND ISDEFAULT = 'T' "+
 			"\r\n \t AND INAT.IRAS_NAT_CODE <> '300' "
 			;
@@ -401,7 +401,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dtMandatory.Rows)
 					{
-						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						
 						if(drAdd == null || drAdd.Length == 0)
 						{
@@ -440,7 +440,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 				{
 					foreach (DataRow dr in dtMandatory.Rows)
 					{
-						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						
 						if(drAdd.Length > 0)
 						{
@@ -478,7 +478,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 							}
 						}
 						
-						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + dr["EMP_NO"].ToString() + "'");
+						DataRow[] drAdd = dtAddressIRAS.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString()) + "'");
 						
 						if(drAdd.Length > 0)
 						{
@@ -512,9 +512,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 		            "AND P.TRANSTYPE IN('ALLOW')\r\n" +
 		            "AND P.PAYCODE IN ('"+ item.sPayCodeBonus +"')\r\n" +
 		            "AND EMPLOYEE.EMP_NO=P.EMPCODE GROUP BY P.EMPCODE),0))BONUS, \r\n" +
-		            "(SELECT [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '"+ item.sYear + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + item.sCompanyCode + "'" : " AND CO_REG = '" + item.sRCBNo + "'") : "")  + ")[BONUS_APPROVAL]\r\n" +
+		            "(SELECT [1998_BONUS_DECLARED] FROM IR8APARA WHERE [YEAR]= '"+ EscapeSqlLiteral(item.sYear) + "'" + (PayrollSession.IsMcoVersion == "1" ? (Convert.ToInt32(item.sYear) < 2017 ? " AND COMPANY_CODE='" + EscapeSqlLiteral(item.sCompanyCode) + "'" : " AND CO_REG = '" + EscapeSqlLiteral(item.sRCBNo) + "'") : "")  + ")[BONUS_APPROVAL]\r\n" +
 		            "FROM EMPLOYEE\r\n" +
-		            "WHERE EMP_NO IN ('"+ item.sEmployeeList+ "')" ;
+		            "WHERE EMP_NO IN ('"+ EscapeSqlLiteralList(item.sEmployeeList)+ "')" ;
 
 			
 				
@@ -535,10 +535,10 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					DataRow[] drrub = null;
 					DataRow[] drrs = null;
 
-					drrub = dtIncomeMandatory.Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+					drrub = dtIncomeMandatory.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 					if (drrub.Length > 0)
 					{
-						drrs = dtIncomeMandatory.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						drrs = dtIncomeMandatory.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drrs.Length > 0)
 						{
                             SumDataRowGrossSUPP(drrub, drrs);
@@ -547,7 +547,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					}
 
 					drrub = null; drrs = null;
-					drrub = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"].Select("EMP_NO='" + dr["EMP_NO2"].ToString().Trim() + "'");
+					drrub = DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"].Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO2"].ToString().Trim()) + "'");
 					if (drrub.Length > 0)
 					{
 						RemoveDataRowSUPP(DbConn.dbDataSet.Tables["dt_IR8E_MAIN_Supp"], drrub);
@@ -567,7 +567,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 					if (Convert.ToDouble(dr["BONUS"]) == 0 )
 					{
 						drIN.Add(dr);
-						DataRow[] drrA = dtMandatoryY.Select("EMP_NO='" + dr["EMP_NO"].ToString().Trim() + "'");
+						DataRow[] drrA = dtMandatoryY.Select("EMP_NO='" + EscapeSqlLiteral(dr["EMP_NO"].ToString().Trim()) + "'");
 						if (drrA.Length > 0)
 						{
 							for (int i = 0; i < drrA.Length; i++)

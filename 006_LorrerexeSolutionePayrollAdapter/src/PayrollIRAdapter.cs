@@ -1666,7 +1666,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    DataRow[] dr = dt.Select("EMP_NO='" + EMP_NO.Trim() + "'");
+                    DataRow[] dr = dt.Select("EMP_NO='" + EMP_NO.Trim().Replace("'", "''") + "'");
                     if (dr != null && dr.GetUpperBound(0) >= 0)
                     {
                         nvar = (dr[0]["EMPEEVARIANCE"] != null && !string.IsNullOrEmpty(dr[0]["EMPEEVARIANCE"].ToString()) && lib.isNumeric(dr[0]["EMPEEVARIANCE"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(dr[0]["EMPEEVARIANCE"].ToString()) : 0;
@@ -1714,7 +1714,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             {
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    DataRow[] dr = dt.Select("EMP_NO='" + EMP_NO.Trim() + "'");
+                    DataRow[] dr = dt.Select("EMP_NO='" + EMP_NO.Trim().Replace("'", "''") + "'");
                     if (dr != null && dr.GetUpperBound(0) >= 0)
                     {
                         nvar = (dr[0]["EMPEEVARIANCE"] != null && !string.IsNullOrEmpty(dr[0]["EMPEEVARIANCE"].ToString()) && lib.isNumeric(dr[0]["EMPEEVARIANCE"].ToString(), System.Globalization.NumberStyles.Float)) ? Convert.ToDouble(dr[0]["EMPEEVARIANCE"].ToString()) : 0;
@@ -2416,7 +2416,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                             //EMP_NO, PERIOD
                             foreach (DataRow dr in YTDEMPL_TABLE.Rows)
                             {
-                                DataRow[] dr_empvol = dt_empvol.Select("EMP_NO = '" + dr["EMP_NO"].ToString().Trim() + "' AND PERIOD = '" + dr["PERIOD"].ToString().Trim() + "'");
+                                DataRow[] dr_empvol = dt_empvol.Select("EMP_NO = '" + dr["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PERIOD = '" + dr["PERIOD"].ToString().Trim() + "'");
                                 if (dr_empvol != null && dr_empvol.Count() > 0)
                                 {
                                     dr["EE_VOLNTRY_FUND"] = dr_empvol[0]["EE_VOL"];

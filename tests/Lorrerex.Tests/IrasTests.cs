@@ -546,6 +546,33 @@ namespace Lorrerex.Tests
             }
         }
 
+        // The IR8A supplementary form (IRAS_REPORT.GetIR8ASUPPParameter) of an employee whose number holds an apostrophe
+        // lists the employee.
+        [Fact]
+        public void SupplementaryFormListsAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM IR8APARA WHERE [YEAR] = '2086'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'IR''SP1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('IR''SP1', 'Mary O''Neil', 'DEMO')",
+                "INSERT INTO IR8APARA ([YEAR], COMPANY_CODE, PAID_1997_1998) VALUES ('2086', 'DEMO', 'T')");
+            try
+            {
+                InIrasSession(db =>
+                {
+                    var item = new CommonClass { sEmployeeList = "IR'SP1", sCompanyCode = "DEMO", sYear = "2086", iIrasYear = 2086, bShowZeroSalary = true, sFromPeriod = "208601", sToPeriod = "208612", sBatchIndicator = "O" };
+                    var report = new IRAS_REPORT();
+
+                    Assert.True(report.GetIR8ASUPPParameter(ref db, false, item), report.ErrMsg + report.CustomMessage);
+
+                    Assert.Single(db.dbDataSet.Tables["dt_IR8E_MAIN_Supp"].Select("EMP_NO = 'IR''SP1'"));
+                });
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // Runs a checking report for one employee with a 2084 adjustment row of gross wage 900 and gives the employee's gross wage in the report.
         private static double CheckingReportGrossWage<TReport>(string empNo, Func<TReport, DbConnect, CommonClass, string> run) where TReport : new()
         {
@@ -607,17 +634,20 @@ namespace Lorrerex.Tests
         [Fact]
         public void VoluntaryReportListsAnEmployeeWithAnApostropheInTheNumber()
         {
-            string[] cleanup = { "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''NEIL1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''NEIL1'" };
+            string[] cleanup = { "DELETE FROM EMPVOL WHERE EMP_NO = 'O''NEIL1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''NEIL1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''NEIL1'" };
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('O''NEIL1', 'Mary O''Neil')",
-                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CPFOWWAGE, NSPDAILY, NSPRATE) VALUES ('O''NEIL1', '208703', 1000, 10, 20)");
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CPFOWWAGE, NSPDAILY, NSPRATE) VALUES ('O''NEIL1', '208703', 1000, 10, 20)",
+                "INSERT INTO EMPVOL (EMP_NO, PERIOD, EE_VOL, ER_VOL) VALUES ('O''NEIL1', '208703', 15, 25)");
             try
             {
                 InIrasSession(db =>
                 {
                     DataTable report = new PayrollIRAdapter().GetVoluntaryReport(false, "", "D", "SINGAPORE", "O'NEIL1", "", "2087", "", "E", false);
 
-                    Assert.Equal("O'NEIL1", Assert.Single(report.Rows.Cast<DataRow>())["EMP_NO"].ToString().Trim());
+                    DataRow row = Assert.Single(report.Rows.Cast<DataRow>());
+                    Assert.Equal("O'NEIL1", row["EMP_NO"].ToString().Trim());
+                    Assert.Equal(15d, Convert.ToDouble(row["EE_VOLNTRY_FUND"]));
                 });
             }
             finally
