@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Lorrerex.PayrollCore;
 using Lorrerex.WebUtil;
@@ -96,7 +95,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                 RelType = RelType == "---" ? " " : RelType;
                 // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no report.
-                if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                if (!IsReportWriterCondition(LeftFlag, TableName, ColumnName, OperateFlag, RightFlag, RelType))
                     return false;
 
                 if (FieldType == "DATETIME" && FieldValue != "NULL" && FieldValue != "")

@@ -251,7 +251,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string RelType = (dr["RelType"] != null && !string.IsNullOrEmpty(dr["RelType"].ToString())) ? dr["RelType"].ToString().Trim() : "";
                     if (RelType == "---") RelType = " ";
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
-                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(LeftFlag, TableName, ColumnName, OperateFlag, RightFlag, RelType))
                         return "";
 
                     FieldValue = FieldValue.Replace("'", "''"); //Handle special character
@@ -415,7 +415,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                     string TableName = (dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString())) ? dr["TableName"].ToString().Trim().ToUpper() : "";
                     if (RelType == "---") RelType = " ";
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
-                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(LeftFlag, TableName, ColumnName, OperateFlag, RightFlag, RelType))
                         return "";
 
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
@@ -537,6 +537,13 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 sCondition = sCondition.Replace("IS 'NULL'", "IS NULL").Replace("IS NOT 'NULL'", "IS NOT NULL");
                 return sCondition.Substring(0, 4) + "(" + sCondition.Substring(5, sCondition.Length - 5) + ")";
             }
+        }
+
+        // A saved condition row holds plain table and column names, and the brackets, operator and relation that the
+        // report writer's boxes and lists give.
+        private static bool IsReportWriterCondition(string leftFlag, string tableName, string columnName, string operateFlag, string rightFlag, string relType)
+        {
+            return Regex.IsMatch(leftFlag + "|" + tableName + "|" + columnName + "|" + operateFlag + "|" + rightFlag + "|" + relType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Text.RegularExpressions;
 using System.Web;
 using Lorrerex.PayrollCore.Lib;
 using Lorrerex.eSolution.Class;
@@ -74,7 +73,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                      reltype = reltype == "---" ? " " : reltype;
                      // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no report.
-                     if (!Regex.IsMatch(doubleleft + "|" + tablename + "|" + columnname + "|" + operateflag + "|" + doubleright + "|" + reltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                     if (!IsReportWriterCondition(doubleleft, tablename, columnname, operateflag, doubleright, reltype))
                          return false;
 
                      if (fieldtype == "DATETIME" && fieldvalue != "NULL" && fieldvalue != "")

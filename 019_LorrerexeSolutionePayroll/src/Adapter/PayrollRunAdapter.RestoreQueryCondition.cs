@@ -157,7 +157,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (RelType == "---")
                         RelType = " ";
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
-                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(LeftFlag, TableName, ColumnName, OperateFlag, RightFlag, RelType))
                         return "";
                     FieldValue = FieldValue.Replace("'", "''");
 
@@ -326,7 +326,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     if (RelType == "---")
                         RelType = " ";
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text gives no condition.
-                    if (!Regex.IsMatch(LeftFlag + "|" + TableName + "|" + ColumnName + "|" + OperateFlag + "|" + RightFlag + "|" + RelType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(LeftFlag, TableName, ColumnName, OperateFlag, RightFlag, RelType))
                         return "";
                     if (FieldType == "DATETIME" && (FieldValue == "NULL" || string.IsNullOrEmpty(FieldValue) || FieldValue == "''"))
                     {
@@ -454,5 +454,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         }
         #endregion
 
+        // A saved condition row holds plain table and column names, and the brackets, operator and relation that the
+        // report writer's boxes and lists give.
+        private static bool IsReportWriterCondition(string leftFlag, string tableName, string columnName, string operateFlag, string rightFlag, string relType)
+        {
+            return Regex.IsMatch(leftFlag + "|" + tableName + "|" + columnName + "|" + operateFlag + "|" + rightFlag + "|" + relType, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase);
+        }
     }
 }

@@ -111,7 +111,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         sReltype = " ";
                     }
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
-                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(sLeftFlag, sTableName, sColumnName, sOperator, sRightFlag, sReltype))
                         throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
@@ -1032,7 +1032,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         sReltype = " ";
                     }
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give (IS / IS NOT stand for = / <> before NULL); any other text fails the query.
-                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|\s*IS( NOT)?\s*|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(sLeftFlag, sTableName, sColumnName, sOperator, sRightFlag, sReltype, true))
                         throw new Exception("Invalid Query.");
 
                     if (sFieldValue.ToUpper() != "NULL" && !string.IsNullOrEmpty(sFieldValue) && sFieldValue != "''")
@@ -1321,7 +1321,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         sReltype = " ";
                     }
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
-                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(sLeftFlag, sTableName, sColumnName, sOperator, sRightFlag, sReltype))
                         throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
@@ -2195,7 +2195,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         sReltype = " ";
                     }
                     // The table and column are plain names, the brackets, operator and relation those the report writer's boxes and lists give; any other text fails the query.
-                    if (!Regex.IsMatch(sLeftFlag + "|" + sTableName + "|" + sColumnName + "|" + sOperator + "|" + sRightFlag + "|" + sReltype, @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|)\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase))
+                    if (!IsReportWriterCondition(sLeftFlag, sTableName, sColumnName, sOperator, sRightFlag, sReltype))
                         throw new Exception("Invalid Query.");
 
                     if (sFieldType == "DATETIME" && (sFieldValue.ToUpper() == "NULL" || string.IsNullOrEmpty(sFieldValue) || sFieldValue == "''"))
@@ -2801,6 +2801,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             obj1.Period.Value = Period;
             obj1.Cycle.Code = Cycle;
             da.Insert(obj1, dbconn);
+        }
+
+        // A saved condition row holds plain table and column names, and the brackets, operator and relation that the
+        // report writer's boxes and lists give; with nullOperators, IS and IS NOT too (set for = / <> before NULL).
+        private static bool IsReportWriterCondition(string leftFlag, string tableName, string columnName, string sOperator, string rightFlag, string relType, bool nullOperators = false)
+        {
+            return Regex.IsMatch(leftFlag + "|" + tableName + "|" + columnName + "|" + sOperator + "|" + rightFlag + "|" + relType,
+                @"^[\s(]*\|\w*\|\w*\|(=|<>|>=?|<=?|Like|" + (nullOperators ? @"\s*IS( NOT)?\s*|" : "") + @")\|[\s)]*\|\s*(AND|OR|)$", RegexOptions.IgnoreCase);
         }
     }
 }
