@@ -664,7 +664,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         for (int h = 0; h < DbConn.dbDataSet.Tables["NewSummaryEmp"].Rows.Count; h++)
                         {
-                            sEmp += "'" + DbConn.dbDataSet.Tables["NewSummaryEmp"].Rows[h]["EMPCODE"].ToString().Trim().Replace("'", "''");
+                            sEmp += "'" + EscapeSqlLiteral(DbConn.dbDataSet.Tables["NewSummaryEmp"].Rows[h]["EMPCODE"].ToString().Trim());
                             if (h != DbConn.dbDataSet.Tables["NewSummaryEmp"].Rows.Count - 1)
                             {
                                 sEmp += "' ,";
@@ -701,7 +701,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     // SKIP EMPLOYEES WITHOUT ANY PAYROLL RECORD IN THE PERIOD
                     if (param["Summary"].ToString() == "N")
                     {
-                        sSQLComm = "SELECT * FROM P_HTRX WHERE EMPCODE = '" + DTPayCode.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND PERIOD = '" + param["Period"].ToString() + "'";
+                        sSQLComm = "SELECT * FROM P_HTRX WHERE EMPCODE = '" + EscapeSqlLiteral(DTPayCode.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND PERIOD = '" + param["Period"].ToString() + "'";
                         if (!DbConn.OpenTable(sSQLComm, false, "FindEmptyRecord"))
                         {
                             ErrMsg = DbConn.ErrMsg;
@@ -788,7 +788,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         // NEW BASIC SALARY HERE
                         if (param["Summary"].ToString() == "N")
                         {
-                            sSQLComm = "SELECT PAYCODE, SUM(AMT_EE) AMT_EE FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + " AND EMPCODE = '" + DTPayCode.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE = 'BASIC' GROUP BY PAYCODE";
+                            sSQLComm = "SELECT PAYCODE, SUM(AMT_EE) AMT_EE FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + " AND EMPCODE = '" + EscapeSqlLiteral(DTPayCode.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE = 'BASIC' GROUP BY PAYCODE";
                         }
                         else
                         {
@@ -809,7 +809,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 for (int k = 0; k < DbConn.dbDataSet.Tables["PSE"].Rows.Count; k++)
                                 {
-                                    sListEmployees += "'" + DbConn.dbDataSet.Tables["PSE"].Rows[k]["EMP_NO"].ToString().Trim().Replace("'", "''");
+                                    sListEmployees += "'" + EscapeSqlLiteral(DbConn.dbDataSet.Tables["PSE"].Rows[k]["EMP_NO"].ToString().Trim());
                                     if (k != DbConn.dbDataSet.Tables["PSE"].Rows.Count - 1)
                                     {
                                         sListEmployees += "' ,";
@@ -918,15 +918,15 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     if (sPayCode == "HRD_WAGE")
                                     {
-                                        sSQLComm = "SELECT 'HRD_WAGE' AS [PAYCODE],  ISNULL(SUM(HRD_WAGE),0) AS AMT_EE, SUM(0) AS AMT_ER FROM YTDEMPL WHERE PERIOD = " + param["Period"].ToString() + "AND EMP_CODE = '" + DTPayCode.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND (HRD_WAGE <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "')";
+                                        sSQLComm = "SELECT 'HRD_WAGE' AS [PAYCODE],  ISNULL(SUM(HRD_WAGE),0) AS AMT_EE, SUM(0) AS AMT_ER FROM YTDEMPL WHERE PERIOD = " + param["Period"].ToString() + "AND EMP_CODE = '" + EscapeSqlLiteral(DTPayCode.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND (HRD_WAGE <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "')";
                                     }
                                     else if (sPayCode.Contains("EPF_EMP"))
                                     {
-                                        sSQLComm = "SELECT A.PAYCODE, SUM(A.AMT_EE) [AMT_EE], SUM(A.AMT_ER) [AMT_ER] FROM (SELECT CASE WHEN PAYCODE = 'EPFVOL_EMP' THEN 'EPF_EMP' ELSE LTRIM(RTRIM(PAYCODE)) END PAYCODE, SUM(AMT_EE) AS AMT_EE, SUM(AMT_ER) AS AMT_ER FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + "AND EMPCODE = '" + DTPayCode.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE IN ('" + sPayCode + "') GROUP BY PAYCODE) A GROUP BY A.PAYCODE";
+                                        sSQLComm = "SELECT A.PAYCODE, SUM(A.AMT_EE) [AMT_EE], SUM(A.AMT_ER) [AMT_ER] FROM (SELECT CASE WHEN PAYCODE = 'EPFVOL_EMP' THEN 'EPF_EMP' ELSE LTRIM(RTRIM(PAYCODE)) END PAYCODE, SUM(AMT_EE) AS AMT_EE, SUM(AMT_ER) AS AMT_ER FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + "AND EMPCODE = '" + EscapeSqlLiteral(DTPayCode.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE IN ('" + sPayCode + "') GROUP BY PAYCODE) A GROUP BY A.PAYCODE";
                                     }
                                     else
                                     {
-                                        sSQLComm = "SELECT PAYCODE,  SUM(AMT_EE) AS AMT_EE, SUM(AMT_ER) AS AMT_ER FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + "AND EMPCODE = '" + DTPayCode.Rows[i]["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE = '" + sPayCode + "' GROUP BY PAYCODE";
+                                        sSQLComm = "SELECT PAYCODE,  SUM(AMT_EE) AS AMT_EE, SUM(AMT_ER) AS AMT_ER FROM P_HTRX WHERE PERIOD = " + param["Period"].ToString() + "AND EMPCODE = '" + EscapeSqlLiteral(DTPayCode.Rows[i]["EMP_NO"].ToString().Trim()) + "' AND (AMT_EE <> 0 OR AMT_ER <> 0) AND CYCLE IN ('" + param["Cycle"].ToString() + "') AND (TRIAL_RUN<> 'T' OR TRIAL_RUN IS NULL) AND PAYCODE = '" + sPayCode + "' GROUP BY PAYCODE";
                                     }
                                 }
                                 else
