@@ -88,6 +88,51 @@ namespace Lorrerex.Tests
         }
 
         /// <summary>
+        /// The bank import's check for an AMPL run that drops failing employees (ValidateEmpBank, PHName with NVALID): an
+        /// employee whose two new accounts of 60% and 50% fail is dropped from the import and keeps his stored account.
+        /// </summary>
+        [Fact]
+        public void AmplBankImportKeepsTheStoredAccountOfADroppedEmployee()
+        {
+            string[] cleanup = { "DELETE FROM EMP_BNK WHERE EMP_NO = '" + code + "'", "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + code + "'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES ('" + code + "', 'BANK IMPORT TEST', '2020-01-01', 'DEMO', 'DEMO')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO, PERCENT_, IS_DEFAULT) VALUES ('" + code + "', '7171', '001', '999', 100, 'T')");
+            try
+            {
+                DataTable file = new DataTable();
+                foreach (string column in new[] { "EMP_NO", "BANK_ID", "BANK_BRANCH", "BANK_AC_NO", "AMOUNT", "PERCENT_", "IS_DEFAULT" })
+                    file.Columns.Add(column, typeof(string));
+                file.Rows.Add(code, "DBS", "001", "111", "", "60", "T");
+                file.Rows.Add(code, "OCBC", "002", "222", "", "50", "F");
+                typeof(ExportImportBAL).GetMethod("ValidateEmpBank", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new ExportImportBAL(), new object[] { new PHeader { CUSTOMIZE_COMPANY = "AMPL", InterfaceCompanies = "AMPL", PHName = "AMPL BANK NVALID" }, file, null, db });
+                Assert.Empty(file.Rows);
+                Assert.Equal("999", TestDatabase.Read("SELECT BANK_AC_NO FROM EMP_BNK WHERE EMP_NO = '" + code + "'").Rows.Cast<DataRow>().Single()["BANK_AC_NO"].ToString().Trim());
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+
+        /// <summary>
+        /// The Oracle bank import's check (ValidatBankInfo) of a Malaysian company: a bank and branch of the bank master for
+        /// Malaysia are valid.
+        /// </summary>
+        [Fact]
+        public void BankInfoCheckTakesTheBanksOfTheCompanysCountry()
+        {
+            DataTable file = new DataTable();
+            foreach (string column in new[] { "EMP_NO", "BANK_ID", "BANK_BRANCH", "BANK_AC_NO" })
+                file.Columns.Add(column, typeof(string));
+            file.Rows.Add(code, "CIMB", "001", "8001234567");
+            string messages = (string)typeof(ExportImportBAL).GetMethod("ValidatBankInfo", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new ExportImportBAL(), new object[] { new PHeader(), file, null, "MALAYSIA", db });
+            Assert.Equal("", messages);
+        }
+
+        /// <summary>
         /// A table exported in the spreadsheet (SpreadsheetML) format (ExcelBAL.preparetable, the export/import run's old
         /// Excel export): the worksheet is named by ss:Name, and a value holding an ampersand and a less-than sign keeps
         /// the XML well formed and reads back as written.
@@ -450,6 +495,41 @@ namespace Lorrerex.Tests
                 .Invoke(new ExportImportBAL(), new object[] { new PHeader { PERIOD = "202606" }, file, null, "SINGAPORE", db, "" });
             Assert.Equal("Fail", file.Rows[0]["IMPORT_STATUS"].ToString());
             Assert.Contains("PG" + code + " - Pay Group not found in pay group setup.", file.Rows[0]["IMPORT_MESSAGE"].ToString());
+        }
+
+        /// <summary>
+        /// The API employee import's audit of an updated employee (EmployeeBAL.UpdateAuditImportAPI) whose columns include
+        /// EMG_COUNTRY2, one of those it leaves out: the changed name is audited.
+        /// </summary>
+        [Fact]
+        public void EmployeeApiImportAuditsTheNameWithEmergencyCountryTwoInTheColumns()
+        {
+            var param = new Dictionary<string, object> { { "@CODE", code } };
+            Assert.True(db.TransBegin(), db.ErrMsg);
+            try
+            {
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANYCODE, COMPANY_CODE) VALUES (@CODE, 'OLD NAME', '2020-01-01', 'DEMO', 'DEMO')", db.dbTrans, param), db.ErrMsg);
+                DataTable header = new DataTable();
+                header.Columns.Add("TDColumnName", typeof(string));
+                header.Columns.Add("TDColumnType", typeof(string));
+                header.Rows.Add("EMP_NO", "NVARCHAR");
+                header.Rows.Add("EMP_NAME", "NVARCHAR");
+                header.Rows.Add("EMG_COUNTRY2", "NVARCHAR");
+                DataTable file = new DataTable();
+                foreach (DataRow column in header.Rows)
+                    file.Columns.Add(column[0].ToString(), typeof(string));
+                file.Rows.Add(code, "NEW NAME", "SINGAPORE");
+
+                new EmployeeBAL().UpdateAuditImportAPI(file.Rows[0], "EMPLOYEE", header, new AccessToken { User = new User { UserID = "ADMIN" } }, null, db);
+
+                DataTable audit = new DataTable();
+                db.FillTable("SELECT FieldName, Old_Value, New_Value FROM AUDITMAIN WHERE EMP_NO = @CODE", db.dbTrans, audit, param);
+                DataRow name = audit.Rows.Cast<DataRow>().Single();
+                Assert.Equal("EMP_NAME", name["FieldName"].ToString().Trim());
+                Assert.Equal("OLD NAME", name["Old_Value"].ToString().Trim());
+                Assert.Equal("NEW NAME", name["New_Value"].ToString().Trim());
+            }
+            finally { db.TransRollback(); }
         }
 
         /// <summary>

@@ -73,6 +73,69 @@ namespace Lorrerex.Tests
             Assert.Equal("", output.GetValue(field, lines.Rows.Add("L", "CC01")));
         }
 
+        /// <summary>
+        /// The Excel GL output's GTOTAL field over a table with a float column (as a FLOAT amount reads back) and a decimal
+        /// one: with the ROW comment each line gets its TOTAL, otherwise the grand total line sums each column.
+        /// </summary>
+        [Fact]
+        public void GrandTotalRowAddsUpTheFloatAndDecimalAmountsOfEachLine()
+        {
+            DataSet data = new DataSet();
+            DataTable lines = data.Tables.Add("PAY");
+            lines.Columns.Add("ACCOUNT", typeof(string));
+            lines.Columns.Add("DEBIT", typeof(decimal));
+            lines.Columns.Add("CREDIT", typeof(double));
+            lines.Rows.Add("4000", 100.25m, 50.5);
+            GLOutputTemplate field = new GLOutputTemplate("TGL") { FormulaCode = "GTOTAL", Comment = "ROW", FieldType = "D", Value = "PAY" };
+
+            DataTable grand = (DataTable)new GLOutputExcelBAL().GetValue(new GLOutputTemplate("TGL") { FormulaCode = "GTOTAL", Comment = "COLUMN", FieldType = "D", Value = "PAY" }, data);
+            DataTable total = (DataTable)new GLOutputExcelBAL().GetValue(field, data);
+
+            Assert.Equal(50.5, grand.Rows[0]["CREDIT"]);
+            Assert.Equal(150.75m, total.Rows[0]["TOTAL"]);
+        }
+
+        /// <summary>
+        /// The text GL file of the SCC template (GLOutputTextBAL.Generate), longer than the writer's buffer: the file
+        /// holds the header line and every detail line.
+        /// </summary>
+        [Fact]
+        public void SccTextGLFileHoldsEveryLineOfALongFile()
+        {
+            DataTable kept = Read("SELECT CELL, CODE, COLUMN_FROM, COLUMN_TO, COMMENT, DELIMITER, DESCRIPTION, FIELDTYPE, FORMULA_CODE, [VALUE] FROM GL_OUTPUT_TEMPLATE WHERE CODE = 'SCC'");
+            Run("DELETE FROM GL_OUTPUT_TEMPLATE WHERE CODE = 'SCC'",
+                "INSERT INTO GL_OUTPUT_TEMPLATE (CELL, CODE, COLUMN_FROM, COLUMN_TO, COMMENT, DELIMITER, DESCRIPTION, FIELDTYPE, FORMULA_CODE, [VALUE]) "
+                + "VALUES ('', 'SCC', 0, 0, '', '', '', 'H', 'FIX', 'SCC GL'), ('', 'SCC', 0, 0, '', '', '', 'D', 'FIX', 'ONE DETAIL LINE OF THE GL FILE')");
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gl" + Guid.NewGuid().ToString("N"));
+            string file = dir + "\\SCC.txt";
+            try
+            {
+                DataSet data = new DataSet();
+                DataTable lines = data.Tables.Add("GL");
+                lines.Columns.Add("ACCOUNT", typeof(string));
+                for (int i = 0; i < 200; i++)
+                    lines.Rows.Add("4000");
+
+                new GLOutputTextBAL().Generate("SCC", data, "202601", Token(), file);
+
+                string[] written = System.IO.File.ReadAllLines(file);
+                Assert.Equal("SCC GL", written[0]);
+                Assert.Equal(200, written.Count(l => l == "ONE DETAIL LINE OF THE GL FILE"));
+                Assert.Equal(201, written.Length);
+            }
+            finally
+            {
+                // the template set before, put back
+                Run("DELETE FROM GL_OUTPUT_TEMPLATE WHERE CODE = 'SCC'");
+                foreach (DataRow row in kept.Rows)
+                    Run("INSERT INTO GL_OUTPUT_TEMPLATE (CELL, CODE, COLUMN_FROM, COLUMN_TO, COMMENT, DELIMITER, DESCRIPTION, FIELDTYPE, FORMULA_CODE, [VALUE]) VALUES ("
+                        + string.Join(", ", row.ItemArray.Select(v => v == DBNull.Value ? "NULL" : "N'" + v.ToString().Replace("'", "''") + "'")) + ")");
+                System.IO.File.Delete(file);
+                if (System.IO.Directory.Exists(dir))
+                    System.IO.Directory.Delete(dir, true);
+            }
+        }
+
         // The GL interface page (GL/N_GLIndex), its standard Excel report: the run (GLBAL.Fulltime_GLProcess) of the
         // ledger set up (E_SETUP0 GLID, its GLFORMAT) takes the employee paid in the login period's end-month cycle,
         // his cost centre allocation (COSTCTR) and the ledger accounts of his category's pay code (GLHEADER_NEW), and

@@ -237,17 +237,18 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             // These EMPLOYEE columns are removed from the SELECT and skipped again in the
             // comparison loop. Both lists must stay the same, or the loop reads a column the query
             // did not return. The pattern includes the leading comma, so a column listed first in
-            // dtHeader is not removed.
+            // dtHeader is not removed. EMG_COUNTRY2 goes before EMG_COUNTRY, whose pattern would
+            // otherwise leave its "2" behind.
             if (tableName == "EMPLOYEE")
             {
                 sColumnName = sColumnName.Replace(",TENURE_SERV", "");
                 sColumnName = sColumnName.Replace(",EXPIRY_DATE", "");
                 sColumnName = sColumnName.Replace(",ADDR_COUNTRY", "");
                 sColumnName = sColumnName.Replace(",SHIFT_WORKER", "");
+                sColumnName = sColumnName.Replace(",EMG_COUNTRY2", "");
                 sColumnName = sColumnName.Replace(",EMG_COUNTRY", "");
                 sColumnName = sColumnName.Replace(",OVERSEA_COUNTRY", "");
                 sColumnName = sColumnName.Replace(",SPOUSE_COUNTRY", "");
-                sColumnName = sColumnName.Replace(",EMG_COUNTRY2", "");
                 sColumnName = sColumnName.Replace(",PERSONAL_EMAIL", "");
             }
 

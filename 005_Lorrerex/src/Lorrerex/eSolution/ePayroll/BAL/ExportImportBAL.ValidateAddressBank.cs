@@ -397,14 +397,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     {
                         EMP_NO = dr[EmployeeCol].ToString();
 
-                        if (pheader.CUSTOMIZE_COMPANY.ToUpper().Trim() == "AMPL")
-                        {
-                            // For AMPL, existing bank records are deleted before they are
-                            // reloaded, so the checks below only see what is left after the
-                            // delete.
-                            dalEmployeeBank.DeleteEmpBank(EMP_NO, DbConn);
-                        }
-
                         #region check existing banking
                         _SearchList = new List<Search>();
                         s = new Search();
@@ -413,6 +405,14 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         _SearchList.Add(s);
                         DataTable dtBank = dalSQL.HasRecordReturnDataTable(DbConn, _SearchList, "EMP_BNK");
                         #endregion
+
+                        if (pheader.CUSTOMIZE_COMPANY.ToUpper().Trim() == "AMPL")
+                        {
+                            // For AMPL, existing bank records are replaced by the imported ones,
+                            // so the checks below see none of them. They are deleted from the
+                            // database after the checks, unless the employee is dropped.
+                            dtBank.Clear();
+                        }
 
                         #region local variable for check banking
                         string BANK_BRANCH_Columns = string.Empty;
@@ -492,6 +492,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         // not only the offending row.
                         if (pheader.InterfaceCompanies == "AMPL" && pheader.PHName.Contains("NVALID") && ErrorString != string.Empty)
                             toDeleteEmpNo.Add(EMP_NO);
+                        else if (pheader.CUSTOMIZE_COMPANY.ToUpper().Trim() == "AMPL")
+                            dalEmployeeBank.DeleteEmpBank(EMP_NO, DbConn);
 
                         fnStr = fnStr + ErrorString;
                         ErrorString = string.Empty;

@@ -320,9 +320,8 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                         mySearch = new Search();
                         mySearch.SearchType = "COUNTRY";
-                        // The lookup always uses "SINGAPORE" as the country, whatever is passed in
-                        // Country.
-                        mySearch.SearchParam = "SINGAPORE";
+                        // The bank must exist in the bank master for the given Country.
+                        mySearch.SearchParam = Country;
                         searchLst.Add(mySearch);
 
                         bool hasRecord_BankMaster = sqlDAL.HasRecord(DbConn, searchLst, "BANKMASTER");

@@ -1481,7 +1481,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                                             Type valueType = dtGLDataSet.Columns[i].DataType;
                                             if (valueType == typeof(decimal) || valueType == typeof(float) || valueType == typeof(double))
-                                                total += row[i] is DBNull ? 0 : (decimal)row[i];
+                                                total += row[i] is DBNull ? 0 : Convert.ToDecimal(row[i]);
                                         }
                                         row[Enums.GLOutputTemplateFormulaComment.TOTAL.ToString()] = total;
                                     }
@@ -1519,7 +1519,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                                             }
                                             // Each numeric column is summed into the single
                                             // grand-total row. Non-numeric columns stay empty.
-                                            gt[col.ColumnName] = dtGLDataSet.AsEnumerable().Sum(r => r.Field<Decimal>(col.ColumnName));
+                                            gt[col.ColumnName] = dtGLDataSet.AsEnumerable().Sum(r => Convert.ToDecimal(r[col.ColumnName]));
                                         }
                                         j++;
                                     }

@@ -99,10 +99,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                             }
                             using (FileStream file = new FileStream(fileFullPath, FileMode.Create, FileAccess.ReadWrite))
                             {
-                                // Flush pushes buffered text into the memory stream; WriteTo
-                                // copies the whole buffer whatever the position.
-                                memoryStream.Position = 0;
+                                // Flush pushes the rest of the buffered text onto the end of the
+                                // memory stream; WriteTo copies the whole buffer whatever the
+                                // position.
                                 StreamWriter.Flush();
+                                memoryStream.Position = 0;
                                 memoryStream.WriteTo(file);
                             }
                         }
