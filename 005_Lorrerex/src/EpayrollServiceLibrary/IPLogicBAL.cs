@@ -9,8 +9,8 @@ using Lorrerex.eSolution.ePayroll.BO;
 namespace EpayrollServiceLibrary
 {
     /// <summary>
-    /// Unlike the other contracts, Insert and LoadSingle do not take ref, so nothing the service
-    /// changes on plogic reaches the caller.
+    /// Unlike the other contracts, Insert does not take ref, so nothing the service changes on
+    /// plogic there reaches the caller.
     /// </summary>
     [ServiceContract]
     interface IPLogicBAL
@@ -25,11 +25,10 @@ namespace EpayrollServiceLibrary
         DataSet Load(AccessToken accesstoken);
 
         /// <summary>
-        /// Without ref, the loaded values stay on the service side, and the client's object is not
-        /// filled.
+        /// Fills the logic in place and returns it to the caller as a ref parameter.
         /// </summary>
         [OperationContract]
-        void LoadSingle(PLogic plogic, AccessToken accesstoken);
+        void LoadSingle(ref PLogic plogic, AccessToken accesstoken);
 
         [OperationContract]
         void Update(PLogic plogic, AccessToken accesstoken);

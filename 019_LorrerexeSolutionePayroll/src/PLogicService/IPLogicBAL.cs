@@ -189,7 +189,7 @@ namespace Lorrerex.eSolution.ePayroll.PLogicService {
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lorrerex.eSolution.ePayroll.BO.PayparaRestDay))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lorrerex.eSolution.ePayroll.BO.PayparaShift))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lorrerex.eSolution.ePayroll.BO.SystemSetting))]
-        void LoadSingle(Lorrerex.eSolution.ePayroll.BO.PLogic plogic, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken);
+        void LoadSingle(ref Lorrerex.eSolution.ePayroll.BO.PLogic plogic, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPLogicBAL/Update", ReplyAction="http://tempuri.org/IPLogicBAL/UpdateResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Lorrerex.eSolution.ePayroll.BO.PLogic))]

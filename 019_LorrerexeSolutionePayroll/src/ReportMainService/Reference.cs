@@ -422,8 +422,8 @@ namespace Lorrerex.eSolution.ePayroll.PLogicService {
             return base.Channel.Load(accesstoken);
         }
         
-        public void LoadSingle(Lorrerex.eSolution.ePayroll.BO.PLogic plogic, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken) {
-            base.Channel.LoadSingle(plogic, accesstoken);
+        public void LoadSingle(ref Lorrerex.eSolution.ePayroll.BO.PLogic plogic, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken) {
+            base.Channel.LoadSingle(ref plogic, accesstoken);
         }
         
         public void Update(Lorrerex.eSolution.ePayroll.BO.PLogic plogic, Lorrerex.eSolution.ePayroll.BO.AccessToken accesstoken) {

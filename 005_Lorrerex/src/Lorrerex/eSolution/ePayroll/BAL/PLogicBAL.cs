@@ -151,7 +151,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             return ds;
         }
 
-        public void LoadSingle(PLogic plogic, AccessToken accesstoken)
+        public void LoadSingle(ref PLogic plogic, AccessToken accesstoken)
         {
             DbToken tok = MiscBAL.initsqlserverDbToken(accesstoken);
             DataTable dt;
