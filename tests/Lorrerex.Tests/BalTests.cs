@@ -100,6 +100,28 @@ namespace Lorrerex.Tests
             }
         }
 
+        /// <summary>
+        /// A race code that an employee holds is in use, so the code setup's delete refuses it.
+        /// </summary>
+        [Fact]
+        public void RaceCodeHeldByAnEmployeeIsInUse()
+        {
+            string id = "RC" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var keys = new System.Collections.Generic.Dictionary<string, object> { { "@E", id } };
+            try
+            {
+                TestDatabase.Run(keys, "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, RACE_CODE) VALUES (@E, @E, '2020-01-06', 'DEMO', @E)");
+                Code code = new Code { CODE = id };
+                code.Category.Code = "RAC";
+
+                Assert.True(new CodeBAL().CheckIsUsedCode(code, Token("ADMIN")));
+            }
+            finally
+            {
+                TestDatabase.Run(keys, "DELETE FROM EMPLOYEE WHERE EMP_NO = @E");
+            }
+        }
+
         [Fact]
         public void PcbIsRoundedUpToTheNextFiveCentsWithinItsRinggit()
         {

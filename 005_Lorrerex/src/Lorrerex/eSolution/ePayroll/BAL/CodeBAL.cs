@@ -1259,10 +1259,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         sColumnName = "SEX_TITLE";
                         break;
                     case "RAC":
-                        sColumnName = "RELIGION_CODE";
+                        sColumnName = "RACE_CODE";
                         break;
                     case "REL":
-                        sColumnName = "RACE_CODE";
+                        sColumnName = "RELIGION_CODE";
                         break;
                     case "NAT":
                         sColumnName = "NATIONAL_CODE";
