@@ -129,6 +129,17 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void TableConvertsToOneObjectPerRow()
+        {
+            System.Data.DataTable table = new System.Data.DataTable();
+            table.Columns.Add("Code");
+            table.Rows.Add("RAC");
+            table.Rows.Add("REL");
+
+            Assert.Equal(new[] { "RAC", "REL" }, System.Linq.Enumerable.Select(BaseBAL.ConvertDataTableToListObject<Category>(table), c => c.Code));
+        }
+
+        [Fact]
         public void EmployeeTypeCategoryListsPermanentAndTermContract()
         {
             // the labour survey mapping page (Report/WebRptLabourSurvey) passes the category it offers as "EMPLOYEE TYPE" as its code TYPE

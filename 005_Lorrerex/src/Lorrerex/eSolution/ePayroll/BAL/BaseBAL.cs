@@ -181,7 +181,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             Dispose(false);
         }
 
-        public static IList<T> ConvertDataTableToListObject<T>(DataTable table)
+        public static IList<T> ConvertDataTableToListObject<T>(DataTable table) where T : new()
         {
             // A null table returns null.
             if (table == null)
@@ -194,7 +194,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 foreach (DataRow row in table.Rows)
                     rows.Add(row);
 
-                return ConvertDataTableToListObject<T>(table);
+                return ObjectModelCollectionHelper.ConvertTo<T>(table);
             }
         }
 
