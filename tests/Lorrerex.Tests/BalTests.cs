@@ -346,5 +346,26 @@ namespace Lorrerex.Tests
 
             Assert.Equal(1d, (double)rate);
         }
+        /// <summary>
+        /// The EMS change approval's approve (Type 2 entries) keeps the status and remarks of the employee's change.
+        /// </summary>
+        [Fact]
+        public void EmsChangeApprovalSavesTheStatusOfTheChange()
+        {
+            string id = "EA" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var keys = new System.Collections.Generic.Dictionary<string, object> { { "@E", id } };
+            try
+            {
+                new AuditBAL().InsertAuditDetailsLORREVEX(Token("ADMIN"), new System.Collections.Generic.List<ReportUtility>
+                    { new ReportUtility { Type = 2, EmpNo = id, SValueDate = "2026-01-15 10:20:00", Remarks = "Checked", Status = "A" } });
+
+                System.Data.DataTable dt = TestDatabase.Read("SELECT [STATUS], REMARKS FROM AUDITDTL_LORREVEX WHERE EMP_NO = @E", keys);
+                Assert.Equal("A Checked", dt.Rows[0]["STATUS"] + " " + dt.Rows[0]["REMARKS"]);
+            }
+            finally
+            {
+                TestDatabase.Run(keys, "DELETE FROM AUDITDTL_LORREVEX WHERE EMP_NO = @E");
+            }
+        }
     }
 }

@@ -458,10 +458,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
         }
 
         /// <summary>
-        /// Only entries of Type 1 call the DAL: GetAuditLORREVEX checks the value date and employee
-        /// number of each. Entries of Type 2 and those of any other type cause no database call in
-        /// this loop. ToString().Trim() throws on a null field, which rolls back an owned
-        /// transaction.
+        /// Saves each entry's status and remarks in AUDITDTL_LORREVEX under its employee number and
+        /// value date. An entry of Type 1 is inserted only when GetAuditLORREVEX finds no row for it;
+        /// one of Type 2 updates that row, or inserts it when there is none. Entries of any other
+        /// type cause no database call in this loop. ToString().Trim() throws on a null field, which
+        /// rolls back an owned transaction.
         /// </summary>
         public void InsertAuditDetailsLORREVEX(AccessToken accesstoken, List<ReportUtility> listObj)
         {
@@ -490,9 +491,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 for (int i = 0; i < listObj.Count; i++)
                 {
                     ReportUtility obj = new ReportUtility();
+                    int id = 0;
 
-                    // For Type 1, Remarks and Status are copied only when GetAuditLORREVEX returns
-                    // false.
+                    // For Type 1, Remarks and Status are copied and inserted only when
+                    // GetAuditLORREVEX returns false.
                     if (listObj[i].Type == 1)
                     {
                         obj.SValueDate = listObj[i].SValueDate.ToString().Trim();
@@ -502,6 +504,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         {
                             obj.Remarks = listObj[i].Remarks.ToString().Trim();
                             obj.Status = listObj[i].Status.ToString().Trim();
+                            d.InsertAudit_LORREVEX(new AuditMainHeader { DATECREATED = Convert.ToDateTime(obj.SValueDate), EMP_NO = obj.EmpNo, STATUS = obj.Status[0], REMARKS = obj.Remarks }, ref id, dbconnect);
                         }
                     }
                     else if (listObj[i].Type == 2)
@@ -510,6 +513,12 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         obj.EmpNo = listObj[i].EmpNo.ToString().Trim();
                         obj.Remarks = listObj[i].Remarks.ToString().Trim();
                         obj.Status = listObj[i].Status.ToString().Trim();
+
+                        AuditMainHeader row = new AuditMainHeader { DATECREATED = Convert.ToDateTime(obj.SValueDate), EMP_NO = obj.EmpNo, STATUS = obj.Status[0], REMARKS = obj.Remarks };
+                        if (d.GetAuditLORREVEX(obj, dbconnect))
+                            d.UpdateAudit_LORREVEX(row, dbconnect);
+                        else
+                            d.InsertAudit_LORREVEX(row, ref id, dbconnect);
                     }
                 }
 
