@@ -462,11 +462,11 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // text is not empty.
                     if (aud.NewValue != aud.OldValue)
                         auditDAL.InsertWithEmpNo(aud, zo, false);
+                }
 
-                    if (isInternalTran == true)
-                    {
-                        zo.TransCommit();
-                    }
+                if (isInternalTran == true)
+                {
+                    zo.TransCommit();
                 }
             }
             catch (Exception ex)
