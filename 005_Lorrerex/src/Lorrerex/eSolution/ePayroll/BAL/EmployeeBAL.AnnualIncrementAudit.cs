@@ -192,14 +192,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     if (ProcessType == "I" || ProcessType == "B")
                     {
                         // A NOWPR or NOBONUS row whose CODE and INC_PERIOD already match the
-                        // latest record for this period would be a repeat, so the shared
-                        // transaction on zo is rolled back and the connection closed before
-                        // returning. This ends the caller's whole transaction, not just this
-                        // employee's work.
+                        // latest record for this period would be a repeat, so this employee is
+                        // skipped and the caller's transaction goes on.
                         if ((FaProgObj.Code.Trim().ToUpper() == "NOWPR" || FaProgObj.Code.Trim().ToUpper() == "NOBONUS") && FaProgObj.Code.Trim().ToUpper()== objdatatable.Rows[0]["CODE"].ToString().Trim().ToUpper() && objdatatable.Rows[0]["INC_PERIOD"].ToString().Trim() == filter.Period.Value)
                         {
-                            zo.TransRollback();
-                            CloseDB();
                             return;
                         }
                     }
