@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using Enterprise.Payroll.Common.SG;
 using Enterprise.PayrollApp.Common.Helpers;
 using Enterprise.PayrollApp.Common.Value_Objects;
@@ -40,6 +41,18 @@ public class ProrationTests
         Assert.Equal(new DateTime(2024, 6, 20), range.EndDate);
         Assert.Equal("EMPLOYEE.HIRED_DATE", range.StartDate_Property);
         Assert.Equal("EMPLOYEE.RESIGNATION_DATE", range.EndDate_Property);
+    }
+
+    [Fact]
+    public void CommunityFundBand_RaisedWithItsLowerBoundFirst_IsStillCheckedAsABand()
+    {
+        var band = new COMMUNITY_FUND_DETAIL { FROM_SALARY = 1000m, TO_SALARY = 1500m };
+        band.FROM_SALARY = 2000m;
+        band.TO_SALARY = 3000m;
+
+        Assert.True(Validator.TryValidateObject(band, new ValidationContext(band), null, true));
+        band.TO_SALARY = 2000m;
+        Assert.False(Validator.TryValidateObject(band, new ValidationContext(band), null, true));
     }
 
     [Fact]

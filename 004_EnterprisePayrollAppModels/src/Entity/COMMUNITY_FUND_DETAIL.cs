@@ -1,10 +1,11 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Enterprise.PayrollApp.Models.Entity
 {
     [Table("COMMUNITY_FUND_DETAIL", Schema = "PAY")]
-    public class COMMUNITY_FUND_DETAIL: BaseEntity
+    public class COMMUNITY_FUND_DETAIL: BaseEntity, IValidatableObject
     {
         public int FUND { get; set; }
 
@@ -13,13 +14,9 @@ namespace Enterprise.PayrollApp.Models.Entity
         public decimal FROM_SALARY
         {
             get { return _from_Salary; }
+            // The bounds are checked against each other by Validate, once both are set, so a band
+            // may be edited in either order.
             set { 
-                // The check only runs once TO_SALARY is non-zero, so setting FROM_SALARY first
-                // always passes; e.g. TO_SALARY 1000 then FROM_SALARY 1000 throws.
-                if (_to_Salary > 0m && _to_Salary <= value)
-                {
-                    throw new Exception("To Salary must larger than From Salary.");
-                }
                 _from_Salary = value;
             }
         }
@@ -29,20 +26,13 @@ namespace Enterprise.PayrollApp.Models.Entity
         public decimal TO_SALARY
         {
             get { return _to_Salary; }
-            // Setting TO_SALARY before FROM_SALARY skips the range check, so assignment order
-            // decides whether a bad band is caught. Materialisation from the database also runs
-            // these setters.
+            // Materialisation from the database also runs this setter.
             set { 
                 // Zero is rejected outright, so a band cannot be left open-ended with a zero upper
                 // bound; a freshly constructed detail still holds zero until this setter runs.
                 if (value == 0m)
                 {
                     throw new Exception("0 value is not allow in To Salary.");
-                }
-                // Bounds are strict: FROM 500 with TO 500 throws, FROM 500 with TO 500.01 passes.
-                if (_from_Salary > 0m && _from_Salary >= value)
-                {
-                    throw new Exception("To Salary must larger than From Salary.");
                 }
                 _to_Salary = value;
             }
@@ -55,5 +45,16 @@ namespace Enterprise.PayrollApp.Models.Entity
         [ForeignKey("FUND")]
         [InverseProperty("COMMUNITY_FUND_DETAILs")]
         public virtual COMMUNITY_FUND FUNDNavigation { get; set; }
+
+        /// <summary>
+        /// Bounds are strict: FROM 500 with TO 500 fails, FROM 500 with TO 500.01 passes; a zero bound is not compared.
+        /// </summary>
+        public IEnumerable<ValidationResult> Validate(ValidationContext validationContext)
+        {
+            if (_to_Salary > 0m && _from_Salary > 0m && _from_Salary >= _to_Salary)
+            {
+                yield return new ValidationResult("To Salary must larger than From Salary.", new[] { nameof(TO_SALARY) });
+            }
+        }
     }
 }
