@@ -718,8 +718,7 @@ namespace Lorrerex.Tests
         /// <summary>
         /// EMS change approval (LORREVEX/PayMaster_Approval on the approval master): the query lists the pending employee
         /// master change of the picked employee and department with its audit date, its status and the link to the
-        /// employee master's page of that change. (Approving it saves nothing: AuditBAL.InsertAuditDetailsLORREVEX builds
-        /// each row and writes none.)
+        /// employee master's page of that change.
         /// </summary>
         [Fact]
         public void EmsApprovalPageListsAnEmployeesPendingChange()
