@@ -486,7 +486,7 @@ EB.BANK_AC_NO, E.NEW_IC, E.EMP_NO EMPCODE, E.EMP_NAME, EB.AMOUNT FROM EMP_BKDS E
             if (param["SortBy"].ToString() == "EMPCODE")
                 cmd += " ORDER BY EB.EMPCODE ";
             else if (param["SortBy"].ToString() == "EMP_NAME")
-                cmd += " ORDER BY E.EMP_NAME ";
+                cmd += " ORDER BY RowNo ";
 
             cmd = cmd.Replace("@", dbconn.ParamSyntax);
             try
@@ -548,7 +548,7 @@ EB.BANK_AC_NO, E.NEW_IC, E.EMP_NO EMPCODE, E.EMP_NAME, EB.AMOUNT FROM EMP_BKDS E
             if (param["SortBy"].ToString() == "BANK_AC_NO")
                 cmd += " ORDER BY EB.BANK_ID,EB.BANK_BRANCH,EB.BANK_AC_NO";
             else if (param["SortBy"].ToString() == "EMP_NAME")
-                cmd += " ORDER BY EB.BANK_ID,EB.BANK_BRANCH,E.EMP_NAME";
+                cmd += " ORDER BY [RowNo]";
             else if (param["SortBy"].ToString() == "EMPCODE")
                 cmd += " ORDER BY EB.BANK_ID,EB.BANK_BRANCH,EB.EMPCODE";
 
@@ -613,7 +613,7 @@ EB.BANK_AC_NO, E.NEW_IC, E.EMP_NO EMPCODE, E.EMP_NAME, EB.AMOUNT FROM EMP_BKDS E
                 sortBy = "ORDER BY EB.BANK_ID,E.EMP_NO";
             else if (param["SortBy"].ToString().Trim() == "EMP_NAME")
                 sortBy = "ORDER BY EB.BANK_ID,E.EMP_NAME";
-            var cmd = @"SELECT DISTINCT ROW_NUMBER() OVER (" + sortBy + ") AS [RowNo], EB.BANK_ID, EB.BANK_AC_NO, CASE WHEN EBK.BENEFICIARY IS NOT NULL AND EBK.BENEFICIARY <> '' THEN EBK.ID_NUMBER ELSE  E.NEW_IC END AS NEW_IC, E.EMP_NO, CASE WHEN EBK.BENEFICIARY IS NOT NULL AND EBK.BENEFICIARY <> '' THEN EBK.BENEFICIARY ELSE  E.EMP_NAME END AS EMP_NAME, EB.AMOUNT FROM EMP_BKDS EB, EMPLOYEE E, EMP_BNK EBK WHERE EB.EMPCODE = E.EMP_NO AND EB.BANK_ID IN ('TT','9999') AND EB.EMPCODE = EBK.EMP_NO AND EB.BANK_ID = EBK.BANK_ID AND EB.BANK_AC_NO = EBK.BANK_AC_NO AND EB.BANK_BRANCH = EBK.BANK_BRANCH " + sortBy;
+            var cmd = @"SELECT DISTINCT ROW_NUMBER() OVER (" + sortBy + ") AS [RowNo], EB.BANK_ID, EB.BANK_AC_NO, CASE WHEN EBK.BENEFICIARY IS NOT NULL AND EBK.BENEFICIARY <> '' THEN EBK.ID_NUMBER ELSE  E.NEW_IC END AS NEW_IC, E.EMP_NO, CASE WHEN EBK.BENEFICIARY IS NOT NULL AND EBK.BENEFICIARY <> '' THEN EBK.BENEFICIARY ELSE  E.EMP_NAME END AS EMP_NAME, EB.AMOUNT FROM EMP_BKDS EB, EMPLOYEE E, EMP_BNK EBK WHERE EB.EMPCODE = E.EMP_NO AND EB.BANK_ID IN ('TT','9999') AND EB.EMPCODE = EBK.EMP_NO AND EB.BANK_ID = EBK.BANK_ID AND EB.BANK_AC_NO = EBK.BANK_AC_NO AND EB.BANK_BRANCH = EBK.BANK_BRANCH " + (sortBy == string.Empty ? string.Empty : "ORDER BY [RowNo]");
             cmd = cmd.Replace("@", dbconn.ParamSyntax);
             try
             {

@@ -79,6 +79,23 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void BeneficiaryListingsSortedByEmployeeNameListTheAccount()
+        {
+            var p = new Dictionary<string, object> { { "@E", profile } };
+            foreach (string s in new[] { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES (@E, @E)",
+                "INSERT INTO EMP_PAYITEM_MY (EMP_NO, IS_BNK_OLD) VALUES (@E, '1')",
+                "INSERT INTO EMP_BNK (EMP_NO, BANK_ID, BANK_BRANCH, BANK_AC_NO) VALUES (@E, @E, '001', '123')",
+                "INSERT INTO EMP_BKDS (EMPCODE, BANK_ID, BANK_BRANCH, BANK_AC_NO, AMOUNT, [PERCENT]) VALUES (@E, @E, '001', '123', 100, 100)" })
+                Assert.True(db.ExecuteNonQuery(s, true, p), db.ErrMsg);
+
+            var sort = new Dictionary<string, object> { { "SortBy", "EMP_NAME" } };
+            DataTable dt = new EmpBkdsDAL().LoadAllBankWithBeneficiaryInfo(sort, db);
+            Assert.Equal(profile, Assert.Single(dt.Select("BANK_ID = '" + profile + "'"))["EMP_NAME"].ToString());
+            new EmpBkdsDAL().LoadAllCashWithBeneficiaryInfo(sort, db);
+            new EmpBkdsDAL().LoadAllTtWithBeneficiaryInfo(sort, db);
+        }
+
+        [Fact]
         public void HrdByDepartmentFindsADepartmentCodeWithAnApostrophe()
         {
             string dept = "O'" + profile.Substring(0, 6);
