@@ -94,7 +94,7 @@ WHERE E.HIRED_DATE BETWEEN @Start AND @End
 AND EMPSERV.COMPANY = @COMPANYCODE 
 AND E.NATIONAL_CODE NOT IN ('MY','MAL')
     " + param["Query"].ToString() + @"
-AND (E.TERMINATION_DATE IS NULL OR(YEAR(E.TERMINATION_DATE) >= @Year AND MONTH(E.TERMINATION_DATE) >= @Month ))";
+AND (E.TERMINATION_DATE IS NULL OR(YEAR(E.TERMINATION_DATE) > @Year OR (YEAR(E.TERMINATION_DATE) = @Year AND MONTH(E.TERMINATION_DATE) >= @Month )))";
 
             DataTable tbl = new DataTable(tableName);
             dbconn.FillTable(sql, false, ref tbl, param);
@@ -186,7 +186,7 @@ LEFT OUTER JOIN Addresses as ContactAddress on ContactAddress.EMP_NO = E.EMP_NO 
 WHERE EMPSERV.COMPANY = @COMPANYCODE 
 AND E.NATIONAL_CODE NOT IN ('MY','MAL')
     " + param["Query"].ToString() + @"
-AND (E.TERMINATION_DATE IS NULL OR(YEAR(E.TERMINATION_DATE) >= @Year AND MONTH(E.TERMINATION_DATE) >= @Month ))";
+AND (E.TERMINATION_DATE IS NULL OR(YEAR(E.TERMINATION_DATE) > @Year OR (YEAR(E.TERMINATION_DATE) = @Year AND MONTH(E.TERMINATION_DATE) >= @Month )))";
 
             DataTable tbl = new DataTable(tableName);
             dbconn.FillTable(sql, false, ref tbl, param);

@@ -96,6 +96,21 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void HiredForeignWorkerLeavingInAnEarlierMonthOfALaterYearIsListed()
+        {
+            var p = new Dictionary<string, object> { { "@E", profile } };
+            foreach (string s in new[] { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NATIONAL_CODE, HIRED_DATE, TERMINATION_DATE) VALUES (@E, @E, 'IN', '2026-06-10', '2027-03-31')",
+                "INSERT INTO EMPSERV (EMP_NO, COMPANY, PERIOD) VALUES (@E, 'DEMO', '202606')" })
+                Assert.True(db.ExecuteNonQuery(s, true, p), db.ErrMsg);
+            var param = new Dictionary<string, object> { { "Period", "202606" }, { "Start", "2026-6-01" }, { "End", "2026-6-30" },
+                { "COMPANYCODE", "DEMO" }, { "Year", 2026 }, { "Month", 6 }, { "Query", "" } };
+
+            DataTable dt = new EmployeeDAL().GetHiredForeignEmp(db, param);
+            Assert.True(db.ErrMsg == "", db.ErrMsg);
+            Assert.Single(dt.Select("EMP_NO = '" + profile + "'"));
+        }
+
+        [Fact]
         public void HrdByDepartmentFindsADepartmentCodeWithAnApostrophe()
         {
             string dept = "O'" + profile.Substring(0, 6);
