@@ -111,6 +111,31 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void GlHeaderGivesEachSideTheProfitCentreAndAccountTypeOfItsOwnAccount()
+        {
+            // each account's custom field is its own code, so a side's profit centre (TSA_SAP) or account
+            // type (WICA) is the account that side shows, swapped or not
+            string[] pays = { "CPFER", "CPFEE", "SDF", "FWL", "CDAC", "MOSQ", "SINDA", "BASIC" };
+            var p = new Dictionary<string, object> { { "@D", profile + "D" }, { "@C", profile + "C" }, { "@K", profile } };
+            Assert.True(db.ExecuteNonQuery("INSERT INTO GLCODE (GLCODE, CUSTOM_FIELD) VALUES (@D, @D), (@C, @C)", true, p), db.ErrMsg);
+            foreach (string pay in pays)
+                Assert.True(db.ExecuteNonQuery("INSERT INTO GLHEADER_NEW (DR_ACCOUNT, CR_ACCOUNT, ALLOW_CODE, CATEGORY) VALUES (@D, @C, '" + pay + "', @K)", true, p), db.ErrMsg);
+
+            var dal = new GlheadernewDAL();
+            foreach (string client in new[] { "TSA_SAP", "WICA" })
+                foreach (bool lines in new[] { false, true })
+                    foreach (string pay in pays)
+                    {
+                        bool swap = false;
+                        var gl = new GL { CODE = client, PAYCODE = pay, AMTEE = "10", AMTER = "-10", HasGLLine = lines, HasGLHeaderCategory = true, Category = profile };
+                        DataRow row = Assert.Single(dal.Get_GLHeaderNew(ref swap, gl, db).Rows.Cast<DataRow>());
+                        string field = client == "WICA" ? "_ACCOUNT_TYPE" : "_PROFIT_CENTER";
+                        Assert.True(row["GLCODE_DR"].Equals(row["DR" + field]) && row["GLCODE_CR"].Equals(row["CR" + field]),
+                            client + " " + pay + (lines ? " with GL lines" : ""));
+                    }
+        }
+
+        [Fact]
         public void HrdByDepartmentFindsADepartmentCodeWithAnApostrophe()
         {
             string dept = "O'" + profile.Substring(0, 6);
