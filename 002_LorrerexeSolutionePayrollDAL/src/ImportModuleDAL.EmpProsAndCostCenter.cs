@@ -417,10 +417,11 @@ ORDER BY PAY_EFFECTIVE_DATE ASC,CAREERID ASC";
             finally { param = null; }
         }
 
-        public void GET_PREVIOUS_EXCLUDE_IMPORT_COLUMN(EMPPROS_OBJ obj, DbConnect dbconn)
+        public DataTable GET_PREVIOUS_EXCLUDE_IMPORT_COLUMN(EMPPROS_OBJ obj, DbConnect dbconn)
         {
             // Builds a column list of EMP_PROS at run time, leaving out the names given in
-            // EXCLUDE_COL, then runs a SELECT over only those columns through sp_executesql.
+            // EXCLUDE_COL, then runs a SELECT over only those columns through sp_executesql and
+            // returns its rows.
             // EMP_NO and PAY_EFFECTIVE_DATE are passed to the inner query as PREV_EMP_NO and
             // PREV_PAY_EFFECTIVE_DATE, so the values are bound, not spliced into the text. The
             // inner query takes only rows strictly earlier than the given effective date, newest
@@ -457,9 +458,10 @@ ORDER BY PAY_EFFECTIVE_DATE ASC,CAREERID ASC";
                 { dbconn.ParamSyntax+"PAY_EFFECTIVE_DATE",   obj.PAY_EFFECTIVE_DATE}
             };
 
+            DataTable dt = new DataTable();
             try
             {
-                dbconn.ExecuteNonQuery(_strSql, dbconn.dbTrans, param);
+                dbconn.FillTable(_strSql, dbconn.dbTrans, dt, param);
                 if (!String.IsNullOrEmpty(dbconn.ErrMsg.Trim()))
                 {
                     throw new Exception(dbconn.ErrMsg.Trim());
@@ -470,6 +472,8 @@ ORDER BY PAY_EFFECTIVE_DATE ASC,CAREERID ASC";
                 throw e;
             }
             finally { param = null; }
+
+            return dt;
         }
 
         /// <summary>
