@@ -43,9 +43,8 @@ namespace Lorrerex.eSolution.ePayroll.DAL
                         + "\n        END"
                         + "\n END AS HideWage"
                         + "\n"
-                        + "\n FROM EMPLOYEE LEFT JOIN EMP_CP22 ON EMPLOYEE.EMP_NO = EMP_CP22.EMP_NO "
+                        + "\n FROM EMPLOYEE LEFT JOIN EMP_CP22 ON EMPLOYEE.EMP_NO = EMP_CP22.EMP_NO " + (paramIgnore.ContainsKey("PERIOD") ? "AND EMP_CP22.[PERIOD] = @Period" : "")
                         + "\n LEFT JOIN dbo.Addresses ON Addresses.EMP_NO = EMPLOYEE.EMP_NO AND Addresses.AddressType = '7'"
-                        + "\n" + (paramIgnore.ContainsKey("PERIOD") ? "AND EMP_CP22.[PERIOD] = @Period" : "") + "" 
                         + "\n     INNER JOIN dbo.EMP_PAYITEM_MY ON dbo.EMPLOYEE.EMP_NO = EMP_PAYITEM_MY.EMP_NO"
                         + "\n    INNER JOIN dbo.EMPSERV ON dbo.EMPLOYEE.EMP_NO = EMPSERV.EMP_NO AND EMPSERV.PERIOD = @Period"
                         + "\r\nWHERE 1=1 "

@@ -155,6 +155,27 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void Cp22ReportGivesTheEmployeeOneRowOfThePeriod()
+        {
+            var p = new Dictionary<string, object> { { "@E", profile } };
+            foreach (string s in new[] { "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE, HIRED_DATE) VALUES (@E, @E, 'DEMO', '2026-01-05')",
+                "INSERT INTO EMP_PAYITEM_MY (EMP_NO) VALUES (@E)",
+                "INSERT INTO EMPSERV (EMP_NO, COMPANY, PERIOD) VALUES (@E, 'DEMO', '202601')",
+                "INSERT INTO EMP_CP22 (EMP_NO, PERIOD, D1_SALARY) VALUES (@E, '202512', 900), (@E, '202601', 1000)" })
+                Assert.True(db.ExecuteNonQuery(s, true, p), db.ErrMsg);
+            var param = new Dictionary<string, object>
+            {
+                { "Query", "" }, { "IsHideWage", "N" }, { "WQuery", "" }, { "Period", "202601" }, { "CompanyIn", "DEMO" },
+                { "HiredDateStart", "2026-01-01" }, { "HiredDateEnd", "2026-01-31" }, { "Year", "2026" },
+                { "StartDate", new DateTime(2026, 1, 1) }, { "EndDate", new DateTime(2026, 12, 31) },
+            };
+
+            DataTable dt = new LhdnDAL().Get_EMPCP22_Report(db, param);
+            Assert.True(db.ErrMsg == "", db.ErrMsg);
+            Assert.Equal(1000, Convert.ToDouble(Assert.Single(dt.Select("EMP_NO = '" + profile + "'"))["D1_SALARY"]));
+        }
+
+        [Fact]
         public void SocsoEisReturnKeepsAnEmployeeWithoutEisOrWageRows()
         {
             // the return is read outside the test's transaction, so its rows are saved and removed around it
