@@ -1427,6 +1427,35 @@ namespace Lorrerex.Tests
             Assert.Null(ReportFlexSession(conn => new Lorrerex.eSolution.ePayroll.Adapter.csWebRptCodeFlex().LoadData(ref conn, tree, false)));
         }
 
+        // The allowance import (019 csWebExportMod.ProcessFileImportAllowance, the process of an ALLOWANCE template on
+        // AddOn/WebImportModOS, its field codes in the catalog's spelling, as the template page lists them): the uploaded
+        // file's start date heading reads "From [dd/mm/yyyy]", and the import reads that column as the others. Without the
+        // mend the heading's bracket ends the column name in the SQL that reads the column, and the import stops at
+        // "Invalid data for column From [dd/mm/yyyy]".
+        [Fact]
+        public void AllowanceImportReadsAColumnWhoseHeadingHoldsABracket()
+        {
+            string t = "IAB" + new Random().Next(10000, 99999), table = "IMPFL_ADMIN_" + t;
+            string[] cleanup = { "IF OBJECT_ID('" + table + "') IS NOT NULL DROP TABLE " + table, "DELETE FROM EMP_ALW WHERE EMP_NO = '" + t + "'",
+                "DELETE FROM EMPLOYEE WHERE EMP_NO = '" + t + "'", "DELETE FROM ALLOWNCE WHERE ALLOW_CODE = '" + t + "'", "DELETE FROM IMPORTTRXDT WHERE TEMPID = '" + t + "'",
+                "DELETE FROM IMPORTTRXHD WHERE TEMPID = '" + t + "'", "DELETE FROM IMPFLLOG WHERE TEMPID = '" + t + "'" };
+            TestDatabase.Run(cleanup);
+            try
+            {
+                TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('" + t + "', 'IMPORT TAN', 'DEMO')",
+                    "INSERT INTO ALLOWNCE (ALLOW_CODE, [YEAR], [DESC]) VALUES ('" + t + "', '2026', 'IMPORT ALLOWANCE')",
+                    "INSERT INTO IMPORTTRXHD (TEMPID, TEMPTYPEID, TEMPNAME, TEMPFORMAT, TEMPISACTIVE) VALUES ('" + t + "', 'ALLOWANCE', 'ALLOWANCE IMPORT', 'dd/MM/yyyy', 'T')",
+                    "INSERT INTO IMPORTTRXDT (TEMPID, COLUMNSEQ, COLUMNDESC, FIELDCODE) VALUES ('" + t + "', 0, 'Employee', 'emp_no'), ('" + t + "', 1, 'Allowance', 'allow_code'), " +
+                    "('" + t + "', 2, 'From', 'effdate'), ('" + t + "', 3, 'To', 'enddate'), ('" + t + "', 4, 'Amount', 'amt')",
+                    "INSERT INTO IMPFLLOG (TEMPID, IMPFILENAME, TempTable, IsProcess, StatusFile) VALUES ('" + t + "', '" + t + ".csv', '" + table + "', 'F', 'UPLOADED')",
+                    "CREATE TABLE " + table + " ([Employee] NVARCHAR(255), [Allowance] NVARCHAR(255), [From [dd/mm/yyyy]]] NVARCHAR(255), [To] NVARCHAR(255), [Amount] NVARCHAR(255))",
+                    "INSERT INTO " + table + " VALUES ('" + t + "', '" + t + "', '2026-01-01', '2026-12-31', '123.45')");
+                string result = ReportFlexSession(conn => Lorrerex.eSolution.ePayroll.Adapter.csWebExportMod.ProcessFileImportAllowance(t, null));
+                Assert.DoesNotContain("Invalid data for column", result);
+            }
+            finally { TestDatabase.Run(cleanup); }
+        }
+
         // The YTD report (YTDDtlAdapterNew.OpenTrxTableByFilter, YTD payroll report without grouping). Without the mend
         // of YTDDtlAdapterNew.TrxByFilter.cs the employee's only earning row (basic) already holds his loan when his EPF share comes,
         // and the Employee EPF amount is silently dropped.

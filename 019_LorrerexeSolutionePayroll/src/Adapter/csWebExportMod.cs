@@ -176,8 +176,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
 
                 DataTable dtecolfiletemp = new DataTable();
-                dtecolfiletemp = csReportFlex.FillDataSetForReport(conn, "  Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + col2 + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + col2 + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ", "TBLCEKALW");
-                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)   Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + col2 + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + col2 + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ");
+                dtecolfiletemp = csReportFlex.FillDataSetForReport(conn, "  Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + SqlName(col2) + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + SqlName(col2) + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ", "TBLCEKALW");
+                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)   Select  '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', [" + SqlName(col2) + "] + ' was not defined yet in Allowance table. Please define in allowance table'   from " + FileTable + " where Rtrim(isnull([" + SqlName(col2) + "],space(0))) not in (Select Allow_Code from Allownce where  RTRIM(Year) ='" + currperiod.Substring(0, 4).TrimEnd() + "' ) ");
                 if (dtecolfiletemp != null && dtecolfiletemp.Rows.Count > 0)
                 {
                     result = "Allowance code was not defined yet in Allowance table. Please define in allowance table.";
@@ -192,49 +192,49 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     {
                         dataType = csReportFlex.GetDataType("EMP_ALW", dt["FIELDCODE"].ToString().TrimEnd());
                         DataTable dtefile = new DataTable();
-                        dtefile = csReportFlex.FillDataSetForReport(conn, "Select [" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] from  " + FileTable, "TBLFILENAME");
+                        dtefile = csReportFlex.FillDataSetForReport(conn, "Select [" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] from  " + FileTable, "TBLFILENAME");
                         if (dtefile == null)
                         {
-                            ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ".' ");
+                            ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + SqlText(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + ".' ");
                             result = "Invalid data for column " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd();
                             return result;
                         }
                         if (dataType == "STRING")
                         {
-                            coln = csReportFlex.DlookUpStr2(conn, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]", FileTable, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] is not null ");
+                            coln = csReportFlex.DlookUpStr2(conn, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]", FileTable, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] is not null ");
                             if (coln == "NOT PASSED")
                             {
-                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : String' ");
+                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + SqlText(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + ". Expected : String' ");
                                 result = "Invalid data for column " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : String ";
                                 return result;
                             }
                         }
                         else if (dataType == "INTEGER")
                         {
-                            colcount2 = csReportFlex.DlookUpInt2(conn, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]", FileTable, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] is not null ");
+                            colcount2 = csReportFlex.DlookUpInt2(conn, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]", FileTable, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] is not null ");
                             if (colcount2 == -99999999)
                             {
-                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Integer' ");
+                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + SqlText(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + ". Expected : Integer' ");
                                 result = "Invalid data for column " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Integer ";
                                 return result;
                             }
                         }
                         else if (dataType == "FLOAT")
                         {
-                            colcount3 = csReportFlex.DlookUpDbl2(conn, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]", FileTable, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] is not null ");
+                            colcount3 = csReportFlex.DlookUpDbl2(conn, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]", FileTable, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] is not null ");
                             if (colcount3 == 99999.99)
                             {
-                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Float' ");
+                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + SqlText(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + ". Expected : Float' ");
                                 result = "Invalid data for column " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Float ";
                                 return result;
                             }
                         }
                         else if (dataType == "DATETIME")
                         {
-                            colcount4 = csReportFlex.DlookUpDate2(conn, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]", FileTable, "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] is not null ");
+                            colcount4 = csReportFlex.DlookUpDate2(conn, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]", FileTable, "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] is not null ");
                             if (colcount4 == Convert.ToDateTime("1899-12-31"))
                             {
-                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Date' ");
+                                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Invalid data for column : " + SqlText(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + ". Expected : Date' ");
                                 result = "Invalid data for column " + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + ". Expected : Date ";
                                 return result;
                             }
@@ -245,11 +245,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         {
                             fl = csReportFlex.GetFieldLength("EMP_ALW", dt["FIELDCODE"].ToString().TrimEnd());
 
-                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(3000))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(SubString(cast(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(500)),1," + fl.ToString().TrimEnd() + ") , '" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' )   end  ";
+                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(3000))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(SubString(cast(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(500)),1," + fl.ToString().TrimEnd() + ") , '" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' )   end  ";
 
 
                             sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
-                            sqlfieldempcol = sqlfieldempcol + "isnull(Substring(cast([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(250)),1," + fl.ToString().TrimEnd() + "),'" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "') ";
+                            sqlfieldempcol = sqlfieldempcol + "isnull(Substring(cast([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(250)),1," + fl.ToString().TrimEnd() + "),'" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "') ";
 
 
                         }
@@ -260,17 +260,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 def = "0";
                             }
 
-                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as integer ) ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], " + def + " )   end  ";
+                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as integer ) ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], " + def + " )   end  ";
 
                             sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
 
                             if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                             {
-                                sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
+                                sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
                             }
                             else
                             {
-                                sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                             }
                         }
 
@@ -280,17 +280,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 def = "0";
                             }
-                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull (  cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as Float)  ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], " + dt["DEFAULTVALUE"].ToString().TrimEnd() + " )   end  ";
+                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull (  cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as Float)  ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], " + dt["DEFAULTVALUE"].ToString().TrimEnd() + " )   end  ";
 
                             sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
 
                             if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                             {
-                                sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
+                                sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
                             }
                             else
                             {
-                                sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                             }
                         }
 
@@ -301,17 +301,17 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 def = "1899-12-31";
                             }
 
-                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(30))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime) )   end  ";
+                            col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(30))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime) )   end  ";
 
                             sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
 
                             if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                             {
-                                sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "],cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime)) ";
+                                sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "],cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime)) ";
                             }
                             else
                             {
-                                sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                             }
 
 
@@ -335,12 +335,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 ok = csReportFlex.UpdateQuery2(conn, "Select * into " + sqle + " from EMP_ALW ");
 
 
-                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Employee No and Allowance code could not be blank. Please check your file.'  from  " + FileTable + " Where ( Isnull([" + col2 + "],space(0)) = space(0) ) or ( Isnull([" + col1 + "],space(0)) = space(0) )  ");
-                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', Isnull([" + col1 + "],space(0)) + ' is not exist in employee record. Please check your file.'  from  " + FileTable + " Where Isnull([" + col1 + "],space(0)) not in (Select isnull(Emp_No,space(0)) from employee)  ");
+                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', 'Employee No and Allowance code could not be blank. Please check your file.'  from  " + FileTable + " Where ( Isnull([" + SqlName(col2) + "],space(0)) = space(0) ) or ( Isnull([" + SqlName(col1) + "],space(0)) = space(0) )  ");
+                ok = csReportFlex.UpdateQuery2(conn, " Insert into " + tbimpErr + " (FILEIMPNAME, TEMPTBLNAME, USERID, ERRORMSG)  Select top 1 '" + fileImp + "', '" + FileTable + "' , '" + UserID + "', Isnull([" + SqlName(col1) + "],space(0)) + ' is not exist in employee record. Please check your file.'  from  " + FileTable + " Where Isnull([" + SqlName(col1) + "],space(0)) not in (Select isnull(Emp_No,space(0)) from employee)  ");
 
 
-                Filesql = " Insert into " + sqle + " ( " + sqlempcol + "  )  Select  " + sqlfieldempcol + " from  " + FileTable + " Where RTRIM(" + FileTable + ".[" + col1 + "]) + RTRIM(cast(" + FileTable + ".[" + col2 + "] as nvarchar(30))) + RTRIM(isnull(" + FileTable + ".[" + col3 + "], cast('19000101' as datetime)) ) + RTRIM(isnull(" + FileTable + ".[" + col4 + "], cast('19000101' as datetime)) ) not in (Select RTRIM(EMP_NO) +  RTRIM(Allow_Code)  + RTRIM(cast(isnull (EFFDATE , cast('19000101' as datetime)) as nvarchar(30))) + + RTRIM(cast(isnull (ENDDATE , cast('19000101' as datetime)) as nvarchar(30))) from " + sqle + " ) ";
-                string sqle1 = " Update " + sqle + " Set " + col5 + " from " + FileTable + " Where " + sqle + ".Emp_No=" + FileTable + ".[" + col1 + "]  and  " + sqle + ".Allow_Code=" + FileTable + ".[" + col2 + "]  and  " + sqle + ".Effdate=" + FileTable + ".[" + col3 + "]  and  " + sqle + ".EndDate=" + FileTable + ".[" + col4 + "] ";
+                Filesql = " Insert into " + sqle + " ( " + sqlempcol + "  )  Select  " + sqlfieldempcol + " from  " + FileTable + " Where RTRIM(" + FileTable + ".[" + SqlName(col1) + "]) + RTRIM(cast(" + FileTable + ".[" + SqlName(col2) + "] as nvarchar(30))) + RTRIM(isnull(" + FileTable + ".[" + SqlName(col3) + "], cast('19000101' as datetime)) ) + RTRIM(isnull(" + FileTable + ".[" + SqlName(col4) + "], cast('19000101' as datetime)) ) not in (Select RTRIM(EMP_NO) +  RTRIM(Allow_Code)  + RTRIM(cast(isnull (EFFDATE , cast('19000101' as datetime)) as nvarchar(30))) + + RTRIM(cast(isnull (ENDDATE , cast('19000101' as datetime)) as nvarchar(30))) from " + sqle + " ) ";
+                string sqle1 = " Update " + sqle + " Set " + col5 + " from " + FileTable + " Where " + sqle + ".Emp_No=" + FileTable + ".[" + SqlName(col1) + "]  and  " + sqle + ".Allow_Code=" + FileTable + ".[" + SqlName(col2) + "]  and  " + sqle + ".Effdate=" + FileTable + ".[" + SqlName(col3) + "]  and  " + sqle + ".EndDate=" + FileTable + ".[" + SqlName(col4) + "] ";
 
                 sqle1 = sqle1.Replace("EMP_ALW.", "" + sqle + ".");
 
@@ -454,11 +454,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             {
                                 fl = csReportFlex.GetFieldLength("EMP_ALW", dt["FIELDCODE"].ToString().TrimEnd());
 
-                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(3000))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(SubString(cast(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(500)),1," + fl.ToString().TrimEnd() + ") , '" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' )   end  ";
+                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(3000))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(SubString(cast(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(500)),1," + fl.ToString().TrimEnd() + ") , '" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' )   end  ";
 
 
                                 sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
-                                sqlfieldempcol = sqlfieldempcol + "isnull(Substring(cast([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(250)),1," + fl.ToString().TrimEnd() + "),'" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "') ";
+                                sqlfieldempcol = sqlfieldempcol + "isnull(Substring(cast([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(250)),1," + fl.ToString().TrimEnd() + "),'" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "') ";
 
                             }
                             else if (dataType == "INTEGER")
@@ -467,39 +467,39 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                                 {
                                     def = "0";
                                 }
-                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as integer ) ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], " + def + " )   end  ";
+                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as integer ) ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], " + def + " )   end  ";
 
                                 sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
 
                                 if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
+                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
                                 }
                                 else
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                    sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                                 }
                             }
 
                             else if (dataType == "FLOAT")
                             {
-                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull (  cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as Float)  ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], " + dt["DEFAULTVALUE"].ToString().TrimEnd() + " )   end  ";
+                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull (  cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as Float)  ,0) = 0 ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], " + dt["DEFAULTVALUE"].ToString().TrimEnd() + " )   end  ";
 
                                 sqlempcol = sqlempcol + "[" + dt["FIELDCODE"].ToString().TrimEnd() + "]";
 
                                 if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
+                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]," + dt["DEFAULTVALUE"].ToString().TrimEnd() + ") ";
                                 }
                                 else
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                    sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                                 }
                             }
 
                             else if (dataType == "DATETIME")
                             {
-                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "] as nvarchar(30))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "], cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime) )   end  ";
+                                col5 = col5 + "EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] = case when  ( isnull ( RTRIM ( cast (  " + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "] as nvarchar(30))  ) ,'') = '' ) then EMP_ALW.[" + dt["FIELDCODE"].ToString().TrimEnd() + "] else isnull(" + FileTable + ".[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "], cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime) )   end  ";
 
 
 
@@ -507,11 +507,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                                 if (dt["DEFAULTVALUE"].ToString().TrimEnd() != "")
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "],cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime)) ";
+                                    sqlfieldempcol = sqlfieldempcol + "isnull([" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "],cast('" + dt["DEFAULTVALUE"].ToString().TrimEnd() + "' as DateTime)) ";
                                 }
                                 else
                                 {
-                                    sqlfieldempcol = sqlfieldempcol + "[" + dtfile.Columns[ii].ColumnName.ToString().TrimEnd() + "]";
+                                    sqlfieldempcol = sqlfieldempcol + "[" + SqlName(dtfile.Columns[ii].ColumnName.ToString().TrimEnd()) + "]";
                                 }
                             }
 
@@ -539,9 +539,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     Filesql = Filesql.ToString().TrimEnd();
 
-                    string sqle2 = " Insert into EMP_ALW ( " + sqlempcol + "  )  Select  " + sqlfieldempcol + " from  " + FileTable + " Where RTRIM(" + FileTable + ".[" + col1 + "]) + RTRIM(cast(" + FileTable + ".[" + col2 + "] as nvarchar(30))) + RTRIM(isnull(" + FileTable + ".[" + col3 + "], cast('19000101' as datetime)) ) + RTRIM(isnull(" + FileTable + ".[" + col4 + "], cast('19000101' as datetime)) ) not in (Select RTRIM(EMP_NO) +  RTRIM(Allow_Code)  + RTRIM(cast(isnull (EFFDATE , cast('19000101' as datetime)) as nvarchar(30))) + + RTRIM(cast(isnull (ENDDATE , cast('19000101' as datetime)) as nvarchar(30))) from EMP_ALW ) ";
+                    string sqle2 = " Insert into EMP_ALW ( " + sqlempcol + "  )  Select  " + sqlfieldempcol + " from  " + FileTable + " Where RTRIM(" + FileTable + ".[" + SqlName(col1) + "]) + RTRIM(cast(" + FileTable + ".[" + SqlName(col2) + "] as nvarchar(30))) + RTRIM(isnull(" + FileTable + ".[" + SqlName(col3) + "], cast('19000101' as datetime)) ) + RTRIM(isnull(" + FileTable + ".[" + SqlName(col4) + "], cast('19000101' as datetime)) ) not in (Select RTRIM(EMP_NO) +  RTRIM(Allow_Code)  + RTRIM(cast(isnull (EFFDATE , cast('19000101' as datetime)) as nvarchar(30))) + + RTRIM(cast(isnull (ENDDATE , cast('19000101' as datetime)) as nvarchar(30))) from EMP_ALW ) ";
 
-                    string sqle3 = " Update EMP_ALW Set " + col5 + " from " + FileTable + " Where EMP_ALW.Emp_No=" + FileTable + ".[" + col1 + "]  and EMP_ALW.Allow_Code=" + FileTable + ".[" + col2 + "]  and  EMP_ALW.Effdate=" + FileTable + ".[" + col3 + "]  and  EMP_ALW.EndDate=" + FileTable + ".[" + col4 + "] ";
+                    string sqle3 = " Update EMP_ALW Set " + col5 + " from " + FileTable + " Where EMP_ALW.Emp_No=" + FileTable + ".[" + SqlName(col1) + "]  and EMP_ALW.Allow_Code=" + FileTable + ".[" + SqlName(col2) + "]  and  EMP_ALW.Effdate=" + FileTable + ".[" + SqlName(col3) + "]  and  EMP_ALW.EndDate=" + FileTable + ".[" + SqlName(col4) + "] ";
 
                     sqle2 = sqle2.Replace(", )", " ) ");
                     sqle2 = sqle2.Replace(",  )", " ) ");
