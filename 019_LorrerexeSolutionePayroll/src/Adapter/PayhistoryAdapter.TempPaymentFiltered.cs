@@ -185,14 +185,14 @@ P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,'' as OCCUPAT
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
- @"and P_HTRX.PERIOD between '" + itemPayhis.PeriodFrom + "' and '" + itemPayhis.PeriodTo + "' and P_HTRX.CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+ @"and P_HTRX.PERIOD between '" + QuoteSqlText(itemPayhis.PeriodFrom) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo) + "' and P_HTRX.CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
 
                 SQLForCount = " FROM EMPLOYEE,P_HTRX \r\nwhere EMPLOYEE.EMP_NO=P_HTRX.EMPCODE "
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                    "and PERIOD between '" + itemPayhis.PeriodFrom + "' and '" + itemPayhis.PeriodTo + "' and CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+                    "and PERIOD between '" + QuoteSqlText(itemPayhis.PeriodFrom) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo) + "' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 string sBonusCpfColumns = EPayrollSession.Country == "SINGAPORE" ? "'0' SORT, EMPLOYER_CPF_REF AS EMPLOYER_CPF_AC, \r\n" +
                     " CASE WHEN P_HTRX.PERIOD < CAST(YEAR(EMPLOYEE.PR_APPROVE_DATE) AS CHAR(4)) + RIGHT('0' + CAST(MONTH(EMPLOYEE.PR_APPROVE_DATE) AS VARCHAR(2)), 2) THEN 0 ELSE ISNULL((SELECT TOP 1 CONVERT(DECIMAL(18, 2), ISNULL(EMPLOYEE_MAX, 0)) FROM DBO.[GET_CPFPERCENT_EMPEEER] (P_HTRX.EMPCODE, P_HTRX.PERIOD)),0) END AS CPFEMPEE_PERCENT,\r\n" +
@@ -200,7 +200,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 string SQLPayAmt2 = string.Empty;
                 if (itemPayhis.IncludeNextYearBONUSP)
                 {
-                    SQLPayAmt2 += @"select P_HTRX.EMPCODE, '" + itemPayhis.PeriodFrom.Substring(0, 4) + @"12' AS PERIOD,'' as IS_FUND,
+                    SQLPayAmt2 += @"select P_HTRX.EMPCODE, '" + QuoteSqlText(itemPayhis.PeriodFrom.Substring(0, 4)) + @"12' AS PERIOD,'' as IS_FUND,
 '' as IS_TAX,
 '' as IS_TAX2,
 '' as IS_GROSS,
@@ -220,7 +220,7 @@ where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE " +
                     (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                        "and PERIOD between '" + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1) + "01' and '" + (int.Parse(itemPayhis.PeriodTo.Substring(0, 4)) + 1) + "06' and CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+                        "and PERIOD between '" + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1) + "01' and '" + (int.Parse(itemPayhis.PeriodTo.Substring(0, 4)) + 1) + "06' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 }
                 string SQLPayAmt3 = "";
@@ -236,7 +236,7 @@ TRANSTYPE,
 " + sBonusCpfColumns + @"EMPLOYEE.PR_APPROVE_DATE,
 P_HTRX.PAYCODE,
 RTRIM(P_HTRX.PAYCODE) + '_CURRYEAR' PAYCODE_SORT,
-'BONUSP " + itemPayhis.PeriodFrom.Substring(0, 4) +
+'BONUSP " + QuoteSqlText(itemPayhis.PeriodFrom.Substring(0, 4)) +
                         @"' AS [DESC],
 P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,'' as OCCUPATION_CODE,'' as SECTION,  ISNULL(" +
                         Query.Decrypt("AMT_EE", EPayrollSession.IsEncrypt) + @",0) AMT_EE, ISNULL(" +
@@ -245,7 +245,7 @@ where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE " +
                         (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                         "and PERIOD between '" + itemPayhis.PeriodFrom.Substring(0, 4) + "01' and '" + itemPayhis.PeriodTo.Substring(0, 4) + "06' and CYCLE in('" + itemPayhis.Cycle + "') \r\n";
+                         "and PERIOD between '" + QuoteSqlText(itemPayhis.PeriodFrom.Substring(0, 4)) + "01' and '" + QuoteSqlText(itemPayhis.PeriodTo.Substring(0, 4)) + "06' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 }
 
@@ -279,9 +279,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
-                                    itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    QuoteSqlText(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -289,11 +289,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + itemPayhis.EmpNoFrom + "' and  '" + itemPayhis.EmpNoTo + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' and  '" + QuoteSqlText(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : itemPayhis.Cycle)))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -312,11 +312,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     case "C":
                         if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' ";
-                            SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' ";
+                            SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' ";
 
-                            SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' " : string.Empty);
-                            SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' " : string.Empty);
+                            SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' " : string.Empty);
+                            SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' " : string.Empty);
 
                         }
                         else
@@ -350,9 +350,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
-                                    itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    QuoteSqlText(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -360,10 +360,10 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + itemPayhis.EmpNoFrom + "' and  '" + itemPayhis.EmpNoTo + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' and  '" + QuoteSqlText(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : itemPayhis.Cycle)))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -374,9 +374,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + itemPayhis.EmpNoFrom + "' AND '" +
-                                    itemPayhis.EmpNoTo + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + itemPayhis.EmpNoFrom + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    QuoteSqlText(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -384,10 +384,10 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + itemPayhis.EmpNoFrom + "' and  '" + itemPayhis.EmpNoTo + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + QuoteSqlText(itemPayhis.EmpNoFrom) + "' and  '" + QuoteSqlText(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : itemPayhis.Cycle)))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -400,11 +400,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag != "1")
                 {
 
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' ";
-                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' ";
+                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' ";
 
-                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' " : string.Empty);
-                    SQLPayAmt3 += ((itemPayhis.Module == "IRAS") ? " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' " : string.Empty);
+                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' " : string.Empty);
+                    SQLPayAmt3 += ((itemPayhis.Module == "IRAS") ? " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' " : string.Empty);
                 }
 
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -430,7 +430,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + itemPayhis.Company + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + QuoteSqlText(itemPayhis.Company) + "' ";
                 }
                 if (eo != null) eo.UpdateProgress(88);
                 string _gldWageHide = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
@@ -535,13 +535,13 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 DataTable TempDt = new System.Data.DataTable("TEMP");
 
                 string SQLAllowance = @"SELECT IS_FUND ,IS_TAX,IS_GROSS,YEAR,ALLOW_CODE,[DESC] FROM ALLOWNCE
-WHERE YEAR BETWEEN " + itemPayhis.PeriodFrom.Trim().Substring(0, 4) + " and " + itemPayhis.PeriodTo.Trim().Substring(0, 4);
+WHERE YEAR BETWEEN '" + QuoteSqlText(itemPayhis.PeriodFrom.Trim().Substring(0, 4)) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo.Trim().Substring(0, 4)) + "'";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLAllowance, bWithTrans, "ALLOWNCE");
                 if (!isOpenTable) ErrMsg = DbConn.ErrMsg;
 
                 string SQLEMPSERV = @"SELECT OCCUPATION,SECTION,EMP_NO,PERIOD FROM EMPSERV
-WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.PeriodTo.Trim();
+WHERE PERIOD BETWEEN '" + QuoteSqlText(itemPayhis.PeriodFrom.Trim()) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo.Trim()) + "'";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLEMPSERV, bWithTrans, "EMPSERV");
                 if (!isOpenTable) ErrMsg = DbConn.ErrMsg;
@@ -556,19 +556,19 @@ WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.Per
                 + "\r\n FROM EMP_PROS X WHERE ";
                     if (!string.IsNullOrEmpty(sEmployeeQueryString))
                         query += "\r\n X.EMP_NO IN (" + sEmployeeQueryString + ") AND ";
-                    query += "\r\n X.PAY_EFFECTIVE_DATE <= DATEADD(DAY, -(DAY(DATEADD(MONTH, 1, '" + (itemPayhis.PeriodFrom.Trim() + "01") + @"'))), DATEADD(MONTH, 1, '" + (itemPayhis.PeriodTo.Trim() + "01") + @"'))) 
+                    query += "\r\n X.PAY_EFFECTIVE_DATE <= DATEADD(DAY, -(DAY(DATEADD(MONTH, 1, '" + QuoteSqlText(itemPayhis.PeriodFrom.Trim() + "01") + @"'))), DATEADD(MONTH, 1, '" + QuoteSqlText(itemPayhis.PeriodTo.Trim() + "01") + @"'))) 
  SELECT P_HTRX.EMPCODE, P_HTRX.[PERIOD], 
  CONVERT(DECIMAL(18,2), ISNULL(" + Query.Decrypt("L.NVCACCUM", EPayrollSession.IsEncrypt) + " * SUM(" + Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + ") / " + Query.Decrypt("L.NEW_SALARY", EPayrollSession.IsEncrypt) + @", 0)) AS [NVCAMT], 
  CONVERT(DECIMAL(18,2), ISNULL(SUM(" + Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + "), 0) - CONVERT(DECIMAL(18,2), ISNULL(" + Query.Decrypt("L.NVCACCUM", EPayrollSession.IsEncrypt) + " * SUM(" + Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + ") / " + Query.Decrypt("L.NEW_SALARY", EPayrollSession.IsEncrypt) + @", 0))) AS [BASICNVCAMT] 
  FROM EMPLOYEE 
  INNER JOIN P_HTRX ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
  LEFT JOIN CTE L ON L.EMP_NO = P_HTRX.EMPCODE AND L.RowNum = 1 
- WHERE P_HTRX.PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + @" AND " + itemPayhis.PeriodTo.Trim() + @" 
+ WHERE P_HTRX.PERIOD BETWEEN '" + QuoteSqlText(itemPayhis.PeriodFrom.Trim()) + @"' AND '" + QuoteSqlText(itemPayhis.PeriodTo.Trim()) + @"' 
  AND P_HTRX.PAYCODE = 'BASIC' 
  AND ISNULL(" + Query.Decrypt("L.NVCACCUM", EPayrollSession.IsEncrypt) + @", 0) > 0 
  AND " +
                     Query.Decrypt("P_HTRX.AMT_EE", EPayrollSession.IsEncrypt) + @" <> 0 
- AND P_HTRX.CYCLE IN ('" + itemPayhis.Cycle.Trim() + @"') 
+ AND P_HTRX.CYCLE IN ('" + EscapeListValues(itemPayhis.Cycle.Trim()) + @"') 
  AND ISNULL(P_HTRX.TRIAL_RUN, '') <> 'T' 
  AND " +
                      Query.Decrypt("L.NEW_SALARY", EPayrollSession.IsEncrypt) + @" <> 0 ";
@@ -656,16 +656,16 @@ WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.Per
                 if (itemPayhis.PrintRemark == "1" && sQuery6 != string.Empty)
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, sQuery6, bWithTrans, "PAYROLL_REMARK");
                 if (eo != null) eo.UpdateProgress(99);
-                SQLPayAmt = "select OT_DESC,IS_FUND,IS_TAX from PPARA_OT,Companies_Countries \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select OT_DESC,IS_FUND,IS_TAX from PPARA_OT,Companies_Countries \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_OT");
-                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_SF");
-                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_SF");
 
                 if (EPayrollSession.Country == "SINGAPORE")
                 {
-                    SQLPayAmt = "select RD_DESC,RESTDAY_DESC,RESTDAY_FUND,RESTDAY_TAX,RESTDAY_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select RD_DESC,RESTDAY_DESC,RESTDAY_FUND,RESTDAY_TAX,RESTDAY_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RD");
                     if (DbConn.dbDataSet.Tables["PPARA_RD"].Rows.Count == 0)
                     {
@@ -675,7 +675,7 @@ WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.Per
                 }
                 else if (EPayrollSession.Country == "MALAYSIA")
                 {
-                    SQLPayAmt = "select RD_DESC,IS_FUND,IS_TAX,RD_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select RD_DESC,IS_FUND,IS_TAX,RD_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RD");
                     if (DbConn.dbDataSet.Tables["PPARA_RD"].Rows.Count == 0)
                     {
@@ -692,7 +692,7 @@ WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.Per
                 bool isPPARA_LVExists = ReportEngine.AreTableAndDataExists(tablesChecklist, ref errMessage, ref DbConn);
                 if (isPPARA_LVExists)
                 {
-                    SQLPayAmt = "select NPLCODE,IS_FUND from PPARA_LV,Companies_Countries \r\nwhere CompanyCode = '" + itemPayhis.Company + "'  and PPARA_LV.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select NPLCODE,IS_FUND from PPARA_LV,Companies_Countries \r\nwhere CompanyCode = '" + QuoteSqlText(itemPayhis.Company) + "'  and PPARA_LV.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_LV");
                     if (DbConn.dbDataSet.Tables["PPARA_LV"].Rows.Count == 0)
                     {
@@ -704,7 +704,7 @@ WHERE PERIOD BETWEEN " + itemPayhis.PeriodFrom.Trim() + " and " + itemPayhis.Per
                 if (eo != null) eo.UpdateProgress(101);
 
                 SQLPayAmt = @"SELECT RESTDAY_FUND,RESTDAY_TAX,MVC FROM PAYPARA1
-WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode='" + itemPayhis.Company + "')";
+WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode='" + QuoteSqlText(itemPayhis.Company) + "')";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RS");
                 if (eo != null) eo.UpdateProgress(102);
@@ -1408,7 +1408,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         "                        FROM P_HTRX \r\n" +
                         "                        INNER JOIN EMPLOYEE \r\n" +
                         "                        ON P_HTRX.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-                        "                        AND P_HTRX.PERIOD BETWEEN '" + itemPayhis.PeriodFrom + "' and '" + itemPayhis.PeriodTo + "'  \r\n";
+                        "                        AND P_HTRX.PERIOD BETWEEN '" + QuoteSqlText(itemPayhis.PeriodFrom) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo) + "'  \r\n";
                     if (itemPayhis.Printby.Trim().Equals("E") || itemPayhis.Printby.Trim().Equals("DD") || itemPayhis.Printby.Trim().Equals("CD"))
                     {
                         SQLPayAmt = SQLPayAmt + "AND P_HTRX.EMPCODE IN (" + sEmployeeQueryString + ") ";
@@ -1419,7 +1419,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             if (itemPayhis.DepFrom.Trim() == itemPayhis.DepTo.Trim())
                             {
-                                SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + itemPayhis.DepFrom + "' ";
+                                SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + QuoteSqlText(itemPayhis.DepFrom) + "' ";
                             }
                             else
                             {
@@ -1432,7 +1432,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                             {
-                                SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' ";
+                                SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' ";
                             }
                             else
                             {
@@ -1444,7 +1444,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     }
                     if (itemPayhis.Printby == "Y" && itemPayhis.ExportFlag != "1")
                     {
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' ";
                     }
 
                     if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -1464,7 +1464,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     }
                     if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                     {
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + itemPayhis.Company + "' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + QuoteSqlText(itemPayhis.Company) + "' ";
                     }
                     SQLPayAmt = SQLPayAmt + " GROUP BY P_HTRX.PERIOD,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO,EMPLOYEE.PR_APPROVE_DATE \r\n";
                     SQLPayAmt = SQLPayAmt + ") \r\n";
@@ -1485,12 +1485,12 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", EPayrollSession.IsEncrypt) + @",0) CPFAWWA
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "")
-                    + "and P_HTRX.PERIOD between '" + itemPayhis.PeriodFrom + "' and '" + itemPayhis.PeriodTo + "' ";
+                    + "and P_HTRX.PERIOD between '" + QuoteSqlText(itemPayhis.PeriodFrom) + "' and '" + QuoteSqlText(itemPayhis.PeriodTo) + "' ";
 
                 SQLPayAmt = SQLPayAmt + " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                     " AND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'RESTAMT','TOTAL_GROSS_WAGE') \r\n";
 
-                SQLPayAmt = SQLPayAmt + "AND P_HTRX.CYCLE IN ('" + itemPayhis.Cycle + "')\r\n";
+                SQLPayAmt = SQLPayAmt + "AND P_HTRX.CYCLE IN ('" + EscapeListValues(itemPayhis.Cycle) + "')\r\n";
 
                 if (itemPayhis.Printby.Trim().Equals("E") || itemPayhis.Printby.Trim().Equals("DD") || itemPayhis.Printby.Trim().Equals("CD"))
                 {
@@ -1502,7 +1502,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         if (itemPayhis.DepFrom.Trim() == itemPayhis.DepTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + itemPayhis.DepFrom + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + QuoteSqlText(itemPayhis.DepFrom) + "' ";
                         }
                         else
                         {
@@ -1515,7 +1515,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + itemPayhis.CostcentreFrom + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + QuoteSqlText(itemPayhis.CostcentreFrom) + "' ";
                         }
                         else
                         {
@@ -1527,7 +1527,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (itemPayhis.Printby == "Y" && itemPayhis.ExportFlag != "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + itemPayhis.Company + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + QuoteSqlText(itemPayhis.Company) + "' ";
                 }
 
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -1548,7 +1548,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + itemPayhis.Company + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + QuoteSqlText(itemPayhis.Company) + "' ";
                 }
                 if (_gldWageHide == "Y")
                 {
