@@ -966,6 +966,46 @@ namespace Lorrerex.Tests
             }
         }
 
+        // IRAS pay history export (the employee-list overload) of an employee whose number holds an apostrophe: the pay is read.
+        [Fact]
+        public void PayHistoryIrasExportOfAnEmployeeWithAnApostropheInTheNumber()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'O''PI1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''PI1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('O''PI1', 'Iras O''Neil', 'DEMO')",
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'O''PI1', 'DEMO', 'BASIC', 'WAGES', 1000, 0)");
+            PayrollToken token = NewPayrollToken();
+            token.SIsWageHIde = "N";
+            token.SCompanyCode = "DEMO";
+            token.Country = "SINGAPORE";
+            token.IsUserLogin = "1";
+            PayrollSessionWith(token);
+            HttpContext.Current.Session["LoginToken"] = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            HttpContext.Current.Session["EPayrollToken"] = new Lorrerex.eSolution.ePayroll.EPayrollToken { SCompanyCode = "DEMO", SIsWageHIde = "N", WQUERY = "", XQuery = "", QueryParamEMP = "" };
+            // The average gross wage reads appSettings, which Mono's web configuration cannot map without a host.
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+            try
+            {
+                DbConnect conn = new DbConnect();
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var item = new PayhisProfileItem { Company = "DEMO", PeriodFrom = "202601", PeriodTo = "202612", Cycle = "E','M", Printby = "E", ExportFlag = "1",
+                    Module = "IRAS", ExcludeLeave = true, EmpNoFrom = "O'PI1", EmpNoTo = "O'PI1", EmployeeList = new List<System.Web.UI.WebControls.ListItem> { new System.Web.UI.WebControls.ListItem("O'PI1") } };
+                var adapter = new PayhistoryAdapter();
+                Assert.True(adapter.OpenTempPaymentTable(ref conn, false, "PAYTABLE", "PAYTABLE2", item, true, false, eo: null), adapter.ErrMsg + conn.ErrMsg);
+                DataTable temp = conn.dbDataSet.Tables["TEMP"];
+                conn.CloseConnection();
+                Assert.Single(temp.Select("EMPCODE='O''PI1' AND PAYCODE='BASIC'"));
+            }
+            finally
+            {
+                configSystem.SetValue(null, webConfig);
+                HttpContext.Current = null;
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // TORMENEX pay history exception report: a new hire with two career records is listed once.
         [Fact]
         public void PayExceptionListsANewHireWithTwoCareerRecordsOnce()
