@@ -1098,7 +1098,7 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + ",0) CPFAWWAGE
                     iPeriod = int.Parse(s10.Substring(4, 2));
 
                     if (itemPayhis.Printby == "E")
-                        DRFIND = MyDataTable.Select("EMP_NO='" + a1.EmpNo + "' and COMPANY='" + a1.Company + "' and PAYCODE='NETT WAGES'");
+                        DRFIND = MyDataTable.Select("EMP_NO='" + drTemp1["EMP_CODE"].ToString().Trim().Replace("'", "''") + "' and COMPANY='" + a1.Company.Replace("'", "''") + "' and PAYCODE='NETT WAGES'");
 
                     if (PayrollSession.Country != "INDONESIA")
                     {

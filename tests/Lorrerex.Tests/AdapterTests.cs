@@ -966,14 +966,16 @@ namespace Lorrerex.Tests
             }
         }
 
-        // IRAS pay history export (the employee-list overload) of an employee whose number holds an apostrophe: the pay is read.
+        // IRAS pay history export (the employee-list overload) of an employee whose number holds an apostrophe: the pay is read,
+        // and as the employee has nett wages, the CPF wage rows are listed though they are nought.
         [Fact]
         public void PayHistoryIrasExportOfAnEmployeeWithAnApostropheInTheNumber()
         {
-            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'O''PI1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''PI1'" };
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'O''PI1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''PI1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''PI1'" };
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('O''PI1', 'Iras O''Neil', 'DEMO')",
-                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'O''PI1', 'DEMO', 'BASIC', 'WAGES', 1000, 0)");
+                "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'O''PI1', 'DEMO', 'BASIC', 'WAGES', 1000, 0), ('202601', 'E', 'O''PI1', 'DEMO', 'NETT WAGE', '', 1000, 0)",
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID, OTWAGE) VALUES ('O''PI1', '202601', 'E', 0, 0, 0, 0)");
             PayrollToken token = NewPayrollToken();
             token.SIsWageHIde = "N";
             token.SCompanyCode = "DEMO";
@@ -994,9 +996,10 @@ namespace Lorrerex.Tests
                     Module = "IRAS", ExcludeLeave = true, EmpNoFrom = "O'PI1", EmpNoTo = "O'PI1", EmployeeList = new List<System.Web.UI.WebControls.ListItem> { new System.Web.UI.WebControls.ListItem("O'PI1") } };
                 var adapter = new PayhistoryAdapter();
                 Assert.True(adapter.OpenTempPaymentTable(ref conn, false, "PAYTABLE", "PAYTABLE2", item, true, false, eo: null), adapter.ErrMsg + conn.ErrMsg);
-                DataTable temp = conn.dbDataSet.Tables["TEMP"];
+                DataTable temp = conn.dbDataSet.Tables["TEMP"], pay2 = conn.dbDataSet.Tables["PAYTABLE2"];
                 conn.CloseConnection();
                 Assert.Single(temp.Select("EMPCODE='O''PI1' AND PAYCODE='BASIC'"));
+                Assert.Single(pay2.Select("EMP_NO='O''PI1' AND PAYCODE='CPF ORDINARY WAGES'"));
             }
             finally
             {

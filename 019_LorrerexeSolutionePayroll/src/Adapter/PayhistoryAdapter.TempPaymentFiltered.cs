@@ -1621,7 +1621,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     int iPeriod = int.Parse(sPeriod1.Substring(4, 2));
 
 
-                    if (itemPayhis.Printby == "E" || itemPayhis.Printby == "DD" || itemPayhis.Printby == "CD") Result1 = DBTable.Select("EMP_NO='" + itemDetails.EmpNo + "' and COMPANY='" + itemDetails.Company + "' and PAYCODE='NETT WAGES'");
+                    if (itemPayhis.Printby == "E" || itemPayhis.Printby == "DD" || itemPayhis.Printby == "CD") Result1 = DBTable.Select("EMP_NO='" + Row["EMP_CODE"].ToString().Trim().Replace("'", "''") + "' and COMPANY='" + itemDetails.Company.Replace("'", "''") + "' and PAYCODE='NETT WAGES'");
 
                     if (EPayrollSession.Country != "INDONESIA" && EPayrollSession.Country != "MALAYSIA")
                     {
