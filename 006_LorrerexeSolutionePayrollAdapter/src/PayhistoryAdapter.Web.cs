@@ -3407,7 +3407,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
             // Trial runs are excluded, and a NULL TRIAL_RUN counts as a real run.
             _sql = "SELECT EMPCODE,CYCLE,PERIOD,COUNT(1) AS duplicated_count FROM P_HTRX WHERE paycode='TOTAL_ALLOWANCE' " +
                    "AND (TRIAL_RUN <> 'T' OR TRIAL_RUN IS NULL) AND P_HTRX.PERIOD between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' AND '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' " +
-                   "AND P_HTRX.CYCLE IN('" + EscapeSqlLiteral(itemPayhis.Cycle) + "') \r\n" +
+                   "AND P_HTRX.CYCLE IN('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n" +
                    " AND P_HTRX.EMPCODE IN (" + empSelectionList + ") \r\n" +
                    " GROUP BY PERIOD ,EMPCODE,CYCLE HAVING COUNT(1)>1 ORDER BY PERIOD DESC";
 
@@ -5613,7 +5613,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                         }) +
                         "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                        "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                        "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                         "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                         "Group by  P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                         "ORDER BY GB,GB2, AMOUNT";
@@ -5638,7 +5638,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -5663,7 +5663,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -5688,7 +5688,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -5709,7 +5709,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.DEPARTMENT, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -5730,7 +5730,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.COSTCENTER, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";

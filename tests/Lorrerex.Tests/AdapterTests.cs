@@ -894,6 +894,28 @@ namespace Lorrerex.Tests
             }
         }
 
+        // Pay history over the full-month cycle list E','M: an employee's total allowance stored twice in cycle E is refused.
+        [Fact]
+        public void PayHistoryOfACycleListRefusesATotalAllowanceStoredTwice()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'PDA1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run("INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, AMT_EE) VALUES ('202601', 'E', 'PDA1', 'DEMO', 'TOTAL_ALLOWANCE', 100), ('202601', 'E', 'PDA1', 'DEMO', 'TOTAL_ALLOWANCE', 100)");
+            DbConnect conn = new DbConnect();
+            Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+            try
+            {
+                var item = new PayhisProfileItem { PeriodFrom = "202601", PeriodTo = "202601", Cycle = "E','M", EmpNoFrom = "PDA1", EmpNoTo = "PDA1",
+                    EmployeeList = new List<System.Web.UI.WebControls.ListItem> { new System.Web.UI.WebControls.ListItem("PDA1") } };
+                Assert.Contains("PDA1", Assert.ThrowsAny<Exception>(() => new PayhistoryAdapter().ValidatePhtrxData(conn, false, item)).Message);
+            }
+            finally
+            {
+                conn.CloseConnection();
+                TestDatabase.Run(cleanup);
+            }
+        }
+
         // Pay history by employee with the temporary employee list (PAYHIST_SQLTEMPEMP) and no employee picked: only the
         // employees of the list are loaded, not every employee of the period.
         [Fact]
