@@ -137,7 +137,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         "           TAX_WAGE [C1],EPF_RELIEF [C3],CUR_ZAKAT_AMT [C4],NETT_TAX_AMT [C5],P02 [Travel],P04 [Childcare],P05 [Goods],P06 [Awards],P07 [Passage]\r\n" +
                         "    from TAXCAL_F\r\n" +
                         "    where PERIOD = '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0,4)) + "00'\r\n" +
-                        "    and CYCLE in('" + EscapeSqlLiteral(itemPayhis.Cycle) + "')\r\n" +
+                        "    and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "')\r\n" +
                         "    )a group by EMPCODE\r\n" +
                         ")TAXCAL_F on TAXCAL_F.EMPCODE=B.EMP_NO " : "") +
                         "where EMPLOYEE.EMP_NO=B.EMP_NO ";

@@ -989,15 +989,17 @@ namespace Lorrerex.Tests
         }
 
         // IRAS pay history export (the employee-list overload) of an employee whose number holds an apostrophe: the pay is read,
-        // and as the employee has nett wages, the CPF wage rows are listed though they are nought.
+        // and as the employee has nett wages, the CPF wage rows are listed though they are nought; his salary of the cycles is
+        // the FULL BASIC row.
         [Fact]
         public void PayHistoryIrasExportOfAnEmployeeWithAnApostropheInTheNumber()
         {
-            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'O''PI1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''PI1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''PI1'" };
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'O''PI1'", "DELETE FROM YTDEMPL WHERE EMP_CODE = 'O''PI1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'O''PI1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'O''PI1'" };
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANYCODE) VALUES ('O''PI1', 'Iras O''Neil', 'DEMO')",
                 "INSERT INTO P_HTRX (PERIOD, CYCLE, EMPCODE, COMPANY, PAYCODE, TRANSTYPE, AMT_EE, AMT_ER) VALUES ('202601', 'E', 'O''PI1', 'DEMO', 'BASIC', 'WAGES', 1000, 0), ('202601', 'E', 'O''PI1', 'DEMO', 'NETT WAGE', '', 1000, 0)",
-                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID, OTWAGE) VALUES ('O''PI1', '202601', 'E', 0, 0, 0, 0)");
+                "INSERT INTO YTDEMPL (EMP_CODE, PERIOD, CYCLE, CPFOWWAGE, CPFAWWAGE, ACTUAL_AW_PAID, OTWAGE) VALUES ('O''PI1', '202601', 'E', 0, 0, 0, 0)",
+                "INSERT INTO EMPSERV (EMP_NO, PERIOD, COMPANY, NEW_SALARY) VALUES ('O''PI1', '202601', 'DEMO', 1000)");
             PayrollToken token = NewPayrollToken();
             token.SIsWageHIde = "N";
             token.SCompanyCode = "DEMO";
@@ -1022,6 +1024,7 @@ namespace Lorrerex.Tests
                 conn.CloseConnection();
                 Assert.Single(temp.Select("EMPCODE='O''PI1' AND PAYCODE='BASIC'"));
                 Assert.Single(pay2.Select("EMP_NO='O''PI1' AND PAYCODE='CPF ORDINARY WAGES'"));
+                Assert.Single(pay2.Select("EMP_NO='O''PI1' AND PAYCODE='FULL BASIC'"));
             }
             finally
             {

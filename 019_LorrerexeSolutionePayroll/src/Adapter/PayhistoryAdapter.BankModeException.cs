@@ -354,7 +354,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                 }) +
                 "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "'"
-                + " and CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                + " and CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                 "ORDER BY GB,GB2, AMOUNT";
 
             if (!this.MultiCurrencyHelper.OpenTable(DbConn, strSQL, ref dtNew_Salary))
@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                         }) +
                         "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                        "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                        "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                         "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                         "Group by  P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                         "ORDER BY GB,GB2, AMOUNT";
@@ -411,7 +411,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -436,7 +436,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -461,7 +461,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.EMPCODE, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -482,7 +482,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.DEPARTMENT, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
@@ -503,7 +503,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             { "EMPLOYEE.COMPANYCODE", "P_HTRX.COMPANY" }
                           }) +
                           "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itmPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itmPayhis.PeriodTo) + "' " +
-                          "and P_HTRX.CYCLE in('" + EscapeSqlLiteral(itmPayhis.Cycle) + "') \r\n" +
+                          "and P_HTRX.CYCLE in('" + EscapeListValues(itmPayhis.Cycle) + "') \r\n" +
                           "and (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                           "Group by P_HTRX.COSTCENTER, P_HTRX.COMPANY,P_HTRX.PERIOD\r\n" +
                           "ORDER BY GB,GB2, AMOUNT";
