@@ -3772,19 +3772,19 @@ P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,'' as OCCUPAT
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
- @"and P_HTRX.PERIOD between '" + EscapeSqlValue(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo) + "' and P_HTRX.CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') \r\n";
+ @"and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' and P_HTRX.CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
 
                 SQLForCount = " FROM EMPLOYEE,P_HTRX \r\nwhere EMPLOYEE.EMP_NO=P_HTRX.EMPCODE "
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                    "and PERIOD between '" + EscapeSqlValue(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo) + "' and CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') \r\n";
+                    "and PERIOD between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 string SQLPayAmt2 = string.Empty;
                 if (itemPayhis.IncludeNextYearBONUSP)
                 {
-                    SQLPayAmt2 += @"select P_HTRX.EMPCODE, '" + EscapeSqlValue(itemPayhis.PeriodFrom.Substring(0, 4)) + @"12' AS PERIOD,'' as IS_FUND,
+                    SQLPayAmt2 += @"select P_HTRX.EMPCODE, '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0, 4)) + @"12' AS PERIOD,'' as IS_FUND,
 '' as IS_TAX,
 '' as IS_TAX2,
 '' as IS_GROSS,
@@ -3804,7 +3804,7 @@ where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE " +
                     (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                        "and PERIOD between '" + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1) + "01' and '" + (int.Parse(itemPayhis.PeriodTo.Substring(0, 4)) + 1) + "06' and CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') \r\n";
+                        "and PERIOD between '" + (int.Parse(itemPayhis.PeriodFrom.Substring(0, 4)) + 1) + "01' and '" + (int.Parse(itemPayhis.PeriodTo.Substring(0, 4)) + 1) + "06' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 }
                 string SQLPayAmt3 = "";
@@ -3820,7 +3820,7 @@ TRANSTYPE,
 '0' SORT, " + sCpfColumns + @"EMPLOYEE.PR_APPROVE_DATE,
 P_HTRX.PAYCODE,
 RTRIM(P_HTRX.PAYCODE) + '_CURRYEAR' PAYCODE_SORT,
-'BONUSP " + EscapeSqlValue(itemPayhis.PeriodFrom.Substring(0, 4)) +
+'BONUSP " + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0, 4)) +
                         @"' AS [DESC],
 P_HTRX.DEPARTMENT,P_HTRX.COSTCENTER,P_HTRX.COMPANY,P_HTRX.CATEGORY,'' as OCCUPATION_CODE,'' as SECTION,  ISNULL(" +
                         Query.Decrypt("AMT_EE", PayrollSession.IsEncrypt) + @",0) AMT_EE, ISNULL(" +
@@ -3829,7 +3829,7 @@ where EMPLOYEE.EMP_NO=P_HTRX.EMPCODE " +
                         (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "") +
-                         "and PERIOD between '" + EscapeSqlValue(itemPayhis.PeriodFrom.Substring(0, 4)) + "01' and '" + EscapeSqlValue(itemPayhis.PeriodTo.Substring(0, 4)) + "06' and CYCLE in('" + EscapeSqlList(itemPayhis.Cycle) + "') \r\n";
+                         "and PERIOD between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Substring(0, 4)) + "01' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo.Substring(0, 4)) + "06' and CYCLE in('" + EscapeListValues(itemPayhis.Cycle) + "') \r\n";
 
                 }
 
@@ -3863,9 +3863,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' AND '" +
-                                    EscapeSqlValue(itemPayhis.EmpNoTo) + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -3873,11 +3873,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlValue(itemPayhis.EmpNoTo) + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeSqlList(itemPayhis.Cycle) + "'")))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -3896,11 +3896,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     case "C":
                         if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' ";
-                            SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' ";
+                            SQLForCount = SQLForCount + " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' ";
 
-                            SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' " : string.Empty);
-                            SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' " : string.Empty);
+                            SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' " : string.Empty);
+                            SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' " : string.Empty);
 
                         }
                         else
@@ -3934,9 +3934,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' AND '" +
-                                    EscapeSqlValue(itemPayhis.EmpNoTo) + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -3944,10 +3944,10 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlValue(itemPayhis.EmpNoTo) + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeSqlList(itemPayhis.Cycle) + "'")))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -3958,9 +3958,9 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         if (!string.IsNullOrEmpty(sqlTempEmp))
                         {
                             sEmployeeQueryString = !(string.IsNullOrEmpty(itemPayhis.EmpNoFrom) || string.IsNullOrEmpty(itemPayhis.EmpNoTo))
-                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' AND '" +
-                                    EscapeSqlValue(itemPayhis.EmpNoTo) + "' "
-                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
+                                ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO BETWEEN '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' AND '" +
+                                    EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' "
+                                : (!string.IsNullOrEmpty(itemPayhis.EmpNoFrom) ? "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP WHERE EMP_NO  >= '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' " : "\r\n SELECT DISTINCT EMP_NO FROM @TEMPEMP");
                         }
                         else { sEmployeeQueryString = ReportEngine.GetEmployeeListQueryString(itemPayhis.EmployeeList, itemPayhis.EmpNoFrom.Trim(), itemPayhis.EmpNoTo.Trim()); }
 
@@ -3968,10 +3968,10 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                         SQLForCount = SQLForCount + "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") ";
 
                         SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? "AND EMPLOYEE.EMP_NO IN (" + sEmployeeQueryString + ") " : string.Empty);
-                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlValue(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlValue(itemPayhis.EmpNoTo) + "' " : string.Empty);
+                        SQLPayAmt3 += (itemPayhis.Module == "IRAS" ? "and EMPLOYEE.EMP_NO between '" + EscapeSqlLiteral(itemPayhis.EmpNoFrom) + "' and  '" + EscapeSqlLiteral(itemPayhis.EmpNoTo) + "' " : string.Empty);
 
                         if (itemPayhis.PrintRemark == "1")
-                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeSqlList(itemPayhis.Cycle) + "'")))) + ")";
+                            sQuery6 = @"SELECT EMPCODE,PERIOD,CYCLE,PAYCODE,REMARKS FROM P_HTRX_REMARK WHERE EMPCODE IN (" + sEmployeeQueryString + ") AND PERIOD IN ( " + sPeriodRangeQueryString + ") AND CYCLE IN (" + (itemPayhis.Cycle.Contains("E") ? "'E'" : (itemPayhis.Cycle.Contains("M") ? "'M'" : (itemPayhis.Cycle.Contains("S") ? "'S'" : (itemPayhis.Cycle.Contains("B") ? "'B'" : "'" + EscapeListValues(itemPayhis.Cycle) + "'")))) + ")";
 
 
                         break;
@@ -3984,11 +3984,11 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag != "1")
                 {
 
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' ";
-                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
+                    SQLForCount = SQLForCount + " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
 
-                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' " : string.Empty);
-                    SQLPayAmt3 += ((itemPayhis.Module == "IRAS") ? " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' " : string.Empty);
+                    SQLPayAmt2 += (itemPayhis.IncludeNextYearBONUSP ? " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' " : string.Empty);
+                    SQLPayAmt3 += ((itemPayhis.Module == "IRAS") ? " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' " : string.Empty);
                 }
 
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -4014,7 +4014,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
                 }
                 if (eo != null) eo.UpdateProgress(88);
                 string _gldWageHide = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).SIsWageHIde;
@@ -4120,13 +4120,13 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 DataTable TempDt = new System.Data.DataTable("TEMP");
 
                 string SQLAllowance = @"SELECT IS_FUND ,IS_TAX,IS_GROSS,YEAR,ALLOW_CODE,[DESC] FROM ALLOWNCE
-WHERE YEAR BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim().Substring(0, 4)) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo.Trim().Substring(0, 4)) + "'";
+WHERE YEAR BETWEEN '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Trim().Substring(0, 4)) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo.Trim().Substring(0, 4)) + "'";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLAllowance, bWithTrans, "ALLOWNCE");
                 if (!isOpenTable) ErrMsg = DbConn.ErrMsg;
 
                 string SQLEMPSERV = @"SELECT OCCUPATION,SECTION,EMP_NO,PERIOD FROM EMPSERV
-WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo.Trim()) + "'";
+WHERE PERIOD BETWEEN '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Trim()) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo.Trim()) + "'";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLEMPSERV, bWithTrans, "EMPSERV");
                 if (!isOpenTable) ErrMsg = DbConn.ErrMsg;
@@ -4141,19 +4141,19 @@ WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and 
                 + "\r\n FROM EMP_PROS X WHERE ";
                     if (!string.IsNullOrEmpty(sEmployeeQueryString))
                         query += "\r\n X.EMP_NO IN (" + sEmployeeQueryString + ") AND ";
-                    query += "\r\n X.PAY_EFFECTIVE_DATE <= DATEADD(DAY, -(DAY(DATEADD(MONTH, 1, '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim() + "01") + @"'))), DATEADD(MONTH, 1, '" + EscapeSqlValue(itemPayhis.PeriodTo.Trim() + "01") + @"'))) 
+                    query += "\r\n X.PAY_EFFECTIVE_DATE <= DATEADD(DAY, -(DAY(DATEADD(MONTH, 1, '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Trim() + "01") + @"'))), DATEADD(MONTH, 1, '" + EscapeSqlLiteral(itemPayhis.PeriodTo.Trim() + "01") + @"'))) 
  SELECT P_HTRX.EMPCODE, P_HTRX.[PERIOD], 
  CONVERT(DECIMAL(18,2), ISNULL(" + Query.Decrypt("L.NVCACCUM", PayrollSession.IsEncrypt) + " * SUM(" + Query.Decrypt("P_HTRX.AMT_EE", PayrollSession.IsEncrypt) + ") / " + Query.Decrypt("L.NEW_SALARY", PayrollSession.IsEncrypt) + @", 0)) AS [NVCAMT], 
  CONVERT(DECIMAL(18,2), ISNULL(SUM(" + Query.Decrypt("P_HTRX.AMT_EE", PayrollSession.IsEncrypt) + "), 0) - CONVERT(DECIMAL(18,2), ISNULL(" + Query.Decrypt("L.NVCACCUM", PayrollSession.IsEncrypt) + " * SUM(" + Query.Decrypt("P_HTRX.AMT_EE", PayrollSession.IsEncrypt) + ") / " + Query.Decrypt("L.NEW_SALARY", PayrollSession.IsEncrypt) + @", 0))) AS [BASICNVCAMT] 
  FROM EMPLOYEE 
  INNER JOIN P_HTRX ON EMPLOYEE.EMP_NO = P_HTRX.EMPCODE 
  LEFT JOIN CTE L ON L.EMP_NO = P_HTRX.EMPCODE AND L.RowNum = 1 
- WHERE P_HTRX.PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + @"' AND '" + EscapeSqlValue(itemPayhis.PeriodTo.Trim()) + @"' 
+ WHERE P_HTRX.PERIOD BETWEEN '" + EscapeSqlLiteral(itemPayhis.PeriodFrom.Trim()) + @"' AND '" + EscapeSqlLiteral(itemPayhis.PeriodTo.Trim()) + @"' 
  AND P_HTRX.PAYCODE = 'BASIC' 
  AND ISNULL(" + Query.Decrypt("L.NVCACCUM", PayrollSession.IsEncrypt) + @", 0) > 0 
  AND " +
                     Query.Decrypt("P_HTRX.AMT_EE", PayrollSession.IsEncrypt) + @" <> 0 
- AND P_HTRX.CYCLE IN ('" + EscapeSqlList(itemPayhis.Cycle.Trim()) + @"') 
+ AND P_HTRX.CYCLE IN ('" + EscapeListValues(itemPayhis.Cycle.Trim()) + @"') 
  AND ISNULL(P_HTRX.TRIAL_RUN, '') <> 'T' 
  AND " +
                      Query.Decrypt("L.NEW_SALARY", PayrollSession.IsEncrypt) + @" <> 0 ";
@@ -4241,16 +4241,16 @@ WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and 
                 if (itemPayhis.PrintRemark == "1" && sQuery6 != string.Empty)
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, sQuery6, bWithTrans, "PAYROLL_REMARK");
                 if (eo != null) eo.UpdateProgress(99);
-                SQLPayAmt = "select OT_DESC,IS_FUND,IS_TAX from PPARA_OT,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select OT_DESC,IS_FUND,IS_TAX from PPARA_OT,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_OT.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_OT");
-                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_SF");
-                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
+                SQLPayAmt = "select SHIFT_DESC,IS_FUND,IS_TAX from PPARA_SF,Companies_Countries  \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_SF.PROFILECODE=Companies_Countries.PROFILECODE ";
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_SF");
 
                 if (PayrollSession.Country == "SINGAPORE")
                 {
-                    SQLPayAmt = "select RD_DESC,RESTDAY_DESC,RESTDAY_FUND,RESTDAY_TAX,RESTDAY_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select RD_DESC,RESTDAY_DESC,RESTDAY_FUND,RESTDAY_TAX,RESTDAY_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RD");
                     if (DbConn.dbDataSet.Tables["PPARA_RD"].Rows.Count == 0)
                     {
@@ -4260,7 +4260,7 @@ WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and 
                 }
                 else if (PayrollSession.Country == "MALAYSIA")
                 {
-                    SQLPayAmt = "select RD_DESC,IS_FUND,IS_TAX,RD_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select RD_DESC,IS_FUND,IS_TAX,RD_TYPE,RD_STATUS from PPARA_RD,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_RD.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RD");
                     if (DbConn.dbDataSet.Tables["PPARA_RD"].Rows.Count == 0)
                     {
@@ -4277,7 +4277,7 @@ WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and 
                 bool isPPARA_LVExists = ReportEngine.AreTableAndDataExists(tablesChecklist, ref errMessage, ref DbConn);
                 if (isPPARA_LVExists)
                 {
-                    SQLPayAmt = "select NPLCODE,IS_FUND from PPARA_LV,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlValue(itemPayhis.Company) + "'  and PPARA_LV.PROFILECODE=Companies_Countries.PROFILECODE ";
+                    SQLPayAmt = "select NPLCODE,IS_FUND from PPARA_LV,Companies_Countries \r\nwhere CompanyCode = '" + EscapeSqlLiteral(itemPayhis.Company) + "'  and PPARA_LV.PROFILECODE=Companies_Countries.PROFILECODE ";
                     isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_LV");
                     if (DbConn.dbDataSet.Tables["PPARA_LV"].Rows.Count == 0)
                     {
@@ -4289,7 +4289,7 @@ WHERE PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom.Trim()) + "' and 
                 if (eo != null) eo.UpdateProgress(101);
 
                 SQLPayAmt = @"SELECT RESTDAY_FUND,RESTDAY_TAX,MVC FROM PAYPARA1
-WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode='" + EscapeSqlValue(itemPayhis.Company) + "')";
+WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode='" + EscapeSqlLiteral(itemPayhis.Company) + "')";
 
                 isOpenTable = MultiCurrencyHelper.OpenTable(DbConn, SQLPayAmt, bWithTrans, "PPARA_RS");
                 if (eo != null) eo.UpdateProgress(102);
@@ -4993,7 +4993,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         "                        FROM P_HTRX \r\n" +
                         "                        INNER JOIN EMPLOYEE \r\n" +
                         "                        ON P_HTRX.EMPCODE = EMPLOYEE.EMP_NO\r\n" +
-                        "                        AND P_HTRX.PERIOD BETWEEN '" + EscapeSqlValue(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo) + "'  \r\n";
+                        "                        AND P_HTRX.PERIOD BETWEEN '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "'  \r\n";
                     if (itemPayhis.Printby.Trim().Equals("E") || itemPayhis.Printby.Trim().Equals("DD") || itemPayhis.Printby.Trim().Equals("CD"))
                     {
                         SQLPayAmt = SQLPayAmt + "AND P_HTRX.EMPCODE IN (" + sEmployeeQueryString + ") ";
@@ -5004,7 +5004,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             if (itemPayhis.DepFrom.Trim() == itemPayhis.DepTo.Trim())
                             {
-                                SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + EscapeSqlValue(itemPayhis.DepFrom) + "' ";
+                                SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + EscapeSqlLiteral(itemPayhis.DepFrom) + "' ";
                             }
                             else
                             {
@@ -5017,7 +5017,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                         {
                             if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                             {
-                                SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' ";
+                                SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' ";
                             }
                             else
                             {
@@ -5029,7 +5029,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     }
                     if (itemPayhis.Printby == "Y" && itemPayhis.ExportFlag != "1")
                     {
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
                     }
 
                     if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -5049,7 +5049,7 @@ WHERE PROFILECODE=(select PROFILECODE from Companies_Countries where CompanyCode
                     }
                     if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                     {
-                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                        SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
                     }
                     SQLPayAmt = SQLPayAmt + " GROUP BY P_HTRX.PERIOD,P_HTRX.EMPCODE,EMPLOYEE.EMP_NO,EMPLOYEE.PR_APPROVE_DATE \r\n";
                     SQLPayAmt = SQLPayAmt + ") \r\n";
@@ -5070,12 +5070,12 @@ ISNULL(" + Query.Decrypt("CPFAWWAGE", PayrollSession.IsEncrypt) + @",0) CPFAWWAG
                     + (itemPayhis.ExcludeIR21 == "1" ? @"
 AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
 " : "")
-                    + "and P_HTRX.PERIOD between '" + EscapeSqlValue(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlValue(itemPayhis.PeriodTo) + "' ";
+                    + "and P_HTRX.PERIOD between '" + EscapeSqlLiteral(itemPayhis.PeriodFrom) + "' and '" + EscapeSqlLiteral(itemPayhis.PeriodTo) + "' ";
 
                 SQLPayAmt = SQLPayAmt + " AND (P_HTRX.TRIAL_RUN <> 'T' OR P_HTRX.TRIAL_RUN IS NULL) \r\n" +
                     " AND P_HTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'RESTAMT','TOTAL_GROSS_WAGE') \r\n";
 
-                SQLPayAmt = SQLPayAmt + "AND P_HTRX.CYCLE IN ('" + EscapeSqlList(itemPayhis.Cycle) + "')\r\n";
+                SQLPayAmt = SQLPayAmt + "AND P_HTRX.CYCLE IN ('" + EscapeListValues(itemPayhis.Cycle) + "')\r\n";
 
                 if (itemPayhis.Printby.Trim().Equals("E") || itemPayhis.Printby.Trim().Equals("DD") || itemPayhis.Printby.Trim().Equals("CD"))
                 {
@@ -5087,7 +5087,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         if (itemPayhis.DepFrom.Trim() == itemPayhis.DepTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + EscapeSqlValue(itemPayhis.DepFrom) + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.DEPARTMENT='" + EscapeSqlLiteral(itemPayhis.DepFrom) + "' ";
                         }
                         else
                         {
@@ -5100,7 +5100,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                     {
                         if (itemPayhis.CostcentreFrom.Trim() == itemPayhis.CostcentreTo.Trim())
                         {
-                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlValue(itemPayhis.CostcentreFrom) + "' ";
+                            SQLPayAmt = SQLPayAmt + " and P_HTRX.COSTCENTER='" + EscapeSqlLiteral(itemPayhis.CostcentreFrom) + "' ";
                         }
                         else
                         {
@@ -5112,7 +5112,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (itemPayhis.Printby == "Y" && itemPayhis.ExportFlag != "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY= '" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
                 }
 
                 if (itemPayhis.Printby.Trim() == "Y" && itemPayhis.ExportFlag == "1")
@@ -5133,7 +5133,7 @@ AND EMPLOYEE.EMP_NO NOT IN (select EMP_NO from EMPMISC where IR21='1')
                 }
                 if (BaseAdapter.LoadSetupParam("IS_FILTER_COMPANY", "ePayroll") == "1")
                 {
-                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlValue(itemPayhis.Company) + "' ";
+                    SQLPayAmt = SQLPayAmt + " and P_HTRX.COMPANY='" + EscapeSqlLiteral(itemPayhis.Company) + "' ";
                 }
                 if (_gldWageHide == "Y")
                 {
