@@ -21,7 +21,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
         /// </summary>
         private static string QuoteSqlText(string value)
         {
-            return value.Replace("'", "''");
+            return value == null ? null : value.Replace("'", "''");
         }
         private void AnnualLeaveCountByPeriod(DbConnect DbConn, PayhisProfileItem itmPayhis)
         {
