@@ -190,10 +190,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             }
             else
             {
-                List<DataRow> rows = new List<DataRow>();
-                foreach (DataRow row in table.Rows)
-                    rows.Add(row);
-
                 return ObjectModelCollectionHelper.ConvertTo<T>(table);
             }
         }
