@@ -347,6 +347,85 @@ namespace Lorrerex.Tests
             Assert.Equal(1d, (double)rate);
         }
         /// <summary>
+        /// The PTPTN loan deduction form of 406 employees runs past the ten pages its layout holds: the rows from the
+        /// tenth page on stay on the tenth, the last page, whose running total is that of all the rows.
+        /// </summary>
+        [Fact]
+        public void PtptnFormOfMoreThanTenPagesKeepsTheLastRowsOnTheTenthPage()
+        {
+            string[] cleanup = { "DELETE FROM P_HTRX WHERE COMPANY = 'PTPCO'", "DELETE FROM EMPLOYEE WHERE EMP_NO LIKE 'PTPG%'" };
+            var numbers = System.Linq.Enumerable.Range(1, 406);
+            try
+            {
+                TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES " + string.Join(", ", System.Linq.Enumerable.Select(numbers, i => "('PTPG" + i.ToString("0000") + "', 'Staff " + i + "')")),
+                    "INSERT INTO P_HTRX (EMPCODE, PAYCODE, TRANSTYPE, PERIOD, CYCLE, COMPANY, AMT_EE) VALUES " + string.Join(", ", System.Linq.Enumerable.Select(numbers, i => "('PTPG" + i.ToString("0000") + "', 'PTPTN', 'ALLOW', '202403', 'M', 'PTPCO', -10)")));
+                var param = new System.Collections.Generic.Dictionary<string, object>
+                {
+                    { "Query", "" }, { "IsHideWage", "N" }, { "WQuery", "" }, { "CompanyCode", "PTPCO" }, { "Period", "202403" },
+                    { "PayCode", "PTPTN" }, { "Year", "2024" }, { "StartDate", new DateTime(2024, 1, 1) }, { "EndDate", new DateTime(2024, 12, 31) },
+                };
+
+                System.Data.DataSet ds = new ReportBAL().GetPTPTN(param, new AccessTokenDB { SqlServer = "127.0.0.1,1433", CompanyKey = "DEMO", User = "ADMIN" });
+
+                Assert.Equal(10, ds.Tables["Main"].Rows[0]["pageCount"]);
+                Assert.Equal(46, ds.Tables["ReportLastPage"].Rows.Count);
+                Assert.Equal(4060d, ds.Tables["Main"].Rows[0]["SumUpAmount10"]);
+            }
+            finally
+            {
+                TestDatabase.Run(cleanup);
+            }
+        }
+        /// <summary>
+        /// The report writer's fields of a report are read, with their code's description, on the connection the job opens.
+        /// </summary>
+        [Fact]
+        public void ReportFieldsAreReadWithTheDescriptionOfTheirCode()
+        {
+            var keys = new System.Collections.Generic.Dictionary<string, object> { { "@R", "99145" } };
+            try
+            {
+                TestDatabase.Run(keys, "INSERT INTO REPORTDETAIL (REPORTID, FIELDID, COLUMNNAME, HEADER) VALUES (@R, '1', 'EMP_NO', 'Staff No')");
+                ReportDetail detail = new ReportDetail();
+                detail.ReportMain.ReportID = 99145;
+
+                System.Data.DataTable dt = new ReportDetailBAL().LoadFromSubTableByReportID(detail, Token("ADMIN"));
+
+                Assert.Equal("Staff No", dt.Rows[0]["HEADER"]);
+            }
+            finally
+            {
+                TestDatabase.Run(keys, "DELETE FROM REPORTDETAIL WHERE REPORTID = @R");
+            }
+        }
+        /// <summary>
+        /// An import given the caller's connection writes its rows in the caller's transaction, so the caller's rollback
+        /// takes them back.
+        /// </summary>
+        [Fact]
+        public void ImportRowsOnTheCallersTransactionGoWithItsRollback()
+        {
+            var table = new System.Data.DataTable();
+            foreach (string column in new[] { "EMPCODE", "PAYCODE", "PERIOD", "COMPANY" }) table.Columns.Add(column).Caption = "nvarchar";
+            table.Rows.Add("XPT1", "BASIC", "202403", "XPTCO");
+            AccessToken token = Token("ADMIN");
+            var db = new Lorrerex.DbUtil.DbConnect();
+            Assert.True(db.OpenConnection(MiscBAL.initsqlserverDbToken(token)), db.ErrMsg);
+            try
+            {
+                db.TransBegin();
+                Assert.StartsWith("Insert P_HTRX", new SQLBAL(db).exporttotable(new PHeader(), table, "P_HTRX", token, false, db));
+                db.TransRollback();
+
+                Assert.Equal(0, TestDatabase.Read("SELECT ID FROM P_HTRX WHERE COMPANY = 'XPTCO'").Rows.Count);
+            }
+            finally
+            {
+                db.CloseConnection();
+                TestDatabase.Run("DELETE FROM P_HTRX WHERE COMPANY = 'XPTCO'");
+            }
+        }
+        /// <summary>
         /// The EMS change approval's approve (Type 2 entries) keeps the status and remarks of the employee's change.
         /// </summary>
         [Fact]

@@ -632,10 +632,10 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 drMain["Id"] = 1;
                 dtMain.Rows.Add(drMain);
 
-                dt.Columns.Add("Id");
+                dt.Columns.Add("Id", typeof(Int32));
                 // Amount2–Amount10 hold the subtotals of pages 2–10. SumUpAmountN holds the
                 // running total carried forward into page N. The fixed set of columns means the
-                // layout covers at most 10 pages.
+                // layout covers at most 10 pages, so page 10 takes all the rows from its start on.
                 dtMain.Columns.Add("Amount2", typeof(Double));
                 dtMain.Columns.Add("Amount3", typeof(Double));
                 dtMain.Columns.Add("Amount4", typeof(Double));
@@ -660,13 +660,13 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 
                 // Page 1 holds 10 rows, and later breaks fall on absolute row indexes that are
                 // multiples of 45. Rows 0–9 are page 1, rows 10–44 are page 2 (35 rows), rows
-                // 45–89 are page 3, and so on.
+                // 45–89 are page 3, and so on, up to page 10, which holds rows 360 onward.
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     Int32 iMaxRow = 0;
 
                     // The limit is chosen from the current page before the break test, so i = 10
-                    // opens page 2. After that, only multiples of 45 open new pages.
+                    // opens page 2. After that, only multiples of 45 open new pages, up to page 10.
                     if (iPage == 1)
                     {
                         iMaxRow = 10;
@@ -676,7 +676,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                         iMaxRow = 45;
                     }
 
-                    if ((i % iMaxRow != 0) || i == 0)
+                    if ((i % iMaxRow != 0) || i == 0 || iPage == 10)
                     {
                         if (dt.Rows[i]["HideWage"].ToString() != "H")
                         {
@@ -687,7 +687,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                     // drMain is created but never added in this method, so dtMain keeps a single
                     // row. Every subtotal and carried total for all pages is written to that one
                     // row.
-                    if ((i % iMaxRow == 0) && (i != 0))
+                    if ((i % iMaxRow == 0) && (i != 0) && iPage < 10)
                     {
                         iPage += 1;
 
@@ -767,7 +767,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
                 }
 
                 // Detail rows are split into one table per page, named Report1–Report10, by
-                // matching the string "Id" column. Pages beyond 10 get no table.
+                // matching the "Id" column. Pages beyond 10 get no table.
                 var reportTable1Table = this.CloneDataTableSet(dt, "Report", 1, "Id = 1");
                 var reportTable2Table = this.CloneDataTableSet(dt, "Report", 2, "Id = 2");
                 var reportTable3Table = this.CloneDataTableSet(dt, "Report", 3, "Id = 3");

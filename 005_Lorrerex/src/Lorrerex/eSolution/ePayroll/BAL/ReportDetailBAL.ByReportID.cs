@@ -132,7 +132,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 					zo.OpenConnection(token);
 				}
 
-				dt = reportDetailDAL.GetReportDetailFromSubTableByID(obj, base.zo);
+				dt = reportDetailDAL.GetReportDetailFromSubTableByID(obj, zo);
 
 
 			}
@@ -170,7 +170,7 @@ namespace Lorrerex.eSolution.ePayroll.BAL
 				}
 
 				updatenumber = reportDetailDAL.UpdateByFieldID(listobj, obj, zo);
-				dt = reportDetailDAL.GetReportDetailByID(obj, base.zo);
+				dt = reportDetailDAL.GetReportDetailByID(obj, zo);
 				listobj = CollectionHelper.ConvertTo<ReportDetail>(dt);
 			}
 			catch (Exception ex)

@@ -33,7 +33,6 @@ namespace Lorrerex.eSolution.ePayroll.BAL
             bool isnew=false;
             bool isinnertrans = false;
             pheader.CUSTOMIZE_COMPANY = accesstoken.Customize_Company;
-            dbconn = null;
             DbToken tDbToken = MiscBAL.initsqlserverDbToken(accesstoken);
 
             try
