@@ -78,5 +78,29 @@ namespace Lorrerex.Tests
             Assert.Equal("N", lines[2].Split('|')[9]);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void Ir21ShareOptionGivesTheExerciseDateAsTheDateOfExercise()
+        {
+            // the share-plan rows as Appd2xHelper.LoadDataAppd reads them (APPD2X), mapped as IrasIr21Builder files them
+            var dt = new DataTable();
+            foreach (string col in new[] { "EMP_NO", "DATE_SOG", "DATE_ESO" }) dt.Columns.Add(col);
+            dt.Rows.Add("E001", "2022-01-10", "2024-03-01");
+
+            var sog = new IEpayroll.Models.IrasIr21.SOGModel().CreateMap(Lorrerex.Helper.Utilities.HelperExtensions.ToList<IEpayroll.Models.IrasIr21.DB.Appd2xModel>(dt)[0]);
+
+            Assert.Equal("2024-03-01", sog.DateOfExercise);
+            Assert.Equal("", sog.DateOfIncorporation);
+        }
+
+        [Fact]
+        public void Ir21BenefitsInKindKeepTheirWholeAmount()
+        {
+            var others = new IEpayroll.Models.IrasIr21.EmploymentOthersModel().CreateMap(
+                new IEpayroll.Models.IrasIr21.DB.Irdx8aModel { Irdx_Other_Benefits = "1250.50", Irdx_Insurance = "480.00" });
+
+            Assert.Equal("1250.50", others.OtherBenefits);
+            Assert.Equal("480.00", others.Insurance);
+        }
     }
 }

@@ -29,16 +29,16 @@ namespace IEpayroll.Models.IrasIr21
 
             EmploymentOthersModel employmentOthersModel = new EmploymentOthersModel
             {
-                HomeLeavePassage = Converter.strCutOff(_irdx.Irdx_Home_Leave_Passage, 0, 3),
-                InterestPayment = Converter.strCutOff(_irdx.Irdx_Interest_Payment, 0, 3),
-                Insurance = Converter.strCutOff(_irdx.Irdx_Insurance, 0, 3),
-                FreeHoliday = Converter.strCutOff(_irdx.Irdx_Free_Holiday, 0, 3),
-                EducationExpenses = Converter.strCutOff(_irdx.Irdx_Education_Expenses, 0, 3),
-                AnnualSubscription = Converter.strCutOff(_irdx.Irdx_Annual_Subscription, 0, 3),
-                AssetGains = Converter.strCutOff(_irdx.Irdx_Asset_Gains, 0, 3),
-                CostOfMotorVehicle = Converter.strCutOff(_irdx.Irdx_Cost_Of_Motor_Vehicle, 0, 3),
-                CarBenefit = Converter.strCutOff(_irdx.Irdx_Car_Benefit, 0, 3),
-                OtherBenefits = Converter.strCutOff(_irdx.Irdx_Other_Benefits, 0, 3)
+                HomeLeavePassage = Converter.strCutOff(_irdx.Irdx_Home_Leave_Passage, 0, 12),
+                InterestPayment = Converter.strCutOff(_irdx.Irdx_Interest_Payment, 0, 12),
+                Insurance = Converter.strCutOff(_irdx.Irdx_Insurance, 0, 12),
+                FreeHoliday = Converter.strCutOff(_irdx.Irdx_Free_Holiday, 0, 12),
+                EducationExpenses = Converter.strCutOff(_irdx.Irdx_Education_Expenses, 0, 12),
+                AnnualSubscription = Converter.strCutOff(_irdx.Irdx_Annual_Subscription, 0, 12),
+                AssetGains = Converter.strCutOff(_irdx.Irdx_Asset_Gains, 0, 12),
+                CostOfMotorVehicle = Converter.strCutOff(_irdx.Irdx_Cost_Of_Motor_Vehicle, 0, 12),
+                CarBenefit = Converter.strCutOff(_irdx.Irdx_Car_Benefit, 0, 12),
+                OtherBenefits = Converter.strCutOff(_irdx.Irdx_Other_Benefits, 0, 12)
             };
 
             return employmentOthersModel;

@@ -25,7 +25,7 @@ namespace IEpayroll.Models.IrasIr21.DB
         [Field("COMPY_NAME")]
         public String Appd_Company_Name { get; set; }
 
-        [Field("DATE_ESO")]
+        // APPD2X holds no incorporation date, so no column fills this.
         public String Appd_Date_Of_Incorporation { get; set; }
 
         [Field("SHARE_TYPE")]
@@ -37,10 +37,6 @@ namespace IEpayroll.Models.IrasIr21.DB
         [Field("DATE_SOG")]
         public String Appd_Date_Of_Grant { get; set; }
 
-        /// <summary>
-        /// This property and Appd_Date_Of_Incorporation are both bound to DATE_ESO, so they are
-        /// filled from the same column.
-        /// </summary>
         [Field("DATE_ESO")]
         public String Appd_Date_Of_Exercise { get; set; }
 
