@@ -85,6 +85,34 @@ namespace Lorrerex.Tests
         }
 
         [Fact]
+        public void MonthlyWages_totals_each_section_and_category_group_from_its_own_rows_only()
+        {
+            Execute("UPDATE EMPSERV SET SECTION = 'MWSA', CATEGORY = 'MWCA' WHERE EMP_NO = @EMP");
+            Execute("INSERT INTO EMPSERV (EMP_NO, PERIOD, OCCUPATION, SECTION, CATEGORY) VALUES (@EMP, '202506', 'GENERAL WORKER', 'MWSB', 'MWCB')");
+            Execute("INSERT INTO TMS_TRANS_TALRENIX (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES (@EMP, '2025-06-02', 'JWN9C19', 'GW', 10, 80, 'A')");
+            Execute("INSERT INTO TMS_TRANS_TALRENIX (EMP_NO, [DATE], PROJECT_NO, JOB_GRADE_CODE, _DAY, NM_HRS, [STATUS]) VALUES (@EMP, '2025-06-16', 'OLA', 'GW', 20, 160, 'A')");
+            try
+            {
+                var query = new MonthlyWagesQuery
+                {
+                    Period = "202506",
+                    SectionList = new List<string> { "MWSA", "MWSB" },
+                    CategoryList = new List<string> { "MWCA", "MWCB" },
+                    PayCycleList = new List<string> { "E" },
+                    UserQueries = " AND EMPLOYEE.EMP_NO IN ('" + emp + "') ",
+                };
+                var groups = new MonthlyWagesService(db, new JobTranServcie(db)).GetMonthlyWagesReport(query);
+
+                Assert.Equal(new[] { "MWSA (MWCA)", "MWSB (MWCB)" }, groups.Select(g => g.SectionCategory).OrderBy(g => g));
+                Assert.All(groups, g => Assert.Equal((decimal?)3000m, g.GrandTotals.New_Basic));
+            }
+            finally
+            {
+                Execute("DELETE FROM TMS_TRANS_TALRENIX WHERE EMP_NO = @EMP");
+            }
+        }
+
+        [Fact]
         public void PayrollCosting_prices_the_overtime_band_that_has_a_rate_when_another_band_has_none()
         {
             Execute("DELETE FROM P_HTRX WHERE EMPCODE = @EMP AND PAYCODE = 'OT2.0C'");

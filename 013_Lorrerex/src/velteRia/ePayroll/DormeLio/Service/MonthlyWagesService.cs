@@ -69,10 +69,9 @@ namespace Lorrerex.eSolution.ePayroll.DormeLio.Service
 
                         // Get all data for particular employee regardless in which project he works/live
                         var emp = emps.Where(x => x.EMP_NO == empNo).FirstOrDefault();
-                        // Only EmpNo is filtered here, not section or category, so the employee's
-                        // rows from every section and category in jobTrans are totalled inside
-                        // this group.
-                        var jobTranEmps = jobTrans.Where(x => x.EmpNo == empNo).ToList(); // NOTE : Same employee might processed with different project (due +1 situation). Will need to GROUP them 
+                        // Only the employee's rows of this group's section and category are
+                        // totalled, so rows of another selected group are not counted here again.
+                        var jobTranEmps = jobTrans.Where(x => x.EmpNo == empNo && x.Section == sectionCategory.Section && x.Category == sectionCategory.Category).ToList(); // NOTE : Same employee might processed with different project (due +1 situation). Will need to GROUP them 
                         // Each distinct project becomes one row, so an employee processed under
                         // two projects shows two rows.
                         var projsForPeriod = jobTranEmps.Select(x => x.ProjectNo).Distinct().ToList();
