@@ -161,8 +161,8 @@ namespace Lorrerex.Enterprise.HRMS.Reports
                     continue;
                 }
 
-                // Skip inactive employees
-                if (!employmentService.IsActiveEmployee)
+                // Skip employees not working in the window; those hired in it stay to count as hired
+                if (!employmentService.IsActiveEmployee && !employmentService.IsCurrentMonthHiredEmployee)
                 {
                     cursor = winEnd.AddDays(1);
                     continue;
