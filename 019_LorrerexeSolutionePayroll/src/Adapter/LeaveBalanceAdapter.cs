@@ -242,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 			LeaveBalanceTable.Columns.Add("LevBal", typeof(double));
 			LeaveBalanceTable.Columns.Add("EndBal", typeof(double));
 			// Columns from index 5 (Full) onward are doubles defaulting to 0. The M01..M12
-			// subtraction and the LevTake accumulation depend on this.
+			// subtraction and the LevBal arithmetic depend on this.
 			for(int x=5;x<LeaveBalanceTable.Columns.Count;x++)
 			{
 				LeaveBalanceTable.Columns[x].DefaultValue=0;
@@ -290,7 +290,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 						foreach(DataRow RowRecord in dRows)
 						{
 							// Only the login month fills entitlement and balance columns. Other
-							// months add leave taken only.
+							// months fill leave taken only. TXTAKE is a running year-to-date
+							// figure, so LevTake keeps the largest, the latest month's, not a sum.
 							if (sMonthDB==sMonth)
 							{
 								RowRecord["LevCode"]=dRowsDB[0]["LEAVE_CODE"].ToString().Trim();
@@ -301,7 +302,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 								RowRecord["ActEnt"]=double.Parse(dRowsDB[0]["TXENTITLE"].ToString());
 								RowRecord["YtdEnt"]=double.Parse(dRowsDB[0]["TXTOTAL"].ToString());
 								RowRecord["M"+sMonthDB]=double.Parse(dRowsDB[0]["TXTAKE"].ToString());
-								RowRecord["LevTake"]=double.Parse(dRowsDB[0]["TXTAKE"].ToString())+double.Parse(RowRecord["LevTake"].ToString());
+								RowRecord["LevTake"]=Math.Max(double.Parse(dRowsDB[0]["TXTAKE"].ToString()),double.Parse(RowRecord["LevTake"].ToString()));
 								RowRecord["LevBal"]=double.Parse(dRowsDB[0]["TXBALANCE"].ToString());
 								if (sMonthDB=="12")
 								{
@@ -311,7 +312,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 							else
 							{
 								RowRecord["M"+sMonthDB]=double.Parse(dRowsDB[0]["TXTAKE"].ToString());
-								RowRecord["LevTake"]=double.Parse(dRowsDB[0]["TXTAKE"].ToString())+double.Parse(RowRecord["LevTake"].ToString());
+								RowRecord["LevTake"]=Math.Max(double.Parse(dRowsDB[0]["TXTAKE"].ToString()),double.Parse(RowRecord["LevTake"].ToString()));
 							}
 						}
 					}
