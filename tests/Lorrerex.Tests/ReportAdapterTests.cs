@@ -49,5 +49,20 @@ namespace Lorrerex.Tests
             }
             finally { db.CloseConnection(); Run(cleanup); }
         }
+
+        [Fact]
+        public void ReportTableQueryGivesTheCallerTheLoadedRows()
+        {
+            Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'RFGDT'", "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('RFGDT', 'Report Table One')");
+            try
+            {
+                DbConnect db = null;
+                DataTable dt = null;
+                WithSession("202602", () => Assert.True(ReportFlexAdapter.GetDataTable(ref db, ref dt, "SELECT EMP_NAME FROM EMPLOYEE WHERE EMP_NO = 'RFGDT'", "EMP", null)));
+
+                Assert.Equal("Report Table One", dt.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+            finally { Run("DELETE FROM EMPLOYEE WHERE EMP_NO = 'RFGDT'"); }
+        }
     }
 }

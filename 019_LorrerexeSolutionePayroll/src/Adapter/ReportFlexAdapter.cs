@@ -752,7 +752,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             return true;          
         }
 
-        public static bool GetDataTable(ref DbConnect DbConnGlobalChange, DataTable dtResult, string strsql, string sTblName, Page SourcePage)
+        public static bool GetDataTable(ref DbConnect DbConnGlobalChange, ref DataTable dtResult, string strsql, string sTblName, Page SourcePage)
         {
 
             if (DbConnGlobalChange == null) { DbConnGlobalChange = new DbConnect(); }
