@@ -521,7 +521,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
                     if (!exists)
                     {
-                        AddRow(drEmp, "", 0, Period);
+                        AddRow(drEmp, "ZZ_NPP", 0, Period);
                     }
                 }
 
