@@ -287,6 +287,34 @@ namespace Lorrerex.Tests
             public bool InsertPlaceholder(ref DbConnect db, CommonClass item, string empNo) => InsertIRDX8ARecordForBenefitIndind(ref db, false, item, empNo);
         }
 
+        // The IR8A appendix's employer medical amounts (NewReportAdapter.GetMedicalAmount): two equal claims of one employee on
+        // the same day under the same map code both count.
+        [Fact]
+        public void EmployerMedicalAmountCountsTwoEqualClaimsOfOneDay()
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(Token), db.ErrMsg);
+            string[] cleanup = { "DELETE FROM MEDICAL WHERE EMPCODE = 'IRMD1'", "DELETE FROM CODE WHERE CODE = 'IRMD' AND CATEGORY = 'MED'" };
+            try
+            {
+                Run(db, cleanup);
+                Run(db, "INSERT INTO CODE (CODE, [DESC], CATEGORY, IRAS_MAPCODE) VALUES ('IRMD', 'Clinic', 'MED', 'MED1')",
+                    "INSERT INTO MEDICAL (EMPCODE, MEDICAL_CODE, MEDICAL_DATE, DATE_SERIALNUM, EMPLOYER_AMOUNT) VALUES ('IRMD1', 'IRMD', '2087-03-10', 1, 40), ('IRMD1', 'IRMD', '2087-03-10', 2, 40)");
+                var item = new CommonClass { dFromDate = new DateTime(2087, 1, 1), dToDate = new DateTime(2087, 12, 31), sEmployeeList = "IRMD1" };
+                var adapter = new NewReportAdapter();
+                var amounts = (DataTable)typeof(NewReportAdapter).GetMethod("GetMedicalAmount", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(adapter, new object[] { db, false, item });
+
+                Assert.Single(amounts.Rows);
+                Assert.Equal(80d, Convert.ToDouble(amounts.Rows[0]["AMOUNT"]));
+            }
+            finally
+            {
+                Run(db, cleanup);
+                db.CloseConnection();
+            }
+        }
+
         // A residence record the user overwrote by hand (OVERWRITE 'T') keeps its value when residence values are recomputed.
         [Fact]
         public void AutoComputedResidenceValueLeavesAManuallyOverwrittenRecordAlone()

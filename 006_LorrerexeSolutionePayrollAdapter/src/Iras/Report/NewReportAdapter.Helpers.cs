@@ -352,7 +352,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
 
             sSQL = @"SELECT A.EMPCODE EMP_NO,Sum(EMPLOYER_AMOUNT)AMOUNT,MED_PERIOD,IRAS_MAPCODE 
  FROM(SELECT EMPCODE, 
-                ISNULL(EMPLOYER_AMOUNT,0)EMPLOYER_AMOUNT, 
+                SUM(ISNULL(EMPLOYER_AMOUNT,0))EMPLOYER_AMOUNT, 
                 (CONVERT(CHAR(4), MEDICAL_DATE, 120) 
                   + CONVERT(CHAR(2), MEDICAL_DATE, 101))MED_PERIOD, 
                 CODE.IRAS_MAPCODE 
@@ -364,7 +364,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Iras.Report
                 AND IRAS_MAPCODE <> '' 
                 AND EMPCODE IN ('" + SqlTextList(item.sEmployeeList) + @"') 
          GROUP  BY EMPCODE, 
-                   EMPLOYER_AMOUNT, 
                    MEDICAL_DATE, 
                    IRAS_MAPCODE)A 
  GROUP  BY EMPCODE,MED_PERIOD,IRAS_MAPCODE 
