@@ -1252,8 +1252,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
 
                         if (drowPayGrp != null)
                         {
-                            // If the week-1 fallback also fails, drowPayGrp stays null, and the
-                            // reads just below throw NullReferenceException.
+                            // If the week-1 fallback also fails, drowPayGrp stays null: the
+                            // employee's pay group is then reported as not found, as above.
                             currPrd = Convert.ToDateTime(drowPayGrp["START_DATE"]);
                             if (drowPayGrp["PAY_GROUP"].ToString().Trim() != "WEEKLY")
                             {
@@ -1264,6 +1264,12 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                                 else
                                     currPrdEnd = Convert.ToDateTime(drowPayGrp["END_DATE"]);
                             }
+                        }
+                        else
+                        {
+                            ErrMsg = dtEmpNo.Rows[i]["EMP_NO"].ToString().Trim() + ": Pay Group [WEEKLY] not found";
+                            bValid = false;
+                            continue;
                         }
                         string sIsSemiMth = drowPayGrp["IS_SEMI_MTH"].ToString().Trim();
                         string sStopInd = drowPayGrp["STOP_IND"].ToString().Trim();

@@ -725,6 +725,38 @@ namespace Lorrerex.Tests
             finally { configSystem.SetValue(null, webConfig); run.CloseDB(); HttpContext.Current = null; TestDatabase.Run(cleanup); db.CloseConnection(); }
         }
 
+        // The payroll run's check before processing (PayrollRunAdapter.ValidateEmployeeBeforeProcess): a WEEKLY employee whose
+        // pay group has neither the run's week nor week 1 in the period is reported as without pay group.
+        [Fact]
+        public void WeeklyEmployeeWithoutTheRunsWeekOrWeekOneIsReportedWithoutPayGroup()
+        {
+            string[] cleanup = { "DELETE FROM PGRP_TRX WHERE PAY_GROUP = 'WEEKLY' AND [YEAR] = '2099'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'R5WK1'" };
+            TestDatabase.Run(cleanup);
+            TestDatabase.Run(
+                "INSERT INTO PGRP_TRX (PAY_GROUP, [YEAR], PERIOD, START_DATE, MID_DATE, END_DATE, WEEKNUMBER) VALUES ('WEEKLY', '2099', '209912', '2099-12-08', '2099-12-11', '2099-12-14', 2)",
+                "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, PAY_GROUP, HIRED_DATE) VALUES ('R5WK1', 'Weekly Worker', 'WEEKLY', '2099-01-04')");
+            var run = new PayrollRunAdapter();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/Payroll/process.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = Token;
+            HttpContext.Current = context;
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            try
+            {
+                run.OpenDB();
+                configSystem.SetValue(null, Activator.CreateInstance(typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+                var employees = new DataTable();
+                employees.Columns.Add("EMP_NO", typeof(string));
+                employees.Rows.Add("R5WK1");
+                DataSet problems = null;
+                Assert.False(run.ValidateEmployeeBeforeProcess(employees, ref problems, "209912", "SINGAPORE", "N", false, "3"));
+                Assert.Equal("R5WK1: Pay Group [WEEKLY] not found", run.ErrMsg);
+            }
+            finally { configSystem.SetValue(null, webConfig); run.CloseDB(); HttpContext.Current = null; TestDatabase.Run(cleanup); }
+        }
+
         // The report writer's code descriptions (ReportWriterAdapter.GetEmpDescriptionByCode): a job history's company
         // and job held read their descriptions from their own categories (CO1, OCU).
         [Fact]
