@@ -1851,7 +1851,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                 dr["DESC"] = "VOL EMPLOYEE CPF";
                 dtPAYITEM_CLONE.Rows.Add(dr);
                 dr = dtPAYITEM_CLONE.NewRow();
-                dr["PAYITEM"] = "VOLCPF_EE";
+                dr["PAYITEM"] = "VOLCPF_ER";
                 dr["DESC"] = "VOL EMPLOYER CPF";
                 dtPAYITEM_CLONE.Rows.Add(dr);
                 /* END*/

@@ -757,6 +757,30 @@ namespace Lorrerex.Tests
             finally { configSystem.SetValue(null, webConfig); run.CloseDB(); HttpContext.Current = null; TestDatabase.Run(cleanup); }
         }
 
+        // The pay item setup's reload (PayhistoryAdapter.PAYITEM_SETUP_BYYEAR_Reload) saves the employee's and the employer's
+        // voluntary CPF items, each under a code of its own.
+        [Fact]
+        public void PayItemReloadSavesTheEmployerVoluntaryCpfItemBesideTheEmployeeOne()
+        {
+            string[] cleanup = { "DELETE FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2091'" };
+            TestDatabase.Run(cleanup);
+            PayrollSessionWith(NewPayrollToken());
+            var login = (Lorrerex.WebUtil.LoginToken)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(Lorrerex.WebUtil.LoginToken));
+            login.Period = "209103";
+            login.Year = "2091";
+            HttpContext.Current.Session["LoginToken"] = login;
+            var conn = new DbConnect();
+            try
+            {
+                Assert.True(conn.OpenConnection(Token), conn.ErrMsg);
+                var adapter = new PayhistoryAdapter();
+                Assert.True(adapter.PAYITEM_SETUP_BYYEAR_Reload(ref conn), adapter.ErrMsg);
+                DataTable items = TestDatabase.Read("SELECT PAYITEM, [DESC] FROM PAYITEM_SETUP_BYYEAR WHERE [YEAR] = '2091' AND PAYITEM LIKE 'VOLCPF%' ORDER BY PAYITEM");
+                Assert.Equal(new[] { "VOLCPF_EE VOL EMPLOYEE CPF", "VOLCPF_ER VOL EMPLOYER CPF" }, items.Rows.Cast<DataRow>().Select(r => r["PAYITEM"] + " " + r["DESC"]));
+            }
+            finally { HttpContext.Current = null; conn.CloseConnection(); TestDatabase.Run(cleanup); }
+        }
+
         // The report writer's code descriptions (ReportWriterAdapter.GetEmpDescriptionByCode): a job history's company
         // and job held read their descriptions from their own categories (CO1, OCU).
         [Fact]
