@@ -781,6 +781,40 @@ namespace Lorrerex.Tests
             finally { HttpContext.Current = null; conn.CloseConnection(); TestDatabase.Run(cleanup); }
         }
 
+        private sealed class AppSettingsOnly : System.Configuration.Internal.IInternalConfigSystem
+        {
+            private readonly System.Collections.Specialized.NameValueCollection settings;
+            public AppSettingsOnly(System.Collections.Specialized.NameValueCollection settings) { this.settings = settings; }
+            public object GetSection(string configKey) { return configKey == "appSettings" ? settings : null; }
+            public void RefreshConfig(string sectionName) { }
+            public bool SupportsUserConfig { get { return false; } }
+        }
+
+        // The employee information adapter (EmpInfoAdapter.OpenDB) in a session without a database token opens the database
+        // the application's settings name (SqlServer, SqlDatabase, SqlUser, SqlPassword).
+        [Fact]
+        public void EmployeeInfoOpensTheDatabaseOfTheApplicationSettingsWhenTheSessionHasNoToken()
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/ePayroll/PayrollSetup/N_EMSDetails.aspx", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("S1", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            FieldInfo configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            object webConfig = configSystem.GetValue(null);
+            configSystem.SetValue(null, new AppSettingsOnly(new System.Collections.Specialized.NameValueCollection
+            {
+                { "SqlServer", Token.Server }, { "SqlDatabase", Token.Database }, { "SqlUser", Token.User }, { "SqlPassword", Token.Id },
+            }));
+            var conn = new DbConnect();
+            try
+            {
+                var adapter = new Lorrerex.eSolution.ePayroll.Adapters.Shared.EmpInfoAdapter();
+                Assert.True(adapter.OpenDB(ref conn), adapter.ErrMsg + conn.ErrMsg);
+                Assert.True(adapter.CloseDB(ref conn), adapter.ErrMsg);
+            }
+            finally { configSystem.SetValue(null, webConfig); HttpContext.Current = null; conn.CloseConnection(); }
+        }
+
         // The report writer's code descriptions (ReportWriterAdapter.GetEmpDescriptionByCode): a job history's company
         // and job held read their descriptions from their own categories (CO1, OCU).
         [Fact]

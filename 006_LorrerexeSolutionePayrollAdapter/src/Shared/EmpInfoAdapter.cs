@@ -141,9 +141,9 @@ namespace Lorrerex.eSolution.ePayroll.Adapters.Shared
                 else if (ConfigurationManager.AppSettings["SqlDatabase"] != null)
                 {
                     dbToken.Database = ConfigurationManager.AppSettings["SqlDatabase"].ToString();
-                    dbToken.User = ConfigurationManager.AppSettings["SqlServer"].ToString();
-                    dbToken.Id = ConfigurationManager.AppSettings["SqlUser"].ToString();
-                    dbToken.Server = ConfigurationManager.AppSettings["SqlPassword"].ToString();
+                    dbToken.User = ConfigurationManager.AppSettings["SqlUser"].ToString();
+                    dbToken.Id = ConfigurationManager.AppSettings["SqlPassword"].ToString();
+                    dbToken.Server = ConfigurationManager.AppSettings["SqlServer"].ToString();
                 }
 
                 // Fixed so that queries built here use "@" as their parameter marker.
