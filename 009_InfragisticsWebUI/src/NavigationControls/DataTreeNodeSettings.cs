@@ -256,12 +256,11 @@ namespace Infragistics.Web.UI.NavigationControls
         {
             get 
             {
-                // Only app-relative paths that start with "~/" after trimming are made absolute.
-                // Other URLs are returned unchanged. The trim only affects the check: the
-                // untrimmed value is what gets resolved.
+                // Only app-relative paths that start with "~/" after trimming are made absolute,
+                // from the trimmed value. Other URLs are returned unchanged.
                 if (NavigateUrl != null && NavigateUrl.Trim().IndexOf("~/") == 0)
                 {
-                    return VirtualPathUtility.ToAbsolute(NavigateUrl);
+                    return VirtualPathUtility.ToAbsolute(NavigateUrl.Trim());
                 }
 
                 return NavigateUrl;
