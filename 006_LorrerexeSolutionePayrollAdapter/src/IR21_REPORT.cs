@@ -2182,7 +2182,7 @@ END
             DataTable Result = new DataTable();
             sSQL = @"SELECT A.EMPCODE EMP_NO,Sum(EMPLOYER_AMOUNT)AMOUNT,MED_PERIOD,IRAS_MAPCODE 
  FROM(SELECT EMPCODE, 
-                ISNULL(EMPLOYER_AMOUNT,0)EMPLOYER_AMOUNT, 
+                SUM(ISNULL(EMPLOYER_AMOUNT,0))EMPLOYER_AMOUNT, 
                 (CONVERT(CHAR(4), MEDICAL_DATE, 120) 
                   + CONVERT(CHAR(2), MEDICAL_DATE, 101))MED_PERIOD, 
                 CODE.IRAS_MAPCODE 
@@ -2194,7 +2194,6 @@ END
                 AND IRAS_MAPCODE <> '' 
                 AND EMPCODE IN ('" + item.sEmployeeList + @"') 
          GROUP  BY EMPCODE, 
-                   EMPLOYER_AMOUNT, 
                    MEDICAL_DATE, 
                    IRAS_MAPCODE)A 
  GROUP  BY EMPCODE,MED_PERIOD,IRAS_MAPCODE 

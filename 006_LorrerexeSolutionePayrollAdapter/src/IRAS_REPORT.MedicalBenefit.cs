@@ -112,7 +112,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
             DataTable dt = new DataTable();
             sSQL = "SELECT A.EMPCODE EMP_NO,Sum(EMPLOYER_AMOUNT)AMOUNT,MED_PERIOD,IRAS_MAPCODE \r\n" +
                         " FROM(SELECT EMPCODE, \r\n" +
-                        "                ISNULL(EMPLOYER_AMOUNT,0)EMPLOYER_AMOUNT, \r\n" +
+                        "                SUM(ISNULL(EMPLOYER_AMOUNT,0))EMPLOYER_AMOUNT, \r\n" +
                         "                (CONVERT(CHAR(4), MEDICAL_DATE, 120) \r\n" +
                         "                  + CONVERT(CHAR(2), MEDICAL_DATE, 101))MED_PERIOD, \r\n" +
                         "                CODE.IRAS_MAPCODE \r\n" +
@@ -124,7 +124,6 @@ namespace Lorrerex.eSolution.ePayroll.Adapters
                         "                AND IRAS_MAPCODE <> '' \r\n" +
                         "                AND EMPCODE IN ('" + EscapeSqlLiteralList(item.sEmployeeList) + "') \r\n" +
                         "         GROUP  BY EMPCODE, \r\n" +
-                        "                   EMPLOYER_AMOUNT, \r\n" +
                         "                   MEDICAL_DATE, \r\n" +
                         "                   IRAS_MAPCODE)A \r\n" +
                         " GROUP  BY EMPCODE,MED_PERIOD,IRAS_MAPCODE \r\n" +

@@ -1057,7 +1057,7 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
             DataTable dt = new DataTable();
             sSQL = "SELECT A.EMPCODE EMP_NO,Sum(EMPLOYER_AMOUNT)AMOUNT,MED_PERIOD,APY_MSG \r\n" +
                     " FROM(SELECT EMPCODE, \r\n" +
-                    "                ISNULL(EMPLOYER_AMOUNT,0)EMPLOYER_AMOUNT, \r\n" +
+                    "                SUM(ISNULL(EMPLOYER_AMOUNT,0))EMPLOYER_AMOUNT, \r\n" +
                     "                (CONVERT(CHAR(4), MEDICAL_DATE, 120) \r\n" +
                     "                  + CONVERT(CHAR(2), MEDICAL_DATE, 101))MED_PERIOD, \r\n" +
                     "                CODE.APY_MSG \r\n" +
@@ -1069,7 +1069,6 @@ namespace Lorrerex.eSolution.ePayroll.IrasIr21.Adapter
                     "                AND APY_MSG <> '' \r\n" +
                     "                AND EMPCODE IN ('" + item.sEmployeeList + "') \r\n" +
                     "         GROUP  BY EMPCODE, \r\n" +
-                    "                   EMPLOYER_AMOUNT, \r\n" +
                     "                   MEDICAL_DATE, \r\n" +
                     "                   APY_MSG)A \r\n" +
                     " GROUP  BY EMPCODE,MED_PERIOD,APY_MSG \r\n" +
