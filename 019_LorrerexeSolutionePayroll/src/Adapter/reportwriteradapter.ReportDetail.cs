@@ -375,8 +375,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
         /// <summary>
         /// Saves one column's layout and period settings. DateFrom/DateTo are written only when
-        /// both are non-null: if both are empty they are cleared to NULL, otherwise both are set.
-        /// When either one is null, the stored dates are left unchanged.
+        /// both are non-null: if both are empty they are cleared to NULL, if both are filled both are set.
+        /// When either one is null, or only one is empty, the stored dates are left unchanged.
         /// </summary>
         public bool UpdateReportDetailTableByFilter(ref DbConnect DbConn, bool bWithTrans, ReportWriterProfileItem itemReportWriter)
         {
@@ -410,11 +410,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 {
                     sqlSecondPart = ",DateFrom=NULL,DateTo=NULL";
                 }
-                else
+                else if (itemReportWriter.DateFrom != string.Empty && itemReportWriter.DateTo != string.Empty)
                 {
-                    // If exactly one of the two dates is empty, this branch is taken but no
-                    // parameters are added below, so the statement fails on the missing
-                    // parameters.
                     sqlSecondPart = ",DateFrom=@DateFrom,DateTo=@DateTo";
                 }
             }
