@@ -35,7 +35,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             sPaycode_Wages = GetExcludePaycode_Wages(bWithTrans, ref DbConn);
             if (DbConn.ErrMsg != "") return false;
-            sql = "IF EXISTS (SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = '" + sTempTable + "') DROP TABLE " + sTempTable;
+            sql = "IF OBJECT_ID('tempdb.." + sTempTable + "') IS NOT NULL DROP TABLE " + sTempTable;
             MultiCurrencyHelper.ExecuteNonQuery(DbConn, sql, false);
 
             // creating temporary table
@@ -84,8 +84,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             sql = "DECLARE @RESULTS TABLE\r\n (EMPCODE varchar(30), PAYCODE varchar(50), PAYCODE_SORT varchar(100),[DESC] NVARCHAR(100), TRANSTYPE varchar(100),\r\n"
                 + "[HOUR] FLOAT,[DAY] FLOAT, AMT_EE float, AMT_ER float, GB1 varchar(250), GB2 varchar(250), GB1DEC varchar(250), GB2DEC varchar(250))\r\n"
                 + "INSERT INTO @RESULTS\r\n"
-                + "SELECT XTRX.EMPCODE, XTRX.PAYCODE, XTRX.PAYCODE_SORT, XTRX.[DESC], XTRX.TRANSTYPE,XTRX.[HOUR],XTRX.[DAY],XTRX.AMT_EE, \r\n"
-                + "XTRX.AMT_ER , "
+                + "SELECT " + sTempTable + ".EMPCODE, " + sTempTable + ".PAYCODE, " + sTempTable + ".PAYCODE_SORT, " + sTempTable + ".[DESC], " + sTempTable + ".TRANSTYPE," + sTempTable + ".[HOUR]," + sTempTable + ".[DAY]," + sTempTable + ".AMT_EE, \r\n"
+                + sTempTable + ".AMT_ER , "
                 + (itemPayroll.GB1.Trim() == "" ? " '' AS GB1 " : sTempTable + "." + itemPayroll.GB1.Trim() + " AS GB1 ")
                 + (itemPayroll.GB2.Trim() == "" ? ", '' AS GB2 " : "," + sTempTable + "." + itemPayroll.GB2.Trim() + " AS GB2 ")
                 + (itemPayroll.GB1.Trim() == "COMPANY" ?
@@ -96,11 +96,11 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                  ", (SELECT LTRIM(RTRIM(CompanyCode)) + '(' + LTRIM(RTRIM(CompanyName)) + ')' FROM Companies WHERE CompanyCode=" + sTempTable + ".COMPANY) AS GB2DEC "
                         : ", (SELECT TOP 1 RTRIM(LTRIM([CODE]))+'('+RTRIM(LTRIM([DESC]))+')' FROM [CODE] WHERE [CODE] = " + sTempTable + "." + itemPayroll.GB2.Trim() + " AND CATEGORY='" + itemPayroll.Type2 + "') AS GB2DEC ")
 
-                + "\r\n FROM " + sTempTable + " INNER JOIN EMPLOYEE ON (XTRX.EMP_NO = EMPLOYEE.EMP_NO) WHERE XTRX.PERIOD BETWEEN '" + itemPayroll.Period + "' AND '" + itemPayroll.Period2 + "'\r\n"
-                + "AND XTRX.PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS',\r\n'NVC', 'TOTAL_GROSS_WAGE') "
-                + " AND XTRX.EMPCODE IN\r\n"
+                + "\r\n FROM " + sTempTable + " INNER JOIN EMPLOYEE ON (" + sTempTable + ".EMP_NO = EMPLOYEE.EMP_NO) WHERE " + sTempTable + ".PERIOD BETWEEN '" + itemPayroll.Period + "' AND '" + itemPayroll.Period2 + "'\r\n"
+                + "AND " + sTempTable + ".PAYCODE NOT IN (" + sPaycode_Wages + "'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS',\r\n'NVC', 'TOTAL_GROSS_WAGE') "
+                + " AND " + sTempTable + ".EMPCODE IN\r\n"
                 + "(" + itemPayroll.EmployeeIn + ")\r\n"
-                + "AND XTRX.CYCLE IN(SELECT * FROM dbo.GetCycle('" + itemPayroll.Cycle + "'))\r\n"
+                + "AND " + sTempTable + ".CYCLE IN(SELECT * FROM dbo.GetCycle('" + itemPayroll.Cycle + "'))\r\n"
                 + "SELECT EMPCODE, PAYCODE, PAYCODE_SORT,CASE WHEN TRANSTYPE='RESTDAY' THEN RD_DESC ELSE [DESC] END AS [DESC], TRANSTYPE, SUM([HOUR])[HOUR],SUM([DAY])[DAY],SUM(AMT_EE)AMT_EE,\r\nSUM(AMT_ER)AMT_ER,GB1,GB2,GB1DEC,GB2DEC,\r\n"
                 + "CASE \r\n"
                 + "WHEN PAYCODE = 'BASIC' THEN 1\r\n"
@@ -1147,7 +1147,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
             DbConn.dbDataSet.Tables.Add(dtbl);
 
             sql = "SELECT " +
-                            sTempTable + ".AMT_EE, ISNULL(" + sTempTable + ".[DESC],XTRX.PAYCODE)[DESC], " +
+                            sTempTable + ".AMT_EE, ISNULL(" + sTempTable + ".[DESC]," + sTempTable + ".PAYCODE)[DESC], " +
                             sTempTable + ".IS_FUND " +
                             ((itemPayroll.GB1.Trim() == "") ? ", 'NONE' AS GB1 " : ", " + sTempTable + "." + itemPayroll.GB1.Trim() + " AS GB1 ") +
 
@@ -1455,7 +1455,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 
             // Allowance / Deduction Total
             sql = "SELECT " + sTempTable + ".PAYCODE, " +
-                            sTempTable + ".AMT_EE, ISNULL(" + sTempTable + ".[DESC],XTRX.PAYCODE)[DESC], " +
+                            sTempTable + ".AMT_EE, ISNULL(" + sTempTable + ".[DESC]," + sTempTable + ".PAYCODE)[DESC], " +
                             sTempTable + ".IS_FUND FROM " + sTempTable +
                 " INNER JOIN EMPLOYEE ON " + sTempTable + ".EMP_NO=EMPLOYEE.EMP_NO WHERE " + sTempTable + ".PERIOD BETWEEN '" + itemPayroll.Period + "' AND '" + itemPayroll.Period2 +
                 "' AND " + sTempTable + ".TRANSTYPE='ALLOW' AND " + sTempTable + ".PAYCODE NOT IN (" + sPaycode_Wages + " 'ANLV_CUR', 'SICKLV_CUR', 'TOTAL_BONUS','TOTAL_GROSS_WAGE') " +
@@ -1578,7 +1578,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                 }
             }
 
-            sql = "IF EXISTS (SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_NAME = '" + sTempTable + "') DROP TABLE " + sTempTable;
+            sql = "IF OBJECT_ID('tempdb.." + sTempTable + "') IS NOT NULL DROP TABLE " + sTempTable;
             bool r = DbConn.ExecuteNonQuery(sql, false);
 
             return true;

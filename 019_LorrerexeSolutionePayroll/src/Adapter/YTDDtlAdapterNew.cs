@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
     public partial class YTDDtlAdapterNew
     {
         protected string sErrMsg;
-        private string sTempTable = "XTRX";
+        private string sTempTable = "#XTRX";
         private string sPaycode_Wages = string.Empty;
         public YTDDtlAdapterNew()
         {
