@@ -47,6 +47,7 @@ namespace Lorrerex.Tests
                 DataRow row = Assert.Single(list.Rows.Cast<DataRow>());
                 Assert.Equal("CRT1", row["EMP_NO"].ToString().Trim());
                 Assert.Equal(600m, Convert.ToDecimal(row["TOTAL_CPF"]));
+                Assert.Equal(3000m, Convert.ToDecimal(row["CPFOWWAGE"]));
             }
             finally
             {
