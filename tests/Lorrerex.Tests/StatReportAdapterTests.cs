@@ -26,7 +26,8 @@ namespace Lorrerex.Tests
         }
 
         // The CPF return file's employee list (OpenTableRptWebCPFReturnTRX): an employee paid under the chosen CPF
-        // account in the period is listed with his total CPF. Without the mend the query failed and the list was null.
+        // account in the period is listed with his total CPF and his CPF ordinary wage. Without the mends the query
+        // failed and the list was empty, and the wage counted once for each of his pay lines.
         [Fact]
         public void CpfReturnListsTheEmployeePaidUnderTheAccountWithHisTotalCpf()
         {
