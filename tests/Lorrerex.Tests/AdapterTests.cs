@@ -1687,7 +1687,7 @@ namespace Lorrerex.Tests
         public void IndonesianYtdReportByTwoGroupsLabelsEmployerJknLikeTheOtherRows()
         {
             string[] cleanup = { "DELETE FROM P_HTRX WHERE EMPCODE = 'YG1'", "DELETE FROM EMPSERV WHERE EMP_NO = 'YG1'", "DELETE FROM EMPLOYEE WHERE EMP_NO = 'YG1'",
-                "DELETE FROM [CODE] WHERE [CODE] IN ('YGD', 'YGC')", "IF OBJECT_ID('XTRX') IS NOT NULL DROP TABLE XTRX" };
+                "DELETE FROM [CODE] WHERE [CODE] IN ('YGD', 'YGC')" };
             TestDatabase.Run(cleanup);
             TestDatabase.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME) VALUES ('YG1', 'Group One')",
                 "INSERT INTO EMPSERV (EMP_NO, PERIOD, DEPARTMENT, CATEGORY, COMPANY) VALUES ('YG1', '202403', 'YGD', 'YGC', 'DEMO')",

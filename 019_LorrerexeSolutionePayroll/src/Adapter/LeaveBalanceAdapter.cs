@@ -242,7 +242,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
 			LeaveBalanceTable.Columns.Add("LevBal", typeof(double));
 			LeaveBalanceTable.Columns.Add("EndBal", typeof(double));
 			// Columns from index 5 (Full) onward are doubles defaulting to 0. The M01..M12
-			// subtraction and the LevBal arithmetic depend on this.
+			// subtraction and the running LevTake maximum depend on this.
 			for(int x=5;x<LeaveBalanceTable.Columns.Count;x++)
 			{
 				LeaveBalanceTable.Columns[x].DefaultValue=0;
